@@ -1,0 +1,12 @@
+namespace Allavo.Infrastructure.WebAPI.Gacha
+{
+    [System.Serializable]
+    public class MasterGachaContentResponse : Allavo.Domain.Core.JsonModel
+    {
+        public int contentIndex;
+        public int objectType;
+        public int objectId;
+        public int objectNum;
+        public int num;
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using System;
+using Allavo.Domain.Core;
+
+namespace Allavo.Infrastructure.WebAPI.User
+{
+	/// <summary>
+	/// ユーザ設定更新WebAPIのリクエストクラス
+	/// ResourceParameterConvertAttribute.CastTypeを設定することで、配列やハッシュで送れます。
+	/// 設定しなかった場合は、ToStringされた値で送られます。
+	/// </summary>
+	//サーバー側のKEYに併せてメンバー変数を作る
+	[Serializable]
+	public class UserConfigAPIRequest : RequestParameter
+	{
+			public float bgmVolume;
+			public float seVolume;
+			public float voiceVolume;
+			public int isNotification;
+			public int textSpeed;
+			public int isAdvSkip;
+			public int isAdvAuto;
+	}
+}

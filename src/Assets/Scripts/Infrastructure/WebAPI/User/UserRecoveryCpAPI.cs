@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+using Allavo.Domain.Core;
+
+namespace Allavo.Infrastructure.WebAPI.User
+{
+	/// <summary>
+	/// ユーザーCK回復WebAPI
+	/// </summary>
+	public class UserRecoveryCpAPI : BaseAPI {
+			public const string	path = "user/recovery_cp";    // WebAPIのパス	
+
+		//リクエスト完了時のコールバック
+		private Action<UserRecoveryCpAPIResponse> _callback = null;
+
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		public UserRecoveryCpAPI() { }
+
+		/// <summary>
+		/// 一番単純なリクエスト
+		/// </summary>
+		/// <param name="param">リクエストパラメータ</param>
+		/// <param name="callback">リクエスト完了時のコールバック</param>
+		public void Request(UserRecoveryCpAPIRequest param, Action<UserRecoveryCpAPIResponse> callback){
+				
+			this._callback = callback;
+
+			string url = ApplicationConfig.GetApplicationServerURL() + UserRecoveryCpAPI.path;       // WebAPIのパスGET
+			byte[] postData = base.CreatePostData(param, false);                                // PostするパラメータはPOSTのbyte[]で渡す
+			Dictionary<string, string> dic = GetDefaultHeaders();                           // ヘッダー情報
+
+			base.RequestPost(url, postData, dic);                                               // リクエスト実行
+		}
+
+		//**************************************************************
+		/// <summary>
+		/// リクエスト完了時の処理
+		/// </summary>
+		/// <param name="json">レスポンスのJSON</param>
+		//**************************************************************
+		protected override void OnCompleted(string json){
+			UserRecoveryCpAPIResponse response = new UserRecoveryCpAPIResponse();
+			//取ってきた値をセット
+			response = JsonUtility.FromJson<UserRecoveryCpAPIResponse>(json);
+			//Responseをスルー
+			this._callback(response);                                      // コールバックに返す
+		}
+
+		//**************************************************************
+		/// <summary>
+		/// リクエスト失敗時の処理
+		/// </summary>
+		//**************************************************************		
+		protected override void OnError()
+		{
+		}
+	}
+}

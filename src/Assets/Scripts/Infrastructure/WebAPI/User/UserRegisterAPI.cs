@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+using Allavo.Domain.Core;
+
+namespace Allavo.Infrastructure.WebAPI.User
+{
+	/// <summary>
+	/// 新規登録WebAPI
+	/// </summary>
+	public class UserRegisterAPI : BaseAPI {
+		public const string	path = "user/register";    // WebAPIのパス
+
+		//リクエスト完了時のコールバック
+		private Action<UserRegisterAPIResponse> _callback = null;
+		
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		public UserRegisterAPI() { }
+
+		/// <summary>
+		/// 一番単純なリクエスト
+		/// </summary>
+		/// <param name="param">リクエストパラメータ</param>
+		/// <param name="callback">リクエスト完了時のコールバック</param>
+		public void Request(UserRegisterAPIRequest param, Action<UserRegisterAPIResponse> callback) {
+			
+			this._callback = callback;
+
+			string url = ApplicationConfig.GetApplicationServerURL() + UserRegisterAPI.path;       // WebAPIのパスGET
+			byte[] postData = base.CreatePostData(param, false);                                // PostするパラメータはPOSTのbyte[]で渡す
+			Dictionary<string, string> dic = GetDefaultHeaders();                           // ヘッダー情報
+
+			base.RequestPost(url, postData, dic);                                               // リクエスト実行
+		}
+
+		//**************************************************************
+		/// <summary>
+		/// リクエスト完了時の処理
+		/// </summary>
+		/// <param name="json">レスポンスのJSON</param>
+		//**************************************************************
+		protected override void OnCompleted(string json){
+			UserRegisterAPIResponse response = new UserRegisterAPIResponse();
+			//取ってきた値をセット
+			response = JsonUtility.FromJson<UserRegisterAPIResponse>(json);	
+			this._callback(response);                                      // コールバックに返す
+		}
+
+		//**************************************************************
+		/// <summary>
+		/// リクエスト失敗時の処理
+		/// </summary>
+		//**************************************************************		
+		protected override void OnError()
+		{
+		}
+
+	}
+
+}

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+using Allavo.Domain.Core;
+
+namespace Allavo.Infrastructure.WebAPI.User
+{
+	public class UserSetClubroomCharaIdAPI : BaseAPI {
+			public const string	path = "user/set_clubroom_chara_id";    // WebAPIのパス	
+
+		//リクエスト完了時のコールバック
+		private Action<UserSetClubroomCharaIdAPIResponse> _callback = null;
+
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		public UserSetClubroomCharaIdAPI() { }
+
+		/// <summary>
+		/// 一番単純なリクエスト
+		/// </summary>
+		/// <param name="param">リクエストパラメータ</param>
+		/// <param name="callback">リクエスト完了時のコールバック</param>
+		public void Request(UserSetClubroomCharaIdAPIRequest param, Action<UserSetClubroomCharaIdAPIResponse> callback){
+				
+			this._callback = callback;
+
+			string url = ApplicationConfig.GetApplicationServerURL() + UserSetClubroomCharaIdAPI.path;       // WebAPIのパスGET
+			byte[] postData = base.CreatePostData(param, false);                                // PostするパラメータはPOSTのbyte[]で渡す
+			Dictionary<string, string> dic = GetDefaultHeaders();                           // ヘッダー情報
+
+			base.RequestPost(url, postData, dic);                                               // リクエスト実行
+		}
+
+		//**************************************************************
+		/// <summary>
+		/// リクエスト完了時の処理
+		/// </summary>
+		/// <param name="json">レスポンスのJSON</param>
+		//**************************************************************
+		protected override void OnCompleted(string json){
+			UserSetClubroomCharaIdAPIResponse response = new UserSetClubroomCharaIdAPIResponse();
+			//取ってきた値をセット
+			response = JsonUtility.FromJson<UserSetClubroomCharaIdAPIResponse>(json);	
+			//Responseをスルー
+			this._callback(response);                                      // コールバックに返す
+		}
+
+		//**************************************************************
+		/// <summary>
+		/// リクエスト失敗時の処理
+		/// </summary>
+		//**************************************************************		
+		protected override void OnError()
+		{
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using Amazing;
+using Allavo.Common;
+using Allavo.Domain.SoccerGame;
+using UnityEngine;
+
+namespace Allavo.View.SoccerGame
+{
+    /// <summary>
+    /// シュートゲームのゴールビュー
+    /// </summary>
+    public class ShootGoalView : IconObjectView
+    {
+        /// <summary>
+        /// 初期化
+        /// </summary>
+        public void Initialize(ShootGameView gameView)
+        {
+            SetPlayerType(CharacterPlayerType.Player);
+        }
+    }
+}

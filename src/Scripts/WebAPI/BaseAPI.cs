@@ -1,0 +1,9 @@
+namespace Allavo.Infrastructure.WebAPI
+{
+	public abstract class RequestParameter
+	{
+		protected RequestParameter()
+		{
+		}
+	}
+}
