@@ -180,6 +180,7 @@ namespace Allavo.Domain.Soccer {
         }
 
         public class SoccerMangaPlayer {
+            public enum PlayerType { Attack = SoccerMangaImage.RelationType.Main }	//攻撃するキャラの続柄
             public List<int> charaIdList;   //配置キャラ群
         }
 

@@ -35,6 +35,7 @@ namespace Allavo.Data.Master
 		public enum INSTALL_TYPE : int
 		{
 			NONE = 0,
+			INSTALL_NONE = NONE,
 			FLOOR_OBJECT,
 			WALL_OBJECT,
 			FLOOR,

@@ -25,6 +25,24 @@ namespace Allavo.Data.Master
 		public const int STATUS_ALLAVO_USER = 7;
 		public const int STATUS_ALLAVO_CHARA = 8;
 
+        public static class TargetType
+        {
+            public const int Self = TARGET_MYSELF;
+            public const int FW = TARGET_MY_TEAM_FW;
+            public const int MF = TARGET_MY_TEAM_MF;
+            public const int DF = TARGET_MY_TEAM_DF;
+            public const int GK = TARGET_MY_TEAM_GK;
+            public const int AllMember = TARGET_MY_TEAM_ALL;
+        }
+
+        public static class StatusType
+        {
+            public const int Shoot = STATUS_SHOOT;
+            public const int Dribble = STATUS_DRIBBLE;
+            public const int Pass = STATUS_PASS;
+            public const int Defense = STATUS_DEFENSE;
+        }
+
         public const int CALC_TYPE_ADD = 1;
 
         public const int CALC_TYPE_MULTIPLY = 2;

@@ -7,6 +7,19 @@ namespace Allavo.Domain.Tutorial
     // チュートリアルユーザー
     public class UserTutorial
     {
+        // キズナマップのチュートリアルの進行度
+        public enum ProgressStep
+        {
+            AllavoMapStart = 31,
+            AllavoMapYaibaCostume = 51,
+            AllavoMapCommentYaibaUniform = 52,
+        }
+
+        public enum Status
+        {
+            完了 = 99,
+        }
+
         public UserTutorial(TutorialResponse response)
         {
             _response = response;

@@ -13,6 +13,11 @@ namespace Allavo.Domain.Scenario
             GENERAL_COMMENT
         };
 
+        public static class Type
+        {
+            public const int MC_GENERAL_COMMENT = (int)ScenarioType.GENERAL_COMMENT;
+        }
+
         public ScenarioId(int scenarioId)
         {
             _scenarioId = scenarioId;

@@ -10,6 +10,7 @@ namespace Allavo.Data.Master
 	/** キャラ情報 */
 	public class MasterChara
 	{
+		public const int CHARA_ID_NONE = 0;
 		private Dictionary<int, MasterCharaRecord> _records = new Dictionary<int, MasterCharaRecord>();
 		private List<MasterCharaRecord> _mobCharacterList = new List<MasterCharaRecord>();
 

@@ -180,14 +180,14 @@ namespace Allavo.Domain.Challenge {
 				}
 					
 				bool isLimit = false;
-				if (master.challengeType == (int)ChallengeType.SPECIAL) {
+				if (master.challengeType == (int)Challenge.ChallengeType.SPECIAL) {
 					switch (master.challengeConditionId) {
-					case (int)ChallengeConditionId.LOGIN:
+					case (int)Challenge.ChallengeConditionId.LOGIN:
 						if (TimeUtil.IsTimeOfBetween (master.startDate, master.endDate)) {
 							isLimit = true;
 						}
 						break;
-					case (int)ChallengeConditionId.PRACTICE_EVENT:
+					case (int)Challenge.ChallengeConditionId.PRACTICE_EVENT:
 						Domain.Event.MasterEvent masterEvent = GlobalData.Instance.MasterEventList.GetEvent (master.eventId);
 						if (masterEvent != null) {
 							isLimit = true;

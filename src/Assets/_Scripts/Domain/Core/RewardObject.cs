@@ -12,6 +12,19 @@ namespace Allavo.Domain.Core
 {
 	public class RewardObject
 	{
+		public const int OBJECT_TYPE_INVALID = 0;
+		public const int OBJECT_TYPE_ITEM = RewardObjectResponse.OBJECT_TYPE_ITEM;
+		public const int OBJECT_TYPE_COSTUME = RewardObjectResponse.OBJECT_TYPE_COSTUME;
+		public const int OBJECT_TYPE_SKILL = RewardObjectResponse.OBJECT_TYPE_SKILL;
+		public const int OBJECT_TYPE_ROOMITEM = RewardObjectResponse.OBJECT_TYPE_ROOM_ITEM;
+		public const int OBJECT_TYPE_RENSAI_LETTER = 12;	// 連載レター（図鑑のカテゴリ）
+
+		// 表示しない報酬の種別
+		public enum RewardObjectType
+		{
+			Flag = 13,	// フラグ報酬
+		}
+
 		public int objectType { get; private set; }
 		public int objectId { get; private set; }
 		public int objectNum { get; private set; }

@@ -12,6 +12,8 @@ namespace Allavo.Domain.Core
 			STORE_REVIEW = 5, //ストアレビュー
 			ROOM_TIPS = 6, //部室TIPS
 		};
+
+		public const int SOCCER_END_PRACTICE_RECOMENT_SEEN = (int)SaveTypeId.LOSED_PRACTICE_GUIDE;
 		
 		private UserSaveResponse _response;
 		

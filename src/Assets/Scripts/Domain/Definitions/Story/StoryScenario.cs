@@ -163,7 +163,7 @@ namespace Allavo.Domain.Story
 
                 switch (reward.objectType)
                 {
-                    case ObjectType.CHARACTER:
+                    case (int)ObjectType.CHARACTER:
                         resource.StoryUser.SetAddCharacterName(reward.GetObjectName());
                         resource.StoryUser.SetAddCharacterId(reward.objectId);
                         break;

@@ -61,7 +61,10 @@ namespace Allavo.View.Soccer
 			/// <summary>自陣</summary>
 			User = 1,
 			/// <summary>敵陣</summary>
-			Enemy = 2
+			Enemy = 2,
+			NONE = None,
+			USER = User,
+			ENEMY = Enemy
 		}
 		/// <summary>
 		/// 続柄
@@ -78,6 +81,53 @@ namespace Allavo.View.Soccer
 			Yoisho = 3,
 			/// <summary>相手キャラ</summary>
 			Enemy = 4
+		}
+		/// <summary>
+		/// 漫画種別（SoccerMangaResponse.mangaType）
+		/// </summary>
+		public enum MangaType
+		{
+			TYPE_PASS = 1,
+			TYPE_SHOOT,
+			TYPE_DRIBBLE,
+			CATCH,
+			PUNCHING,
+			DRIBBLE_CUT,
+			PASS_CUT
+		}
+		/// <summary>
+		/// 地面（groundType、画像ID）
+		/// </summary>
+		public enum Ground
+		{
+			WHITE = 1
+		}
+		/// <summary>
+		/// 会場（placeType、画像ID）
+		/// </summary>
+		public enum Place
+		{
+			ON_LINE = 1
+		}
+		/// <summary>
+		/// キャラの配置
+		/// </summary>
+		public enum CharacterPlace
+		{
+			FRIEND,
+			HUMAN,
+			ENEMY_MALE,
+			ENEMY_FEMALE,
+			MAX_NUM
+		}
+		/// <summary>
+		/// 配置キャラの続柄（SoccerMangaPlayerResponse.relation）
+		/// </summary>
+		public enum PlayerType
+		{
+			HUMAN = RelationType.Main,
+			FRIEND = RelationType.Sub,
+			ENEMY_MALE = RelationType.Enemy
 		}
 
 		///<summary>

@@ -75,6 +75,8 @@ namespace Allavo.Data.Master
 
     public class MasterChallengeRecord
     {
+        public const int CHALLENGE_TYPE_DAILY = 1;
+        public const int CHALLENGE_TYPE_WEEKLY = 2;
 
         public MasterChallengeRecord(string[] data)
         {

@@ -1,0 +1,14 @@
+namespace Allavo.Domain.Album
+{
+	/// <summary>
+	/// アルバムのコンテンツの種類.
+	/// </summary>
+	public enum ContentType
+	{
+		None,
+		Content,
+		Scenario,
+		Voice,
+		CG,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Allavo.Domain.TeamEdit
+{
+    // ポジション編集の並び順
+    public enum PositionEditSortType
+    {
+        Name,
+        Shoot,
+        Dribble,
+        Pass,
+        Defense,
+    }
+}
