@@ -9,7 +9,6 @@ using Allavo;
 using Allavo.Model;
 using Allavo.Extensions;
 using AssetBundles;
-using FullSerializer;
 
 namespace Allavo.Core
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Amazing;
-using Library_SpriteStudio.KeyFrame;
 using Library_SpriteStudio.Control;
 
 namespace Allavo.View.Room.Object

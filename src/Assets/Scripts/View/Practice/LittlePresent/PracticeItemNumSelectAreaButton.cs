@@ -8,7 +8,6 @@ using Amazing.Audio;
 using Allavo.Core;
 using Allavo.Scene;
 using Allavo.View.SdChara;
-using Melnotix;
 
 namespace Allavo.View.Practice.LittlePresent
 {

@@ -9,7 +9,6 @@ using Amazing.Unity;
 using Allavo.Core;
 using Allavo.Scene;
 using Allavo.View.SdChara;
-using Melnotix;
 
 namespace Allavo.View.Practice.LittlePresent
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using KoganeUnityLib;
 using Amazing;
 using Amazing.Audio;
 using Allavo.Core;

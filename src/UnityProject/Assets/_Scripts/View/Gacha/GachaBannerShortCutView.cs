@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Amazing;
 using Allavo.Data.Master;
 using Allavo.Core;
-using KoganeUnityLib;
 using Allavo.Domain.Gacha;
 
 namespace Allavo.View.Gacha

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Amazing;
 using Allavo.Data.Master;
 using Allavo.Core;
-using KoganeUnityLib;
 using Allavo.Scene;
 using Allavo.Domain.Core;
 using Allavo.Domain.Chara;

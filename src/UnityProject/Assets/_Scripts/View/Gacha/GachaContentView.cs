@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Amazing;
 using Allavo.Data.Master;
 using Allavo.Core;
-using KoganeUnityLib;
 using Allavo.Domain.Gacha;
 using Allavo.Domain.Core;
 using Allavo.Domain.Chara;

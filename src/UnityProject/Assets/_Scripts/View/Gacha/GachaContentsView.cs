@@ -4,7 +4,6 @@ using Amazing;
 using Amazing.Audio;
 using Allavo.Data.Master;
 using Allavo.Core;
-using KoganeUnityLib;
 using Allavo.Scene;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Gacha;
