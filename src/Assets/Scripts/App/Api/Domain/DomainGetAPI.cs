@@ -27,7 +27,7 @@ namespace Allavo.Infrastructure.WebAPI.Domain
 		{
 			_callback = callback;
 
-			string url = "https://app-server-1.example/allavo_server/domain/get";
+			string url = ApplicationConfig.DomainURL1;
 			byte[] postData = CreatePostData(param, true);
 			Dictionary<string, string> headers = GetDefaultHeaders();
 
@@ -61,7 +61,7 @@ namespace Allavo.Infrastructure.WebAPI.Domain
 				_userRetryCount++;
 				_headers[HEADER_USER_RETRY_COUNT] = _userRetryCount.ToString();
 
-				_url = "https://app-server-2.example/allavo_server/domain/get";
+				_url = ApplicationConfig.DomainURL2;
 
 				SingletonMonoBehaviour<NetworkManager>.Instance.RequestPost(_url, _postData, _headers, RequestCallback, OnFailCallback);
 			}
@@ -85,7 +85,7 @@ namespace Allavo.Infrastructure.WebAPI.Domain
 					
 					_userRetryCount++;
 					_headers[HEADER_USER_RETRY_COUNT] = _userRetryCount.ToString();
-					_url = "https://app-server-1.example/allavo_server/domain/get";
+					_url = ApplicationConfig.DomainURL1;
 
 					_requestDomainServer2 = false;
 
