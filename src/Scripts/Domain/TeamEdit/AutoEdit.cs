@@ -332,7 +332,7 @@ namespace Allavo.Domain.TeamEdit
             return decideChara;
         }
 
-        private void SetOrderSkillPositions(Skill skill, ref List<PositionType> orderSkillPositions)
+        private void SetOrderSkillPositions(Chara.Skill skill, ref List<PositionType> orderSkillPositions)
         {
             if (skill.SkillId != 0)
             {
