@@ -3,7 +3,6 @@ namespace Allavo.Core
     using System.Collections.Generic;
 
     using UnityEngine;
-    using UnityEngine.Assertions;
 
     using Amazing.Unity;
 

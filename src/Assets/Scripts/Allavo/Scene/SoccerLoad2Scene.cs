@@ -8,7 +8,6 @@ using AssetBundles;
 using UnityEngine.UI;
 using Allavo.View.Common;
 using System;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using Allavo.Data.Master;
 using Allavo.Infrastructure.WebAPI.Soccer;

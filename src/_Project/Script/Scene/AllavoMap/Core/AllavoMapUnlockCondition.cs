@@ -1,7 +1,6 @@
 namespace Allavo.View.AllavoMap
 {
     using UnityEngine;
-    using UnityEngine.Assertions;
     using UnityEngine.Events;
     using UnityEngine.UI;
     using Amazing.Unity;

@@ -3,7 +3,6 @@ namespace Allavo.View.LoginBonus
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using UnityEngine.Assertions;
     using UnityEngine.Events;
     using UnityEngine.UI;
     using UnityEngine.EventSystems;

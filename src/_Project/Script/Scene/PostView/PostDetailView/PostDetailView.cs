@@ -2,7 +2,6 @@ namespace Allavo.View.Post
 {
     using System;
     using UnityEngine;
-    using UnityEngine.Assertions;
     using UnityEngine.Events;
     using UnityEngine.UI;
     using UnityEngine.EventSystems;

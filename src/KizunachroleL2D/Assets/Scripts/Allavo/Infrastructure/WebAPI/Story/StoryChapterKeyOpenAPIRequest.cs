@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Serialization;
 using Allavo.Infrastructure.WebAPI;
 
 namespace Allavo.Infrastructure.WebAPI.Story

@@ -1,0 +1,230 @@
+// Stand-in for Unity's engine: assets (Texture2D, Sprite, Material, Font, TextAsset, ...), Resources and asset bundles.
+// Assets are blank placeholders (missing art): a new object of the asked type named after the path's last part.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode { get; set; }
+	}
+
+	public class Texture2D : Texture
+	{
+		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
+		{
+			this.width = width;
+			this.height = height;
+			this.format = format;
+		}
+		internal Texture2D() : this(0, 0) { }
+		public void Apply() { }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
+
+		// Reads the size from a PNG or JPEG header; Unity leaves an 8x8 image when the data is not an image.
+		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
+		public bool LoadImage(byte[] data, bool markNonReadable)
+		{
+			int w = 0, h = 0;
+			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+			{
+				w = BigEndian(data, 16, 4);
+				h = BigEndian(data, 20, 4);
+			}
+			else if (data != null && data.Length > 4 && data[0] == 0xFF && data[1] == 0xD8)
+			{
+				for (int i = 2; i + 9 < data.Length;)
+				{
+					if (data[i] != 0xFF) { i++; continue; }
+					int marker = data[i + 1];
+					if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+					{
+						h = BigEndian(data, i + 5, 2);
+						w = BigEndian(data, i + 7, 2);
+						break;
+					}
+					if (marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7)) { i += 2; continue; }
+					i += 2 + BigEndian(data, i + 2, 2);
+				}
+			}
+			bool ok = w > 0 && h > 0;
+			width = ok ? w : 8;
+			height = ok ? h : 8;
+			return ok;
+		}
+		static int BigEndian(byte[] d, int at, int n) { int v = 0; for (int i = 0; i < n; i++) v = (v << 8) | d[at + i]; return v; }
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Rect textureRect { get { return rect; } }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; } = 100f;
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		{
+			// Unity keeps the pivot in pixels; Create takes it normalised.
+			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+		}
+		internal static Sprite Blank(string name)
+		{
+			var tex = new Texture2D(0, 0) { name = name };
+			return new Sprite { texture = tex, name = name };
+		}
+	}
+
+	public class Material : Object
+	{
+		public Color color { get; set; } = Color.white;
+		public Texture mainTexture { get; set; }
+		public Shader shader { get; set; }
+		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
+		public Material(Shader shader) { this.shader = shader; }
+		internal Material() { }
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public struct CharacterInfo
+	{
+		public int index;
+		public int size;
+		public FontStyle style;
+		public int advance { get; set; }
+	}
+
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class Font : Object
+	{
+		// No glyph tables: every character advances by half the font size (full width for wide characters).
+		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
+		{
+			int fontSize = size > 0 ? size : 14;
+			info = new CharacterInfo { index = ch, size = size, advance = ch < 0x2E80 ? (fontSize + 1) / 2 : fontSize };
+			return true;
+		}
+		public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] _bytes;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(byte[] bytes) { _bytes = bytes; }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(_bytes); } }
+		public byte[] bytes { get { return _bytes; } }
+	}
+
+	public class RuntimeAnimatorController : Object { }
+
+	public class ResourceRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, Type> Folders = new Dictionary<string, Type>
+		{
+			{ "Materials", typeof(Material) }, { "Fonts", typeof(Font) }, { "Textures", typeof(Texture2D) }, { "Sprites", typeof(Sprite) },
+		};
+
+		public static Object Load(string path)
+		{
+			var folder = path.Split('/')[0];
+			return Load(path, Folders.TryGetValue(folder, out var t) ? t : typeof(GameObject));
+		}
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type type) { return Placeholder(path, type); }
+		public static T[] LoadAll<T>(string path) where T : Object { return new[] { Load<T>(path) }; }
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			var r = new ResourceRequest { asset = type == typeof(Object) ? Load(path) : Load(path, type) };
+			Engine.Track(r);
+			return r;
+		}
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			var op = new AsyncOperation();
+			Engine.Track(op);
+			return op;
+		}
+		public static void UnloadAsset(Object asset) { }
+
+		internal static Object Placeholder(string path, Type type)
+		{
+			var name = Path.GetFileName(path ?? "");
+			if (type == typeof(Object)) type = typeof(GameObject);
+			if (type == typeof(GameObject)) return GameObject.Asset(name);
+			if (typeof(Component).IsAssignableFrom(type)) return GameObject.Asset(name).AddComponent(type);
+			if (type == typeof(Sprite)) return Sprite.Blank(name);
+			if (type == typeof(Texture)) type = typeof(Texture2D);
+			var o = (Object)Activator.CreateInstance(type, true);
+			o.name = name;
+			return o;
+		}
+	}
+
+	public class AssetBundle : Object
+	{
+		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileName(path) }; }
+		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+		{
+			var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
+			Engine.Track(r);
+			return r;
+		}
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
+		{
+			var r = new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) };
+			Engine.Track(r);
+			return r;
+		}
+		public bool Contains(string name) { return true; }
+		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
+		public Object LoadAsset(string name, Type type) { return Resources.Placeholder(name, type); }
+		public AssetBundleRequest LoadAssetAsync(string name, Type type)
+		{
+			var r = new AssetBundleRequest { asset = LoadAsset(name, type) };
+			Engine.Track(r);
+			return r;
+		}
+		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
+		public void Unload(bool unloadAllLoadedObjects) { Engine.DestroyNow(this); }
+	}
+
+	public class AssetBundleRequest : ResourceRequest { }
+
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+
+	public static class Caching
+	{
+		public static bool CleanCache() { return true; }
+	}
+}

@@ -1,0 +1,203 @@
+// Stand-in for Unity's engine: Transform and RectTransform (hierarchy and pose).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		internal readonly List<Transform> _children = new List<Transform>();
+		Transform _parent;
+		public Vector3 localPosition { get; set; }
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Vector3 localScale { get; set; } = Vector3.one;
+		public bool hasChanged { get; set; }
+
+		public Transform parent { get { return _parent; } set { SetParent(value); } }
+		public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
+		public int childCount { get { return _children.Count; } }
+		public Transform GetChild(int index) { return _children[index]; }
+		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == _parent) return;
+			var pos = position; var rot = rotation; var scale = lossyScale;
+			var before = gameObject != null ? Engine.ActiveBehaviours(gameObject) : null;
+			_parent?._children.Remove(this);
+			_parent = p;
+			p?._children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+				var ps = p != null ? p.lossyScale : Vector3.one;
+				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			if (gameObject == null || gameObject._destroyed) return;
+			Engine.Deactivate(before);
+			Engine.Activate(gameObject, before);
+		}
+		static float Div(float a, float b) { return b == 0f ? a : a / b; }
+
+		public Vector3 position
+		{
+			get { return _parent == null ? localPosition : _parent.TransformPoint(localPosition); }
+			set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
+			set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+		}
+		public Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			var v = localRotation * Vector3.Scale(localScale, p) + localPosition;
+			return _parent == null ? v : _parent.TransformPoint(v);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			if (_parent != null) p = _parent.InverseTransformPoint(p);
+			var v = Quaternion.Inverse(localRotation) * (p - localPosition);
+			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
+		}
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+		public void Translate(Vector3 v) { Translate(v, Space.Self); }
+		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? TransformDirection(v) : v; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
+		public void Rotate(Vector3 euler, Space space)
+		{
+			var q = Quaternion.Euler(euler);
+			if (space == Space.Self) localRotation = localRotation * q;
+			else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+		public void Rotate(Vector3 axis, float angle, Space space)
+		{
+			var q = Quaternion.AngleAxis(angle, axis);
+			if (space == Space.Self) localRotation = localRotation * q;
+			else rotation = q * rotation;
+		}
+		public void LookAt(Transform target) { LookAt(target.position); }
+		public void LookAt(Vector3 point) { rotation = Quaternion.LookRotation(point - position); }
+
+		public Transform Find(string path)
+		{
+			var t = this;
+			foreach (var part in path.Split('/'))
+			{
+				if (part.Length == 0) continue;
+				Transform next = null;
+				foreach (var c in t._children) if (c.name == part) { next = c; break; }
+				if (next == null) return null;
+				t = next;
+			}
+			return t;
+		}
+		public Transform FindChild(string path) { return Find(path); }
+		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
+
+		public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
+		public void SetSiblingIndex(int index)
+		{
+			if (_parent == null) return;
+			_parent._children.Remove(this);
+			_parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
+		}
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+		public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null); }
+
+		internal virtual void CopyPose(Transform from)
+		{
+			localPosition = from.localPosition;
+			localRotation = from.localRotation;
+			localScale = from.localScale;
+		}
+	}
+
+	public class RectTransform : Transform
+	{
+		public enum Axis { Horizontal, Vertical }
+		public enum Edge { Left, Right, Top, Bottom }
+
+		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+		public Vector2 anchoredPosition
+		{
+			get { return new Vector2(localPosition.x, localPosition.y); }
+			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		}
+		public Vector3 anchoredPosition3D
+		{
+			get { return localPosition; }
+			set { localPosition = value; }
+		}
+		Vector2 ParentSize { get { return parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height); } }
+		public Rect rect
+		{
+			get
+			{
+				var ps = ParentSize;
+				var size = sizeDelta + Vector2.Scale(anchorMax - anchorMin, ps);
+				return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+			}
+		}
+		public Vector2 offsetMin
+		{
+			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+			set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
+		}
+		public Vector2 offsetMax
+		{
+			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+			set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
+		}
+		public void SetSizeWithCurrentAnchors(Axis axis, float size)
+		{
+			var ps = ParentSize;
+			var s = sizeDelta;
+			if (axis == Axis.Horizontal) s.x = size - ps.x * (anchorMax.x - anchorMin.x);
+			else s.y = size - ps.y * (anchorMax.y - anchorMin.y);
+			sizeDelta = s;
+		}
+		public void GetWorldCorners(Vector3[] corners)
+		{
+			var r = rect;
+			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+		}
+		public void GetLocalCorners(Vector3[] corners)
+		{
+			var r = rect;
+			corners[0] = new Vector3(r.xMin, r.yMin);
+			corners[1] = new Vector3(r.xMin, r.yMax);
+			corners[2] = new Vector3(r.xMax, r.yMax);
+			corners[3] = new Vector3(r.xMax, r.yMin);
+		}
+		internal override void CopyPose(Transform from)
+		{
+			base.CopyPose(from);
+			if (!(from is RectTransform r)) return;
+			anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; sizeDelta = r.sizeDelta;
+		}
+	}
+}

@@ -1,0 +1,128 @@
+// Stand-in for Unity's engine: WWW and WWWForm, real HTTP through HttpClient, polled by coroutines (isDone).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWWForm
+	{
+		readonly List<(string name, byte[] data, string fileName, string mime)> _fields = new List<(string, byte[], string, string)>();
+		readonly string _boundary = "----" + Guid.NewGuid().ToString("N");
+		bool Multipart { get { return _fields.Any(f => f.fileName != null); } }
+
+		public void AddField(string fieldName, string value) { _fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null)); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+		{
+			_fields.Add((fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
+		}
+		public Dictionary<string, string> headers
+		{
+			get { return new Dictionary<string, string> { { "Content-Type", Multipart ? "multipart/form-data; boundary=\"" + _boundary + "\"" : "application/x-www-form-urlencoded" } }; }
+		}
+		public byte[] data
+		{
+			get
+			{
+				if (!Multipart)
+					return Encoding.UTF8.GetBytes(string.Join("&", _fields.Select(f => Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.data)))));
+				var body = new List<byte>();
+				foreach (var f in _fields)
+				{
+					var head = "--" + _boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"" + (f.fileName != null ? "; filename=\"" + f.fileName + "\"\r\nContent-Type: " + f.mime : "") + "\r\n\r\n";
+					body.AddRange(Encoding.UTF8.GetBytes(head));
+					body.AddRange(f.data);
+					body.AddRange(Encoding.UTF8.GetBytes("\r\n"));
+				}
+				body.AddRange(Encoding.UTF8.GetBytes("--" + _boundary + "--\r\n"));
+				return body.ToArray();
+			}
+		}
+	}
+
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly HttpClient Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
+		volatile bool _done;
+		byte[] _bytes = new byte[0];
+		string _error;
+		Dictionary<string, string> _headers = new Dictionary<string, string>();
+
+		public string url { get; }
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			var request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
+			if (postData != null) request.Content = new ByteArrayContent(postData);
+			if (postData != null && (headers == null || !headers.Keys.Any(k => k.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))))
+				request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+			if (headers != null)
+				foreach (var h in headers)
+					if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
+					{
+						request.Content.Headers.Remove(h.Key);
+						request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+			Task.Run(() => Send(request));
+		}
+
+		async Task Send(HttpRequestMessage request)
+		{
+			try
+			{
+				using (var response = await Client.SendAsync(request, _cancel.Token))
+				{
+					var body = await response.Content.ReadAsByteArrayAsync();
+					var headers = new Dictionary<string, string> { { "STATUS", "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase } };
+					foreach (var h in response.Headers.Concat(response.Content.Headers)) headers[h.Key] = string.Join(", ", h.Value);
+					_bytes = body;
+					_headers = headers;
+					if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
+				}
+			}
+			catch (Exception e)
+			{
+				_error = e is OperationCanceledException ? "Request aborted" : e.InnerException?.Message ?? e.Message;
+			}
+			_done = true;
+		}
+
+		public bool isDone { get { return _done; } }
+		public override bool keepWaiting { get { return !_done; } }
+		public float progress { get { return _done ? 1f : 0f; } }
+		public float uploadProgress { get { return _done ? 1f : 0f; } }
+		public string error { get { return _done ? _error : null; } }
+		public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
+		public int bytesDownloaded { get { return bytes.Length; } }
+		public string text { get { return _done ? Encoding.UTF8.GetString(_bytes) : ""; } }
+		public Dictionary<string, string> responseHeaders { get { return _done ? _headers : new Dictionary<string, string>(); } }
+		public Texture2D texture
+		{
+			get
+			{
+				var t = new Texture2D(2, 2);
+				t.LoadImage(bytes);
+				return t;
+			}
+		}
+		public AssetBundle assetBundle { get { return _done && _error == null ? AssetBundle.LoadFromMemory(_bytes) : null; } }
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+
+		public void Dispose()
+		{
+			if (!_done) _cancel.Cancel();
+		}
+
+		public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
+		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
+	}
+}
