@@ -1,6 +1,5 @@
 using System;
 using Allavo.Domain.Core;
-using Allavo.Domain.Model.LoginBonus;
 
 namespace Allavo.Infrastructure.WebAPI.LoginBonus
 {

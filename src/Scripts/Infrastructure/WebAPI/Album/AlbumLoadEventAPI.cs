@@ -1,6 +1,5 @@
 using System;
 using Allavo.Infrastructure;
-using Allavo.UI.Dialog;
 using UnityEngine;
 
 namespace Allavo.Infrastructure.WebAPI.Album

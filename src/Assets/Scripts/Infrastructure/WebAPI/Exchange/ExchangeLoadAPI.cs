@@ -1,5 +1,4 @@
 using System;
-using Allavo.Domain.Model;
 using UnityEngine;
 
 namespace Allavo.Infrastructure.WebAPI.Exchange

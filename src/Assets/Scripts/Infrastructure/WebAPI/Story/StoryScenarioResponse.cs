@@ -6,7 +6,6 @@ using Allavo.Infrastructure.WebAPI.Chara;
 using Allavo.Infrastructure.WebAPI.Team;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Infrastructure.WebAPI.Chara;
-using Allavo.Infrastructure.WebAPI.Currency;
 using Allavo.Infrastructure.WebAPI.Item;
 using Allavo.Infrastructure.WebAPI.Emblem;
 namespace Allavo.Infrastructure.WebAPI.Story
