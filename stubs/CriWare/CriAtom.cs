@@ -1,0 +1,97 @@
+// Stand-in for CRI ADX2 (CriAtomEx, CriAtomExAcb, CriAtomExPlayer, CriAtomExCategory): keeps what it is told, makes no sound.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+public static class CriAtomEx
+{
+	public enum ResumeMode { AllPlayback, PausedPlayback, PreparedPlayback }
+
+	public static string RegisteredAcfPath { get; private set; }
+
+	public static bool RegisterAcf(CriFsBinder binder, string acfPath)
+	{
+		if (!File.Exists(acfPath)) return false;
+		RegisteredAcfPath = acfPath;
+		return true;
+	}
+}
+
+public class CriAtomExAcb : IDisposable
+{
+	public string AcbPath { get; private set; }
+	public string AwbPath { get; private set; }
+	public bool IsDisposed { get; private set; }
+
+	// null when the acb (or the given awb) file is not there
+	public static CriAtomExAcb LoadAcbFile(CriFsBinder binder, string acbPath, string awbPath)
+	{
+		if (!File.Exists(acbPath) || (awbPath != null && !File.Exists(awbPath))) return null;
+		return new CriAtomExAcb { AcbPath = acbPath, AwbPath = awbPath };
+	}
+
+	// The stand-in reads no cue table: a loaded sheet answers for any cue id.
+	public bool Exists(int cueId) { return !IsDisposed && cueId >= 0; }
+
+	public void Dispose() { IsDisposed = true; }
+}
+
+public struct CriAtomExPlayback
+{
+	public uint id;
+	public CriAtomExPlayback(uint id) { this.id = id; }
+}
+
+public class CriAtomExPlayer : IDisposable
+{
+	public enum Status { Stop, Prep, Playing, PlayEnd, Error }
+
+	private Status _status = Status.Stop;
+	private bool _paused;
+	private uint _playbackCount;
+
+	public CriAtomExAcb Acb { get; private set; }
+	public int CueId { get; private set; } = -1;
+	public float Volume { get; private set; } = 1f;
+	public float Pitch { get; private set; }
+	// parameters applied to the current playback (by Start or UpdateAll)
+	public float PlaybackVolume { get; private set; } = 1f;
+	public float PlaybackPitch { get; private set; }
+	public bool HasFader { get; private set; }
+	public int FadeInTime { get; private set; }
+	public int FadeOutTime { get; private set; }
+	public long StartTime { get; private set; }
+
+	public void SetCue(CriAtomExAcb acb, int id) { Acb = acb; CueId = id; }
+	public void SetVolume(float volume) { Volume = volume; }
+	public void SetPitch(float pitch) { Pitch = pitch; }
+	public void SetStartTime(long startTimeMs) { StartTime = startTimeMs; }
+	public void AttachFader() { HasFader = true; }
+	public void SetFadeInTime(int ms) { FadeInTime = ms; }
+	public void SetFadeOutTime(int ms) { FadeOutTime = ms; }
+	public void UpdateAll() { PlaybackVolume = Volume; PlaybackPitch = Pitch; }
+
+	// A cue plays until it is stopped.
+	public CriAtomExPlayback Start()
+	{
+		_status = Acb != null && Acb.Exists(CueId) ? Status.Playing : Status.Error;
+		_paused = false;
+		UpdateAll();
+		return new CriAtomExPlayback(++_playbackCount);
+	}
+
+	public void Stop() { _status = Status.Stop; _paused = false; }
+	public void Pause() { if (_status == Status.Playing) _paused = true; }
+	public void Resume(CriAtomEx.ResumeMode mode) { _paused = false; }
+	public bool IsPaused() { return _paused; }
+	public Status GetStatus() { return _status; }
+	public void Dispose() { Stop(); }
+}
+
+public static class CriAtomExCategory
+{
+	private static readonly Dictionary<string, float> _volumes = new Dictionary<string, float>();
+
+	public static void SetVolume(string name, float volume) { _volumes[name] = volume; }
+	public static float GetVolume(string name) { float v; return _volumes.TryGetValue(name, out v) ? v : 1f; }
+}
