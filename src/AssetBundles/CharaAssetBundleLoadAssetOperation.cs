@@ -1,0 +1,7 @@
+namespace AssetBundles
+{
+	public class CharaAssetBundleLoadAssetOperation : AssetBundleLoadAssetOperation
+	{
+		protected override int ErrorCode { get { return 10000012; } }
+	}
+}

@@ -1,0 +1,6 @@
+namespace AssetBundles
+{
+	public class CharaAssetBundleManager : AssetBundleManager<CharaAssetBundleLoadAssetOperation>
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace AssetBundles
+{
+	public class ItemAssetBundleManager : AssetBundleManager<ItemAssetBundleLoadAssetOperation>
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace AssetBundles
+{
+	public class MangaAssetBundleLoadAssetOperation : AssetBundleLoadAssetOperation
+	{
+		protected override int ErrorCode { get { return 10000016; } }
+	}
+}

@@ -1,0 +1,7 @@
+namespace AssetBundles
+{
+	public class RoomAssetBundleLoadAssetOperation : AssetBundleLoadAssetOperation
+	{
+		protected override int ErrorCode { get { return 10000020; } }
+	}
+}
