@@ -1,6 +1,5 @@
 using System;
 using Allavo.Domain.Chara;
-using Allavo.Domain.Costume;
 using Allavo.Domain.Core;
 using Allavo.Domain.AllavoMap;
 using Allavo.Infrastructure.WebAPI.Chara;
@@ -8,7 +7,6 @@ using Allavo.Infrastructure.WebAPI.Costume;
 using Allavo.Infrastructure.WebAPI.AllavoMap;
 using Allavo.Infrastructure.WebAPI.Practice;
 using Allavo.Infrastructure.WebAPI.SoccerGameEncounter;
-using Allavo.Infrastructure.WebAPI.WazaItem;
 using System.Collections.Generic;
 using Allavo.View.Practice;
 using Allavo.Infrastructure.WebAPI.Item;

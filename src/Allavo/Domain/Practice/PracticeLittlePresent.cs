@@ -1,6 +1,5 @@
 using Amazing;
 using Allavo.Domain.Chara;
-using Allavo.Domain.Costume;
 using Allavo.Domain.Core;
 using Allavo.Domain.Emblem;
 using Allavo.Domain.AllavoMap;

@@ -1,6 +1,5 @@
 using Amazing;
 using Allavo.Domain.Chara;
-using Allavo.Domain.Costume;
 using Allavo.Domain.Core;
 using Allavo.Domain.Emblem;
 using Allavo.Domain.AllavoMap;
@@ -12,8 +11,6 @@ using Allavo.Infrastructure.WebAPI.Item;
 using Allavo.Infrastructure.WebAPI.AllavoMap;
 using Allavo.Infrastructure.WebAPI.Practice;
 using Allavo.View.Practice;
-using Allavo.Domain.CharaAllavo;
-using Allavo.Infrastructure.WebAPI.CharaAllavo;
 
 
 

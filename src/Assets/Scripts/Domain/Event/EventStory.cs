@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Allavo.Domain.Story;
-using Allavo.View.StoryMap;
 using UnityEngine;
 
 namespace Allavo.Domain.Event

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Allavo.View.StoryMap;
 using Allavo.Data.Master;
 
 namespace Allavo.Domain.Event

@@ -1,6 +1,5 @@
 using Allavo.Infrastructure.WebAPI.Strategy;
 using Allavo.Domain.Chara;
-using Allavo.Utility;
 using Allavo.Domain.Core;
 using Allavo.Data.Master;
 

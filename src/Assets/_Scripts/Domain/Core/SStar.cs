@@ -1,4 +1,3 @@
-using Allavo.Infrastructure.WebAPI.Sstar;
 
 namespace Allavo.Domain.Core
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Amazing;
-using Allavo.Domain.Character;
 using Allavo.Domain.Team;
 using Allavo.Domain.Core;
 

@@ -1,9 +1,5 @@
 using Allavo.Domain.Core;
 using Allavo.Data.Master;
-using Allavo.Util;
-using Allavo.Domain.AppInstanceData;
-using Allavo.Infrastructure.WebAPI.Common;
-using Allavo.Infrastructure.WebAPI.CG;
 
 namespace Allavo.Domain.Album
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
-using Allavo.Domain.Game;
 using Allavo.Infrastructure.WebAPI.Scenario;
 using Allavo.Domain.Scenario;
 

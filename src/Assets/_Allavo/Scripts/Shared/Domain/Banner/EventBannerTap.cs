@@ -1,17 +1,9 @@
 using System;
 using UnityEngine;
-using Allavo.UI;
 using Allavo.Infrastructure.WebAPI.Banner;
 using Allavo.Data.Master;
-using Allavo.Domain.SelectionBox;
 using Allavo.Domain.Core;
 using Allavo.Domain.Scenario;
-using Allavo.Domain.AppInstanceData;
-using Allavo.Domain.Collection.Background;
-using Allavo.Domain.UI.Other;
-using Allavo.Domain.UnitReward;
-using Allavo.UI.Game;
-using Allavo.UI.Common;
 
 namespace Allavo.Domain.Banner
 {

@@ -1,6 +1,5 @@
 using System;
 using Allavo.Infrastructure.WebAPI.Banner;
-using Allavo.Util;
 using Allavo.Domain;
 using Allavo.Domain.Core;
 using Allavo.Domain.Banner;

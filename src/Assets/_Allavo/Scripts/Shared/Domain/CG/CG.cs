@@ -1,4 +1,3 @@
-using Allavo.Domain.AppInstanceData;
 using Allavo.Infrastructure.WebAPI.Scenario;
 
 namespace Allavo.Domain.CG
