@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		internal static void Log(string condition, string stackTrace, LogType type)
 		{
-			Console.WriteLine(type == LogType.Log ? condition : type + ": " + condition);
+			Console.WriteLine(type == LogType.Log || type == LogType.Exception ? condition : type + ": " + condition);
 			if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) Console.WriteLine(stackTrace);
 			logMessageReceived?.Invoke(condition, stackTrace, type);
 		}

@@ -132,6 +132,7 @@ namespace UnityEngine
 			Application.ResetState();
 			SceneManagement.SceneManager.ResetState();
 			Input.ResetState();
+			AndroidJavaObject.calls.Clear();
 		}
 
 		internal static void Track(AsyncOperation op) { Operations.Add(op); }
@@ -176,6 +177,8 @@ namespace UnityEngine
 					Doomed.Remove(d);
 					if (!d.obj._destroyed) DestroyNow(d.obj);
 				}
+			// A frame takes real time on a device: let pending HTTP calls progress.
+			if (WWW.InFlight) System.Threading.Thread.Sleep(1);
 		}
 
 		static List<MonoBehaviour> Behaviours()

@@ -48,6 +48,8 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+		static int _inFlight;
+		internal static bool InFlight { get { return Volatile.Read(ref _inFlight) > 0; } }
 		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
 		volatile bool _done;
 		byte[] _bytes = new byte[0];
@@ -72,6 +74,7 @@ namespace UnityEngine
 						request.Content.Headers.Remove(h.Key);
 						request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 					}
+			Interlocked.Increment(ref _inFlight);
 			Task.Run(() => Send(request));
 		}
 
@@ -94,6 +97,7 @@ namespace UnityEngine
 				_error = e is OperationCanceledException ? "Request aborted" : e.InnerException?.Message ?? e.Message;
 			}
 			_done = true;
+			Interlocked.Decrement(ref _inFlight);
 		}
 
 		public bool isDone { get { return _done; } }
