@@ -1,4 +1,3 @@
-using Amazing.Command;
 using Amazing.Unity;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SpaceMiniGame;
 using Amazing;
-using Amazing.Input;
-using Amazing.Protocol;
 using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;

@@ -11,7 +11,6 @@ using Allavo.Domain.Practice;
 using Allavo.View.Gadget;
 using Amazing;
 using Amazing.Unity;
-using Amazing.Localization;
 using Amazing.Audio;
 
 namespace Allavo.View.Practice

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Amazing;
 using Amazing.Audio;
 using Amazing.Unity;
-using Amazing.Unity.Debug;
 using Allavo.Core;
 using Allavo.Data;
 using Allavo.Data.Master;

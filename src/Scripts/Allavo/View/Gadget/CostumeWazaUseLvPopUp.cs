@@ -1,4 +1,3 @@
-using Amazing.Ui;
 using System.Collections;
 using Amazing;
 using Amazing.Audio;

@@ -1,6 +1,5 @@
 using System.Collections;
 using Amazing.Audio;
-using Amazing.Motion.Easings;
 using Allavo.Domain.Core;
 using Allavo.View.Practice.Status;
 using UnityEngine;

@@ -9,7 +9,6 @@ namespace Allavo.View.AllavoMap
     using Allavo.Core;
     using UniRx;
     using Amazing;
-    using Amazing.Config;
 
     class AllavoMapTopView : ViewMonoBehaviour
     {

@@ -179,7 +179,7 @@ namespace Allavo.View.Practice
             localFileMgr.readAsyncFileString(path, this, onEndLoadPracticeMessage);
         }
 
-        private void onEndLoadPracticeMessage(Amazing.ThreadTask task)
+        private void onEndLoadPracticeMessage(ThreadTask task)
         {
             string tsvText = task.commonParam as string;
             _practiceMesssageData = new Data.Master.MasterPracticeMessage(tsvText);

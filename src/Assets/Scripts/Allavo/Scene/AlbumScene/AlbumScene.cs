@@ -1,11 +1,6 @@
 using Amazing;
 using Amazing.Audio;
-using Amazing.Diagnostics;
-using Amazing.ErrorReport;
-using Amazing.Localization;
-using Amazing.UI.Alert;
 using Amazing.Unity;
-using Amazing.Velocity;
 using AssetBundles;
 using Allavo.Core;
 using Allavo.Data.Master;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Amazing.Audio;
-using Amazing.Motion.Easings;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
 using Allavo.Scene;

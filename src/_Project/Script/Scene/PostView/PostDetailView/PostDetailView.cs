@@ -7,7 +7,6 @@ namespace Allavo.View.Post
     using UnityEngine.EventSystems;
     using Amazing.Unity;
     using Amazing;
-    using Amazing.ADX;
     using Allavo.Core;
     using Allavo.Domain.Gadget;
     using Allavo.Domain.Post;

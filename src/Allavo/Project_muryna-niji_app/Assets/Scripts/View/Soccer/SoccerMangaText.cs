@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Amazing.Linq;
 using Allavo.Domain.Character;
 using Allavo.Domain.Charalist;
 using Allavo.Domain.Team;

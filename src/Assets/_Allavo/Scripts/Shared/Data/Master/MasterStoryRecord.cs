@@ -1,6 +1,4 @@
 using System;
-using Allavo.Domain.MangaPlayer;
-using Allavo.Domain.UnitReward;
 
 namespace Allavo.Data.Master
 {
