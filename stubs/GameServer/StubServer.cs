@@ -22,7 +22,8 @@ namespace GameServer
 		{
 			public string Path;
 			public Dictionary<string, string> Headers;
-			public string Json;
+			public string Body;		// as sent
+			public string Json;		// decrypted
 		}
 
 		private const string HEADER_USER_ID = "user_id";
@@ -99,7 +100,8 @@ namespace GameServer
 		{
 			var request = new Request { Path = path, Headers = httpRequest.Headers.AllKeys.ToDictionary(k => k, k => httpRequest.Headers[k]) };
 			int.TryParse(httpRequest.Headers[HEADER_USER_ID], out int userId);
-			using (var reader = new StreamReader(httpRequest.InputStream)) request.Json = Decrypt(reader.ReadToEnd(), userId);
+			using (var reader = new StreamReader(httpRequest.InputStream)) request.Body = reader.ReadToEnd();
+			request.Json = Decrypt(request.Body, userId);
 			lock (_requests) _requests.Add(request);
 
 			status = 200;
