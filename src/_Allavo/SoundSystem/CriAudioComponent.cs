@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using Allavo.Core;
 using Allavo.Domain.Core;
 
+using Amazing;
 using Amazing.Audio;
 using Amazing.Unity;
 using UnityEngine.UI;

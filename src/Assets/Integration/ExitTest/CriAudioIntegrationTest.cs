@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using Amazing;
 using Amazing.Audio;
 
 public class CriAudioIntegrationTest : MonoBehaviour {
