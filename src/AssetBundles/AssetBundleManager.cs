@@ -76,7 +76,7 @@ namespace AssetBundles
 			var localFileManager = Singleton<LocalFileManager>.Instance;
 			if (!localFileManager.isFile(ApplicationConfig.DownloadFilePath + path))
 			{
-				yield return AssetManager.Instance.LoadAsset(path, assetBundleName);
+				yield return AssetManager.Instance.LoadAsset(path, string.Empty);
 			}
 			if (!localFileManager.isFile(ApplicationConfig.DownloadFilePath + path))
 			{

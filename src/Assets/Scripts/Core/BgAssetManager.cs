@@ -6,8 +6,6 @@ using Amazing;
 using Amazing.Unity;
 using System.Runtime.InteropServices;
 using Allavo;
-using Allavo.Model;
-using Allavo.Extensions;
 using AssetBundles;
 
 namespace Allavo.Core

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Allavo.Domain.Core;
-using Allavo.Extension;
 using UnityEngine;
 
 using Amazing;

@@ -1,4 +1,3 @@
-using Allavo.Common;
 using Allavo.Data.Master;
 using Allavo.Domain.Event;
 using UnityEngine.Events;
