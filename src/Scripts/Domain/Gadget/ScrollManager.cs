@@ -6,7 +6,7 @@ using System;
 using Amazing.Audio;
 namespace Allavo.Domain.Gadget
 {
-	public class ScrollManager:ViewMonoBehaviour
+	public class ScrollManager:Amazing.ViewMonoBehaviour
 	{
 		//========================================
 		//インスペクタ設定
