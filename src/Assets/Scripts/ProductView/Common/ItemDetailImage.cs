@@ -41,7 +41,7 @@ namespace Allavo.View.Common
             switch (type)
             {
                 case ObjectType.Item:
-                    Item item= GlobalData.Instance.ItemList.GetItem(objectId);
+                    Domain.Item.Item item= GlobalData.Instance.ItemList.GetItem(objectId);
                     holdNum = item.ItemNum;
                     break;
                 case ObjectType.RecoveryItem:

@@ -186,7 +186,7 @@ namespace Allavo.View.ClubMember
 		/// <summary>
 		/// 表示するキャラ
 		/// </summary>
-		private Chara _chara;
+		private Domain.Chara.Chara _chara;
 
 		/// <summary>
 		/// 表示を更新する
@@ -289,7 +289,7 @@ namespace Allavo.View.ClubMember
 			_allavoDefenseText.text = (_chara.Costume.Defense - _chara.Costume.DefenseBase).ToString();
 		}
 
-		public void SetChara( Chara chara )
+		public void SetChara( Domain.Chara.Chara chara )
 		{
 			_chara = chara;
 		}

@@ -22,7 +22,7 @@ namespace Allavo.View.Practice
 		/// <summary>表示設定</summary>
 		public void Display(int charaId)
 		{
-			Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
+			Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
 			this._charaNameText.text = chara.Name;
 			this._charaImage.color = Color.clear;
 			MasterCostumeRecord masterDataCostumeRecord = MasterDataManager.Instance.MasterCostume.Find(chara.Costume.CostumeId);

@@ -11,6 +11,7 @@ using UnityEngine.UI;
 
 namespace Allavo.View.Practice
 {
+	using Chara = Domain.Chara.Chara;
 	public class PracticeInfomationView : MonoBehaviour
 	{
 		/// <summary>テキストに次のテキストを表示するまでの時間</summary>

@@ -109,7 +109,7 @@ namespace Allavo.View.Practice
         private SdCharaView[] _practiceCharaViewArray;
 
         private PracticeExecute _practiceExecute;
-        private List<Chara> _charaList;
+        private List<Domain.Chara.Chara> _charaList;
 
         private int _charaBustUpLoadNum;
         private DataLoadingViewController _dataLoadingViewController;
@@ -355,7 +355,7 @@ namespace Allavo.View.Practice
             }
             Amazing.Singleton<Amazing.Audio.AudioManager>.Instance.PlaySE((int)SE_ID.SE_1_1_DECIDE);
 
-            _charaList = new List<Chara>();
+            _charaList = new List<Domain.Chara.Chara>();
 
             var globalPracticeExecute = Amazing.Singleton<GlobalPracticeExecute>.CreateInstance();
 

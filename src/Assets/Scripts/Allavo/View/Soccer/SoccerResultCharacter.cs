@@ -29,7 +29,7 @@ namespace Allavo.View.Soccer {
 
         private const int _displayNumberMax = 1;
         private const int _sliderNumberMax = 1;
-        private Chara _chara = null;
+        private Domain.Chara.Chara _chara = null;
         private ResultCharacter _resultChara = null;
         private PositionScroll _moveScroll = null;
         private List<float> _contentPositionList = null;

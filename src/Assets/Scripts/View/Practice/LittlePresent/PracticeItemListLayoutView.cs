@@ -13,6 +13,7 @@ using Allavo.Domain.Core;
 
 namespace Allavo.View.Practice.LittlePresent
 {
+	using Chara = Domain.Chara.Chara;
 	public class PracticeItemListLayoutView : MonoBehaviour
 	{
         public class ItemData

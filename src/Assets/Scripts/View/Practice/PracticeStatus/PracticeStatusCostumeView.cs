@@ -33,7 +33,7 @@ namespace Allavo.View.Practice
 		/// <summary>コスチューム技習得条件.</summary>
 		private Transform _costumeWaza;
 		/// <summary>キャラ情報.</summary>
-		private Chara _chara;
+		private Domain.Chara.Chara _chara;
 		/// <summary>Lvアップ時の演出.</summary>
 		[SerializeField] private Animator _lvUpAnimator;
 		/// <summary>ステータス表示コルーチン.</summary>

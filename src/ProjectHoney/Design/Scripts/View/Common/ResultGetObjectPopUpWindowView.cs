@@ -13,6 +13,9 @@ using Allavo.View.Gadget;
 
 namespace Allavo.View.Common
 {
+	using Item = Domain.Item.Item;
+	using Costume = Domain.Chara.Costume;
+	using Skill = Domain.Chara.Skill;
 	public class ResultGetObjectPopUpWindowView : PopUpWindow
 	{
 		[SerializeField]

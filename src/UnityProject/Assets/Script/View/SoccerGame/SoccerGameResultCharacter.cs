@@ -61,7 +61,7 @@ namespace Allavo.View.SoccerGame
 
         #region 内部変数
 
-        private Chara _chara;
+        private Domain.Chara.Chara _chara;
 
         private ResultCharacter _resultChara;
 

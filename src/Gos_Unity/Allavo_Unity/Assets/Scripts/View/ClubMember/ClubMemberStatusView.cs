@@ -46,7 +46,7 @@ namespace Allavo.View.ClubMember
         /// </summary>
         public void UpdateView(int charaId)
         {
-            Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
+            Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
             _shootText.text = chara.Shoot.ToString();
             _dribbleText.text = chara.Dribble.ToString();
             _passText.text = chara.Pass.ToString();

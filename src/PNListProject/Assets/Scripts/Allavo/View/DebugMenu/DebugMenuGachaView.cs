@@ -8,6 +8,7 @@ using Allavo.Infrastructure.WebAPI.DebugMenu;
 
 namespace Allavo.View.DebugMenu
 {
+	using Gacha = Domain.Gacha.Gacha;
 	public class DebugMenuGachaView : DebugMenuViewBase
 	{
 		[SerializeField]
