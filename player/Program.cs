@@ -1,0 +1,31 @@
+// The start: Unity's part and no more. The game server's stand-in answers in place of the server;
+// scene "Title" is loaded with its "BootLoader" object, and frames are stepped until the boot is done.
+using System;
+using Allavo.Core;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static class Program
+{
+	const int FrameLimit = 20000;
+
+	static int Main()
+	{
+		using (var server = new StubServer())
+		{
+			Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", server.DomainUrl);
+			Console.WriteLine("game server stand-in: " + server.Url);
+			Console.WriteLine("data: " + Application.persistentDataPath);
+
+			SceneManager.LoadScene("Title");
+			var bootLoader = new GameObject("BootLoader", typeof(BootLoader), typeof(AllocMem)).GetComponent<BootLoader>();
+			bool ready = FrameStepper.RunUntil(bootLoader.IsReady, FrameLimit);
+
+			Console.WriteLine(ready
+				? string.Format("BootLoader ready after {0} frames in scene {1}", Time.frameCount, SceneManager.GetActiveScene().name)
+				: string.Format("BootLoader not ready after {0} frames", FrameLimit));
+			return ready ? 0 : 1;
+		}
+	}
+}
