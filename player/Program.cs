@@ -19,6 +19,7 @@ static class Program
 			Console.WriteLine("data: " + Application.persistentDataPath);
 
 			SceneManager.LoadScene("Title");
+			FrameStepper.Step();
 			var bootLoader = new GameObject("BootLoader", typeof(BootLoader), typeof(AllocMem)).GetComponent<BootLoader>();
 			bool ready = FrameStepper.RunUntil(bootLoader.IsReady, FrameLimit);
 
