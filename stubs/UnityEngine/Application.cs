@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-	public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 43 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -31,21 +29,10 @@ namespace UnityEngine
 				return _dataPath;
 			}
 		}
-		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static bool isPlaying { get { return true; } }
 		public static string version { get; set; } = "1.0.0";
-		public static string identifier { get; set; } = "jp.allavo";
-		public static string productName { get; set; } = "Allavo";
-		public static string unityVersion { get { return "2017.4.0f1"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static bool isQuitting { get; private set; }
 		// URLs given to OpenURL, oldest first (the device would open them in a browser).
 		public static IReadOnlyList<string> openedURLs { get { return _openedUrls; } }
@@ -80,16 +67,11 @@ namespace UnityEngine
 		public static void LogError(object message) { Application.Log(Text(message), Trace(), LogType.Error); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { LogException(exception, null); }
 		public static void LogException(Exception exception, Object context)
 		{
 			Application.Log(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
 		}
-		public static void Assert(bool condition) { if (!condition) Application.Log("Assertion failed", Trace(), LogType.Assert); }
-		public static void Assert(bool condition, object message) { if (!condition) Application.Log(Text(message), Trace(), LogType.Assert); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public static class PlayerPrefs
@@ -116,27 +98,20 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public static class Screen
 	{
 		public static int width { get; set; } = 750;
 		public static int height { get; set; } = 1334;
-		public static float dpi { get { return 326f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	// Input holds the state a test sets: touches and the mouse.
@@ -153,17 +128,13 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return mouseButtons.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return mouseButtonsDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseButtonsUp.Contains(button); }
-		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
 		internal static void ResetState()
 		{
 			touches.Clear();
-			mouseButtons.Clear(); mouseButtonsDown.Clear(); mouseButtonsUp.Clear(); keysDown.Clear();
 			mousePosition = Vector3.zero;
 			multiTouchEnabled = true;
 		}
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
 }

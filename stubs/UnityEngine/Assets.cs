@@ -7,15 +7,11 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -30,8 +26,6 @@ namespace UnityEngine
 			this.format = format;
 		}
 		internal Texture2D() : this(0, 0) { }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
 		// Reads the size from a PNG or JPEG header; Unity leaves an 8x8 image when the data is not an image.
 		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
@@ -91,26 +85,17 @@ namespace UnityEngine
 	{
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
-		public Shader shader { get; set; }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; name = source.name; }
 		internal Material() { }
-	}
-
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public struct CharacterInfo
 	{
 		public int index;
 		public int size;
-		public FontStyle style;
 		public int advance { get; set; }
 	}
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public class Font : Object
 	{
@@ -121,7 +106,6 @@ namespace UnityEngine
 			info = new CharacterInfo { index = ch, size = size, advance = ch < 0x2E80 ? (fontSize + 1) / 2 : fontSize };
 			return true;
 		}
-		public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
 	}
 
 	public class TextAsset : Object
@@ -170,7 +154,6 @@ namespace UnityEngine
 			Engine.Track(op);
 			return op;
 		}
-		public static void UnloadAsset(Object asset) { }
 
 		internal static Object Placeholder(string path, Type type)
 		{
@@ -196,13 +179,6 @@ namespace UnityEngine
 			Engine.Track(r);
 			return r;
 		}
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-		{
-			var r = new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) };
-			Engine.Track(r);
-			return r;
-		}
-		public bool Contains(string name) { return true; }
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type) { return Resources.Placeholder(name, type); }

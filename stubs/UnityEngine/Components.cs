@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum VerticalWrapMode { Truncate, Overflow }
-	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
 	[Serializable]
 	public class RectOffset
@@ -28,11 +26,6 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public Color backgroundColor { get; set; } = Color.black;
-		public int cullingMask { get; set; } = -1;
-		public float depth { get; set; }
 		// The first enabled camera tagged "MainCamera".
 		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 
@@ -43,23 +36,12 @@ namespace UnityEngine
 			var local = new Vector3((p.x - Screen.width * 0.5f) * unit, (p.y - Screen.height * 0.5f) * unit, p.z);
 			return transform.TransformPoint(local);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 world)
-		{
-			var local = transform.InverseTransformPoint(world);
-			float unit = HalfHeight(local.z) / (Screen.height * 0.5f);
-			return new Vector3(local.x / unit + Screen.width * 0.5f, local.y / unit + Screen.height * 0.5f, local.z);
-		}
 	}
 
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingOrder { get; set; }
-		public bool overrideSorting { get; set; }
-		public float planeDistance { get; set; } = 100f;
-		public float scaleFactor { get; set; } = 1f;
 	}
 
 	public sealed class CanvasGroup : Behaviour
@@ -68,7 +50,6 @@ namespace UnityEngine
 		public float alpha { get { return _alpha; } set { _alpha = Mathf.Clamp01(value); } }
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
-		public bool ignoreParentGroups { get; set; }
 	}
 
 	public struct AnimatorStateInfo
@@ -105,21 +86,12 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { shortNameHash = _state, normalizedTime = Elapsed / ClipLength }; }
 		public void SetBool(string name, bool value) { _parameters[StringToHash(name)] = value; }
 		public bool GetBool(string name) { return _parameters.TryGetValue(StringToHash(name), out var v) && v is bool b && b; }
-		public void SetInteger(string name, int value) { _parameters[StringToHash(name)] = value; }
-		public int GetInteger(string name) { return _parameters.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0; }
-		public void SetFloat(string name, float value) { _parameters[StringToHash(name)] = value; }
-		public float GetFloat(string name) { return _parameters.TryGetValue(StringToHash(name), out var v) && v is float f ? f : 0f; }
-		public void SetTrigger(string name) { _parameters[StringToHash(name)] = true; }
-		public void ResetTrigger(string name) { _parameters.Remove(StringToHash(name)); }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingOrder { get; set; }
 	}
 
 	public sealed class MeshRenderer : Renderer { }
@@ -128,8 +100,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public sealed class TextMesh : Component
@@ -147,15 +117,12 @@ namespace UnityEngine
 			readonly ParticleSystem _system;
 			internal MainModule(ParticleSystem system) { _system = system; }
 			public float duration { get { return _system._duration; } set { _system._duration = value; } }
-			public bool loop { get { return _system._loop; } set { _system._loop = value; } }
 		}
 		float _duration = 5f;
-		bool _loop = true;
 		float _stopped = float.NegativeInfinity;
 		public MainModule main { get { return new MainModule(this); } }
 		public uint randomSeed { get; set; }
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying && !IsAlive(); } }
 		public void Play() { isPlaying = true; }
 		public void Stop() { if (isPlaying) { isPlaying = false; _stopped = Time.time; } }
 		// The emitted particles live out one duration after Stop.
@@ -178,8 +145,6 @@ namespace UnityEngine
 			_names.Add(layerName);
 			return _names.Count - 1;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < _names.Count ? _names[layer] : ""; }
-		public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l)); }
 	}
 
 	public class Rigidbody2D : Component
@@ -187,9 +152,6 @@ namespace UnityEngine
 		public float mass { get; set; } = 1f;
 		public float inertia { get; set; }
 		public float angularVelocity { get; set; }
-		public Vector2 velocity { get; set; }
-		public float gravityScale { get; set; } = 1f;
-		public bool isKinematic { get; set; }
 	}
 
 	public class Collision2D
@@ -250,31 +212,27 @@ namespace UnityEngine
 
 	public class PolygonCollider2D : Collider2D
 	{
-		readonly List<Vector2[]> _paths = new List<Vector2[]> { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-		public Vector2[] points { get { return _paths[0]; } set { _paths[0] = value ?? new Vector2[0]; } }
-		public int pathCount { get { return _paths.Count; } set { while (_paths.Count < value) _paths.Add(new Vector2[0]); if (value > 0 && _paths.Count > value) _paths.RemoveRange(value, _paths.Count - value); } }
-		public Vector2[] GetPath(int index) { return _paths[index]; }
-		public void SetPath(int index, Vector2[] path) { _paths[index] = path; }
+		public Vector2[] points { get; set; } = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
+		public Vector2[] GetPath(int index) { return points; }
 		internal override Rect LocalBounds
 		{
 			get
 			{
-				var all = _paths.SelectMany(p => p).ToArray();
-				if (all.Length == 0) return new Rect();
-				float x0 = all.Min(p => p.x), y0 = all.Min(p => p.y);
-				return new Rect(x0, y0, all.Max(p => p.x) - x0, all.Max(p => p.y) - y0);
+				if (points.Length == 0) return new Rect();
+				float x0 = points.Min(p => p.x), y0 = points.Min(p => p.y);
+				return new Rect(x0, y0, points.Max(p => p.x) - x0, points.Max(p => p.y) - y0);
 			}
 		}
-		// Even-odd rule on every path, in local space.
+		// Even-odd rule in local space.
 		internal override bool OverlapPoint(Vector2 point)
 		{
 			Vector2 p = transform.InverseTransformPoint(point);
 			p -= offset;
 			bool inside = false;
-			foreach (var path in _paths)
-				for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
-					if ((path[i].y > p.y) != (path[j].y > p.y) && p.x < (path[j].x - path[i].x) * (p.y - path[i].y) / (path[j].y - path[i].y) + path[i].x)
-						inside = !inside;
+			var path = points;
+			for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
+				if ((path[i].y > p.y) != (path[j].y > p.y) && p.x < (path[j].x - path[i].x) * (p.y - path[i].y) / (path[j].y - path[i].y) + path[i].x)
+					inside = !inside;
 			return inside;
 		}
 	}
@@ -287,7 +245,6 @@ namespace UnityEngine
 		}
 		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, -5); }
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return At(point, layerMask).FirstOrDefault(); }
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = -5) { return At(point, layerMask).ToArray(); }
 		public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask = -5)
 		{
 			int n = 0;
@@ -303,11 +260,6 @@ namespace UnityEngine
 			var world = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z - cam.transform.position.z));
 			localPoint = rect.InverseTransformPoint(world);
 			return true;
-		}
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
-		{
-			ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local);
-			return rect.rect.Contains(local);
 		}
 	}
 
@@ -327,7 +279,6 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
 		public void CallStatic(string methodName, params object[] args) { Answer<object>(methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
-		public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, new object[0]); }
 		public void Dispose() { }
 	}
 

@@ -34,8 +34,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; internal set; }
 		public static float deltaTime { get; internal set; } = Step;
 		public static float unscaledDeltaTime { get; internal set; } = Step;
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float timeSinceLevelLoad { get { return time - Engine.LevelLoadTime; } }
 		public static float realtimeSinceStartup { get { return (float)Clock.Elapsed.TotalSeconds; } }
 		public static int frameCount { get; internal set; }
 	}
@@ -46,7 +44,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour _owner;
 		internal IEnumerator _routine;
-		internal string _method;
 		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal object _wait;
 		internal float _until;
@@ -61,7 +58,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { _seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -82,25 +78,15 @@ namespace UnityEngine
 		public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
 		public override bool keepWaiting { get { return _predicate(); } }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float _until;
-		public WaitForSecondsRealtime(float time) { _until = Time.unscaledTime + time; }
-		public override bool keepWaiting { get { return Time.unscaledTime < _until; } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed;
 		internal void Finish()
 		{
 			progress = 1f;
 			isDone = true;
-			completed?.Invoke(this);
 		}
 		// Called once a frame until it returns true.
 		internal virtual bool Tick() { Finish(); return true; }
@@ -113,7 +99,6 @@ namespace UnityEngine
 		static readonly List<(Object obj, float at)> Doomed = new List<(Object, float)>();
 		static readonly List<AsyncOperation> Operations = new List<AsyncOperation>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> Methods = new Dictionary<(Type, string, int), MethodInfo>();
-		internal static float LevelLoadTime;
 		internal static bool UnloadScene;
 
 		internal static void Reset()
@@ -124,7 +109,7 @@ namespace UnityEngine
 			Doomed.Clear();
 			Operations.Clear();
 			UnloadScene = false;
-			Time.time = Time.unscaledTime = LevelLoadTime = 0f;
+			Time.time = Time.unscaledTime = 0f;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
 			Time.deltaTime = Time.unscaledDeltaTime = Time.Step;
@@ -153,7 +138,7 @@ namespace UnityEngine
 				{
 					mb._started = true;
 					var result = Call(mb, "Start");
-					if (result is IEnumerator e && mb.isActiveAndEnabled) Start(mb, e, "Start");
+					if (result is IEnumerator e && mb.isActiveAndEnabled) Start(mb, e);
 				}
 			foreach (var mb in Behaviours())
 				if (mb._started && mb.isActiveAndEnabled) Call(mb, "Update");
@@ -167,7 +152,6 @@ namespace UnityEngine
 			if (UnloadScene)
 			{
 				UnloadScene = false;
-				LevelLoadTime = Time.time;
 				foreach (var go in Objects.ToArray())
 					if (!go._destroyed && go.transform.parent == null && !go._dontDestroy) Doomed.Add((go, 0f));
 			}
@@ -204,14 +188,6 @@ namespace UnityEngine
 		{
 			var m = FindMethod(mb.GetType(), message, 0);
 			return m == null ? null : Invoke(mb, m, null);
-		}
-
-		internal static void Send(MonoBehaviour mb, string message, object value)
-		{
-			var m = FindMethod(mb.GetType(), message, 1) ?? FindMethod(mb.GetType(), message, 0);
-			if (m == null) return;
-			var result = Invoke(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
-			if (result is IEnumerator e && mb.isActiveAndEnabled) Start(mb, e, message);
 		}
 
 		static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
@@ -256,20 +232,18 @@ namespace UnityEngine
 				}
 		}
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method = null)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { _owner = owner, _routine = routine, _method = method };
+			var c = new Coroutine { _owner = owner, _routine = routine };
 			c._stack.Push(routine);
 			Routines.Add(c);
 			Advance(c);
 			return c;
 		}
 
-		internal static IEnumerable<Coroutine> Running(MonoBehaviour owner) { return Routines.Where(c => c._owner == (object)owner && !c._done); }
-
 		internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> which)
 		{
-			foreach (var c in Running(owner).ToArray())
+			foreach (var c in Routines.Where(c => c._owner == (object)owner && !c._done).ToArray())
 				if (which(c)) End(c);
 		}
 
@@ -376,6 +350,8 @@ namespace UnityEngine
 			var source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>();
 			var root = Shell(source, map);
+			bool active = root._active;
+			root._active = false;
 			root.name = source.name + "(Clone)";
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Transform tf) ((Transform)pair.Value).CopyPose(tf);
@@ -388,6 +364,7 @@ namespace UnityEngine
 				t.rotation = at.Value.rotation;
 			}
 			else if (parent != null) t.SetParent(parent, worldPositionStays ?? false);
+			root._active = active;
 			Activate(root, null);
 			return original is GameObject ? root : (Object)map[original];
 		}

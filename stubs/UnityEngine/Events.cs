@@ -7,7 +7,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	public abstract class UnityEventBase
 	{
@@ -21,7 +20,6 @@ namespace UnityEngine.Events
 		public void AddListener(TAction call) { _listeners.Add(call); }
 		public void RemoveListener(TAction call) { _listeners.Remove(call); }
 		public void RemoveAllListeners() { _listeners.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
 		internal override UnityEventBase CopyPersistent() { return (UnityEventBase)Activator.CreateInstance(GetType()); }
 		protected void Each(Action<TAction> call)
 		{

@@ -16,7 +16,6 @@ namespace UnityEngine
 		string _name = "";
 
 		public virtual string name { get { return _name; } set { _name = value ?? ""; } }
-		public int GetInstanceID() { return _id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object o) { return o is Object x ? this == x : o == null && !this; }
 		public override int GetHashCode() { return _id; }
@@ -32,7 +31,6 @@ namespace UnityEngine
 			if (Dead(o)) return;
 			Engine.DestroyLater(o, Time.time + t);
 		}
-		public static void DestroyImmediate(Object o) { if (!Dead(o)) Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			var go = o as GameObject ?? (o as Component)?.gameObject;
@@ -51,7 +49,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Instantiate<Object>(original, position, rotation, parent); }
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -125,10 +122,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c)); }
-		public Component GetComponent(string type) { return _components.FirstOrDefault(c => !c._destroyed && c.GetType().Name == type); }
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed).OfType<T>().ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren<Component>(false).FirstOrDefault(type.IsInstanceOfType); }
@@ -139,7 +133,6 @@ namespace UnityEngine
 			Collect(this, includeInactive, list);
 			return list.ToArray();
 		}
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
 		{
 			if (!includeInactive && !go.activeInHierarchy) return;
@@ -154,13 +147,6 @@ namespace UnityEngine
 				if (c != null) return c;
 			}
 			return default;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var list = new List<T>();
-			for (var t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
 		}
 
 		public static GameObject Find(string name)
@@ -177,18 +163,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Objects.Where(g => !g._destroyed && g.activeInHierarchy && g.tag == tag).ToArray(); }
-
-		public void SendMessage(string method) { SendMessage(method, null); }
-		public void SendMessage(string method, object value)
-		{
-			foreach (var c in _components.OfType<MonoBehaviour>().ToArray()) Engine.Send(c, method, value);
-		}
-		public void BroadcastMessage(string method, object value = null)
-		{
-			foreach (var c in GetComponentsInChildren<MonoBehaviour>(false)) Engine.Send(c, method, value);
-		}
 	}
 
 	public class Component : Object
@@ -203,19 +177,12 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
-		public bool TryGetComponent<T>(out T component) { return _gameObject.TryGetComponent(out component); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { _gameObject.GetComponents(results); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { _gameObject.GetComponentsInChildren(includeInactive, results); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return _gameObject.GetComponentsInParent<T>(includeInactive); }
-		public void SendMessage(string method, object value = null) { _gameObject.SendMessage(method, value); }
-		public void BroadcastMessage(string method, object value = null) { _gameObject.BroadcastMessage(method, value); }
 	}
 
 	public class Behaviour : Component
@@ -240,7 +207,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool _awoken, _started;
-		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -252,35 +218,8 @@ namespace UnityEngine
 			}
 			return Engine.Start(this, routine);
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
-			return StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
-		}
 		public void StopCoroutine(Coroutine routine) { Engine.Stop(this, c => c == routine); }
 		public void StopCoroutine(IEnumerator routine) { Engine.Stop(this, c => c._routine == routine); }
-		public void StopCoroutine(string methodName) { Engine.Stop(this, c => c._method == methodName); }
 		public void StopAllCoroutines() { Engine.Stop(this, c => true); }
-
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			var c = StartCoroutine(Invoker(methodName, time, repeatRate));
-			if (c != null) c._method = "\u0001" + methodName;
-		}
-		IEnumerator Invoker(string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			do
-			{
-				Engine.Send(this, methodName, null);
-				if (repeatRate >= 0) yield return new WaitForSeconds(repeatRate);
-			} while (repeatRate >= 0);
-		}
-		public void CancelInvoke() { Engine.Stop(this, c => c._method != null && c._method.StartsWith("\u0001")); }
-		public void CancelInvoke(string methodName) { Engine.Stop(this, c => c._method == "\u0001" + methodName); }
-		public bool IsInvoking(string methodName) { return Engine.Running(this).Any(c => c._method == "\u0001" + methodName); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -7,24 +7,13 @@ namespace UnityEngine.SceneManagement
 
 	public struct Scene
 	{
-		internal Scene(string name, int handle) { this.name = name; this.handle = handle; }
+		internal Scene(string name) { this.name = name; }
 		public string name { get; }
-		public int handle { get; }
-		public bool isLoaded { get { return name != null; } }
-		public bool IsValid() { return name != null; }
-		public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
-		public override bool Equals(object o) { return o is Scene s && s == this; }
-		public override int GetHashCode() { return handle; }
 	}
 
 	public static class SceneManager
 	{
-		static Scene _active = new Scene("", 0);
-		static int _handles;
-
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
+		static Scene _active = new Scene("");
 
 		public static Scene GetActiveScene() { return _active; }
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -40,15 +29,9 @@ namespace UnityEngine.SceneManagement
 		// Unity swaps scenes at the end of the frame: a single load destroys the objects not kept by DontDestroyOnLoad.
 		static void Load(string sceneName, LoadSceneMode mode)
 		{
-			var scene = new Scene(sceneName, ++_handles);
-			if (mode == LoadSceneMode.Single)
-			{
-				var old = _active;
-				_active = scene;
-				Engine.UnloadScene = true;
-				activeSceneChanged?.Invoke(old, scene);
-			}
-			sceneLoaded?.Invoke(scene, mode);
+			if (mode != LoadSceneMode.Single) return;
+			_active = new Scene(sceneName);
+			Engine.UnloadScene = true;
 		}
 
 		sealed class SceneLoad : AsyncOperation
@@ -68,9 +51,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void ResetState()
 		{
-			_active = new Scene("", 0);
-			sceneLoaded = null;
-			activeSceneChanged = null;
+			_active = new Scene("");
 		}
 	}
 }

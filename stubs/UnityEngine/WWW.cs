@@ -11,38 +11,11 @@ namespace UnityEngine
 {
 	public class WWWForm
 	{
-		readonly List<(string name, byte[] data, string fileName, string mime)> _fields = new List<(string, byte[], string, string)>();
-		readonly string _boundary = "----" + Guid.NewGuid().ToString("N");
-		bool Multipart { get { return _fields.Any(f => f.fileName != null); } }
-
-		public void AddField(string fieldName, string value) { _fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null)); }
+		readonly List<string> _fields = new List<string>();
+		public void AddField(string fieldName, string value) { _fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
-		{
-			_fields.Add((fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
-		}
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", Multipart ? "multipart/form-data; boundary=\"" + _boundary + "\"" : "application/x-www-form-urlencoded" } }; }
-		}
-		public byte[] data
-		{
-			get
-			{
-				if (!Multipart)
-					return Encoding.UTF8.GetBytes(string.Join("&", _fields.Select(f => Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.data)))));
-				var body = new List<byte>();
-				foreach (var f in _fields)
-				{
-					var head = "--" + _boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"" + (f.fileName != null ? "; filename=\"" + f.fileName + "\"\r\nContent-Type: " + f.mime : "") + "\r\n\r\n";
-					body.AddRange(Encoding.UTF8.GetBytes(head));
-					body.AddRange(f.data);
-					body.AddRange(Encoding.UTF8.GetBytes("\r\n"));
-				}
-				body.AddRange(Encoding.UTF8.GetBytes("--" + _boundary + "--\r\n"));
-				return body.ToArray();
-			}
-		}
+		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
+		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", _fields)); } }
 	}
 
 	public class WWW : CustomYieldInstruction, IDisposable
@@ -103,10 +76,8 @@ namespace UnityEngine
 		public bool isDone { get { return _done; } }
 		public override bool keepWaiting { get { return !_done; } }
 		public float progress { get { return _done ? 1f : 0f; } }
-		public float uploadProgress { get { return _done ? 1f : 0f; } }
 		public string error { get { return _done ? _error : null; } }
 		public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public string text { get { return _done ? Encoding.UTF8.GetString(_bytes) : ""; } }
 		public Dictionary<string, string> responseHeaders { get { return _done ? _headers : new Dictionary<string, string>(); } }
 		public Texture2D texture
@@ -125,8 +96,5 @@ namespace UnityEngine
 		{
 			if (!_done) _cancel.Cancel();
 		}
-
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
 	}
 }

@@ -20,37 +20,25 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public bool used { get; private set; }
-		public void Use() { used = true; }
 	}
 
 	public struct RaycastResult
 	{
 		public GameObject gameObject { get; set; }
-		public Vector3 worldPosition;
-		public Vector2 screenPosition;
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
 		public PointerEventData(EventSystem eventSystem) { }
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
 		public bool dragging { get; set; }
 		public GameObject pointerEnter { get; set; }
-		public GameObject pointerPress { get; set; }
 		public RaycastResult pointerPressRaycast { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
-		public InputButton button { get; set; }
-		public int clickCount { get; set; }
 	}
 
 	public class EventSystem : UIBehaviour
 	{
-		public static EventSystem current { get; set; }
 	}
 
 	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
