@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Mathf, Random, Vector2, Vector3, Vector4, Quaternion, Color, Color32, Rect.
+// Stand-in for Unity's engine: Mathf, Random, Vector2, Vector3, Quaternion, Color, Color32, ColorUtility, Rect.
 using System;
 
 namespace UnityEngine
