@@ -686,7 +686,7 @@ namespace Allavo.Domain.Gadget
 			}
 			return null;
 		}
-		public T GetObjectFromObjectIndex<T>(int objectIndex,T notFound)
+		public T GetObjectFromObjectIndex<T>(int objectIndex,T notFound = default)
 		{
 			for(int i = 0; i < _listObjectIndexList.Count; i++)
 			{
