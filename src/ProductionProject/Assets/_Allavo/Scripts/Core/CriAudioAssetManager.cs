@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Amazing;
 using Amazing.Audio;
 using Amazing.Unity;
 
