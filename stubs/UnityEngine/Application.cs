@@ -31,6 +31,7 @@ namespace UnityEngine
 		}
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
+		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string version { get; set; } = "1.0.0";
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isQuitting { get; private set; }
