@@ -11,7 +11,7 @@ namespace Allavo.Scene
     /// <summary>
     /// シーンベース。
     /// </summary>
-    public class SceneBase : Amazing.ViewMonoBehaviour
+    public class SceneBase : ViewMonoBehaviour
     {
         /// <summary>
         /// 初期化が読み
