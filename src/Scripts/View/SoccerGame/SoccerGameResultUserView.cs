@@ -463,7 +463,7 @@ namespace Allavo.View.SoccerGame
                 List<int> benchSkillData = this._soccerResultData.InvokeBenchSkillIdList[0];
 
                 // スキル名取得
-                Skill skill = GlobalData.Instance.SkillList.GetSkill(benchSkillData[1]);
+                Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(benchSkillData[1]);
                 string skillDescriptionStr = skill.SkillDescription;
 
                 _benchSkillButton.gameObject.SetActive(true);
@@ -504,7 +504,7 @@ namespace Allavo.View.SoccerGame
                 }
 
                 // スキル名取得
-                Skill skill = GlobalData.Instance.SkillList.GetSkill(
+                Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(
                     fieldSkillData[1]);
                 string skillDescriptionStr = skill.SkillDescription;
                 int kutibashiNumber = i;

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Allavo.View.Item {
+    using Chara = Domain.Chara.Chara;
     public class ItemDetailView : ViewMonoBehaviour {
         [SerializeField] private GameObject _itemWindow = null;
         [SerializeField] private ItemDetailImage _itemDetailImage;
@@ -71,7 +72,7 @@ namespace Allavo.View.Item {
             this._objectId = objectId;
             
             if (this._objectType == 3) {
-                Costume costume = GlobalData.Instance.CostumeList.GetCostume(this._objectId);
+                Domain.Chara.Costume costume = GlobalData.Instance.CostumeList.GetCostume(this._objectId);
                 MasterWazaRecord masterWaza = Singleton<MasterDataManager>.Instance.MasterWaza.Find(costume.WazaId);
                 
                 this._costumeWindow.SetActive(true);
@@ -93,7 +94,7 @@ namespace Allavo.View.Item {
                 this._costumeAllavoValueText.text = string.Format("{0:#,0}", costume.Allavo); 
             }
             else if (this._objectType == 7) {
-                Skill skill = GlobalData.Instance.SkillList.GetSkill(this._objectId);
+                Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(this._objectId);
                 Chara chara = GlobalData.Instance.CharaList.GetChara(skill.MasterSkill.CharaId);
                 string charaName = (chara == null) ? Singleton<MasterDataManager>.Instance.MasterChara.Find(skill.MasterSkill.CharaId).Name : chara.Name;
                 string skillDescription = string.Format("{0}専用の{1}です。", charaName, skill.MasterSkill.SkillTypeName);

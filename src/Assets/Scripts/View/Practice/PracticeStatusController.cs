@@ -50,7 +50,7 @@ namespace Allavo.View.Practice
 			yield return this.InstantiateStatusViewList();
 			bool loadEnd = false;
 			this._statusViewList[index].SetCharaBustUpImage(null);
-			Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
+			Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
 			MasterCostumeRecord masterCostume = MasterDataManager.Instance.MasterCostume.Find(chara.Costume.CostumeId);
 			GameAssetManager.Instance.LoadCharaCostumeImage(charaId, masterCostume.month, masterCostume.no, (Sprite sprite) => {
 				this._statusViewList[index].SetCharaBustUpImage(sprite);

@@ -50,7 +50,7 @@ namespace Allavo.View.Practice.LittlePresent
 
         private IEnumerator SetCharaListCoroutine()
         {
-            List<Chara> charas = GlobalData.Instance.CharaList.GetCharas();
+            List<Domain.Chara.Chara> charas = GlobalData.Instance.CharaList.GetCharas();
 
             int num = _layoutViewList.Count;
 
@@ -59,7 +59,7 @@ namespace Allavo.View.Practice.LittlePresent
 
             for (int i = 0; i < listNum; ++i)
             {
-                Chara chara = charas[i];
+                Domain.Chara.Chara chara = charas[i];
 
                 int charaId = chara.CharaId;
 

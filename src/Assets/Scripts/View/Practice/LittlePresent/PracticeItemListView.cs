@@ -29,7 +29,7 @@ namespace Allavo.View.Practice.LittlePresent
             var index = 0;
 
 			var itemList = GlobalData.Instance.ItemList.GetItems();
-			itemList.Sort((Item a, Item b) => a.ItemId - b.ItemId);
+			itemList.Sort((Domain.Item.Item a, Domain.Item.Item b) => a.ItemId - b.ItemId);
 
 			for (int i = 0, count = itemList.Count; i < count; ++i)
 			{

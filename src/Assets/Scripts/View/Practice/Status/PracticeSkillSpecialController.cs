@@ -218,7 +218,7 @@ namespace Allavo.View.Practice.Status
 			int eventId,
 			MasterSkillSpecialList masterSkillSpecialList
 		) {
-			List<Chara> charaList = GlobalData.Instance.CharaList.GetCharas();
+			List<Domain.Chara.Chara> charaList = GlobalData.Instance.CharaList.GetCharas();
 			int num = charaList.Count;
 			for (int i = 0; i < num; i++) {
 				if (charaList[i] == null) {

@@ -74,14 +74,14 @@ namespace Allavo.View.Practice.LittlePresent
         IEnumerator SetCharaListCoroutine()
         {
             SdCharaController controller = _scene.SdController;
-            List<Chara> charas = GlobalData.Instance.CharaList.GetCharas();
+            List<Domain.Chara.Chara> charas = GlobalData.Instance.CharaList.GetCharas();
             int layoutNum = _layoutViewList.Count;
             int listNum = charas.Count;
             int num = 0;
 
             for (int charaNum = 0; charaNum < listNum; charaNum++)
             {
-                Chara chara = charas[charaNum];
+                Domain.Chara.Chara chara = charas[charaNum];
 
                 int index = controller.GetCharaIndex(chara.CharaId);
 

@@ -152,7 +152,7 @@ namespace Allavo.View.Chara
 			//===========================================================
 			_wazaUnlockObject.SetActive(false);
 
-			Costume costume = chara.Costume;
+			Domain.Chara.Costume costume = chara.Costume;
 			bool isLongWazaUse = costume.IsWazaUse();
 
 			_costumeName.SetText("{0}", costume.Name);
