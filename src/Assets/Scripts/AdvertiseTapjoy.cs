@@ -1,7 +1,6 @@
 using UnityEngine;
 using Allavo;
 using Allavo.Core;
-using Allavo.Extensions;
 using TapjoyUnity;
 
 //-------------------------------------------------------------------
