@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Allavo;
+using Allavo.Core;
+using Allavo.Domain.Core;
+using Amazing;
+using GameServer;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class PlatformTests : IDisposable
+{
+	private readonly StubServer _server = new StubServer();
+
+	public PlatformTests()
+	{
+		FrameStepper.Reset();
+		AndroidJavaObject.calls.Clear();
+		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
+	}
+
+	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
+
+	[Fact]
+	public void CrashReportSendsTheFirstLoggedExceptionOnce()
+	{
+		// 送信済みの印は実行中ずっと残る: このテストの前の送信を消す
+		typeof(CrashReport).GetField("_isSend", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		SceneManager.LoadScene("Clubroom");
+		CrashReport.Init();
+
+		Debug.LogError("not an exception");
+		Action fail = () => throw new InvalidOperationException("C:\\data\r\nnext");
+		try { fail(); } catch (Exception e) { Debug.LogException(e); }
+		Assert.True(FrameStepper.RunUntil(() => _server.Received("crash_report/regist").Length == 1, 600));
+		Debug.LogException(new InvalidOperationException("second"));
+		FrameStepper.Step(30);
+
+		var sent = JObject.Parse(_server.Received("crash_report/regist").Single().Json);
+		Assert.Equal("InvalidOperationException: C:\\\\data##next", (string)sent["exception"]);
+		Assert.Contains("#   at ", (string)sent["stackTrace"]);
+		Assert.DoesNotContain("\n", (string)sent["stackTrace"]);
+		Assert.Equal("android", (string)sent["platform"]);
+		Assert.Equal("Clubroom", (string)sent["scene_name"]);
+		Assert.Equal(ApplicationConfig.GetApplicationVersion(), (string)sent["application_ver"]);
+		Assert.InRange((long)sent["happened_at"], DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60);
+	}
+
+	[Fact]
+	public void URLSchemeReaderWithoutSchemeDataGivesNothing()
+	{
+		URLSchemeReader.Init();
+
+		Assert.False(URLSchemeReader.ExistURLSchemeData());
+		Assert.Null(URLSchemeReader.GetURLSchemeParam("id"));
+		Assert.Equal(new[] { "GetInstance", "existURLSchemeData", "getURLSchemeParam" }, AndroidJavaObject.calls.Select(c => c.method));
+		Assert.Equal("jp.co.amazing.amz1602jar.amz1602Activity", AndroidJavaObject.calls[0].className);
+	}
+
+	[Fact]
+	public void PushNotificationFollowsTheUsersSetting()
+	{
+		var push = Singleton<PushNotificationManager>.Instance;
+		push.UserNotificationSetting = false;
+		push.StartPushNotification();
+		Assert.Empty(AndroidJavaObject.calls);
+
+		push.UserNotificationSetting = true;
+		push.StartPushNotification();
+		var call = AndroidJavaObject.calls.Single(c => c.method == "SetTapjoyNotificationEnable");
+		Assert.Equal(new object[] { 0 }, call.args);
+		Assert.Equal("jp.co.amazing.zalrinixjar.zalrinixActivity", AndroidJavaObject.calls[0].className);
+	}
+}
