@@ -1,9 +1,9 @@
 namespace Allavo.Core
 {
-	// 背景画像の種類 (アセット名の接頭辞が変わる)
+	// 背景アセットの種類
 	public enum BgCategory
 	{
-		BackGround,
-		Costume,
+		BackGround,	// background_XXXXX
+		Costume,	// bg_costume_XXXXX
 	}
 }
