@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine: assets (Texture2D, Sprite, Material, Font, TextAsset, ...), Resources and asset bundles.
 // Assets are blank placeholders (missing art): a new object of the asked type named after the path's last part.
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.IO;
 
@@ -155,12 +156,56 @@ namespace UnityEngine
 			return op;
 		}
 
+		// A prefab is the text file Resources/<path>.prefab beside the game's assembly, one component type a line;
+		// without one it is a blank placeholder (missing art).
+		static GameObject Prefab(string path, string name)
+		{
+			var go = GameObject.Asset(name);
+			var file = Path.Combine(AppContext.BaseDirectory, "Resources", (path ?? "") + ".prefab");
+			if (File.Exists(file))
+				foreach (var line in File.ReadAllLines(file))
+					if (line.Trim().Length > 0) Fill(go.AddComponent(FindType(line.Trim())), 0, true);
+			return go;
+		}
+
+		internal static Type FindType(string name)
+		{
+			foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (var t in a.GetTypes())
+					if (t.FullName == name) return t;
+			throw new TypeLoadException(name);
+		}
+
+		// The serialized fields that hold an object or a component get a child object with it, as the prefab holds them.
+		internal static void Fill(Component c, int depth, bool asset)
+		{
+			for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+					var ft = f.FieldType;
+					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+					var child = asset ? GameObject.Asset(f.Name) : new GameObject(f.Name);
+					child.transform.SetParent(c.transform, false);
+					if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+					var added = child.AddComponent(ft);
+					f.SetValue(c, added);
+					if (depth < 2 && added is MonoBehaviour) Fill(added, depth + 1, asset);
+				}
+		}
+
 		internal static Object Placeholder(string path, Type type)
 		{
 			var name = Path.GetFileName(path ?? "");
 			if (type == typeof(Object)) type = typeof(GameObject);
-			if (type == typeof(GameObject)) return GameObject.Asset(name);
-			if (typeof(Component).IsAssignableFrom(type)) return GameObject.Asset(name).AddComponent(type);
+			if (type == typeof(GameObject)) return Prefab(path, name);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				var go = Prefab(path, name);
+				var c = go.GetComponent(type);
+				if (c == null) Fill(c = go.AddComponent(type), 0, true);
+				return c;
+			}
 			if (type == typeof(Sprite)) return Sprite.Blank(name);
 			if (type == typeof(Texture)) type = typeof(Texture2D);
 			var o = (Object)Activator.CreateInstance(type, true);

@@ -23,6 +23,16 @@ namespace UnityEngine
 			return done();
 		}
 		public static void Reset() { Engine.Reset(); }
+		// An object as a scene holds it: the component, its serialized object and component fields filled with children.
+		public static T Create<T>() where T : Component
+		{
+			var go = new GameObject(typeof(T).Name);
+			go.SetActive(false);
+			var c = go.AddComponent<T>();
+			Resources.Fill(c, 0, false);
+			go.SetActive(true);
+			return c;
+		}
 	}
 
 	public static class Time

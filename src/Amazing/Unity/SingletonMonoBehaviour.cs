@@ -6,7 +6,7 @@ namespace Amazing.Unity
     {
         private static T _instance;
 
-        // シーン上の T を探し、無ければ T の名前の GameObject を作って付ける
+        // シーン上の T を探し、無ければ T の名前の GameObject を作って付ける（作ったものはシーンをまたいで残す）
         public static T Instance
         {
             get
@@ -17,6 +17,7 @@ namespace Amazing.Unity
                     if (_instance == null)
                     {
                         _instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                        DontDestroyOnLoad(_instance.gameObject);
                     }
                 }
                 return _instance;
