@@ -19,6 +19,13 @@ public class Singleton<T> where T : class {
 		}
 	}
 
+	// インスタンスを破棄する（次の Instance で作り直す）
+	public void DestroyInstance() {
+		lock (_lock) {
+			_instance = null;
+		}
+	}
+
 	public static bool IsInstanceNull() {
 		return _instance == null;
 	}
