@@ -9,7 +9,6 @@ using Allavo.Core;
 using Allavo.View.Common;
 using Allavo.Domain.Core;
 using Allavo.Domain.Item;
-using Allavo.Domain.HaveObject;
 using Allavo.Data.Master;
 using Allavo.Domain.LoginBonus;
 using Allavo.View.LoginBonus;

@@ -91,10 +91,10 @@ namespace Allavo.View.Clubroom
             return value;
         }
 
-        private string GetSkillName(Skill charaSkill)
+        private string GetSkillName(Domain.Chara.Skill charaSkill)
         {
             string value = string.Empty;
-            Skill skill = GlobalData.Instance.SkillList.GetSkill(charaSkill.SkillId);
+            Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(charaSkill.SkillId);
             if (skill == null)
             {
                 value = charaSkill.SkillName;

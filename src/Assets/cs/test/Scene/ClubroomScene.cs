@@ -22,7 +22,6 @@ using Allavo.View.Chara;
 using Allavo.View.Clubroom;
 using Allavo.View.Common;
 using Allavo.View.Gadget;
-using Story;
 
 namespace Allavo.Scene
 {

@@ -11,7 +11,7 @@ namespace Allavo.View.LoginBonus
     using Allavo.Domain.Core;
     using Allavo.Domain.LoginBonus;
     using UniRx;
-    class LoginBonusObjectView : ViewMonoBehaviour
+    class LoginBonusObjectView : Amazing.ViewMonoBehaviour
     {
         [SerializeField] GameObject _costumeObject;
         [SerializeField] Image _costumeBackImage;

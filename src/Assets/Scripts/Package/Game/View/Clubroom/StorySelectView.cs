@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace Allavo.View.Clubroom
 {
-	public class StorySelectView : ViewMonoBehaviour
+	public class StorySelectView : Amazing.ViewMonoBehaviour
 	{
 		[SerializeField]
 		Button _thisButton;
