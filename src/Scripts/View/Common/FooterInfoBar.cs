@@ -7,7 +7,7 @@ namespace Allavo.View.Common
 	/// <summary>
 	/// フッター下部情報バー
 	/// </summary>
-	public class FooterInfoBar : Amazing.ViewMonoBehaviour
+	public class FooterInfoBar : ViewMonoBehaviour
 	{
 		/// <summary>
 		/// 情報テキスト

@@ -7,7 +7,7 @@ namespace Allavo.View.Title
     /// <summary>
     /// ダウンロード中を表現するスクリーン
     /// </summary>
-    public class DownloadScreen : Amazing.ViewMonoBehaviour
+    public class DownloadScreen : ViewMonoBehaviour
     {
         /// <summary> ダウンロードの進捗 </summary>
         [SerializeField]

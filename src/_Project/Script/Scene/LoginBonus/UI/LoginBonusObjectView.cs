@@ -11,7 +11,7 @@ namespace Allavo.View.LoginBonus
     using Allavo.Domain.Core;
     using Allavo.Domain.LoginBonus;
     using UniRx;
-    class LoginBonusObjectView : Amazing.ViewMonoBehaviour
+    class LoginBonusObjectView : ViewMonoBehaviour
     {
         [SerializeField] GameObject _costumeObject;
         [SerializeField] Image _costumeBackImage;

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace Allavo.View.Clubroom
 {
-	public class StorySelectView : Amazing.ViewMonoBehaviour
+	public class StorySelectView : ViewMonoBehaviour
 	{
 		[SerializeField]
 		Button _thisButton;
