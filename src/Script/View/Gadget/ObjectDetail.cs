@@ -4,14 +4,12 @@ using UnityEngine.UI;
 using Amazing;
 using Amazing.Audio;
 using Amazing.Unity;
-using Allavo.API;
 using Allavo.Core;
 using Allavo.Data;
 using Allavo.Data.Master;
 using Allavo.Domain;
 using Allavo.Domain.Core;
 using Allavo.Domain.Chara;
-using Allavo.View.Collection;
 
 
 namespace Allavo.View.Gadget

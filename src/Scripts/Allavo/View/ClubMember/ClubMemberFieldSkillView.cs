@@ -1,6 +1,5 @@
 using Allavo.Domain.Core;
 using Allavo.Domain.Skill;
-using Allavo.Scene.ClubMain;
 using UnityEngine;
 using UnityEngine.UI;
 namespace Allavo.View.ClubMember

@@ -96,7 +96,7 @@ namespace Allavo.View.Book
 
                 _costumeWindow.SetActive(true);
 
-                _costumeDetailImage.UpdateView(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE);
+                _costumeDetailImage.UpdateView(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE, false);
                 _costumeDetailImage.SetStateActive(false);
                 _costumeTextName.text = master_costume.name;
                 _costumeTextDescription.text = master_costume.description + "\n";
@@ -124,7 +124,7 @@ namespace Allavo.View.Book
 
                 _skillWindow.SetActive(true);
 
-                _skillDetailImage.UpdateView(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE);
+                _skillDetailImage.UpdateView(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE, false);
                 _skillDetailImage.SetStateActive(false);
                 _skillTextName.text = masterSkillRecord.Name;
                 _skillTextDescription.text = text;
@@ -134,7 +134,7 @@ namespace Allavo.View.Book
                 // その他 
                 _itemWindow.SetActive(true);
 
-                _itemDetailImage.UpdateView(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE);
+                _itemDetailImage.UpdateView(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE, false);
                 _itemDetailImage.SetStateActive(false);
                 _itemTextName.text = RewardObject.getObjectName(_objectType, _objectId);
                 _itemTextDescription.text = StringUtility.LineBreakString(RewardObject.getObjectText(_objectType, _objectId), 18);

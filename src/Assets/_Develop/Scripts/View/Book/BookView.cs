@@ -112,7 +112,7 @@ namespace Allavo.View.Book
                     _hatenaObject.SetActive(false);
                     _button.enabled = enable;
 
-                    _commonObjectView.SetObject(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE);
+                    _commonObjectView.SetObject(objectType, objectId, MemoryStateActive.EVENT_CHALLENGE_ID_NONE, false);
                     _commonObjectView.SetStateActive(false);
                 }
                 else
