@@ -245,6 +245,7 @@ namespace UnityEngine
 		}
 		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, -5); }
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return At(point, layerMask).FirstOrDefault(); }
+		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = -5) { return At(point, layerMask).ToArray(); }
 		public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask = -5)
 		{
 			int n = 0;
