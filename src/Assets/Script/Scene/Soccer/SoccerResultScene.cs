@@ -7,7 +7,6 @@ namespace Allavo.Scene
     using Allavo.Domain.Story;
     using Allavo.Domain.Tutorial;
     using Allavo.View.Common;
-    using Allavo.View.Common.Data;
     using Allavo.View.Gadget;
     using Allavo.View.Soccer;
     using Allavo.View.Tutorial;

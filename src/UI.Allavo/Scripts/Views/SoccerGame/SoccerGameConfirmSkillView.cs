@@ -1,16 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Allavo.View.Chara;
-using Allavo.View.Map;
 using Amazing;
-using Allavo.Controllers;
-using Allavo.Models;
 using Allavo.Domain.Core;
 using Allavo.Domain.Team;
 using Allavo.Domain.Skill;
 using Allavo.Domain.Chara;
-using Allavo.Data.Repository;
-using Allavo.Infrastructure.WebAPI.Info;
 using Allavo.Infrastructure.WebAPI.Skill;
 using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Core;

@@ -1,20 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Allavo.Models;
-using Allavo.Controllers;
 using Allavo.View.Chara;
-using Allavo.View.Map;
 using Allavo.Domain.Core;
-using Allavo.Data.Repository;
 using Allavo.Domain.Team;
-using Allavo.Domain.Unit;
-using Allavo.Domain.Shinkai;
 using Amazing;
 using Amazing.Unity;
 using Allavo.Core;
-using Allavo.Infrastructure.WebAPI.BattleSelect;
 using Allavo.Data.Master;
-using Allavo.Infrastructure.WebAPI.BattleParameter;
 using Allavo.Domain.SoccerGameEncounter;
 
 namespace Allavo.View.SoccerGame

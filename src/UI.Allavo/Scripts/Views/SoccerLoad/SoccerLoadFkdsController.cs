@@ -6,11 +6,9 @@ using Amazing.Unity;
 using Allavo.Domain.Team;
 using Allavo.Domain.Chara;
 using Allavo.Data.Master;
-using Allavo.Piece.Piece;
 using Allavo.Domain.Core;
 using Allavo.Domain.Soccer;
 using UnityEngine.UI;
-using Allavo.Content.Fkds;
 
 namespace Allavo.View.SoccerLoad
 {

@@ -7,7 +7,6 @@ using Allavo.View.Adv;
 using Allavo.View.Gadget;
 using Allavo.Core;
 using Allavo.Domain.Core;
-using Allavo.Domain.Adv;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Soccer;
 using Allavo.Domain.Gadget;

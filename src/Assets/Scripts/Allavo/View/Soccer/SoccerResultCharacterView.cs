@@ -8,22 +8,14 @@ using Amazing.Audio;
 using Amazing.Unity;
 using Allavo.Core;
 using Allavo.Domain.Core;
-using Allavo.Domain.Map;
-using Allavo.Domain.Adv;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Soccer;
-using Allavo.View.Map;
 using Allavo.View.Adv;
-using Allavo.View.Party;
-using Allavo.Core.Scene;
 using Allavo.View.Common;
 using Allavo.Data.Master;
-using Allavo.View.Dialog;
 using Allavo.View.Gadget;
 using Allavo.View.Practice;
-using Allavo.View.WebView;
 using Allavo.View.AllavoMap;
-using Allavo.Core.Animation;
 
 namespace Allavo.View.Soccer {
     public class SoccerResultCharacterView : ViewMonoBehaviour {

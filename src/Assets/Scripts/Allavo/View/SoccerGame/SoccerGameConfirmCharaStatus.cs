@@ -8,9 +8,7 @@ using Allavo.Core;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
 using Allavo.Domain.Team;
-using Allavo.Domain.Enemy;
 using Allavo.Data.Master;
-using Allavo.Domain.Weapon;
 using Allavo.View.Common;
 
 namespace Allavo.View.SoccerGame {

@@ -6,14 +6,10 @@ using UnityEngine.EventSystems;
 using Amazing;
 using Amazing.Unity;
 using Allavo.Domain;
-using Allavo.Domain.Bingo;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
-using Allavo.Domain.Enemy;
-using Allavo.Domain.Serialize;
 using Allavo.Domain.Story;
 using Allavo.Domain.Team;
-using Allavo.Domain.Weapon;
 using Allavo.Data.Master;
 using Allavo.View.Gadget;
 

@@ -13,7 +13,6 @@ using Allavo.Domain.Team;
 using Allavo.Data.Master;
 using Allavo.Core;
 using Allavo.View.Common;
-using Allavo.View.Story;
 using Allavo.Scene;
 
 namespace Allavo.View.SoccerGame{

@@ -14,8 +14,6 @@ using Allavo.Domain.Team;
 using Allavo.Data.Master;
 using Allavo.Core;
 using Allavo.View.Common;
-using Allavo.View.Story;
-using Allavo.View.Team;
 using Allavo.View.Gadget;
 
 namespace Allavo.View.SoccerGame {

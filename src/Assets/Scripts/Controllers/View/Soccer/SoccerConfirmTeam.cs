@@ -1,11 +1,6 @@
 using Amazing;
-using Allavo.Controller;
-using Allavo.Controller.Data;
 using Allavo.Core;
 using Allavo.Domain.Chara;
-using Allavo.Domain.CharaTag;
-using Allavo.Domain.Master;
-using Allavo.Domain.Stage;
 using Allavo.Domain.Team;
 using Allavo.View.Chara;
 using UnityEngine;

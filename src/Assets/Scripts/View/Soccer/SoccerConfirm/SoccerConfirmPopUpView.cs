@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Amazing.Unity;
 using Allavo.View.Gadget;
 using Allavo.Data.Master;
-using Allavo.Domain.UserData;
 using Allavo.Domain.Story;
 
 namespace Allavo.View.Soccer

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Amazing.Unity;
 using Allavo.Domain.Team;
-using Allavo.Domain.UserData;
 using Allavo.Domain.Chara;
 using Allavo.Core;
 using Allavo.Domain.Core;

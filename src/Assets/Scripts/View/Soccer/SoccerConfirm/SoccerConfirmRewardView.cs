@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Amazing;
 using Amazing.Unity;
 using Allavo.Domain.Team;
-using Allavo.Domain.UserData;
 using Allavo.Domain.Chara;
 using Allavo.Core;
 using Allavo.Domain.Core;

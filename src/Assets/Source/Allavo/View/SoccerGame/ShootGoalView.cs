@@ -1,5 +1,4 @@
 using Amazing;
-using Allavo.Common;
 using Allavo.Domain.SoccerGame;
 using UnityEngine;
 

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using Amazing;
 using Amazing.Unity;
 using Allavo.Domain.Core;
-using Allavo.Domain.Charalist;
-using Allavo.Domain.Character;
 using Allavo.Domain.Soccer;
 using Allavo.Domain.Team;
 using Allavo.Scene;

@@ -1,19 +1,13 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Allavo.Domain.Character;
-using Allavo.Domain.Charalist;
 using Allavo.Domain.Team;
 using Amazing;
 using Allavo.Domain.Core;
 using Allavo.Domain.Soccer;
 using Allavo.Domain.Voice;
 using Allavo.Scene;
-using Allavo.Presentation;
 using Allavo.Core;
-using Allavo.Domain.Team.SoccerMangaOrderState;
-using Allavo.Domain.Team.SoccerMangaOrderState.MangaWazaPreemptiveState;
-using Allavo.Domain.Team.SoccerMangaOrderState.MangaWazaTimeoutState;
 
 
 
