@@ -6,7 +6,6 @@ using Amazing.Unity;
 using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
-using Allavo.Infrastructure.Common;
 using Allavo.Infrastructure.WebAPI.DebugMenu;
 using Allavo.Scene;
 using Allavo.View.Common;

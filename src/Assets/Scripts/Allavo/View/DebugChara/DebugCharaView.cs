@@ -5,7 +5,6 @@ using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
-using Allavo.Infrastructure.WebAPI.DebugChara;
 using Allavo.View.Adv;
 using UnityEngine;
 using UnityEngine.SceneManagement;

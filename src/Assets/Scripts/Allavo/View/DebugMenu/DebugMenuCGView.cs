@@ -7,7 +7,6 @@ using System;
 using Amazing.Unity;
 using Allavo.Core;
 using Allavo.Scene;
-using Allavo.Infrastructure.WebAPI.Master;
 using Allavo.Infrastructure.WebAPI.AdvScenario;
 using Allavo.Infrastructure.WebAPI.CG;
 using Allavo.Infrastructure.WebAPI.Chara;
