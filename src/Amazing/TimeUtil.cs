@@ -6,9 +6,9 @@ namespace Amazing
     // ゲーム内時刻 (端末時刻 + デバッグ用オフセット、または凍結時刻)
     public static class TimeUtil
     {
-        public static void SetTimeOffset(long timeOffset)
+        public static void SetTimeOffset(float timeOffset)
         {
-            _timeOffset = timeOffset;
+            _timeOffset = (long)timeOffset;
         }
 
         public static long GetTimeOffset()

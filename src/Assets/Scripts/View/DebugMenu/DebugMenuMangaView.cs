@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Amazing;
 using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;

@@ -327,7 +327,7 @@ namespace Allavo.Scene
                     onOff = "ON";
                 } else {
                     // 凍結解除時はチャレンジ更新時刻等をリセット
-                    PlayerPrefs.SetLong("ChallengeCheckUnixTime", TimeUtil.GetNowUnixTime());
+                    PlayerPrefs.SetString("ChallengeCheckUnixTime", TimeUtil.GetNowUnixTime().ToString());
                 }
                 var text = string.Format("時間停止を{0}にしました", onOff);
                 SetDebugInfoTextSuccess(text);
