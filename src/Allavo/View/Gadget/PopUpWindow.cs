@@ -136,6 +136,11 @@ namespace Allavo.View.Gadget
 			_trueButton.gameObject.SetActive(active);
 		}
 
+		public void SetTrueButtonInteractable(bool interactable)
+		{
+			_trueButton.interactable = interactable;
+		}
+
 		public void SetFalseButtonActive(bool active)
 		{
 			_falseButton.gameObject.SetActive(active);

@@ -9,10 +9,7 @@ using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.SoccerGameEncounter;
 using Allavo.Infrastructure.WebAPI.SoccerGameEncounter;
-using Allavo.Domain.Unit;
 using Allavo.Data.Master;
-using Allavo.View.Chara.Level;
-using Allavo.Web;
 
 namespace Allavo.View.SoccerGameEncounter
 {

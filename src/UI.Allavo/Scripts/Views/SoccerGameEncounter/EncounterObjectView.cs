@@ -3,19 +3,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using Amazing;
 using Amazing.Unity;
-using Allavo.Controllers;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Skill;
-using Allavo.Data.Repository;
 using Allavo.Domain.Core;
-using Allavo.Models;
 using Allavo.Core;
 using Allavo.Infrastructure.WebAPI.Chara;
-using Allavo.Domain.Unit;
 using Allavo.Data.Master;
 using Allavo.Domain.SoccerGameEncounter;
 using Allavo.Infrastructure.WebAPI.SoccerGameEncounter;
-using Allavo.View.Chara.Level;
 
 namespace Allavo.View.SoccerGameEncounter
 {
