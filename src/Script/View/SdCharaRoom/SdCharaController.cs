@@ -8,7 +8,7 @@ using Amazing.Unity;
 
 namespace Allavo.View.SdCharaRoom
 {
-	public class SdCharaController
+	public partial class SdCharaController
 	{
 		private const float CORRECTION_TO_FEET_LOCAL_Y = 118;
 		private const float CORRECTION_TO_FEET_Y = (float)CORRECTION_TO_FEET_LOCAL_Y / 100;
@@ -81,7 +81,7 @@ namespace Allavo.View.SdCharaRoom
 		
 		public Vector3 GetPopUpPos()
 		{
-			Vector3 pos = this._roomObjectManager.SpaceDataManager.GetActivePointAreaAtRandom();
+			Vector3 pos = this._roomObjectManager != null ? (Vector3)this._roomObjectManager.SpaceDataManager.GetActivePointAreaAtRandom() : GetPracticePopUpPos();
 			pos.y += CORRECTION_TO_FEET_Y;
 			return pos;
 		}
@@ -100,7 +100,7 @@ namespace Allavo.View.SdCharaRoom
 				sdCharaDispPos = this._charaViewList[index].CharaSortPosZ(this._charaViewList, sdCharaDispPos);
 				this._charaViewList[index].transform.position = sdCharaDispPos;
 				
-				this._roomObjectManager.SetCharaPosZ(this._charaViewList[index]);
+				this._roomObjectManager?.SetCharaPosZ(this._charaViewList[index]);
 			}
 		}
 		

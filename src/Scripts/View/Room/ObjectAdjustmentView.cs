@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Amazing;
 using Amazing.Audio;
-using Allavo.Domain.Text;
 using Allavo.Domain.Room;
 using Allavo.View.Room.Object;
 

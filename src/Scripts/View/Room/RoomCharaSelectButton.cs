@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Allavo.UI;
 using Allavo.Core;
 using Amazing.Unity;
 

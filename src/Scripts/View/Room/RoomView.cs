@@ -913,6 +913,7 @@ namespace Allavo.View.Room
 			UpAreaInstall,
 			Cg,
 			Areat,
+			View,
 		};
 
 	}

@@ -34,7 +34,7 @@ namespace Allavo.Data.Master
 				
 				this._records.Add(record.CharaId, record);
 				
-				if(record.CharaId >= Define.MOB_CHARACTER_START_ID){
+				if(record.CharaId >= Core.Define.MOB_CHARACTER_START_ID){
 					this._mobCharacterList.Add(record);
 				}
 			}

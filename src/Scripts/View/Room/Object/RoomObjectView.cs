@@ -4,7 +4,7 @@ using Library_SpriteStudio.Control;
 
 namespace Allavo.View.Room.Object
 {
-	public class RoomObjectView : MonoBehaviour
+	public partial class RoomObjectView : MonoBehaviour
 	{
 		private const float POS_Z_FLOOR_LIMITE_TOP    = -45f;
 		private const float POS_Z_FLOOR_LIMITE_BOTTOM = 45f;

@@ -9,7 +9,6 @@ namespace Allavo.View.Room
     using Data.Master;
     using Domain.Core;
     using Domain.Room;
-    using Domain.SD;
     using Domain.Gadget;
 
     public class RoomInteriorItemListView : ViewMonoBehaviour

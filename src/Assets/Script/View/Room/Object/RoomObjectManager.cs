@@ -541,7 +541,7 @@ namespace Allavo.View.Room.Object
         /// </summary>
         /// <param name="isCanRecover">保存状態で配置しているものは削除予定リストに移動するかどうか</param>
         /// <param name="deleteCallBack">削除するアイテムID</param>
-        public void DeleteEntryObjectAll(bool isCanRecover, Action<int> deleteCallBack)
+        public void DeleteEntryObjectAll(bool isCanRecover, Action<int> deleteCallBack = null)
         {
             int max = _entryObjectInfoList.Count;
             for (int i = 0; i < max; i++)

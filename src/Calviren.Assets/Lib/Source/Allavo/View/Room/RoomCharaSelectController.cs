@@ -8,11 +8,7 @@ namespace Allavo.View.Room
     using Domain.Core;
     using Domain.Chara;
     using Domain.Item;
-    using Domain.Movie;
     using Domain.Room;
-    using Domain.SD;
-    using Domain.Quest;
-    using Domain.Unit;
 
     public class RoomCharaSelectController : MonoBehaviour
     {

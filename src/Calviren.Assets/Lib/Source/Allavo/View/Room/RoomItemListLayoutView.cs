@@ -8,7 +8,6 @@ namespace Allavo.View.Room
     using Data.Master;
     using Domain.Core;
     using Domain.Room;
-    using Util;
 
     public class RoomItemListLayoutView : MonoBehaviour
     {
