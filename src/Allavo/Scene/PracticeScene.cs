@@ -10,6 +10,7 @@ using Allavo.View.Common;
 using Allavo.View.Practice;
 using Allavo.View.Practice.LittlePresent;
 using Allavo.View.SdChara;
+using Allavo.View.SdCharaRoom;
 using Allavo.View.Tutorial;
 using Allavo.Core;
 using Allavo.Data.Master;
@@ -950,7 +951,7 @@ namespace Allavo.Scene
 
 			if (!_tutorialInitialized)
 			{
-				_tutorialCharaView = TutorialCharaView.Show();
+				_tutorialCharaView = TutorialCharaView.Show(string.Empty);
 				_tutorialCharaView.SetTouchCallback(EndWaitTouch);
 				if (_progress == 11 ||
 					_progress == 12 ||

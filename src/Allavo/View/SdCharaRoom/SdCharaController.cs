@@ -10,8 +10,10 @@ namespace Allavo.View.SdCharaRoom
 	{
 		/// <summary>グラウンド領域のコライダーのレイヤー名</summary>
 		private const string PRACTICE_GROUND_LAYER = "PracticeGround";
-		/// <summary>一度に練習できる人数</summary>
-		private const int PRACTICE_MEMBER_MAX = 3;
+		/// <summary>差し入れを持たせるテクスチャの番号</summary>
+		private const int LITTLE_PRESENT_ITEM_TABLE = 1;
+		/// <summary>差し入れを受け取るアニメーション</summary>
+		private const int LITTLE_PRESENT_ANIMATION = 92;
 		/// <summary>練習所の部室側でキャラが現れる領域（ワールド座標、足元）</summary>
 		private static readonly Rect PRACTICE_POP_UP_AREA = new Rect(-4.6f, -3.2f, 4.2f, 1.8f);
 
@@ -98,7 +100,7 @@ namespace Allavo.View.SdCharaRoom
 			{
 				list.Sort((a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
 			}
-			var array = new SdCharaView[Mathf.Max(PRACTICE_MEMBER_MAX, list.Count)];
+			var array = new SdCharaView[Mathf.Max(Core.Define.PRACTICE_MAX_MEMBER, list.Count)];
 			list.CopyTo(array);
 			return array;
 		}
@@ -154,6 +156,42 @@ namespace Allavo.View.SdCharaRoom
 				view.transform.position = _alignmentPosList[posIndex++];
 				view.EndPickupChara(false);
 			}
+		}
+	
+		/// <summary>
+		/// 差し入れの相手. 個数を選ぶ間はポップアップに出ているので部屋からは隠す
+		/// </summary>
+		public void littlePresentTarget(int index)
+		{
+			this._charaViewList[index].SetHideForce(true);
+		}
+
+		/// <summary>
+		/// 差し入れをやめた. 部屋に戻す
+		/// </summary>
+		public void littlePresentTargetCancel(int index)
+		{
+			this._charaViewList[index].SetHideForce(false);
+		}
+
+		/// <summary>
+		/// 差し入れを受け取る. 部屋に戻ってアイテムを手に喜ぶ
+		/// </summary>
+		public void littlePresent(int index, Texture2D itemTexture)
+		{
+			SdCharaView view = this._charaViewList[index];
+			view.SetHideForce(false);
+			view.Root.TextureChangeTableMaterial(LITTLE_PRESENT_ITEM_TABLE, itemTexture);
+			view.Root.AnimationPlay(LITTLE_PRESENT_ANIMATION, 1, -1, 0.0f, Script_SpriteStudio_Root.PlayStyle.NO_CHANGE, string.Empty, int.MinValue, string.Empty, int.MaxValue);
+		}
+
+		/// <summary>
+		/// ふたりへの差し入れ
+		/// </summary>
+		public void littlePresent2(int index1, int index2, Texture2D itemTexture)
+		{
+			littlePresent(index1, itemTexture);
+			littlePresent(index2, itemTexture);
 		}
 	}
 }

@@ -5,7 +5,6 @@ using Allavo.Data.Master;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
 using Allavo.Domain.Practice;
-using Allavo.UI.Uts;
 using UnityEngine;
 using UnityEngine.UI;
 

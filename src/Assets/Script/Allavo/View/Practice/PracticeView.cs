@@ -17,6 +17,7 @@ using Allavo.View;
 using Allavo.View.Practice;
 using Allavo.View.Practice.LittlePresent;
 using Allavo.View.SdChara;
+using Allavo.View.SdCharaRoom;
 using Allavo.Data.Master;
 
 namespace Allavo.View.Practice

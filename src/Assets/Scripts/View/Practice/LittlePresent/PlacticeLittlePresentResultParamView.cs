@@ -6,7 +6,6 @@ using Amazing.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Allavo.Scene;
-using Allavo.Domain.Arousal;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Practice;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Amazing;
 using Amazing.Audio;
 using Allavo.Core;
-using Allavo.Domain.Arousal;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
 using Allavo.Scene;

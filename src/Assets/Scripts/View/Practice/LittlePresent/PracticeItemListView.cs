@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Config;
 using Amazing;
 using Allavo.View;
 using Allavo.Domain;

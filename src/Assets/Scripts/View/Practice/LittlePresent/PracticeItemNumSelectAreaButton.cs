@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 
-using Config;
 using Amazing;
 using Amazing.Audio;
 using Allavo.Core;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Config;
 using Amazing;
 using Amazing.Audio;
 using Allavo.Domain;

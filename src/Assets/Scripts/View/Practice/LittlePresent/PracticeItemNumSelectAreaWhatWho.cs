@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Config;
 using Amazing;
 using Allavo.Domain;
 using Allavo.Scene;

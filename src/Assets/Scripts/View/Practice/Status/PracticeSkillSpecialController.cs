@@ -4,6 +4,7 @@ using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
 using Allavo.Domain.Skill;
+using MasterSkillSpecial = Allavo.Domain.Skill.MasterSkillSpecial;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Event;
 using Allavo.View.Skill;

@@ -5,6 +5,7 @@ using Allavo.Domain.Core;
 using Allavo.Scene;
 using Allavo.View.Gadget;
 using Allavo.View.SdChara;
+using Allavo.View.SdCharaRoom;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
