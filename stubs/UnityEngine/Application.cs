@@ -16,7 +16,6 @@ namespace UnityEngine
 		static string _dataPath;
 		static readonly List<string> _openedUrls = new List<string>();
 
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string persistentDataPath
 		{
 			get
