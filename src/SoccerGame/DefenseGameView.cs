@@ -76,7 +76,7 @@ namespace Allavo.View.SoccerGame
             _defenseEnemyView.Initialize(this, _defenseData);
             _defenseBallView.Initialize(this, _defenseData);
 
-            Chara masterChara = GlobalData.Instance.CharaList.GetChara(_defenseData.DefenseCharaId);
+            Domain.Chara.Chara masterChara = GlobalData.Instance.CharaList.GetChara(_defenseData.DefenseCharaId);
             _charaStatusView.SetCharaName(masterChara.Name);
             _charaStatusView.SetStatus("スコア", _gameScene.GetGameData().Score);
             _charaStatusView.LoadCharaIcon(_defenseData.DefenseCharaId);

@@ -86,7 +86,7 @@ namespace Allavo.View.SoccerGame
             InitItem();
             InitNavigate();
 
-            Chara masterChara = GlobalData.Instance.CharaList.GetChara(_charaData.DribbleCharaId);
+            Domain.Chara.Chara masterChara = GlobalData.Instance.CharaList.GetChara(_charaData.DribbleCharaId);
             _charaStatusView.SetCharaName(masterChara.Name);
             _charaStatusView.SetStatus("スコア", gameData.Score);
             _charaStatusView.LoadCharaIcon(_charaData.DribbleCharaId);

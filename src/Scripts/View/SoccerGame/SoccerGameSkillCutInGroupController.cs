@@ -67,7 +67,7 @@ namespace Allavo.View.SoccerGame
                 int skillId = skillDataList[i].skillId;
 
                 // キャラクター情報取得
-                Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
+                Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
                 Costume costume = chara.Costume;
 
                 // image
@@ -78,7 +78,7 @@ namespace Allavo.View.SoccerGame
                 });
 
                 // スキル
-                Skill skill = GlobalData.Instance.SkillList.GetSkill(skillId);
+                Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(skillId);
 
                 while (imageSprite == null)
                 {

@@ -118,13 +118,13 @@ namespace Allavo.View.SoccerLoad2
                     int charaId = charaData.charaId;
                     int skillId = charaData.skillId;
 
-                    Chara chara = GlobalData.Instance.CharaList.GetChara( charaId );
+                    Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara( charaId );
                     Costume costume = chara.Costume;
 
                     Sprite imageSprite = null;
                     GameAssetManager.Instance.LoadCharaCostumeImage( charaId, costume.Month, costume.No, (sprite) => { imageSprite = sprite; } );
 
-                    Skill skill = GlobalData.Instance.SkillList.GetSkill( skillId );
+                    Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill( skillId );
 
                     while ( imageSprite == null )
                     {
@@ -193,7 +193,7 @@ namespace Allavo.View.SoccerLoad2
                     int charaId = charaData.charaId;
                     int wazaId = charaData.skillId;
 
-                    Chara chara = GlobalData.Instance.CharaList.GetChara( charaId );
+                    Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara( charaId );
                     Costume costume = chara.Costume;
 
                     Sprite imageSprite = null;
