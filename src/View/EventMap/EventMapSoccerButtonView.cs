@@ -6,11 +6,9 @@ using AssetBundles;
 using Allavo.View.Common;
 
 using Allavo.Core;
-using Allavo.Assets;
 using Allavo.Scene;
 using Allavo.Domain.Core;
 using Allavo.Domain.Event;
-using Allavo.Util;
 
 namespace Allavo.View.EventMap
 {

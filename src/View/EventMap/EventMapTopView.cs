@@ -9,11 +9,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Allavo.Core;
-using Allavo.Assets;
 using Allavo.Scene;
 using Allavo.Domain.Core;
 using Allavo.Domain.Event;
-using Allavo.Util;
 
 namespace Allavo.View.EventMap
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Allavo.Domain.Core;
-using Allavo.Data.Attribute;
-using Allavo.Util;
 using Allavo.View.Gadget;
 
 namespace Allavo.View.EventMap

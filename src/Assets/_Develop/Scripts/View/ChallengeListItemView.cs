@@ -8,12 +8,9 @@ using Allavo.Core;
 using Allavo.Infrastructure.WebAPI;
 using Allavo.Infrastructure.WebAPI.Core;
 using Allavo.Infrastructure.WebAPI.Challenge;
-using Allavo.Application.AppSystem;
 using Allavo.Domain.Core;
 using Allavo.Domain.Challenge;
-using Allavo.Domain.Master;
 using Allavo.Data.Master;
-using Allavo.View.Scene;
 using System.Text.RegularExpressions;
 
 namespace Allavo.View.Challenge

@@ -7,10 +7,8 @@ using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain;
 using Allavo.Domain.Core;
-using Allavo.Domain.Core.Parser;
 using Allavo.Domain.Gacha;
 using Allavo.Domain.AllavoMap;
-using Allavo.Domain.Training;
 using Allavo.Scene;
 
 namespace Allavo.View.AllavoMap

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Amazing.Unity;
 using Allavo.Core;
 using Allavo.Scene;
-using Allavo.UI;
 
 namespace Allavo.View.AllavoMap
 {

@@ -4,11 +4,9 @@ using Amazing;
 using Amazing.Unity;
 using AssetBundles;
 using Allavo.View.AllavoMap;
-using Allavo.Util;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
 using Allavo.Domain.AllavoMap;
-using Allavo.Domain.AllavoQuest;
 
 namespace Allavo.View.EventMap
 {
