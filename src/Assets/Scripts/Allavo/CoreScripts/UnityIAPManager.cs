@@ -4,6 +4,7 @@ namespace Allavo.Core
     using Amazing.Unity;
     using Allavo.Infrastructure.WebAPI.Shop;
     using System.Collections.Generic;
+    using UnityEngine;
     using UnityEngine.Purchasing;
 
 
