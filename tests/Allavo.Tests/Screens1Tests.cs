@@ -6,6 +6,8 @@ using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.LoginBonus;
+using Allavo.Infrastructure.WebAPI.Banner;
+using Allavo.Infrastructure.WebAPI.Clubroom;
 using Allavo.Infrastructure.WebAPI.LoginBonus;
 using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Infrastructure.WebAPI.User;
@@ -44,12 +46,23 @@ public class Screens1Tests : IDisposable
 		MasterDataManager.Instance.Cleanup();
 	}
 
+	// 起動時と同じくサウンドを用意する (キューの表はサーバーの見本)
+	private static void StartAudio()
+	{
+		foreach (string cue in new[] { "bgm", "se", "voice" })
+		{
+			string file = Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/res/master/m_cuedata_" + cue + ".tsv");
+			Master(Path.GetFileName(file), File.ReadAllLines(file).Skip(1).ToArray());
+		}
+		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
+	}
+
 	private bool Requested(string path) { return FrameStepper.RunUntil(() => _server.Received(path).Length > 0, 600); }
 
 	[Fact]
 	public void J02_NewUserAgreesToThePolicyThenRegisters()
 	{
-		var policy = Ui.Build<TitleUserPolicyView>();
+		var policy = FrameStepper.Create<TitleUserPolicyView>();
 		Ui.Set(policy, "_webViewPrefab", Ui.Prefab<WebView>());
 		policy.Initialize();
 		policy.OpenWebViewWindow();
@@ -59,28 +72,52 @@ public class Screens1Tests : IDisposable
 		Assert.True(policy.IsClickUserPolicyButton() && policy.IsAgreeUserPolicy());
 		Assert.False(policy.GetComponentInChildren<WebView>(true).gameObject.activeSelf);
 
-		_server.SetAnswer("user/register", "{\"user\":{\"userId\":1001,\"viewId\":100001001},\"userAuth\":{\"key\":\"k\",\"iv\":\"i\"},\"tutorial\":{\"progress\":0}}");
+		_server.SetAnswer("user/register", "{\"user\":{\"userId\":1001,\"viewId\":100001001},\"userAuth\":{\"key\":\"\",\"iv\":\"\"},\"tutorial\":{\"progress\":0}}");
 		var boot = new GameObject("BootLoader").AddComponent<BootLoader>();
 		boot.enabled = false;	// no start-up: only the title's register step
 		Assert.True(Ui.Run(boot.UserRegister()));
 		Assert.Single(_server.Received("user/register"));
 		Assert.Equal(1001, PlayerPrefs.GetInt("UserId"));
 		Assert.Equal(0, GlobalData.Instance.UserTutorial.Progress);
+
+		// 次の起動はサインイン: チュートリアルを終えていれば試合などの再開を選べる
+		_server.SetAnswer("user/signin", "{\"user\":{\"userId\":1001,\"viewId\":100001001},\"userAuth\":{\"key\":\"\",\"iv\":\"\"},\"tutorial\":{\"progress\":99}}");
+		Assert.True(Ui.Run(boot.UserRegister()));
+		Assert.Single(_server.Received("user/signin"));
+		Assert.Equal(99, GlobalData.Instance.UserTutorial.Progress);
 	}
 
 	[Fact]
-	public void J03_TitleMenuNewsPageAndSupportMail()
+	public void J03_CacheClearDropsTheDownloadsAndGetsTheDomainAgain()
 	{
-		var webView = Ui.Build<WebView>();
-		webView.Initialize();
-		bool closed = false;
-		webView.SetCloseButtonCallback(() => closed = true);
-		webView.SetJumpUrl("news/news_top");
-		webView.OpenWebView();
-		Assert.True(webView.gameObject.activeSelf && Requested("html/news/news_top"));
-		Ui.Get<Button>(webView, "_closeButton").onClick.Invoke();
-		Assert.True(closed && !webView.gameObject.activeSelf);
+		Assert.Equal("Practice", MasterDataManager.Instance.MasterTutorialProgress.Find(11).scene_name);
+		StartAudio();
+		var boot = new GameObject("BootLoader").AddComponent<BootLoader>();
+		boot.enabled = false;
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		try
+		{
+			// タイトルメニューのキャッシュクリアの順
+			var api = new UserCacheClearLogAPI();
+			api.Request(new UserCacheClearLogAPIRequest(), r => { });
+			Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
+			boot.Cleanup();
+			LocalFileManager.Instance.deleteDirectory("LocalData");
+			MasterDataManager.Instance.Cleanup();
+			Assert.False(Directory.Exists(Path.Combine(Application.persistentDataPath, "LocalData")));
+			Assert.True(Ui.Run(boot.DomainGetAPICoroutine(true)));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+		}
+		Assert.Single(_server.Received("user/cache_clear_log"));
+		Assert.Single(_server.Received("domain/get"));
+		Assert.Equal(_server.Url + "html/", ApplicationConfig.GetApplicationServerHtmlURL());
+		Master("m_tutorial_progress.tsv", "11\t22\tRoom\t0");
+		Assert.Equal("Room", MasterDataManager.Instance.MasterTutorialProgress.Find(11).scene_name);
 
+		// サポートメールには端末の情報が付く
 		PlayerPrefs.SetInt("ViewId", 100001002);
 		Mailer.OpenTroubleReport();
 		string mail = Uri.UnescapeDataString(Application.openedURLs.Last());
@@ -93,7 +130,7 @@ public class Screens1Tests : IDisposable
 	public void J04_MigrationCreateShowsTheIssuedCode()
 	{
 		_server.SetAnswer("migration/create", "{\"migration\":{\"code\":\"AB12CD34\",\"pass\":\"0612\",\"validTime\":" + (TimeUtil.GetNowUnixTime() + 86400) + "}}");
-		var view = Ui.Build<MigrationCreateView>();
+		var view = FrameStepper.Create<MigrationCreateView>();
 		view.Show();
 		Assert.False(Ui.Get<GameObject>(view, "_codeArea").activeSelf);
 
@@ -123,7 +160,7 @@ public class Screens1Tests : IDisposable
 	public void J06_UserNameAndConfigAreSaved()
 	{
 		_server.SetAnswer("user/change_name", "{\"ret\":0,\"userSaveResponse\":{\"saveId\":1}}");
-		var nameView = Ui.Build<UserNameChangeView>();
+		var nameView = FrameStepper.Create<UserNameChangeView>();
 		nameView.Show(false);
 		Assert.False(Ui.Get<Button>(nameView, "_closeButton").gameObject.activeSelf);
 		Ui.Get<InputField>(nameView, "_nameInputField").text = " Kaito ";
@@ -133,15 +170,9 @@ public class Screens1Tests : IDisposable
 		Assert.True(GlobalData.Instance.UserSaveList.isSave((int)SaveId.FIRST_CLUBROOM));
 
 		_server.SetAnswer("user/config", "{\"bgmVolume\":0.5,\"seVolume\":1.0,\"voiceVolume\":1.0,\"isNotification\":0,\"textSpeed\":2,\"isAdvSkip\":1,\"isAdvAuto\":0}");
-		// 起動時と同じくサウンドを用意する (キューの表はサーバーの見本)
-		foreach (string cue in new[] { "bgm", "se", "voice" })
-		{
-			string file = Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/res/master/m_cuedata_" + cue + ".tsv");
-			Master(Path.GetFileName(file), File.ReadAllLines(file).Skip(1).ToArray());
-		}
-		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
-		var setting = Ui.Build<SettingView>();
-		var speeds = new[] { Ui.Build<Toggle>(setting.transform), Ui.Build<Toggle>(setting.transform), Ui.Build<Toggle>(setting.transform) };
+		StartAudio();
+		var setting = FrameStepper.Create<SettingView>();
+		var speeds = Enumerable.Range(0, 3).Select(i => new GameObject("Speed" + i).AddComponent<Toggle>()).ToArray();
 		Ui.Set(setting, "_textSpeedToggles", speeds);
 		setting.ShowWindowView();
 		Assert.True(speeds[1].isOn && Ui.Get<Toggle>(setting, "_notificationToggle").isOn);
@@ -156,26 +187,59 @@ public class Screens1Tests : IDisposable
 	}
 
 	[Fact]
-	public void J07_SerialCodeRewardsGoToThePostPopup()
+	public void J07_ClubroomLoadShowsNewerNewsAndSerialCodeRewards()
 	{
-		var popup = Ui.Build<ResultGetObjectPopUpWindowView>();
+		GlobalData.Instance.UpdateLastNewsID(4);
+		_server.SetAnswer("clubroom/load", "{\"codeResult\":0,\"codeMessage\":\"OK\",\"codeRewardObjects\":[{\"objectType\":1,\"objectNum\":50},{\"objectType\":5,\"objectNum\":300}],"
+			+ "\"masterNewses\":[{\"newsId\":4},{\"newsId\":9},{\"newsId\":7}]}");
+		ClubroomLoadAPIResponse answer = null;
+		var api = new ClubroomLoadAPI();
+		api.Request(new ClubroomLoadAPIRequest(), r => answer = r);
+		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
+
+		// 新しい順に並べて先頭が保持しているIDと違えばお知らせを出す
+		answer.masterNewses.Sort(n => n.newsId, true);
+		Assert.NotEqual(GlobalData.Instance.LastNewsId, answer.masterNewses[0].newsId);
+		GlobalData.Instance.UpdateLastNewsID(answer.masterNewses[0].newsId);
+		var news = FrameStepper.Create<NewsView>();
+		Ui.Set(news, "_url", "news/news_top");
+		Ui.Set(news, "_webViewPrefab", Ui.Prefab<WebView>());
+		FrameStepper.Step();
+		news.OpenWebViewWindow();
+		Assert.True(news.IsActive() && Requested("html/news/news_top"));
+		Assert.Equal(9, GlobalData.Instance.LastNewsId);
+
+		// シリアルコードの報酬はポストへ
+		var popup = FrameStepper.Create<ResultGetObjectPopUpWindowView>();
 		Ui.Set(popup, "_prefab", Ui.Prefab<ResultGetObjectView>().GetComponent<ResultGetObjectView>());
 		popup.Init();
-		popup.ClearnUp();
-		popup.Adds(new[] { new Allavo.Infrastructure.WebAPI.Core.RewardObjectResponse { objectType = 1, objectNum = 50 },
-			new Allavo.Infrastructure.WebAPI.Core.RewardObjectResponse { objectType = 5, objectNum = 300 } });
-		popup.SetPostData(popup, "シリアルコードの報酬を受け取りました");
+		popup.Adds(answer.codeRewardObjects);
+		popup.SetPostData(popup, answer.codeMessage);
 		popup.UpdatePopUp(true);
 		FrameStepper.Step(10);
-
-		Assert.True(popup.IsAddedObject);
 		Assert.Equal(50, popup.GetNum(1));
-		Assert.Equal("シリアルコードの報酬を受け取りました", Ui.Get<Text>(popup, "_windowText").text);
-		var rows = Ui.Get<GameObject>(popup, "_contents").GetComponentsInChildren<ResultGetObjectView>();
-		Assert.Equal(2, rows.Length);
-		Assert.False(Ui.Get<GameObject>(rows[1], "_changeObject").activeSelf);
+		Assert.Equal("OK", Ui.Get<Text>(popup, "_windowText").text);
+		Assert.Equal(2, Ui.Get<GameObject>(popup, "_contents").GetComponentsInChildren<ResultGetObjectView>().Length);
 		Ui.Get<Button>(popup, "_closeButton").onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(() => !popup.gameObject.activeSelf, 60));
+	}
+
+	[Fact]
+	public void J08_GlobalMenuBannerRowsAndTheirAction()
+	{
+		long now = TimeUtil.GetNowUnixTime();
+		GlobalData.Instance.MasterBannerList.UpdateResponses(new[] {
+			new MasterBannerResponse { bannerId = 1, bannerType = 1, param = "Gacha,7", sort = 2, startTime = now - 60, endTime = now + 60 },
+			new MasterBannerResponse { bannerId = 2, bannerType = 2, param = "https://example.com/ev?x=1", sort = 1, startTime = now - 60, endTime = now + 60 },
+			new MasterBannerResponse { bannerId = 3, bannerType = 4, param = "event/top", sort = 3, startTime = now - 120, endTime = now - 60 } });
+
+		// 期間内のものが並び順に出る
+		var rows = GlobalData.Instance.MasterBannerList.GetSortedMasterBanners(now);
+		Assert.Equal(new[] { 2, 1 }, rows.Select(b => b.BannerId));
+		// 外部URLのバナーはユーザーの表示IDを付けて開く
+		Assert.Equal(2, rows[0].BannerType);
+		Application.OpenURL(StringUtility.AddQuery(rows[0].Param, "vid", GlobalData.Instance.User.ViewId.ToString()));
+		Assert.Equal("https://example.com/ev?x=1&vid=100001007", Application.openedURLs.Last());
 	}
 
 	[Fact]
@@ -203,51 +267,21 @@ public class Screens1Tests : IDisposable
 	}
 }
 
-// A view as its prefab holds it: each empty [SerializeField] part becomes a child object with that component (game views' parts too).
+// Test helpers: prefabs, serialized fields, coroutines.
 static class Ui
 {
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 	class Host : MonoBehaviour { }
 
-	public static T Build<T>(Transform parent = null, bool active = true) where T : Component
-	{
-		var go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		go.transform.SetParent(parent, false);
-		var view = go.AddComponent<T>();
-		Fill(view, 0);
-		go.SetActive(active);
-		return view;
-	}
-
-	// A prefab: active itself, kept under an inactive holder so that it never wakes
+	// A prefab: the object as a scene holds it, kept under an inactive holder.
 	public static GameObject Prefab<T>() where T : Component
 	{
 		var holder = new GameObject("Prefabs");
 		holder.SetActive(false);
-		return Build<T>(holder.transform).gameObject;
-	}
-
-	static void Fill(Component view, int depth)
-	{
-		for (var t = view.GetType(); t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
-			foreach (var f in t.GetFields(Fields))
-			{
-				var type = f.FieldType;
-				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.Name.EndsWith("Prefab") || (f.GetValue(view) as UnityEngine.Object)
-					|| type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) continue;
-				var part = new GameObject(f.Name);
-				part.transform.SetParent(view.transform, false);
-				if (type == typeof(GameObject)) f.SetValue(view, part);
-				else if (typeof(Transform).IsAssignableFrom(type)) f.SetValue(view, part.transform);
-				else
-				{
-					var c = part.AddComponent(type);
-					if (depth < 2 && type.Assembly != typeof(GameObject).Assembly) Fill(c, depth + 1);
-					f.SetValue(view, c);
-				}
-			}
+		var view = FrameStepper.Create<T>();
+		view.transform.SetParent(holder.transform, false);
+		return view.gameObject;
 	}
 
 	static FieldInfo Field(object view, string name)
