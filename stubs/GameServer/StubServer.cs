@@ -14,7 +14,7 @@ using Newtonsoft.Json.Linq;
 namespace GameServer
 {
 	// Url/domain/get answers data/domain/get.json, where "{host}" becomes Url: the app server is Url/app/, the resource server Url/res/.
-	// An app path answers a test's own answer for it, else data/<path>.json, else {}. res/<file> serves the file under res/.
+	// An app path answers a test's own answer for it, else data/<path>.json, else {}. res/<file> answers a test's own answer, else the file under res/.
 	// user/register and user/signin hand out a key and iv per user; a body that is not plain JSON is decrypted with them.
 	public class StubServer : IDisposable
 	{
@@ -78,7 +78,7 @@ namespace GameServer
 			string path = context.Request.Url.AbsolutePath.TrimStart('/');
 			int status = 200;
 			byte[] body;
-			if (path.StartsWith("res/"))
+			if (path.StartsWith("res/") && !_answers.ContainsKey(path))
 			{
 				string file = Path.Combine(_root, path);
 				body = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];

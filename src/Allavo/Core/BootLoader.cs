@@ -37,6 +37,8 @@ namespace Allavo.Core {
 
 			CrashReport.Init();
 			URLSchemeReader.Init();
+			// 通知設定は端末に保存したユーザー設定(未設定ならオン)
+			Singleton<PushNotificationManager>.Instance.UserNotificationSetting = PlayerPrefs.GetInt(PlayerPrefsKey.IS_NOTIFICATION, 1) == 1;
 			Singleton<PushNotificationManager>.Instance.StartPushNotification();
 
 			SingletonMonoBehaviour<Loading>.Instance.Startup();
@@ -106,7 +108,7 @@ namespace Allavo.Core {
 				request.osVer = SystemInfo.operatingSystem;
 				var registerAPI = new UserRegisterAPI();
 				registerAPI.Request(request, (UserRegisterAPIResponse response) => {
-					SaveUser(response.user, response.userAuth);
+					SaveUser(response.user, response.userAuth, response.userConfig);
 					GlobalData.Instance.UpdateUserRegister(response);
 				});
 				api = registerAPI;
@@ -117,7 +119,7 @@ namespace Allavo.Core {
 				request.osVer = SystemInfo.operatingSystem;
 				var signinAPI = new UserSigninAPI();
 				signinAPI.Request(request, (UserSigninAPIResponse response) => {
-					SaveUser(response.user, response.userAuth);
+					SaveUser(response.user, response.userAuth, response.userConfig);
 					GlobalData.Instance.UpdateUserSignin(response);
 				});
 				api = signinAPI;
@@ -127,11 +129,12 @@ namespace Allavo.Core {
 			}
 		}
 
-		private void SaveUser(UserResponse user, UserAuthResponse userAuth) {
+		private void SaveUser(UserResponse user, UserAuthResponse userAuth, UserConfigResponse userConfig) {
 			PlayerPrefs.SetInt(PlayerPrefsKey.UserId, user.userId);
 			PlayerPrefs.SetInt(PlayerPrefsKey.ViewId, user.viewId);
 			PlayerPrefs.SetString(PlayerPrefsKey.CryptKey, userAuth.key);
 			PlayerPrefs.SetString(PlayerPrefsKey.CryptIV, userAuth.iv);
+			PlayerPrefs.SetInt(PlayerPrefsKey.IS_NOTIFICATION, userConfig.isNotification);
 			PlayerPrefs.Save();
 			Debug.Log("BootLoader: user " + user.userId);
 		}
