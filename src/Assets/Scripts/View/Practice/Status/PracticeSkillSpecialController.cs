@@ -4,6 +4,7 @@ using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
 using Allavo.Domain.Skill;
+using MasterSkillSpecial = Allavo.Domain.Skill.MasterSkillSpecial;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Event;
 using Allavo.View.Skill;
@@ -218,7 +219,7 @@ namespace Allavo.View.Practice.Status
 			int eventId,
 			MasterSkillSpecialList masterSkillSpecialList
 		) {
-			List<Chara> charaList = GlobalData.Instance.CharaList.GetCharas();
+			List<Domain.Chara.Chara> charaList = GlobalData.Instance.CharaList.GetCharas();
 			int num = charaList.Count;
 			for (int i = 0; i < num; i++) {
 				if (charaList[i] == null) {
