@@ -20,6 +20,8 @@ public class BootTests : IDisposable
 	public BootTests()
 	{
 		FrameStepper.Reset();
+		// Masters that other tests wrote are dropped: the boot downloads them again.
+		Singleton<LocalFileManager>.Instance.deleteDirectory(MasterDataManager.MasterDataPath);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
 	}
 
@@ -35,6 +37,13 @@ public class BootTests : IDisposable
 		var bootLoader = new GameObject("BootLoader", typeof(BootLoader), typeof(AllocMem)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(bootLoader.IsReady, 3000));
 		return bootLoader;
+	}
+
+	// As the title does: after the download the masters are read again.
+	static void Download(BootLoader bootLoader)
+	{
+		Run(bootLoader, bootLoader.DownloadCoroutine());
+		MasterDataManager.Instance.Cleanup();
 	}
 
 	static void Run(MonoBehaviour host, IEnumerator routine)
@@ -84,7 +93,7 @@ public class BootTests : IDisposable
 	public void UserRegisterWithASigninAnswerFillsGlobalData()
 	{
 		var bootLoader = Boot();
-		Run(bootLoader, bootLoader.DownloadCoroutine());
+		Download(bootLoader);
 		Run(bootLoader, bootLoader.UserRegister());
 		int userId = PlayerPrefs.GetInt(PlayerPrefsKey.UserId);
 		Run(bootLoader, bootLoader.UserRegister());
@@ -104,11 +113,11 @@ public class BootTests : IDisposable
 	public void LoadSceneRedirectsToTheTutorialOrTheLoginBonus()
 	{
 		var bootLoader = Boot();
-		Run(bootLoader, bootLoader.DownloadCoroutine());
+		Download(bootLoader);
 		Run(bootLoader, bootLoader.UserRegister());
 		var data = GlobalData.Instance;
 
-		// 新規ユーザーはチュートリアルのADVから
+		// A new user starts the tutorial with its ADV.
 		Assert.Equal("Adv", LoadFromTitle("Clubroom"));
 		Assert.Equal(100000100, data.Adv.AdvId);
 		Assert.Equal("Clubroom", data.Adv.NextSceneName);

@@ -63,7 +63,7 @@ public class WebApiTests : IDisposable
 		Assert.Equal("通信エラー", alert.GetComponentsInChildren<Text>()[0].text);
 
 		_server.ClearAnswer("friend/accept");
-		alert.transform.Find("OkButton").GetComponent<Button>().onClick.Invoke();
+		alert.transform.Find("_okButton").GetComponent<Button>().onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
 
 		var received = _server.Received("friend/accept");
