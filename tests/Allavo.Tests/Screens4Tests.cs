@@ -5,6 +5,8 @@ using System.Reflection;
 using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
+using Allavo.Domain.Soccer;
+using Allavo.Domain.SoccerGame;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Adv;
@@ -32,6 +34,19 @@ public class Screens4Tests : IDisposable
 	private static void Signin(string json)
 	{
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(json));
+	}
+
+	// Story 1: against team 20, start scenario 100010101, end scenario 100010102
+	private static void Story()
+	{
+		Download("master/m_story.tsv", "header\n1\t1\t1\t1\t5\t5\t10\t10\t20\t1\t1\t100010101\t100010102\t\t\t\t\t");
+		Download("master/m_event_story.tsv", "header");
+		Download("master/m_formation.tsv", "header\n1\t4-4-2\td\t4\t3\t3\t3\t3\t2\t2\t2\t2\t1\t1\t10\t6\t2");
+		Download("master/m_formation_param.tsv", "header\n1\t10\t20\t30\t40");
+		Download("master/m_formation_position.tsv", "header\n1" + string.Concat(Enumerable.Repeat("\t0,0", 11)));
+		MasterDataManager.Instance.Cleanup();
+		Signin("{\"user\":{\"userId\":7,\"name\":\"Kei\"},\"tutorial\":{\"progress\":99},\"storys\":[{\"storyId\":1,\"unlockFlag\":1}]}");
+		GlobalData.Instance.StoryUser.UpdateNowStoryId(1);
 	}
 
 	private static void Download(string path, string text)
@@ -84,6 +99,14 @@ public class Screens4Tests : IDisposable
 			.SetValue(Loading.Instance, Build<LoadingViewCamera>().gameObject);
 	}
 
+	// A scene as its Start begins it (the common SceneBase initialisation), without its own Start.
+	private static T Scene<T>(Action<T> prepare = null) where T : SceneBase
+	{
+		var scene = Build<T>(s => { s.enabled = false; prepare?.Invoke(s); });
+		scene.StartCoroutine((System.Collections.IEnumerator)typeof(SceneBase).GetMethod("Initialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scene, null));
+		return scene;
+	}
+
 	private static T Child<T>(Component root, string name) where T : Component
 	{
 		return root.GetComponentsInChildren<T>(true).First(c => c.name == name);
@@ -125,5 +148,100 @@ public class Screens4Tests : IDisposable
 		Assert.Contains("\"scenarioId\":" + advId, _server.Received("scenario/read").Single().Json);
 		Assert.True(GlobalData.Instance.ScenarioList.IsRead(advId));
 		Assert.False(PlayerPrefs.HasKey("READING_SCENARIO_ID"));
+	}
+
+	[Fact]
+	public void SoccerStartPlaysTheUnreadStartScenarioBeforeTheConfirm()
+	{
+		Boot();
+		Story();
+		Scene<SceneBase>();
+		_server.SetAnswer("soccer/start", "{\"status\":1,\"story\":{\"storyId\":1,\"unlockFlag\":1},\"scenarios\":[]}");
+		new SoccerStart().RequestSoccerStartAPI();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Adv", 600));
+		Assert.Contains("\"story_id\":1", _server.Received("soccer/start").Single().Json);
+		Assert.Equal(100010101, GlobalData.Instance.Adv.AdvId);
+		Assert.Equal("SoccerConfirm", GlobalData.Instance.Adv.NextSceneName);
+
+		_server.SetAnswer("soccer/start", "{\"status\":1,\"story\":{\"storyId\":1,\"unlockFlag\":1},\"scenarios\":[\"100010101,1\"]}");
+		new SoccerStart().RequestSoccerStartAPI();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "SoccerConfirm", 600));
+	}
+
+	private const string SoccerEndAnswer = "{\"soccerResultId\":9,\"strategy\":2,\"teamId\":1,\"userScore\":3,\"targetScore\":1,\"isReadScenario\":1,"
+		+ "\"beforeResultData\":\"|4,120|\",\"beforeTeamData\":{\"teamId\":1,\"formationId\":1},\"updateStories\":[{\"storyId\":1,\"unlockFlag\":1,\"clearFlag\":1}],"
+		+ "\"soccerManga\":{\"mangaType\":2,\"isFailed\":0,\"kind\":1,\"variation\":2,\"wazaId\":5,\"charaDataList\":[{\"affiliation\":1,\"relation\":1,\"charaId\":3}]}}";
+
+	[Fact]
+	public void SoccerEndGivesTheMangaScenesAndTheResult()
+	{
+		Story();
+		_server.SetAnswer("soccer/end", SoccerEndAnswer);
+		var end = Amazing.Singleton<GlobalSoccerEnd>.CreateInstance();
+		end.Reset();
+		end.RequestSoccerEndAPI(2);
+		Assert.True(FrameStepper.RunUntil(() => end.IsEndAPI, 600));
+
+		var request = _server.Received("soccer/end").Single().Json;
+		Assert.Contains("\"target_team_id\":20", request);
+		Assert.Contains("\"strategy\":2", request);
+		var manga = new SoccerManga(end.SoccerResultData.SoccerMangaResponse);
+		Assert.Equal("Shoot_012", manga.MangaSceneName);
+		Assert.Equal("soccer-manga-waza_00000005", "soccer-manga-waza_" + Amazing.StringUtility.fillZero(manga.WazaId, 8));
+		Assert.True(end.SoccerResultData.isWin());
+		Assert.Equal(4, end.SoccerResultData.BeforeUserLv);
+		Assert.Equal(9, PlayerPrefs.GetInt("GAME_SOCCER_RESULT_ID"));
+		Assert.Equal(2, PlayerPrefs.GetInt("GAME_SOCCER_STRATEGY"));
+	}
+
+	[Fact]
+	public void AWonStoryMatchReturnsThroughItsEndScenario()
+	{
+		Story();
+		_server.SetAnswer("soccer/end", SoccerEndAnswer);
+		var end = Amazing.Singleton<GlobalSoccerEnd>.CreateInstance();
+		end.Reset();
+		end.RequestSoccerEndAPI(1);
+		Assert.True(FrameStepper.RunUntil(() => end.IsEndAPI, 600));
+
+		var storyUser = GlobalData.Instance.StoryUser;
+		storyUser.SetReturnSceneName("EventMap");
+		Assert.True(end.SoccerResultData.IsPlayingEndAdv);
+		Assert.True(storyUser.IsClearStory(1));
+		Assert.Equal(100010102, storyUser.GetNowStoryEndScenarioId());
+		Assert.Equal("EventMap", storyUser.ReturnSceneName);
+		storyUser.ResetReturnSceneName();
+		Assert.Equal("Clubroom", storyUser.ReturnSceneName);
+	}
+
+	[Fact]
+	public void MiniGameScoresGoThroughSaveAndEnd()
+	{
+		Boot();
+		Story();
+		_server.SetAnswer("soccer_game/end", "{\"gameResult\":1,\"beforeTeamData\":{\"teamId\":1,\"formationId\":1}}");
+		var scene = Scene<SoccerGameScene>();
+		var data = new SoccerGameData();
+		data.SetPlayGameType(SoccerGameType.DRIBBLE_PHASE);
+		data.AddScore(30);
+		data.SaveGameResult(SoccerGameType.DRIBBLE_PHASE, 1);
+		data.SetPlayGameType(SoccerGameType.PASS_PHASE);
+		data.SaveGameResult(SoccerGameType.PASS_PHASE, 0);
+		data.SetPlayGameType(SoccerGameType.DEFENSE_PHASE);
+		data.AddScore(20);
+		data.SaveGameResult(SoccerGameType.DEFENSE_PHASE, 1);
+		data.SetPlayGameType(SoccerGameType.RESULT);
+		scene.SaveGameData(data);
+
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "SoccerGameResult", 600));
+		var save = _server.Received("soccer_game/save").Single().Json;
+		Assert.Contains("\"dribbleResult\":1", save);
+		Assert.Contains("\"passResult\":0", save);
+		Assert.Contains("\"shootResult\":-1", save);
+		Assert.Contains("\"defenceResult\":1", save);
+		var end = _server.Received("soccer_game/end").Single().Json;
+		Assert.Contains("\"offenseScore\":30", end);
+		Assert.Contains("\"defenseScore\":20", end);
+		Assert.Equal(1, Amazing.Singleton<GlobalSoccerGameEnd>.Instance.SoccerResultData.GameResult);
 	}
 }
