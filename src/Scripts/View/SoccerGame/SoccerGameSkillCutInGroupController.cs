@@ -68,11 +68,7 @@ namespace Allavo.View.SoccerGame
 
                 // キャラクター情報取得
                 Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(charaId);
-<<<<<<< HEAD
-                Costume costume = chara.Costume;
-=======
                 Domain.Chara.Costume costume = chara.Costume;
->>>>>>> domain
 
                 // image
                 Sprite imageSprite = null;

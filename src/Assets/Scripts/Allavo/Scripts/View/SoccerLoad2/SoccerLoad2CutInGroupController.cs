@@ -119,11 +119,7 @@ namespace Allavo.View.SoccerLoad2
                     int skillId = charaData.skillId;
 
                     Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara( charaId );
-<<<<<<< HEAD
-                    Costume costume = chara.Costume;
-=======
                     Domain.Chara.Costume costume = chara.Costume;
->>>>>>> domain
 
                     Sprite imageSprite = null;
                     GameAssetManager.Instance.LoadCharaCostumeImage( charaId, costume.Month, costume.No, (sprite) => { imageSprite = sprite; } );
@@ -198,11 +194,7 @@ namespace Allavo.View.SoccerLoad2
                     int wazaId = charaData.skillId;
 
                     Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara( charaId );
-<<<<<<< HEAD
-                    Costume costume = chara.Costume;
-=======
                     Domain.Chara.Costume costume = chara.Costume;
->>>>>>> domain
 
                     Sprite imageSprite = null;
                     GameAssetManager.Instance.LoadCharaCostumeImage( charaId, costume.Month, costume.No, (sprite) => { imageSprite = sprite; } );
