@@ -168,7 +168,7 @@ public class Screens4Tests : IDisposable
 		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "SoccerConfirm", 600));
 	}
 
-	private const string SoccerEndAnswer = "{\"soccerResultId\":9,\"strategy\":2,\"teamId\":1,\"userScore\":3,\"targetScore\":1,\"isReadScenario\":1,"
+	private const string SoccerEndAnswer = "{\"soccerResultId\":9,\"strategy\":2,\"teamId\":1,\"userScore\":3,\"targetScore\":1,\"isReadScenario\":1,\"getReward\":\"\","
 		+ "\"beforeResultData\":\"|4,120|\",\"beforeTeamData\":{\"teamId\":1,\"formationId\":1},\"updateStories\":[{\"storyId\":1,\"unlockFlag\":1,\"clearFlag\":1}],"
 		+ "\"soccerManga\":{\"mangaType\":2,\"isFailed\":0,\"kind\":1,\"variation\":2,\"wazaId\":5,\"charaDataList\":[{\"affiliation\":1,\"relation\":1,\"charaId\":3}]}}";
 
