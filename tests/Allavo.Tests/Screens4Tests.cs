@@ -100,9 +100,9 @@ public class Screens4Tests : IDisposable
 	}
 
 	// A scene as its Start begins it (the common SceneBase initialisation), without its own Start.
-	private static T Scene<T>(Action<T> prepare = null) where T : SceneBase
+	private static T Scene<T>() where T : SceneBase
 	{
-		var scene = Build<T>(s => { s.enabled = false; prepare?.Invoke(s); });
+		var scene = Build<T>(s => s.enabled = false);
 		scene.StartCoroutine((System.Collections.IEnumerator)typeof(SceneBase).GetMethod("Initialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scene, null));
 		return scene;
 	}
@@ -187,7 +187,7 @@ public class Screens4Tests : IDisposable
 		Assert.Contains("\"strategy\":2", request);
 		var manga = new SoccerManga(end.SoccerResultData.SoccerMangaResponse);
 		Assert.Equal("Shoot_012", manga.MangaSceneName);
-		Assert.Equal("soccer-manga-waza_00000005", "soccer-manga-waza_" + Amazing.StringUtility.fillZero(manga.WazaId, 8));
+		Assert.Equal(5, manga.WazaId);
 		Assert.True(end.SoccerResultData.isWin());
 		Assert.Equal(4, end.SoccerResultData.BeforeUserLv);
 		Assert.Equal(9, PlayerPrefs.GetInt("GAME_SOCCER_RESULT_ID"));
