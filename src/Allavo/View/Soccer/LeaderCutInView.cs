@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Amazing;
 using Amazing.Audio;
 using Allavo.Core;
-using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
 
 namespace Allavo.View.Soccer
@@ -67,7 +66,7 @@ namespace Allavo.View.Soccer
         /// </summary>
         public IEnumerator SetCutInCharaView()
         {
-            Costume costume = GlobalData.Instance.CharaList.GetChara(_charaId).Costume;
+            Domain.Chara.Costume costume = GlobalData.Instance.CharaList.GetChara(_charaId).Costume;
             Sprite sprite = null;
             GameAssetManager.Instance.LoadCharaCostumeImage(_charaId, costume.Month, costume.No, (asset) => { sprite = asset; });
             while (sprite == null)

@@ -148,7 +148,7 @@ namespace Allavo.View.Soccer {
                 }
             }
 
-            int costumeMaxLv = Costume.LV_MAX;
+            int costumeMaxLv = Domain.Chara.Costume.LV_MAX;
 
             int afterMaxExp;
             int afterMinExp;
@@ -209,10 +209,10 @@ namespace Allavo.View.Soccer {
         }
 
         private void GetCostumeExpMinAndMax(int level, int maxLv, out int maxExp, out int minExp) {
-            maxExp = level * Costume.EXP_MAX;
-            minExp = level >= Costume.LV_MAX ?
+            maxExp = level * Domain.Chara.Costume.EXP_MAX;
+            minExp = level >= Domain.Chara.Costume.LV_MAX ?
                 maxExp :
-                maxExp - Costume.EXP_MAX;
+                maxExp - Domain.Chara.Costume.EXP_MAX;
         }
 
         private List<T> GenerateList<T>(T nullObject) {

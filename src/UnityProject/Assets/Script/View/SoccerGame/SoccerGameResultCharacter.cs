@@ -254,7 +254,7 @@ namespace Allavo.View.SoccerGame
             _lvSliderList[displayNumber] = _costumeSlider;
 
             // 変数
-            int levelMax = Costume.LV_MAX;
+            int levelMax = Domain.Chara.Costume.LV_MAX;
 
             int costumeMaxExp;
             int costumeMinExp;
@@ -331,8 +331,8 @@ namespace Allavo.View.SoccerGame
         /// <param name="minExp"></param>
         private void GetCostumeExpMinAndMax(int level, int maxLv, out int maxExp, out int minExp)
         {
-            maxExp = level * Costume.EXP_MAX;
-            minExp = level >= Costume.LV_MAX ? maxExp : (maxExp - Costume.EXP_MAX);
+            maxExp = level * Domain.Chara.Costume.EXP_MAX;
+            minExp = level >= Domain.Chara.Costume.LV_MAX ? maxExp : (maxExp - Domain.Chara.Costume.EXP_MAX);
         }
 
         #region 汎用性のある処理
