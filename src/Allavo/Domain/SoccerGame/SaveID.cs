@@ -1,4 +1,6 @@
-namespace Allavo.Domain.Core
+using Allavo.Domain.Core;
+
+namespace Allavo.Domain.SoccerGame
 {
 	/// <summary>
 	/// 練習試合の結果画面で使うユーザー保存ID（UserSave.SaveTypeId）
