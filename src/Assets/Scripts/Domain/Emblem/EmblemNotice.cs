@@ -76,7 +76,7 @@ namespace Allavo.Domain.Emblem
         /// <summary>
         /// 準備
         /// </summary>
-        public void Prep(Transform popUpParent)
+        public void Prep(Transform popUpParent = null)
         {
             //エンブレムの登録と出力
             CreatePopUp(popUpParent);
