@@ -39,7 +39,8 @@ namespace Allavo.View.Shop
                 months.Add(month + "月");
             _yearDropdown.ClearOptions();
             _yearDropdown.AddOptions(years);
-            _yearDropdown.value = years.Count - 20;
+            // 初期値は今年（最も厳しい利用制限の区分）
+            _yearDropdown.value = years.Count - 1;
             _monthDropdown.ClearOptions();
             _monthDropdown.AddOptions(months);
             _registerButton.interactable = true;
