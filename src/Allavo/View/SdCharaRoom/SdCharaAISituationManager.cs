@@ -10,15 +10,12 @@ namespace Allavo.View.SdCharaRoom
     {
         private static SdCharaController _controller;
 
-        public static bool IsEntryEnd { get; private set; }
-
         /// <summary>
         /// 対象のコントローラーを登録する. 全キャラの登場が終わるまでシチュエーションは起こさない
         /// </summary>
         public static void EntryController(SdCharaController controller)
         {
             _controller = controller;
-            IsEntryEnd = false;
         }
 
         /// <summary>
@@ -26,7 +23,6 @@ namespace Allavo.View.SdCharaRoom
         /// </summary>
         public static void EntryEnd()
         {
-            IsEntryEnd = true;
             if (_controller == null)
             {
                 return;
