@@ -13,7 +13,7 @@ namespace UnityEngine
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		static string _dataPath;
+		static string _dataPath, _streamingPath;
 		static readonly List<string> _openedUrls = new List<string>();
 
 		public static string persistentDataPath
@@ -31,7 +31,8 @@ namespace UnityEngine
 		}
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+		// A folder without dots, as the editor's Assets/StreamingAssets: the game cuts file names at the first dot.
+		public static string streamingAssetsPath { get { return _streamingPath ?? (_streamingPath = Path.Combine(Path.GetTempPath(), "allavo-" + Guid.NewGuid().ToString("N"), "StreamingAssets")); } }
 		public static string version { get; set; } = "1.0.0";
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isQuitting { get; private set; }

@@ -297,7 +297,12 @@ namespace UnityEngine
 				if (!moved)
 				{
 					c._stack.Pop();
-					if (c._stack.Count == 0) End(c);
+					if (c._stack.Count == 0)
+					{
+						End(c);
+						// as in Unity, a routine waiting on this one goes on in the same frame
+						foreach (var parent in Routines.Where(r => r._wait == c).ToArray()) Advance(parent);
+					}
 					continue;
 				}
 				var current = top.Current;
