@@ -11,7 +11,7 @@ namespace Amazing.Unity
         private bool _isLayerMask = true;
         private int _updateFrame = -1;
         private TouchInfo _touchInfo = TouchInfo.None;
-        private Vector3 _touchPosition;
+        private Vector2 _touchPosition;
         private MultiTouchInfo _multiTouchInfo = MultiTouchInfo.None;
         private float _multiTouchSpeed;
         private float _multiTouchDistance = -1f;
@@ -33,7 +33,7 @@ namespace Amazing.Unity
         }
 
         // スクリーン座標
-        public Vector3 GetTouchPosition()
+        public Vector2 GetTouchPosition()
         {
             UpdateTouch();
             return _touchPosition;
@@ -97,7 +97,7 @@ namespace Amazing.Unity
             }
             else if (Input.GetMouseButton(0))
             {
-                _touchInfo = Input.mousePosition != _touchPosition ? TouchInfo.Moved : TouchInfo.Stationary;
+                _touchInfo = (Vector2)Input.mousePosition != _touchPosition ? TouchInfo.Moved : TouchInfo.Stationary;
                 _touchPosition = Input.mousePosition;
             }
             else if (Input.GetMouseButtonUp(0))

@@ -12,6 +12,9 @@ namespace Allavo.Core
 {
   public class CriAudioAssetManager : SingletonMonoBehaviour<CriAudioAssetManager>
   {
+    // BGM のシート番号 (m_cuedata_bgm の number)
+    public enum CriSheetId { Practice = 9, TrainingSuccess = 10 }
+
     private const string _audioFolder = "audio";
     private const string _bgmFolder = "bgm";
     private const string _seFolder = "se";
