@@ -161,4 +161,40 @@ public class Screens3Tests : IDisposable
 		Assert.Equal(1, place.Dir);
 		Assert.Equal(10001, place.RoomItemId);
 	}
+
+	[Fact]
+	public void SdCharaAiMovesBetweenItsStatesOverFrames()
+	{
+		Master("m_room_chara_serif.tsv", "1\t1\t0\t0\t1/1\t100\t0\t0\tおはよう");
+		var prefab = new GameObject("SdChara").AddComponent<Script_SpriteStudio_Root>();
+		var eye = new GameObject("EyeBack(-4)").transform;
+		eye.SetParent(new GameObject("Head").transform);
+		eye.parent.SetParent(new GameObject("UpperBody").transform);
+		eye.parent.parent.SetParent(new GameObject("WholeBody").transform);
+		eye.parent.parent.parent.SetParent(prefab.transform);
+		var view = new GameObject("View").AddComponent<Allavo.View.SdCharaRoom.SdCharaView>();
+		Field<CircleCollider2D>(view, "_circleColl");
+		Field<CapsuleCollider2D>(view, "_capsuleColl");
+		var controller = new Allavo.View.SdCharaRoom.SdCharaController(1);
+		controller.Entry(view, prefab, new Texture2D(2, 2), null, 1, view);
+		FrameStepper.Step(2);
+		ThreadManager.AbortThreadAll();	// step the AI per frame, not on its thread
+		controller.ActionUpdate();
+		Assert.Equal(37, view.Root.AnimationNo);	// landing
+		var seen = new System.Collections.Generic.HashSet<int>();
+		var start = view.transform.localPosition;
+		bool moved = false;
+		for (int i = 0; i < 3000 && (seen.Count < 3 || !moved); i++)
+		{
+			view.AiUpdate();
+			controller.ActionUpdate();
+			FrameStepper.Step();
+			seen.Add(view.Root.AnimationNo);
+			moved |= view.transform.localPosition != start;
+		}
+		seen.Remove(37);
+		Assert.True(seen.Count >= 2);
+		Assert.Contains(76, seen);
+		Assert.True(moved);
+	}
 }
