@@ -61,6 +61,22 @@ public class PlatformTests : IDisposable
 	}
 
 	[Fact]
+	public void ClubroomSkipsTheURLSchemeWithoutSchemeData()
+	{
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		var room = Screens1Tests.Clubroom(_server);
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+
+		Assert.Equal(new[] { "existURLSchemeData" }, AndroidJavaObject.calls.Select(c => c.method).Where(m => m.Contains("URLScheme")));
+		var sent = JObject.Parse(_server.Received("clubroom/load").Single().Json);
+		Assert.Equal(0, (int)sent["codeId"]);
+		Assert.True(string.IsNullOrEmpty((string)sent["code"]));
+		Assert.Null(GlobalData.Instance.CheckedSchemeId);
+		Assert.False(room.GetComponentInChildren<Allavo.View.Common.ResultGetObjectPopUpWindowView>(true).gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void PushNotificationFollowsTheUsersSetting()
 	{
 		var push = Singleton<PushNotificationManager>.Instance;

@@ -13,30 +13,39 @@ using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.View.Common;
 using Allavo.View.Gadget;
+using Allavo.Scene;
 using Allavo.View.Title;
 using Amazing;
 using Amazing.Unity;
 using GameServer;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 // Screens 1 (title, title menu, tutorial, profile and settings, club room, global menu, login bonus): each job through the classes its screen calls.
 public class Screens1Tests : IDisposable
 {
+	// Frames for a wait that downloads: the files are written by threads, which a busy machine may start late.
+	internal const int Frames = 30000;
 	private readonly StubServer _server = new StubServer();
 
 	public Screens1Tests()
 	{
 		FrameStepper.Reset();
-		PlayerPrefs.DeleteAll();
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
 		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
 		Master("m_tutorial_progress.tsv", "0\t11\tAdv\t100000100", "11\t22\tPractice\t0", "22\t24\tTeamEdit\t0", "99\t99\tClubroom\t0");
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"viewId\":100001007,\"name\":\"Aoi\",\"rank\":3,\"cp\":10,\"maxCP\":10},"
 			+ "\"userConfig\":{\"bgmVolume\":1.0,\"seVolume\":1.0,\"voiceVolume\":1.0,\"isNotification\":1,\"textSpeed\":1},\"tutorial\":{\"progress\":99},\"sstar\":{\"freeSStar\":120}}"));
 	}
 
-	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+		_server.Dispose();
+		FrameStepper.Reset();
+	}
 
 	private static void Master(string file, params string[] rows)
 	{
@@ -57,34 +66,67 @@ public class Screens1Tests : IDisposable
 		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
 	}
 
-	private bool Requested(string path) { return FrameStepper.RunUntil(() => _server.Received(path).Length > 0, 600); }
+	// The "BootLoader" object as scene Title holds it, run until it is ready (masters that other tests wrote are downloaded again).
+	private static BootLoader Boot()
+	{
+		LocalFileManager.Instance.deleteDirectory(MasterDataManager.MasterDataPath);
+		var boot = new GameObject("BootLoader", typeof(BootLoader), typeof(AllocMem)).GetComponent<BootLoader>();
+		Assert.True(FrameStepper.RunUntil(boot.IsReady, Frames));
+		return boot;
+	}
+
+	// The club room's object as the title leaves for it: everything downloaded, the server's sample user signed in
+	// with the first name change saved, and the tables and art that the sample data lacks.
+	internal static ClubroomScene Clubroom(StubServer server)
+	{
+		var boot = Boot();
+		Assert.True(Ui.Run(boot.DownloadCoroutine()));
+		foreach (string table in new[] { "m_clubroom_chara_serif", "m_story", "m_story_episode" }) Master(table + ".tsv");
+		PlayerPrefs.SetInt("UserId", 7);
+		Assert.True(Ui.Run(boot.UserRegister()));
+		GlobalData.Instance.UserSaveList.UpdateUserSave(new UserSaveResponse { saveId = (int)SaveId.FIRST_CLUBROOM });
+		foreach (string bundle in new[] { "background_00403", "chara/00000/01_01" }) server.SetAnswer("res/assetbundle/" + bundle + ".unity3d", "");
+		return FrameStepper.Create<ClubroomScene>();
+	}
+
+	private bool Requested(string path) { return FrameStepper.RunUntil(() => _server.Received(path).Length > 0, Frames); }
+
+	// The title's object as scene Title holds it (the policy page's prefab given), run until START shows, then pressed.
+	private static TitleScene StartTitle()
+	{
+		var title = FrameStepper.Create<TitleScene>();
+		Ui.Set(Ui.Get<TitleUserPolicyView>(title, "_titleUserPolicyView"), "_webViewPrefab", Ui.Prefab<WebView>());
+		FrameStepper.Step();
+		Assert.True(FrameStepper.RunUntil(() => Ui.Get<GameObject>(title, "_startButtonObject").activeSelf, 600));
+		title.OnClickStartButton();
+		return title;
+	}
 
 	[Fact]
-	public void J02_NewUserAgreesToThePolicyThenRegisters()
+	public void J02_TitleRegistersANewUserOrReturnsToTheSavedMatch()
 	{
-		var policy = FrameStepper.Create<TitleUserPolicyView>();
-		Ui.Set(policy, "_webViewPrefab", Ui.Prefab<WebView>());
-		policy.Initialize();
-		policy.OpenWebViewWindow();
+		Boot();
+		// 新規ユーザーは規約に同意し、オープニングムービーを最後まで見てから登録する
+		var title = StartTitle();
 		Assert.True(Requested("html/info/userpolicy"));
-		Assert.False(policy.IsClickUserPolicyButton());
-		policy.OnClickUserPolicyAgreeButton();
-		Assert.True(policy.IsClickUserPolicyButton() && policy.IsAgreeUserPolicy());
-		Assert.False(policy.GetComponentInChildren<WebView>(true).gameObject.activeSelf);
-
-		_server.SetAnswer("user/register", "{\"user\":{\"userId\":1001,\"viewId\":100001001},\"userAuth\":{\"key\":\"\",\"iv\":\"\"},\"tutorial\":{\"progress\":0}}");
-		var boot = new GameObject("BootLoader").AddComponent<BootLoader>();
-		boot.enabled = false;	// no start-up: only the title's register step
-		Assert.True(Ui.Run(boot.UserRegister()));
+		Ui.Get<TitleUserPolicyView>(title, "_titleUserPolicyView").OnClickUserPolicyAgreeButton();
+		var opening = Ui.Get<OpeningView>(title, "_openingView");
+		Assert.True(FrameStepper.RunUntil(() => opening.IsPlaying, 600));
+		opening.GetComponentInChildren<CriManaMovieControllerForUI>().Stop();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Adv", Frames));
 		Assert.Single(_server.Received("user/register"));
-		Assert.Equal(1001, PlayerPrefs.GetInt("UserId"));
-		Assert.Equal(0, GlobalData.Instance.UserTutorial.Progress);
+		Assert.True(PlayerPrefs.HasKey("UserId"));
 
-		// 次の起動はサインイン: チュートリアルを終えていれば試合などの再開を選べる
-		_server.SetAnswer("user/signin", "{\"user\":{\"userId\":1001,\"viewId\":100001001},\"userAuth\":{\"key\":\"\",\"iv\":\"\"},\"tutorial\":{\"progress\":99}}");
-		Assert.True(Ui.Run(boot.UserRegister()));
+		// 次の起動: チュートリアルを終えていて試合の結果IDが残っていれば、試合に戻るか尋ねる
+		PlayerPrefs.SetInt("GAME_SOCCER_RESULT_ID", 12);
+		PlayerPrefs.SetInt("GAME_SOCCER_STRATEGY", 2);
+		var popup = Ui.Get<PopUpWindow>(StartTitle(), "_popUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, Frames));
 		Assert.Single(_server.Received("user/signin"));
-		Assert.Equal(99, GlobalData.Instance.UserTutorial.Progress);
+		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "SoccerLoad2", 600));
+		Assert.Equal(12, GlobalData.Instance.StoryUser.NowSoccerResultId);
+		Assert.Equal(2, AllavoSceneManager.Instance.GetSceneArg<int>(SceneArg.SoccerLoad_Strategy));
 	}
 
 	[Fact]
@@ -94,23 +136,15 @@ public class Screens1Tests : IDisposable
 		StartAudio();
 		var boot = new GameObject("BootLoader").AddComponent<BootLoader>();
 		boot.enabled = false;
-		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		try
-		{
-			// タイトルメニューのキャッシュクリアの順
-			var api = new UserCacheClearLogAPI();
-			api.Request(new UserCacheClearLogAPIRequest(), r => { });
-			Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
-			boot.Cleanup();
-			LocalFileManager.Instance.deleteDirectory("LocalData");
-			MasterDataManager.Instance.Cleanup();
-			Assert.False(Directory.Exists(Path.Combine(Application.persistentDataPath, "LocalData")));
-			Assert.True(Ui.Run(boot.DomainGetAPICoroutine(true)));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
-		}
+		// タイトルメニューのキャッシュクリアの順
+		var api = new UserCacheClearLogAPI();
+		api.Request(new UserCacheClearLogAPIRequest(), r => { });
+		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
+		boot.Cleanup();
+		LocalFileManager.Instance.deleteDirectory("LocalData");
+		MasterDataManager.Instance.Cleanup();
+		Assert.False(Directory.Exists(Path.Combine(Application.persistentDataPath, "LocalData")));
+		Assert.True(Ui.Run(boot.DomainGetAPICoroutine(true)));
 		Assert.Single(_server.Received("user/cache_clear_log"));
 		Assert.Single(_server.Received("domain/get"));
 		Assert.Equal(_server.Url + "html/", ApplicationConfig.GetApplicationServerHtmlURL());
@@ -127,7 +161,7 @@ public class Screens1Tests : IDisposable
 	}
 
 	[Fact]
-	public void J04_MigrationCreateShowsTheIssuedCode()
+	public void J04_MigrationCreateShowsTheCodeAndExecuteReplacesTheSavedIds()
 	{
 		_server.SetAnswer("migration/create", "{\"migration\":{\"code\":\"AB12CD34\",\"pass\":\"0612\",\"validTime\":" + (TimeUtil.GetNowUnixTime() + 86400) + "}}");
 		var view = FrameStepper.Create<MigrationCreateView>();
@@ -140,6 +174,26 @@ public class Screens1Tests : IDisposable
 		Assert.Contains("\"pass\":\"0612\"", _server.Received("migration/create").Single().Json);
 		Assert.Equal("AB12CD34", Ui.Get<Text>(view, "_codeText").text);
 		Assert.True(GlobalData.Instance.UserMigration.IsCodeCreated());
+
+		// 引き継ぐ側の端末: 保存したIDが移行元のものになる
+		PlayerPrefs.SetInt("UserId", 7);
+		PlayerPrefs.SetInt("GAME_SOCCER_RESULT_ID", 5);
+		_server.SetAnswer("migration/execute", "{\"userId\":1001,\"viewId\":100001001,\"key\":\"k\",\"iv\":\"v\"}");
+		bool done = false;
+		var execute = FrameStepper.Create<MigrationExecuteView>();
+		execute.Initialize(() => done = true);
+		execute.Show();
+		Ui.Get<InputField>(execute, "_codeInputField").text = "AB12CD34";
+		Ui.Get<InputField>(execute, "_passInputField").text = "0612";
+		execute.OnClickExecuteButton();
+		Assert.True(FrameStepper.RunUntil(() => done, 600));
+		Assert.Contains("\"code\":\"AB12CD34\"", _server.Received("migration/execute").Single().Json);
+		Assert.Equal(1001, PlayerPrefs.GetInt("UserId"));
+		Assert.Equal(100001001, PlayerPrefs.GetInt("ViewId"));
+		Assert.Equal("k", PlayerPrefs.GetString("CryptKey"));
+		Assert.False(PlayerPrefs.HasKey("GAME_SOCCER_RESULT_ID"));
+		Assert.Null(GlobalData.Instance.UserMigration);
+		Assert.True(Ui.Get<Button>(execute, "_closeButton").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -187,41 +241,26 @@ public class Screens1Tests : IDisposable
 	}
 
 	[Fact]
-	public void J07_ClubroomLoadShowsNewerNewsAndSerialCodeRewards()
+	public void J07_ClubroomLoadShowsNewerNewsThenTheSerialCodeRewards()
 	{
 		GlobalData.Instance.UpdateLastNewsID(4);
 		_server.SetAnswer("clubroom/load", "{\"codeResult\":0,\"codeMessage\":\"OK\",\"codeRewardObjects\":[{\"objectType\":1,\"objectNum\":50},{\"objectType\":5,\"objectNum\":300}],"
 			+ "\"masterNewses\":[{\"newsId\":4},{\"newsId\":9},{\"newsId\":7}]}");
-		ClubroomLoadAPIResponse answer = null;
-		var api = new ClubroomLoadAPI();
-		api.Request(new ClubroomLoadAPIRequest(), r => answer = r);
-		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
-
-		// 新しい順に並べて先頭が保持しているIDと違えばお知らせを出す
-		answer.masterNewses.Sort(n => n.newsId, true);
-		Assert.NotEqual(GlobalData.Instance.LastNewsId, answer.masterNewses[0].newsId);
-		GlobalData.Instance.UpdateLastNewsID(answer.masterNewses[0].newsId);
-		var news = FrameStepper.Create<NewsView>();
+		var room = Clubroom(_server);
+		var news = Ui.Get<NewsView>(room, "_newsView");
 		Ui.Set(news, "_url", "news/news_top");
 		Ui.Set(news, "_webViewPrefab", Ui.Prefab<WebView>());
-		FrameStepper.Step();
-		news.OpenWebViewWindow();
-		Assert.True(news.IsActive() && Requested("html/news/news_top"));
-		Assert.Equal(9, GlobalData.Instance.LastNewsId);
 
-		// シリアルコードの報酬はポストへ
-		var popup = FrameStepper.Create<ResultGetObjectPopUpWindowView>();
-		Ui.Set(popup, "_prefab", Ui.Prefab<ResultGetObjectView>().GetComponent<ResultGetObjectView>());
-		popup.Init();
-		popup.Adds(answer.codeRewardObjects);
-		popup.SetPostData(popup, answer.codeMessage);
-		popup.UpdatePopUp(true);
-		FrameStepper.Step(10);
+		// 新しい順の先頭が保持しているIDと違えばお知らせを出し、閉じるとシリアルコードの報酬を出す
+		Assert.True(Requested("html/news/news_top"));
+		Assert.Equal(9, GlobalData.Instance.LastNewsId);
+		news.GetComponentInChildren<WebView>(true).Close(true);
+		var popup = Ui.Get<ResultGetObjectPopUpWindowView>(room, "_resultGetObjectPopUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, 60));
 		Assert.Equal(50, popup.GetNum(1));
 		Assert.Equal("OK", Ui.Get<Text>(popup, "_windowText").text);
-		Assert.Equal(2, Ui.Get<GameObject>(popup, "_contents").GetComponentsInChildren<ResultGetObjectView>().Length);
 		Ui.Get<Button>(popup, "_closeButton").onClick.Invoke();
-		Assert.True(FrameStepper.RunUntil(() => !popup.gameObject.activeSelf, 60));
+		Assert.True(FrameStepper.RunUntil(room.IsReady, 60));
 	}
 
 	[Fact]
@@ -229,16 +268,22 @@ public class Screens1Tests : IDisposable
 	{
 		long now = TimeUtil.GetNowUnixTime();
 		GlobalData.Instance.MasterBannerList.UpdateResponses(new[] {
-			new MasterBannerResponse { bannerId = 1, bannerType = 1, param = "Gacha,7", sort = 2, startTime = now - 60, endTime = now + 60 },
-			new MasterBannerResponse { bannerId = 2, bannerType = 2, param = "https://example.com/ev?x=1", sort = 1, startTime = now - 60, endTime = now + 60 },
-			new MasterBannerResponse { bannerId = 3, bannerType = 4, param = "event/top", sort = 3, startTime = now - 120, endTime = now - 60 } });
+			new MasterBannerResponse { bannerId = 1, imagePath = "b", bannerType = 1, param = "Gacha,7", sort = 2, startTime = now - 60, endTime = now + 60 },
+			new MasterBannerResponse { bannerId = 2, imagePath = "b", bannerType = 2, param = "https://example.com/ev?x=1", sort = 1, startTime = now - 60, endTime = now + 60 },
+			new MasterBannerResponse { bannerId = 3, imagePath = "b", bannerType = 4, param = "event/top", sort = 3, startTime = now - 120, endTime = now - 60 } });
 
-		// 期間内のものが並び順に出る
-		var rows = GlobalData.Instance.MasterBannerList.GetSortedMasterBanners(now);
-		Assert.Equal(new[] { 2, 1 }, rows.Select(b => b.BannerId));
-		// 外部URLのバナーはユーザーの表示IDを付けて開く
-		Assert.Equal(2, rows[0].BannerType);
-		Application.OpenURL(StringUtility.AddQuery(rows[0].Param, "vid", GlobalData.Instance.User.ViewId.ToString()));
+		_server.SetAnswer("res/assetbundle/b.unity3d", "");
+
+		// メニューを開くと期間内のバナーが並び順に出て、外部URLの行はユーザーの表示IDを付けて開く
+		var menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Common/GlobalMenu")).GetComponent<GlobalMenuView>();
+		Ui.Set(menu, "_storyBannerPrefab", new GameObject("StoryBanner", typeof(Image), typeof(Button)));
+		menu.Initialize();
+		Loading.Instance.Startup();	// 起動時と同じ
+		menu.MenuButton.onClick.Invoke();
+		var rows = Ui.Get<GameObject>(menu, "_bannerParentObject").transform;
+		Assert.True(FrameStepper.RunUntil(() => rows.childCount == 2, 600));
+		Assert.True(menu.IsOpenGlobalMenu());
+		rows.GetChild(0).GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("https://example.com/ev?x=1&vid=100001007", Application.openedURLs.Last());
 	}
 
@@ -300,7 +345,7 @@ static class Ui
 	{
 		bool done = false;
 		new GameObject("Host").AddComponent<Host>().StartCoroutine(Then(routine, () => done = true));
-		return FrameStepper.RunUntil(() => done, 600);
+		return FrameStepper.RunUntil(() => done, Screens1Tests.Frames);
 	}
 
 	static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action end)

@@ -42,11 +42,14 @@ namespace Allavo.View.Clubroom
 			StoryUser storyUser = GlobalData.Instance.StoryUser;
 			MasterDataManager master = Singleton<MasterDataManager>.Instance;
 
-			_masterStory = master.MasterStory.Find(storyUser.NowStoryId);
+			_masterStory = master.MasterStory.GetRecordList().Find(r => r.StoryId == storyUser.NowStoryId);
 			_storySelectView.SetActive(_masterStory != null);
 			if (_masterStory != null)
 			{
-				_masterEpisode = master.MasterStoryEpisode.Find(_masterStory.PartId, _masterStory.ChapterId, _masterStory.EpisodeId);
+				if (master.MasterStoryEpisode.IsExist(_masterStory.PartId, _masterStory.ChapterId, _masterStory.EpisodeId))
+				{
+					_masterEpisode = master.MasterStoryEpisode.Find(_masterStory.PartId, _masterStory.ChapterId, _masterStory.EpisodeId);
+				}
 				_storySelectView.SetText(
 					string.Format("第{0}章 第{1}話", _masterStory.ChapterId, _masterStory.EpisodeId),
 					_masterEpisode == null ? string.Empty : _masterEpisode.Title,
