@@ -7,13 +7,12 @@ using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.LoginBonus;
 using Allavo.Infrastructure.WebAPI.Banner;
-using Allavo.Infrastructure.WebAPI.Clubroom;
 using Allavo.Infrastructure.WebAPI.LoginBonus;
 using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Infrastructure.WebAPI.User;
+using Allavo.Scene;
 using Allavo.View.Common;
 using Allavo.View.Gadget;
-using Allavo.Scene;
 using Allavo.View.Title;
 using Amazing;
 using Amazing.Unity;
@@ -81,7 +80,7 @@ public class Screens1Tests : IDisposable
 	{
 		var boot = Boot();
 		Assert.True(Ui.Run(boot.DownloadCoroutine()));
-		foreach (string table in new[] { "m_clubroom_chara_serif", "m_story", "m_story_episode" }) Master(table + ".tsv");
+		foreach (string table in new[] { "m_clubroom_chara_serif", "m_story" }) Master(table + ".tsv");
 		PlayerPrefs.SetInt("UserId", 7);
 		Assert.True(Ui.Run(boot.UserRegister()));
 		GlobalData.Instance.UserSaveList.UpdateUserSave(new UserSaveResponse { saveId = (int)SaveId.FIRST_CLUBROOM });
@@ -259,6 +258,7 @@ public class Screens1Tests : IDisposable
 		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, 60));
 		Assert.Equal(50, popup.GetNum(1));
 		Assert.Equal("OK", Ui.Get<Text>(popup, "_windowText").text);
+		Assert.Equal(2, Ui.Get<GameObject>(popup, "_contents").GetComponentsInChildren<ResultGetObjectView>().Length);
 		Ui.Get<Button>(popup, "_closeButton").onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(room.IsReady, 60));
 	}
@@ -271,7 +271,6 @@ public class Screens1Tests : IDisposable
 			new MasterBannerResponse { bannerId = 1, imagePath = "b", bannerType = 1, param = "Gacha,7", sort = 2, startTime = now - 60, endTime = now + 60 },
 			new MasterBannerResponse { bannerId = 2, imagePath = "b", bannerType = 2, param = "https://example.com/ev?x=1", sort = 1, startTime = now - 60, endTime = now + 60 },
 			new MasterBannerResponse { bannerId = 3, imagePath = "b", bannerType = 4, param = "event/top", sort = 3, startTime = now - 120, endTime = now - 60 } });
-
 		_server.SetAnswer("res/assetbundle/b.unity3d", "");
 
 		// メニューを開くと期間内のバナーが並び順に出て、外部URLの行はユーザーの表示IDを付けて開く

@@ -46,10 +46,7 @@ namespace Allavo.View.Clubroom
 			_storySelectView.SetActive(_masterStory != null);
 			if (_masterStory != null)
 			{
-				if (master.MasterStoryEpisode.IsExist(_masterStory.PartId, _masterStory.ChapterId, _masterStory.EpisodeId))
-				{
-					_masterEpisode = master.MasterStoryEpisode.Find(_masterStory.PartId, _masterStory.ChapterId, _masterStory.EpisodeId);
-				}
+				_masterEpisode = master.MasterStoryEpisode.Find(_masterStory.PartId, _masterStory.ChapterId, _masterStory.EpisodeId);
 				_storySelectView.SetText(
 					string.Format("第{0}章 第{1}話", _masterStory.ChapterId, _masterStory.EpisodeId),
 					_masterEpisode == null ? string.Empty : _masterEpisode.Title,
