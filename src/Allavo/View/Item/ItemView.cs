@@ -1,5 +1,6 @@
 using Allavo.Core;
 using Allavo.Data.Master;
+using Allavo.Domain.Core;
 using Allavo.View.Common;
 using UnityEngine;
 using UnityEngine.UI;

@@ -179,7 +179,7 @@ namespace Allavo.View.Gadget
             string objectName = RewardObject.getObjectName(_rewardObject.objectType, _rewardObject.objectId);
             string objectNumText = string.Empty;
 
-            Costume costume = GlobalData.Instance.CostumeList.GetCostume(_rewardObject.objectId);
+            Domain.Chara.Costume costume = GlobalData.Instance.CostumeList.GetCostume(_rewardObject.objectId);
             if (costume.DuplicateCount > 0) {
                 objectName += "+" + costume.DuplicateCount;
             }

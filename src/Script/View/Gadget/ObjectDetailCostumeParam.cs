@@ -141,7 +141,7 @@ namespace Allavo.View.Gadget
                 if (costume.IsWazaUse()) {
                     isUseWaza = true;
                 } else {
-                    wazaUseText = string.Format("あと{0}で「技」開放", Costume.USE_WAZA_EXP - costume.Exp);
+                    wazaUseText = string.Format("あと{0}で「技」開放", Domain.Chara.Costume.USE_WAZA_EXP - costume.Exp);
                 }
 
                 wazaText = TextReplacer.WazaDescriotion(masterWazaRecord.Description, costume.WazaPercent);

@@ -61,7 +61,7 @@ namespace Allavo.View.ClubMember
 
 		private void CreateCharaList()
 		{
-			List<Chara> charaList = GlobalData.Instance.CharaList.GetCharas();
+			List<Domain.Chara.Chara> charaList = GlobalData.Instance.CharaList.GetCharas();
 
 			int itemCount = _layoutViewList.Count;
 			int charaCount = charaList.Count;
@@ -82,7 +82,7 @@ namespace Allavo.View.ClubMember
 
 			for( int i = 0; i < charaCount; ++i )
 			{
-				Chara chara = charaList[ i ];
+				Domain.Chara.Chara chara = charaList[ i ];
 				int id = chara.CharaId;
 
 				charaObj = (GameObject)GameObject.Instantiate( _layoutViewList[ 0 ].gameObject, _layoutViewList[ 0 ].transform.parent );

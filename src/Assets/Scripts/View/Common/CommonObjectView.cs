@@ -210,7 +210,7 @@ namespace Allavo.View.Common
 			_backImage.sprite = _BgCostume;
 			MasterCostumeRecord masterCostume = MasterDataManager.Instance.MasterCostume.Find(_objectId);
 			if(_isUserHold) {
-				Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
+				Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
 				if(chara != null) {
 					if(chara.CostumeId == _objectId) {
 						// 状態用取得の表示
@@ -237,7 +237,7 @@ namespace Allavo.View.Common
 			_backImage.sprite = _BgOther;
 			int itemNum = _objectNum;
 			if(_isUserHold) {
-				Item item = GlobalData.Instance.ItemList.GetItem(_objectId);
+				Domain.Item.Item item = GlobalData.Instance.ItemList.GetItem(_objectId);
 				itemNum = item.ItemNum;
 			}
 
@@ -294,7 +294,7 @@ namespace Allavo.View.Common
 			_backImage.sprite = null;
 			MasterSkillRecord masterSkill = MasterDataManager.Instance.MasterSkill.Find(_objectId);
 			if(_isUserHold) {
-				Chara chara = GlobalData.Instance.CharaList.GetChara(masterSkill.CharaId);
+				Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterSkill.CharaId);
 				if(chara != null) {
 					if(chara.IsEquipSkill(_objectId)) {
 						// スキル装備中

@@ -29,8 +29,8 @@ namespace Allavo.View.Common
 		public void UpdateView(int objectType, int objectId, int objectNum, bool isUserHold)
 		{
 			if(isUserHold) {
-				Costume costume = GlobalData.Instance.CostumeList.GetCostume(objectId);
-				Chara chara = GlobalData.Instance.CharaList.GetChara(costume.CharaId);
+				Domain.Chara.Costume costume = GlobalData.Instance.CostumeList.GetCostume(objectId);
+				Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(costume.CharaId);
 				bool isCostumeEquit = chara == null ? false : (chara.CostumeId == objectId);
 				_costumeStateObject.SetActive(isCostumeEquit);
 			} else {

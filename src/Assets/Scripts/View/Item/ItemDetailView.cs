@@ -71,7 +71,7 @@ namespace Allavo.View.Item {
             this._objectId = objectId;
             
             if (this._objectType == 3) {
-                Costume costume = GlobalData.Instance.CostumeList.GetCostume(this._objectId);
+                Domain.Chara.Costume costume = GlobalData.Instance.CostumeList.GetCostume(this._objectId);
                 MasterWazaRecord masterWaza = Singleton<MasterDataManager>.Instance.MasterWaza.Find(costume.WazaId);
                 
                 this._costumeWindow.SetActive(true);
@@ -93,8 +93,8 @@ namespace Allavo.View.Item {
                 this._costumeAllavoValueText.text = string.Format("{0:#,0}", costume.Allavo); 
             }
             else if (this._objectType == 7) {
-                Skill skill = GlobalData.Instance.SkillList.GetSkill(this._objectId);
-                Chara chara = GlobalData.Instance.CharaList.GetChara(skill.MasterSkill.CharaId);
+                Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(this._objectId);
+                Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(skill.MasterSkill.CharaId);
                 string charaName = (chara == null) ? Singleton<MasterDataManager>.Instance.MasterChara.Find(skill.MasterSkill.CharaId).Name : chara.Name;
                 string skillDescription = string.Format("{0}専用の{1}です。", charaName, skill.MasterSkill.SkillTypeName);
                 skillDescription = StringUtility.LineBreakString(skillDescription, 18);
@@ -137,7 +137,7 @@ namespace Allavo.View.Item {
         public void OnClickButtonAllavoMap() {
             Singleton<AudioManager>.Instance.PlaySE((int)kSE.DECIDE);
             MasterCostumeRecord masterCostume = Singleton<MasterDataManager>.Instance.MasterCostume.Find(this._objectId);
-            Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
+            Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
             if (chara != null) {
                 var sceneManager = SingletonMonoBehaviour<AllavoSceneManager>.Instance;
                 sceneManager.AddSceneArg<int>(SceneArg.AllavoMap_SceneState, (int)AllavoMap.State.Costume);
@@ -160,7 +160,7 @@ namespace Allavo.View.Item {
         public void OnClickButtonCostume() {
             Singleton<AudioManager>.Instance.PlaySE((int)kSE.DECIDE);
             MasterCostumeRecord masterCostume = Singleton<MasterDataManager>.Instance.MasterCostume.Find(this._objectId);
-            Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
+            Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
             if (chara != null) {
                 var sceneManager = SingletonMonoBehaviour<AllavoSceneManager>.Instance;
                 sceneManager.AddSceneArg<int>(SceneArg.Costume_CharaId, masterCostume.charaId);
@@ -182,7 +182,7 @@ namespace Allavo.View.Item {
         public void OnClickButtonSkill() {
             Singleton<AudioManager>.Instance.PlaySE((int)kSE.DECIDE);
             MasterSkillRecord masterSkill = Singleton<MasterDataManager>.Instance.MasterSkill.Find(this._objectId);
-            Chara chara = GlobalData.Instance.CharaList.GetChara(masterSkill.CharaId);
+            Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterSkill.CharaId);
             if (chara != null) {
                 if (masterSkill.IsFieldSkill) {
                     var specialSkillNum = 1;

@@ -152,7 +152,7 @@ namespace Allavo.View.Chara
 			//===========================================================
 			_wazaUnlockObject.SetActive(false);
 
-			Costume costume = chara.Costume;
+			Domain.Chara.Costume costume = chara.Costume;
 			bool isLongWazaUse = costume.IsWazaUse();
 
 			_costumeName.SetText("{0}", costume.Name);
@@ -169,7 +169,7 @@ namespace Allavo.View.Chara
 						_wazaUnlockObject.SetActive(true);
 					}
 					
-					_wazaUnlockText.SetText("あと{0}で「技」開放", Costume.USE_WAZA_EXP - costume.Exp);
+					_wazaUnlockText.SetText("あと{0}で「技」開放", Domain.Chara.Costume.USE_WAZA_EXP - costume.Exp);
 				}
 			}
 
