@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Allavo.View.Item {
+    using Chara = Domain.Chara.Chara;
     public class ItemDetailView : ViewMonoBehaviour {
         [SerializeField] private GameObject _itemWindow = null;
         [SerializeField] private ItemDetailImage _itemDetailImage;
@@ -94,7 +95,11 @@ namespace Allavo.View.Item {
             }
             else if (this._objectType == 7) {
                 Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(this._objectId);
+<<<<<<< HEAD
                 Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(skill.MasterSkill.CharaId);
+=======
+                Chara chara = GlobalData.Instance.CharaList.GetChara(skill.MasterSkill.CharaId);
+>>>>>>> main
                 string charaName = (chara == null) ? Singleton<MasterDataManager>.Instance.MasterChara.Find(skill.MasterSkill.CharaId).Name : chara.Name;
                 string skillDescription = string.Format("{0}専用の{1}です。", charaName, skill.MasterSkill.SkillTypeName);
                 skillDescription = StringUtility.LineBreakString(skillDescription, 18);

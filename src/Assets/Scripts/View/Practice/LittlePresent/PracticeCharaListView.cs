@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Amazing;
 using Amazing.Audio;
 using Allavo.Core;
-using Allavo.Domain.Arousal;
 using Allavo.Domain.Chara;
 using Allavo.Domain.Core;
 using Allavo.Scene;
@@ -50,7 +49,7 @@ namespace Allavo.View.Practice.LittlePresent
 
         private IEnumerator SetCharaListCoroutine()
         {
-            List<Chara> charas = GlobalData.Instance.CharaList.GetCharas();
+            List<Domain.Chara.Chara> charas = GlobalData.Instance.CharaList.GetCharas();
 
             int num = _layoutViewList.Count;
 
@@ -59,7 +58,7 @@ namespace Allavo.View.Practice.LittlePresent
 
             for (int i = 0; i < listNum; ++i)
             {
-                Chara chara = charas[i];
+                Domain.Chara.Chara chara = charas[i];
 
                 int charaId = chara.CharaId;
 
