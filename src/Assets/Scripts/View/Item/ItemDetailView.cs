@@ -95,11 +95,7 @@ namespace Allavo.View.Item {
             }
             else if (this._objectType == 7) {
                 Domain.Chara.Skill skill = GlobalData.Instance.SkillList.GetSkill(this._objectId);
-<<<<<<< HEAD
-                Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(skill.MasterSkill.CharaId);
-=======
                 Chara chara = GlobalData.Instance.CharaList.GetChara(skill.MasterSkill.CharaId);
->>>>>>> main
                 string charaName = (chara == null) ? Singleton<MasterDataManager>.Instance.MasterChara.Find(skill.MasterSkill.CharaId).Name : chara.Name;
                 string skillDescription = string.Format("{0}専用の{1}です。", charaName, skill.MasterSkill.SkillTypeName);
                 skillDescription = StringUtility.LineBreakString(skillDescription, 18);
@@ -142,7 +138,7 @@ namespace Allavo.View.Item {
         public void OnClickButtonAllavoMap() {
             Singleton<AudioManager>.Instance.PlaySE((int)kSE.DECIDE);
             MasterCostumeRecord masterCostume = Singleton<MasterDataManager>.Instance.MasterCostume.Find(this._objectId);
-            Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
+            Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
             if (chara != null) {
                 var sceneManager = SingletonMonoBehaviour<AllavoSceneManager>.Instance;
                 sceneManager.AddSceneArg<int>(SceneArg.AllavoMap_SceneState, (int)AllavoMap.State.Costume);
@@ -165,7 +161,7 @@ namespace Allavo.View.Item {
         public void OnClickButtonCostume() {
             Singleton<AudioManager>.Instance.PlaySE((int)kSE.DECIDE);
             MasterCostumeRecord masterCostume = Singleton<MasterDataManager>.Instance.MasterCostume.Find(this._objectId);
-            Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
+            Chara chara = GlobalData.Instance.CharaList.GetChara(masterCostume.charaId);
             if (chara != null) {
                 var sceneManager = SingletonMonoBehaviour<AllavoSceneManager>.Instance;
                 sceneManager.AddSceneArg<int>(SceneArg.Costume_CharaId, masterCostume.charaId);
@@ -187,7 +183,7 @@ namespace Allavo.View.Item {
         public void OnClickButtonSkill() {
             Singleton<AudioManager>.Instance.PlaySE((int)kSE.DECIDE);
             MasterSkillRecord masterSkill = Singleton<MasterDataManager>.Instance.MasterSkill.Find(this._objectId);
-            Domain.Chara.Chara chara = GlobalData.Instance.CharaList.GetChara(masterSkill.CharaId);
+            Chara chara = GlobalData.Instance.CharaList.GetChara(masterSkill.CharaId);
             if (chara != null) {
                 if (masterSkill.IsFieldSkill) {
                     var specialSkillNum = 1;
