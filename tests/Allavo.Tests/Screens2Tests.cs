@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using Allavo;
+using Allavo.Core;
+using Allavo.Data.Master;
+using Allavo.Domain.Core;
+using Allavo.Domain.Gadget;
+using Allavo.Infrastructure.WebAPI.User;
+using Allavo.Scene;
+using Allavo.View.ClubMember;
+using Allavo.View.Costume;
+using Allavo.View.Skill;
+using Amazing.Unity;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Screens 2 (club members, costume, skill, item list, book, album, emblems, team edit and strategy): each job through the classes its screen calls.
+public class Screens2Tests : IDisposable
+{
+	private readonly StubServer _server = new StubServer();
+
+	public Screens2Tests()
+	{
+		FrameStepper.Reset();
+		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
+		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
+		foreach (var file in new[] { "m_chara", "m_costume_allavo_rate", "m_waza", "m_formation", "m_formation_param", "m_formation_position", "m_user_rank", "m_cuedata_bgm", "m_cuedata_se", "m_cuedata_voice" })
+			Master(file, ServerRows(file));
+		Master("m_skill", "11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0", "12\t1\t1\t1\tFocus\tPass +#VALUE#\t1\t3\t5\t10\t0\t1\t0\t0\t0",
+			"13\t1\t2\t1\tCheer\tAll +#VALUE#\t6\t1\t3\t6\t0\t1\t0\t0\t0", "41\t1\t1\t4\tGuard\tDefense +#VALUE#\t1\t4\t5\t10\t0\t1\t0\t0\t0");
+		Master("m_chara_profile", "1\t1\tAoi\t0\t0\t", "1\t6\t1\t0\t0\t", "4\t1\tHina\t0\t0\t", "4\t6\t2\t0\t0\t", "18\t1\tRin\t0\t0\t", "18\t6\t1\t0\t0\t");
+		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
+		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
+			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
+			.Replace("\"costumes\": [", "\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"102,1,0,0,12,12,12,12,0,0\",")
+			.Replace("\"fieldSkillId1\": 0,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 0\n    },\n    {\n      \"charaId\": 4", "\"fieldSkillId1\": 11,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 13\n    },\n    {\n      \"charaId\": 4")));
+	}
+
+	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
+
+	private static string[] ServerRows(string file)
+	{
+		return File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/res/master/" + file + ".tsv")).Skip(1).ToArray();
+	}
+
+	// A list's scroll manager as the editor sets it: each row a copy of the prefab T, a button.
+	private static void Rows<T>(ScrollManager list) where T : Component
+	{
+		Ui.Set(list, "_baseObject", (RectTransform)Tappable(Ui.Prefab<T>()).transform);
+		Ui.Get<RectTransform>(list, "_scrollRect").gameObject.AddComponent<ScrollRect>();
+	}
+
+	private static void Master(string file, params string[] rows)
+	{
+		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file + ".tsv");
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
+		MasterDataManager.Instance.Cleanup();
+	}
+
+	// A scene's object as its scene holds it; its Start (the whole screen's start-up) is not run.
+	private static T Scene<T>() where T : SceneBase
+	{
+		var scene = FrameStepper.Create<T>();
+		scene.enabled = false;
+		return scene;
+	}
+
+	private static GameObject Tappable(GameObject view)
+	{
+		view.AddComponent<Button>();
+		return view;
+	}
+
+	private static bool EndScene(SceneBase scene)
+	{
+		scene.OnSceneEnd();
+		return FrameStepper.RunUntil(scene.IsEndSceneOK, 600);
+	}
+
+	[Fact]
+	public void J11_ClubroomCharaAndPartnerAreSet()
+	{
+		_server.SetAnswer("user/set_clubroom_chara_id", "{\"charaId\":18,\"partnerCharaId\":4}");
+		var scene = Scene<ClubMemberScene>();
+		Ui.Set(scene, "_charaId", 18);
+		Ui.Set(scene, "_buttonBushituRectTransform", Ui.Get<GameObject>(scene, "_buttonBushituObj").AddComponent<RectTransform>());
+		var window = FrameStepper.Create<PartnerSelectWindow>();
+		Ui.Set(window, "_layoutViewList", new System.Collections.Generic.List<PartnerSelectItem> { FrameStepper.Create<PartnerSelectItem>() });
+		Ui.Set(scene, "_partnerSelectWindow", window);
+
+		scene.OnClickBushituButton();
+		Assert.True(Ui.Get<GameObject>(scene, "_settingBushituObj").activeSelf);
+		window.Initialize(scene);
+		scene.OnClickPartnerSelectButton();
+		window.OnCharaSelect(4);
+		Assert.False(window.gameObject.activeSelf);
+		Assert.Equal("<color=#37271E>Hina</color>", Ui.Get<Text>(scene, "_partnerCharaNameText").text);
+
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"charaId\":18", _server.Received("user/set_clubroom_chara_id").Single().Json);
+		Assert.Equal(18, GlobalData.Instance.User.ClubroomCharaId);
+		Assert.Equal(4, GlobalData.Instance.User.PartnerCharaId);
+	}
+
+	[Fact]
+	public void J12_CostumeChangeIsSentAndApplied()
+	{
+		_server.SetAnswer("chara/change_costume", "{\"costumeId\":102}");
+		var scene = Scene<CostumeScene>();
+		var chara = GlobalData.Instance.CharaList.GetChara(1);
+		Ui.Set(scene, "_chara", chara);
+		Ui.Set(scene, "_masterData", MasterDataManager.Instance);
+		Ui.Set(scene, "_selectMasterCostume", MasterDataManager.Instance.MasterCostume.Find(101));
+		Ui.Set(scene, "_selectCostumeId", 101);
+		var popup = FrameStepper.Create<CostumePopUpWindowView>();
+		popup.Initialize();
+		popup.GetComponentsInChildren<Allavo.View.Gadget.ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
+		Ui.Set(scene, "_popUpWindow", popup);
+		Ui.Set(scene, "_costumeSelectedView", FrameStepper.Create<Allavo.View.Gadget.ObjectDetail>());
+		var list = FrameStepper.Create<CostumeListView>();
+		Rows<Allavo.View.Gadget.ObjectDetail>(list.CostumeScrollManager);
+		list.InitView(scene);
+		Ui.Set(scene, "_costumeListView", list);
+
+		scene.ShowConfirmWindow(MasterDataManager.Instance.MasterCostume.Find(102));
+		Assert.Equal("[Uniform2]に変更します", Ui.Get<Text>(popup, "_windowText").text);
+		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
+
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"costumeId\":102", _server.Received("chara/change_costume").Single().Json);
+		Assert.Equal(102, chara.CostumeId);
+	}
+
+	[Fact]
+	public void J13_LeaderSkillAnswerSplitsFieldAndBenchSkills()
+	{
+		_server.SetAnswer("chara/change_leader_skill", "{\"charaId\":1,\"skillIds\":[12,11,13]}");
+		var scene = Scene<SkillScene>();
+		var chara = GlobalData.Instance.CharaList.GetChara(1);
+		Ui.Set(scene, "_chara", chara);
+		Ui.Set(scene, "_masterData", MasterDataManager.Instance);
+		Ui.Set(scene, "_skillIds", new[] { 11, 0, 13 });
+		Ui.Set(scene, "_skillIndex", 1);
+		Ui.Set(scene, "_fieldSkillNum", 2);
+		typeof(SkillScene).GetProperty("SkillType").SetValue(scene, SkillScene.SkillTypeField);
+		var equips = Enumerable.Range(0, 3).Select(i => { var e = FrameStepper.Create<SkillEquipView>(); e.gameObject.AddComponent<Button>(); return e; }).ToArray();
+		Ui.Set(scene, "_equipSkill", equips);
+		foreach (var list in new[] { "_fieldSkillListView", "_benchSkillListView" })
+		{
+			Rows<Allavo.View.Gadget.ObjectDetail>(Ui.Get<SkillListView>(scene, list).ContentsScrollManager);
+			Ui.Get<SkillListView>(scene, list).InitView(scene);
+		}
+		var popup = FrameStepper.Create<SkillPopUpWindowView>();
+		popup.Initialize();
+		popup.GetComponentsInChildren<Allavo.View.Gadget.ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
+		Ui.Set(scene, "_popUpWindow", popup);
+
+		// 空いている2枠目に装着: 確認は1つだけの表示
+		scene.ShowConfirmWindow(MasterDataManager.Instance.MasterSkill.Find(12));
+		Assert.True(Ui.Get<Allavo.View.Gadget.ObjectDetail>(popup, "_skillOneView").gameObject.activeSelf);
+		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
+		Assert.Equal("Focus", Ui.Get<Text>(equips[1], "_nameText").text);
+		equips[2].GetComponent<Button>().onClick.Invoke();
+		Assert.True(Ui.Get<GameObject>(equips[2], "_selectedObject").activeSelf);
+
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"skillIds\":\"11,12,13\"", _server.Received("chara/change_leader_skill").Single().Json);
+		Assert.Equal(new[] { 12, 11, 13 }, new[] { chara.FieldSkill_1.SkillId, chara.FieldSkill_2.SkillId, chara.BenchSkill.SkillId });
+	}
+}
