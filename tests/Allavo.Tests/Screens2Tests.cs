@@ -6,9 +6,12 @@ using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
+using Allavo.Domain.TeamEdit;
+using Allavo.Infrastructure.WebAPI.TeamEdit;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.ClubMember;
+using Allavo.View.Common;
 using Allavo.View.Costume;
 using Allavo.View.Skill;
 using Amazing.Unity;
@@ -27,12 +30,14 @@ public class Screens2Tests : IDisposable
 		FrameStepper.Reset();
 		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
 		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
-		foreach (var file in new[] { "m_chara", "m_costume_allavo_rate", "m_waza", "m_formation", "m_formation_param", "m_formation_position", "m_user_rank", "m_cuedata_bgm", "m_cuedata_se", "m_cuedata_voice" })
+		Master("m_chara", ServerRows("m_chara").Append("10001\tMob\tもぶ\t0\t0\t0\t0\t0\t#999999").ToArray());
+		foreach (var file in new[] { "m_costume_allavo_rate", "m_waza", "m_formation", "m_formation_param", "m_formation_position", "m_user_rank", "m_cuedata_bgm", "m_cuedata_se", "m_cuedata_voice" })
 			Master(file, ServerRows(file));
 		Master("m_skill", "11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0", "12\t1\t1\t1\tFocus\tPass +#VALUE#\t1\t3\t5\t10\t0\t1\t0\t0\t0",
 			"13\t1\t2\t1\tCheer\tAll +#VALUE#\t6\t1\t3\t6\t0\t1\t0\t0\t0", "41\t1\t1\t4\tGuard\tDefense +#VALUE#\t1\t4\t5\t10\t0\t1\t0\t0\t0");
 		Master("m_chara_profile", "1\t1\tAoi\t0\t0\t", "1\t6\t1\t0\t0\t", "4\t1\tHina\t0\t0\t", "4\t6\t2\t0\t0\t", "18\t1\tRin\t0\t0\t", "18\t6\t1\t0\t0\t");
 		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
+		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
 			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
 			.Replace("\"costumes\": [", "\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"102,1,0,0,12,12,12,12,0,0\",")
@@ -170,5 +175,31 @@ public class Screens2Tests : IDisposable
 		Assert.True(EndScene(scene));
 		Assert.Contains("\"skillIds\":\"11,12,13\"", _server.Received("chara/change_leader_skill").Single().Json);
 		Assert.Equal(new[] { 12, 11, 13 }, new[] { chara.FieldSkill_1.SkillId, chara.FieldSkill_2.SkillId, chara.BenchSkill.SkillId });
+	}
+
+	[Fact]
+	public void J14_AutoEditIsSentWithAllTeamsAndSetsTheTotalStatus()
+	{
+		var scene = Scene<TeamEditScene>();
+		LocalTeamEdit.CreateInstance();
+		var team = GlobalData.Instance.TeamList.GetTeamByTeamId(1);
+		scene.SetNowTeam(team.Response);
+		var autoEdit = new AutoEdit(team.Response);
+		autoEdit.SetAutoTeam(EditType.Shoot);
+		scene.SetNowTeam(autoEdit.GetEditTeam());
+		Assert.True(LocalTeamEdit.Instance.ChangeFlag);
+
+		var edited = GlobalData.Instance.TeamList.GetTeamByTeamId(1);
+		Assert.Equal(new[] { 1, 4, 18 }, edited.MemberCharaIdList.Where(id => id < Define.MOB_CHARACTER_START_ID).OrderBy(id => id));
+		Assert.Equal(8, edited.MemberCharaIdList.Count(id => id == 10001));
+		_server.SetAnswer("team/team_edit", "{\"teamResponses\":[" + JsonUtility.ToJson(edited.Response) + "]}");
+		scene.EndTeamEdit();
+		Assert.True(FrameStepper.RunUntil(() => LocalTeamEdit.IsInstanceNull(), 600));
+		Assert.StartsWith("[{\"teamId\":1,", JsonUtility.FromJson<TeamEditAPIRequest>(_server.Received("team/team_edit").Single().Json).teams);
+
+		// 自分に効くシュート+5のスキル持ちはスキル枠に入る
+		var total = GlobalData.Instance.TeamList.GetTeamByTeamId(1).GetTeamTotalStatusData();
+		Assert.Equal(5, total.TotalShoot - total.TotalDribble);
+		Assert.Equal(total.TotalShoot + total.TotalDribble + total.TotalPass + total.TotalDefense, total.TotalStatus);
 	}
 }
