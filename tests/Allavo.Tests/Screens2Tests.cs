@@ -7,6 +7,7 @@ using Allavo.Data.Master;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
 using Allavo.Domain.TeamEdit;
+using Allavo.Infrastructure.WebAPI.Strategy;
 using Allavo.Infrastructure.WebAPI.TeamEdit;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
@@ -201,5 +202,40 @@ public class Screens2Tests : IDisposable
 		var total = GlobalData.Instance.TeamList.GetTeamByTeamId(1).GetTeamTotalStatusData();
 		Assert.Equal(5, total.TotalShoot - total.TotalDribble);
 		Assert.Equal(total.TotalShoot + total.TotalDribble + total.TotalPass + total.TotalDefense, total.TotalStatus);
+	}
+
+	[Fact]
+	public void J15_StrategyPointsUpToTheSlidersMaximumAreSent()
+	{
+		GlobalData.Instance.UpdateStrategy(new StrategyResponse { strategyPoint = 3, strategyShoot = 5, strategyDribble = 2, strategyPass = 1, strategyDefense = 1 });
+		var popup = FrameStepper.Create<StrategyParamPopUpView>();
+		var views = new[] { "_strategyParamShoot", "_strategyParamDribble", "_strategyParamPass", "_strategyParamDefense" }.Select(f => Ui.Get<StrategyParamView>(popup, f)).ToArray();
+		foreach (var view in views)
+		{
+			var area = new GameObject("AreaNumSelect");
+			area.transform.SetParent(view.transform, false);
+			new GameObject("ButtonValueDown", typeof(Button)).transform.SetParent(area.transform, false);
+			new GameObject("ButtonValueUp", typeof(Button)).transform.SetParent(area.transform, false);
+		}
+		popup.Init();
+		popup.Open(false);
+
+		// スライダーの最大は現在の最大値 + 未使用ポイント、上げられるのは未使用ポイントまで
+		var shoot = Ui.Get<Slider>(views[0], "_valueSlider");
+		Assert.Equal(8, shoot.maxValue);
+		Assert.Equal("3", Ui.Get<Text>(popup, "_windowText").text);
+		shoot.value = 8;
+		views[0].OnValueChanged();
+		Assert.Equal("0", Ui.Get<Text>(popup, "_windowText").text);
+		Assert.Equal("+3", Ui.Get<Text>(views[0], "_plusValueText").text);
+		Assert.False(views[0].UpBotton.gameObject.activeSelf);
+
+		_server.SetAnswer("strategy/update", "{\"strategy\":{\"strategyPoint\":0,\"strategyShoot\":8,\"strategyDribble\":2,\"strategyPass\":1,\"strategyDefense\":1,\"strategyShootRate\":1.1}}");
+		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => !popup.gameObject.activeSelf, 600));
+		var request = JsonUtility.FromJson<StrategyUpdateAPIRequest>(_server.Received("strategy/update").Single().Json);
+		Assert.Equal(new[] { 3, 0, 0, 0 }, new[] { request.strategyShoot, request.strategyDribble, request.strategyPass, request.strategyDefense });
+		Assert.Equal(8, GlobalData.Instance.Strategy.StrategyShoot);
+		Assert.Equal(0, GlobalData.Instance.Strategy.StrategyPoint);
 	}
 }
