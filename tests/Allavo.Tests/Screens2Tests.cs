@@ -14,6 +14,7 @@ using Allavo.Scene;
 using Allavo.View.ClubMember;
 using Allavo.View.Common;
 using Allavo.View.Costume;
+using Allavo.View.Item;
 using Allavo.View.Skill;
 using Amazing.Unity;
 using GameServer;
@@ -55,7 +56,7 @@ public class Screens2Tests : IDisposable
 	// A list's scroll manager as the editor sets it: each row a copy of the prefab T, a button.
 	private static void Rows<T>(ScrollManager list) where T : Component
 	{
-		Ui.Set(list, "_baseObject", (RectTransform)Tappable(Ui.Prefab<T>()).transform);
+		Ui.Set(list, "_baseObject", (RectTransform)Arrays(Tappable(Ui.Prefab<T>())).transform);
 		Ui.Get<RectTransform>(list, "_scrollRect").gameObject.AddComponent<ScrollRect>();
 	}
 
@@ -73,6 +74,17 @@ public class Screens2Tests : IDisposable
 		var scene = FrameStepper.Create<T>();
 		scene.enabled = false;
 		return scene;
+	}
+
+	// The serialized arrays of the views in root (stars and the like): three elements each.
+	private static GameObject Arrays(GameObject root)
+	{
+		foreach (var view in root.GetComponentsInChildren<MonoBehaviour>(true))
+			for (var type = view.GetType(); type.Assembly == typeof(SceneBase).Assembly; type = type.BaseType)
+				foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+					if (field.FieldType == typeof(GameObject[]) && field.GetValue(view) == null)
+						field.SetValue(view, Enumerable.Range(0, 3).Select(i => { var go = new GameObject(field.Name); go.transform.SetParent(view.transform, false); return go; }).ToArray());
+		return root;
 	}
 
 	private static GameObject Tappable(GameObject view)
@@ -237,5 +249,32 @@ public class Screens2Tests : IDisposable
 		Assert.Equal(new[] { 3, 0, 0, 0 }, new[] { request.strategyShoot, request.strategyDribble, request.strategyPass, request.strategyDefense });
 		Assert.Equal(8, GlobalData.Instance.Strategy.StrategyShoot);
 		Assert.Equal(0, GlobalData.Instance.Strategy.StrategyPoint);
+	}
+
+	private static int[] Shown(ItemListView list)
+	{
+		return Ui.Get<System.Collections.Generic.Dictionary<int, RewardObject>>(list, "_objectIndex").OrderBy(p => p.Key).Select(p => p.Value.objectId).Where(id => id != 0).ToArray();
+	}
+
+	[Fact]
+	public void J18_ItemListByCategoryWithCharaHeadersAndFilter()
+	{
+		var list = FrameStepper.Create<ItemListView>();
+		Rows<ItemView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
+		Rows<ItemCharaFilterView>(Ui.Get<ScrollManager>(Ui.Get<ItemCharaFilterListView>(list, "_itemCharaFilterListView"), "_scrollManager"));
+		list.Initialize(3);
+
+		// 衣装はキャラごとに見出し (負のキャラID) を挟む
+		Assert.Equal(new[] { -1, 101, 102, -4, 401, -18, 1801 }, Shown(list));
+		Assert.Contains(list.GetComponentsInChildren<ItemView>(true), v => Ui.Get<Text>(v, "_backText").text == "Hina");
+		list.SetFilter(3, 4);
+		Assert.Equal(new[] { 401 }, Shown(list));
+
+		// スキルはキャラ、レアリティ、種類、IDの順
+		list.SetCategory(7);
+		Assert.Equal(new[] { -1, 11, 12, 13, -4, 41 }, Shown(list));
+		list.SetCategory(4);
+		Assert.Empty(Shown(list));
+		Assert.True(Ui.Get<GameObject>(list, "_noneObject").activeSelf);
 	}
 }
