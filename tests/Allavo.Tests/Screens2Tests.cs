@@ -11,6 +11,7 @@ using Allavo.Infrastructure.WebAPI.Strategy;
 using Allavo.Infrastructure.WebAPI.TeamEdit;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
+using Allavo.View.Book;
 using Allavo.View.ClubMember;
 using Allavo.View.Common;
 using Allavo.View.Costume;
@@ -31,7 +32,10 @@ public class Screens2Tests : IDisposable
 	{
 		FrameStepper.Reset();
 		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
-		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
+		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0")
+			.Append("402\t2\t4\t7\t1\tSummer\tSummer wear\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
+		Master("m_item", "1\t1\tBall\tA ball\t0\t1\t1\t1\t1\t0\t0", "2\t1\tShoes\tRunning shoes\t0\t1\t1\t1\t1\t0\t0");
+		Master("m_room_item", "1\t1\tDesk\tA desk\t1\t0\t0\t0\t0\t0\t0");
 		Master("m_chara", ServerRows("m_chara").Append("10001\tMob\tもぶ\t0\t0\t0\t0\t0\t#999999").ToArray());
 		foreach (var file in new[] { "m_costume_allavo_rate", "m_waza", "m_formation", "m_formation_param", "m_formation_position", "m_user_rank", "m_cuedata_bgm", "m_cuedata_se", "m_cuedata_voice" })
 			Master(file, ServerRows(file));
@@ -42,7 +46,7 @@ public class Screens2Tests : IDisposable
 		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
 			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
-			.Replace("\"costumes\": [", "\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"102,1,0,0,12,12,12,12,0,0\",")
+			.Replace("\"costumes\": [", "\"items\":[{\"itemId\":2,\"itemNum\":3}],\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"102,1,0,0,12,12,12,12,0,0\",")
 			.Replace("\"fieldSkillId1\": 0,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 0\n    },\n    {\n      \"charaId\": 4", "\"fieldSkillId1\": 11,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 13\n    },\n    {\n      \"charaId\": 4")));
 	}
 
@@ -274,7 +278,33 @@ public class Screens2Tests : IDisposable
 		list.SetCategory(7);
 		Assert.Equal(new[] { -1, 11, 12, 13, -4, 41 }, Shown(list));
 		list.SetCategory(4);
+		Assert.Equal(new[] { 2 }, Shown(list));
+		Assert.False(Ui.Get<GameObject>(list, "_noneObject").activeSelf);
+		list.SetCategory(9);
 		Assert.Empty(Shown(list));
 		Assert.True(Ui.Get<GameObject>(list, "_noneObject").activeSelf);
+	}
+
+	[Fact]
+	public void J19_BookListsOwnedAndUnownedEntries()
+	{
+		var list = FrameStepper.Create<BookListView>();
+		Rows<BookView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
+		Rows<BookCharaFilterView>(Ui.Get<ScrollManager>(Ui.Get<BookCharaFilterListView>(list, "_itemCharaFilterListView"), "_scrollManager"));
+		list.Initialize(3);
+
+		// 衣装: 持っている4着と持っていない夏服
+		Assert.Equal("4", Ui.Get<Text>(list, "_nowNumText").text);
+		Assert.Equal("/5", Ui.Get<Text>(list, "_maxNumText").text);
+		Func<int, BookView> entry = id => list.GetComponentsInChildren<BookView>(true).Single(v => v.gameObject.activeSelf && Ui.Get<int>(v, "_objectId") == id);
+		Assert.True(Ui.Get<GameObject>(entry(401), "_onObject").activeSelf);
+		Assert.True(Ui.Get<GameObject>(entry(402), "_hatenaObject").activeSelf);
+		Assert.Equal("Hina", Ui.Get<Text>(entry(-4), "_backText").text);
+
+		list.SetCategory(4);
+		Assert.Equal("1", Ui.Get<Text>(list, "_nowNumText").text);
+		Assert.Equal("/2", Ui.Get<Text>(list, "_maxNumText").text);
+		Assert.True(Ui.Get<GameObject>(entry(1), "_hatenaObject").activeSelf);
+		Assert.False(Ui.Get<GameObject>(entry(2), "_hatenaObject").activeSelf);
 	}
 }
