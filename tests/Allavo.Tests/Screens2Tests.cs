@@ -4,6 +4,7 @@ using System.Linq;
 using Allavo;
 using Allavo.Core;
 using Allavo.Data.Master;
+using Allavo.Domain.Album;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
 using Allavo.Domain.TeamEdit;
@@ -306,5 +307,35 @@ public class Screens2Tests : IDisposable
 		Assert.Equal("/2", Ui.Get<Text>(list, "_maxNumText").text);
 		Assert.True(Ui.Get<GameObject>(entry(1), "_hatenaObject").activeSelf);
 		Assert.False(Ui.Get<GameObject>(entry(2), "_hatenaObject").activeSelf);
+	}
+
+	private static object Call(object target, string method)
+	{
+		return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+	}
+
+	[Fact]
+	public void J20_AlbumLoadEventUnlocksReadEventsForTheirCharas()
+	{
+		// イベント12はAoiの話、イベント13はHinaの話 (イベント自体のシナリオ、既読)
+		GlobalData.Instance.ScenarioList.UpdateScenarios(new[] { "400120101,1", "400130401,1" });
+		Master("m_scenario", "400120101\t1\tCup day\t", "400130401\t4\tCamp night\t");
+		Master("m_scenario_cg", "400130401\t1301,1302");
+		_server.SetAnswer("album/load_event", "{\"events\":[{\"eventId\":12,\"eventName\":\"Spring Cup\"},{\"eventId\":13,\"eventName\":\"Summer Camp\",\"scenarioId\":400130401}],"
+			+ "\"eventMapInfos\":[{\"eventId\":12,\"charaId1\":1,\"charaId2\":4},{\"eventId\":13,\"charaId1\":1,\"charaId2\":18}]}");
+		var scene = Scene<AlbumScene>();
+		Assert.True(Ui.Run((System.Collections.IEnumerator)Call(scene, "LoadEvent")));
+		Assert.Contains("\"eventIds\":\"12,13\"", _server.Received("album/load_event").Single().Json);
+		Call(scene, "SetChara");
+
+		// 参加していない部員にも、既読のイベントシナリオならそのイベントが開く
+		var contents = Ui.Get<System.Collections.Generic.Dictionary<int, AlbumContent>>(scene, "_contentDictionary");
+		Func<int, string[]> events = charaId => contents[charaId].Children.Single(c => c.Name == "イベント").Children.Select(c => c.Name).ToArray();
+		Assert.Equal(new[] { "Spring Cup", "Summer Camp" }, events(1));
+		Assert.Equal(new[] { "Summer Camp" }, events(4));
+		Assert.Equal(new[] { "Summer Camp" }, events(18));
+		var camp = contents[18].Children[0].Children[0];
+		Assert.Equal(400130401, camp.ScenarioList.Single().ScenarioId);
+		Assert.Equal(new[] { 1301, 1302 }, camp.CGList);
 	}
 }
