@@ -6,16 +6,20 @@ using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Album;
 using Allavo.Domain.Core;
+using Allavo.Domain.Emblem;
 using Allavo.Domain.Gadget;
 using Allavo.Domain.TeamEdit;
 using Allavo.Infrastructure.WebAPI.Strategy;
 using Allavo.Infrastructure.WebAPI.TeamEdit;
+using Allavo.Infrastructure.WebAPI.Emblem;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Book;
 using Allavo.View.ClubMember;
 using Allavo.View.Common;
 using Allavo.View.Costume;
+using Allavo.View.Emblem;
+using Allavo.View.Gadget;
 using Allavo.View.Item;
 using Allavo.View.Skill;
 using Amazing.Unity;
@@ -337,5 +341,36 @@ public class Screens2Tests : IDisposable
 		var camp = contents[18].Children[0].Children[0];
 		Assert.Equal(400130401, camp.ScenarioList.Single().ScenarioId);
 		Assert.Equal(new[] { 1301, 1302 }, camp.CGList);
+	}
+
+	[Fact]
+	public void J21_EmblemIsSetForTheUserAndNewFlagsAreClearedOnLeaving()
+	{
+		Master("m_emblem", "1\tRookie\tFirst match\t1\t1\t1\t\t", "2\tCaptain\tTen wins\t2\t1\t10\t\t");
+		GlobalData.Instance.EmblemList.UpdateEmblems(new[] { new EmblemResponse { emblemId = 1 }, new EmblemResponse { emblemId = 2, newFlag = 1 } });
+		GlobalData.Instance.UpdateUserEmblem(new UserEmblemResponse { emblemId = 1 });
+		var detail = FrameStepper.Create<EmblemDetailView>();
+		var sprites = new EmblemSpriteStorage();
+		sprites.LoadSprites();
+		detail.Init(sprites);
+
+		_server.SetAnswer("emblem/set_user", "{\"userEmblem\":{\"emblemId\":2}}");
+		detail.SetEmblem(2, GlobalData.Instance.EmblemList.GetEmblem(2));
+		detail.UpdatePopUp(true);
+		Assert.Equal("Ten wins", Ui.Get<Text>(detail, "_windowText").text);
+		Assert.Equal("変更", Ui.Get<Text>(detail, "_trueText").text);
+		Ui.Get<Button>(detail, "_trueButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => GlobalData.Instance.UserEmblem.EmblemId == 2, 600));
+		Assert.Contains("\"setEmblemId\":2", _server.Received("emblem/set_user").Single().Json);
+		Assert.True(Ui.Get<PopUpWindow>(detail, "_confirmWindow").gameObject.activeSelf);
+		detail.SetEmblem(2, GlobalData.Instance.EmblemList.GetEmblem(2));
+		Assert.Equal("設定中", Ui.Get<Text>(detail, "_trueText").text);
+		Assert.False(Ui.Get<Button>(detail, "_trueButton").interactable);
+
+		// 画面を出る時に見た印を付ける
+		_server.SetAnswer("emblem/new_look", "{\"emblems\":[{\"emblemId\":1},{\"emblemId\":2}]}");
+		Scene<EmblemScene>().OnSceneEnd();
+		Assert.True(FrameStepper.RunUntil(() => GlobalData.Instance.EmblemList.GetEmblem(2).NewFlag == 0, 600));
+		Assert.Single(_server.Received("emblem/new_look"));
 	}
 }
