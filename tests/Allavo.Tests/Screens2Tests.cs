@@ -16,6 +16,7 @@ using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Book;
 using Allavo.View.ClubMember;
+using Allavo.View.ClubMemberList;
 using Allavo.View.Common;
 using Allavo.View.Costume;
 using Allavo.View.Emblem;
@@ -47,6 +48,7 @@ public class Screens2Tests : IDisposable
 		Master("m_skill", "11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0", "12\t1\t1\t1\tFocus\tPass +#VALUE#\t1\t3\t5\t10\t0\t1\t0\t0\t0",
 			"13\t1\t2\t1\tCheer\tAll +#VALUE#\t6\t1\t3\t6\t0\t1\t0\t0\t0", "41\t1\t1\t4\tGuard\tDefense +#VALUE#\t1\t4\t5\t10\t0\t1\t0\t0\t0");
 		Master("m_chara_profile", "1\t1\tAoi\t0\t0\t", "1\t6\t1\t0\t0\t", "4\t1\tHina\t0\t0\t", "4\t6\t2\t0\t0\t", "18\t1\tRin\t0\t0\t", "18\t6\t1\t0\t0\t");
+		Download("audio/allavo_cri.acf");
 		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
 		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
@@ -372,5 +374,59 @@ public class Screens2Tests : IDisposable
 		Scene<EmblemScene>().OnSceneEnd();
 		Assert.True(FrameStepper.RunUntil(() => GlobalData.Instance.EmblemList.GetEmblem(2).NewFlag == 0, 600));
 		Assert.Single(_server.Received("emblem/new_look"));
+	}
+
+	private static void Download(string path)
+	{
+		path = Path.Combine(Application.persistentDataPath, ApplicationConfig.DownloadFilePath + path);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, "");
+	}
+
+	private static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		var child = new GameObject(name, components);
+		child.transform.SetParent(parent.transform, false);
+		return child;
+	}
+
+	[Fact]
+	public void J10_MembersAreListedByYearAndOpenTheirPage()
+	{
+		AllavoSceneManager.Instance.SetActiveScene(Scene<ClubMemberListScene>());
+		foreach (var id in new[] { 1, 4, 18 }) Download("assetbundle/chara_bustup_" + id.ToString("D5") + ".unity3d");
+		var template = FrameStepper.Create<ClubMemberListPage>();
+		template.gameObject.AddComponent<ScrollRect>();
+		Ui.Set(template, "_charaCellObject", Tappable(Ui.Prefab<ClubMemberListItemChara>()));
+
+		// 学年ごとのページに所持順で並ぶ (一年生: Aoi, Rin / 二年生: Hina)
+		var profile = MasterDataManager.Instance.MasterCharaProfile;
+		var pages = new System.Collections.Generic.SortedDictionary<int, ClubMemberListPage>();
+		foreach (var chara in GlobalData.Instance.CharaList.GetCharas())
+		{
+			int year = profile.GetCharaYear(chara.CharaId);
+			if (!pages.ContainsKey(year)) pages[year] = UnityEngine.Object.Instantiate(template);
+			pages[year].CreateCharaCell(chara.CharaId);
+		}
+		FrameStepper.Step();
+		Func<ClubMemberListPage, string[]> names = p => p.GetComponentsInChildren<ClubMemberListItemChara>().Select(c => Ui.Get<Text>(c, "_charaNameText").text).ToArray();
+		Assert.Equal(new[] { 1, 2 }, pages.Keys);
+		Assert.Equal(new[] { "Aoi", "Rin" }, names(pages[1]));
+		Assert.Equal(new[] { "Hina" }, names(pages[2]));
+
+		// タブの切り替え
+		string footer = null;
+		pages[2].SetOnValueChangeCallback(() => footer = "2");
+		pages[2].gameObject.SetActive(false);
+		pages[1].OnValueChange(false);
+		pages[2].OnValueChange(true);
+		Assert.True(pages[2].gameObject.activeSelf && !pages[1].gameObject.activeSelf);
+		Assert.Equal("2", footer);
+
+		var hina = pages[2].GetComponentInChildren<ClubMemberListItemChara>();
+		Assert.True(FrameStepper.RunUntil(() => Ui.Get<bool>(hina, "_loadedCharaImage"), 600));
+		hina.GetComponent<Button>().onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Clubmember", 600));
+		Assert.Equal(4, AllavoSceneManager.Instance.GetSceneArg(SceneArg.ClubMember_CharaId, 0));
 	}
 }
