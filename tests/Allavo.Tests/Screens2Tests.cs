@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Allavo;
 using Allavo.Core;
-using Allavo.Data.Master;
 using Allavo.Domain.Album;
 using Allavo.Domain.Core;
 using Allavo.Domain.Emblem;
@@ -147,11 +146,11 @@ public class Screens2Tests : IDisposable
 		Ui.Set(scene, "_selectCostumeId", 101);
 		var popup = FrameStepper.Create<CostumePopUpWindowView>();
 		popup.Initialize();
-		popup.GetComponentsInChildren<Allavo.View.Gadget.ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
+		popup.GetComponentsInChildren<ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
 		Ui.Set(scene, "_popUpWindow", popup);
-		Ui.Set(scene, "_costumeSelectedView", FrameStepper.Create<Allavo.View.Gadget.ObjectDetail>());
+		Ui.Set(scene, "_costumeSelectedView", FrameStepper.Create<ObjectDetail>());
 		var list = FrameStepper.Create<CostumeListView>();
-		Rows<Allavo.View.Gadget.ObjectDetail>(list.CostumeScrollManager);
+		Rows<ObjectDetail>(list.CostumeScrollManager);
 		list.InitView(scene);
 		Ui.Set(scene, "_costumeListView", list);
 
@@ -180,17 +179,17 @@ public class Screens2Tests : IDisposable
 		Ui.Set(scene, "_equipSkill", equips);
 		foreach (var list in new[] { "_fieldSkillListView", "_benchSkillListView" })
 		{
-			Rows<Allavo.View.Gadget.ObjectDetail>(Ui.Get<SkillListView>(scene, list).ContentsScrollManager);
+			Rows<ObjectDetail>(Ui.Get<SkillListView>(scene, list).ContentsScrollManager);
 			Ui.Get<SkillListView>(scene, list).InitView(scene);
 		}
 		var popup = FrameStepper.Create<SkillPopUpWindowView>();
 		popup.Initialize();
-		popup.GetComponentsInChildren<Allavo.View.Gadget.ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
+		popup.GetComponentsInChildren<ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
 		Ui.Set(scene, "_popUpWindow", popup);
 
 		// 空いている2枠目に装着: 確認は1つだけの表示
 		scene.ShowConfirmWindow(MasterDataManager.Instance.MasterSkill.Find(12));
-		Assert.True(Ui.Get<Allavo.View.Gadget.ObjectDetail>(popup, "_skillOneView").gameObject.activeSelf);
+		Assert.True(Ui.Get<ObjectDetail>(popup, "_skillOneView").gameObject.activeSelf);
 		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
 		Assert.Equal("Focus", Ui.Get<Text>(equips[1], "_nameText").text);
 		equips[2].GetComponent<Button>().onClick.Invoke();
@@ -381,13 +380,6 @@ public class Screens2Tests : IDisposable
 		path = Path.Combine(Application.persistentDataPath, ApplicationConfig.DownloadFilePath + path);
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		File.WriteAllText(path, "");
-	}
-
-	private static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		var child = new GameObject(name, components);
-		child.transform.SetParent(parent.transform, false);
-		return child;
 	}
 
 	[Fact]
