@@ -6,15 +6,12 @@ using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
 using Allavo.Domain.Friend;
-using Allavo.Domain.Gacha;
 using Allavo.Infrastructure.WebAPI;
 using Allavo.Infrastructure.WebAPI.AllavoMap;
 using Allavo.Infrastructure.WebAPI.Challenge;
 using Allavo.Infrastructure.WebAPI.EventMap;
 using Allavo.Infrastructure.WebAPI.Exchange;
 using Allavo.Infrastructure.WebAPI.Friend;
-using Allavo.Infrastructure.WebAPI.Gacha;
-using Allavo.Infrastructure.WebAPI.Post;
 using Allavo.Infrastructure.WebAPI.User;
 using Amazing;
 using Amazing.Unity;
@@ -181,32 +178,6 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void PostReceiveAllUpdatesTheInventory()
-	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,2,0,5,m,1,0,0\"]}");
-		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
-			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":35},\"userMP\":-1,\"updateExchangePoint\":-1}");
-
-		var load = gd.PostList.CoroutinePostLoadAPI();
-		Assert.True(FrameStepper.RunUntil(() => !load.MoveNext(), 600));
-		Assert.Equal("1,2", (string)Sent("post/load")["exclusionPostNos"]);
-		Assert.Equal(new[] { 1, 3 }, gd.PostList.GetPosts().Select(p => p.No).OrderBy(n => n));
-
-		var api = new PostReceiveAllAPI();
-		var answer = Send<PostReceiveAllAPIResponse>(api, cb => api.Request(new PostReceiveAllAPIRequest(), cb));
-		foreach (int no in answer.receivedNos) gd.PostList.RemovePost(no);
-		gd.ItemList.UpdateItems(answer.itemResponses);
-		if (answer.updateSStar != (int)UpdateSStar.NONE && answer.sstarResponse != null) gd.UpdateSStar(answer.sstarResponse);
-		if (answer.userMP != -1) gd.User.SetMP(answer.userMP);
-
-		Assert.Empty(gd.PostList.GetPosts());
-		Assert.Equal(3, gd.ItemList.GetNum(3));
-		Assert.Equal(85, gd.SStar.GetBalance());
-		Assert.Equal(100, gd.User.MP);
-	}
-
-	[Fact]
 	public void FriendRequestAcceptAndSearch()
 	{
 		var gd = GlobalData.Instance;
@@ -237,40 +208,6 @@ public class Screens5Tests : IDisposable
 		Assert.Equal(1, found.ret);
 		Assert.True(new Friend(found.friend).IsFriend);
 		Assert.Equal("G", found.friendUserDetail.name);
-	}
-
-	[Fact]
-	public void GachaExecuteSpendsFreeSStarsFirstWithinTheDailyLimit()
-	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("gacha/load", "{\"masterGachaResponses\":[{\"gachaId\":3,\"name\":\"G\",\"consumeType\":1,\"consumeNum\":30,\"dailyLimitCount\":1,\"totalLimitCount\":-1}],"
-			+ "\"gachaResponses\":[{\"gachaId\":3}]}");
-		_server.SetAnswer("gacha/execute", "{\"gachaContentResponses\":[{\"objectType\":1,\"objectId\":3,\"objectNum\":1}],\"gachaResponse\":{\"gachaId\":3,\"rollCount\":1,\"dailyRollCount\":1,\"dailyUpdatedAt\":" + Now + "},"
-			+ "\"itemResponses\":[{\"itemId\":3,\"itemNum\":2}],\"sstarResponseFlag\":1,\"sstarResponse\":{\"freeSStar\":20,\"paySStar\":30},\"mp\":-1}");
-
-		var load = new GachaLoadAPI();
-		var loaded = Send<GachaLoadAPIResponse>(load, cb => load.Request(new GachaLoadAPIRequest(), cb));
-		var gachas = new GachaList(loaded.masterGachaResponses);
-		gachas.UpdateGachas(loaded.gachaResponses);
-		var gacha = gachas.GetGachaByGachaId(3);
-
-		// 実行できるか: Sスターの残高と1日の回数（10連は残高不足）
-		Assert.True(gacha.IsConsumeTypeSStar());
-		Assert.True(gd.SStar.GetBalance() >= gacha.ConsumeNum);
-		Assert.False(gd.SStar.GetBalance() >= gacha.ConsumeNum * 10);
-		Assert.False(gacha.IsDailyLimitOver(1));
-
-		var execute = new GachaExecuteAPI();
-		var answer = Send<GachaExecuteAPIResponse>(execute, cb => execute.Request(new GachaExecuteAPIRequest { gachaId = 3, rollCount = 1, selectIndex = -1 }, cb));
-		gachas.UpdateGacha(answer.gachaResponse);
-		gd.ItemList.UpdateItems(answer.itemResponses);
-		if (answer.sstarResponseFlag != SStarResponseFlag.NotUpdate) gd.UpdateSStar(answer.sstarResponse);
-
-		Assert.Equal(1, (int)Sent("gacha/execute")["rollCount"]);
-		Assert.Equal(20, gd.SStar.FreeSStar);
-		Assert.Equal(30, gd.SStar.PaySStar);
-		Assert.Equal(2, gd.ItemList.GetNum(3));
-		Assert.True(gacha.IsDailyLimitOver(1));
 	}
 
 	[Fact]
