@@ -29,11 +29,6 @@ public class GachaPostTests : IDisposable
 	{
 		FrameStepper.Reset();
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		// 起動時に読むBGMの表にガチャのBGMを足す
-		var bgm = File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/res/master/m_cuedata_bgm.tsv"))
-			.Skip(1).Append("4\tBGM_Gacha\t2017-04-01").ToArray();
-		Master("m_cuedata_bgm", bgm);
-		_server.SetAnswer("res/master/m_cuedata_bgm.tsv", "header\n" + string.Join("\n", bgm));
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
 		Assert.True(Ui.Run(boot.DownloadCoroutine()));
