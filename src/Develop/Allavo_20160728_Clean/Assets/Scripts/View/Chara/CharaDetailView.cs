@@ -169,7 +169,7 @@ namespace Allavo.View.Chara
 						_wazaUnlockObject.SetActive(true);
 					}
 					
-					_wazaUnlockText.SetText("あと{0}で「技」開放", Costume.USE_WAZA_EXP - costume.Exp);
+					_wazaUnlockText.SetText("あと{0}で「技」開放", Domain.Chara.Costume.USE_WAZA_EXP - costume.Exp);
 				}
 			}
 

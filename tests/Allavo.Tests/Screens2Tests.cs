@@ -1,0 +1,424 @@
+using System;
+using System.IO;
+using System.Linq;
+using Allavo;
+using Allavo.Core;
+using Allavo.Domain.Album;
+using Allavo.Domain.Core;
+using Allavo.Domain.Emblem;
+using Allavo.Domain.Gadget;
+using Allavo.Domain.TeamEdit;
+using Allavo.Infrastructure.WebAPI.Strategy;
+using Allavo.Infrastructure.WebAPI.TeamEdit;
+using Allavo.Infrastructure.WebAPI.Emblem;
+using Allavo.Infrastructure.WebAPI.User;
+using Allavo.Scene;
+using Allavo.View.Book;
+using Allavo.View.ClubMember;
+using Allavo.View.ClubMemberList;
+using Allavo.View.Common;
+using Allavo.View.Costume;
+using Allavo.View.Emblem;
+using Allavo.View.Gadget;
+using Allavo.View.Item;
+using Allavo.View.Skill;
+using Amazing.Unity;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Screens 2 (club members, costume, skill, item list, book, album, emblems, team edit and strategy): each job through the classes its screen calls.
+public class Screens2Tests : IDisposable
+{
+	private readonly StubServer _server = new StubServer();
+
+	public Screens2Tests()
+	{
+		FrameStepper.Reset();
+		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
+		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0")
+			.Append("402\t2\t4\t7\t1\tSummer\tSummer wear\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
+		Master("m_item", "1\t1\tBall\tA ball\t0\t1\t1\t1\t1\t0\t0", "2\t1\tShoes\tRunning shoes\t0\t1\t1\t1\t1\t0\t0");
+		Master("m_room_item", "1\t1\tDesk\tA desk\t1\t0\t0\t0\t0\t0\t0");
+		Master("m_chara", ServerRows("m_chara").Append("10001\tMob\tもぶ\t0\t0\t0\t0\t0\t#999999").ToArray());
+		foreach (var file in new[] { "m_costume_allavo_rate", "m_waza", "m_formation", "m_formation_param", "m_formation_position", "m_user_rank", "m_cuedata_bgm", "m_cuedata_se", "m_cuedata_voice" })
+			Master(file, ServerRows(file));
+		Master("m_skill", "11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0", "12\t1\t1\t1\tFocus\tPass +#VALUE#\t1\t3\t5\t10\t0\t1\t0\t0\t0",
+			"13\t1\t2\t1\tCheer\tAll +#VALUE#\t6\t1\t3\t6\t0\t1\t0\t0\t0", "41\t1\t1\t4\tGuard\tDefense +#VALUE#\t1\t4\t5\t10\t0\t1\t0\t0\t0");
+		Master("m_chara_profile", "1\t1\tAoi\t0\t0\t", "1\t6\t1\t0\t0\t", "4\t1\tHina\t0\t0\t", "4\t6\t2\t0\t0\t", "18\t1\tRin\t0\t0\t", "18\t6\t1\t0\t0\t");
+		Download("audio/allavo_cri.acf");
+		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
+		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
+		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
+			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
+			.Replace("\"costumes\": [", "\"items\":[{\"itemId\":2,\"itemNum\":3}],\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"102,1,0,0,12,12,12,12,0,0\",")
+			.Replace("\"fieldSkillId1\": 0,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 0\n    },\n    {\n      \"charaId\": 4", "\"fieldSkillId1\": 11,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 13\n    },\n    {\n      \"charaId\": 4")));
+	}
+
+	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
+
+	private static string[] ServerRows(string file)
+	{
+		return File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/res/master/" + file + ".tsv")).Skip(1).ToArray();
+	}
+
+	// A list's scroll manager as the editor sets it: each row a copy of the prefab T, a button.
+	private static void Rows<T>(ScrollManager list) where T : Component
+	{
+		Ui.Set(list, "_baseObject", (RectTransform)Arrays(Tappable(Ui.Prefab<T>())).transform);
+		Ui.Get<RectTransform>(list, "_scrollRect").gameObject.AddComponent<ScrollRect>();
+	}
+
+	private static void Master(string file, params string[] rows)
+	{
+		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file + ".tsv");
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
+		MasterDataManager.Instance.Cleanup();
+	}
+
+	// A scene's object as its scene holds it; its Start (the whole screen's start-up) is not run.
+	private static T Scene<T>() where T : SceneBase
+	{
+		var scene = FrameStepper.Create<T>();
+		scene.enabled = false;
+		return scene;
+	}
+
+	// The serialized arrays of the views in root (stars and the like): three elements each.
+	private static GameObject Arrays(GameObject root)
+	{
+		foreach (var view in root.GetComponentsInChildren<MonoBehaviour>(true))
+			for (var type = view.GetType(); type.Assembly == typeof(SceneBase).Assembly; type = type.BaseType)
+				foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+					if (field.FieldType == typeof(GameObject[]) && field.GetValue(view) == null)
+						field.SetValue(view, Enumerable.Range(0, 3).Select(i => { var go = new GameObject(field.Name); go.transform.SetParent(view.transform, false); return go; }).ToArray());
+		return root;
+	}
+
+	private static GameObject Tappable(GameObject view)
+	{
+		view.AddComponent<Button>();
+		return view;
+	}
+
+	private static bool EndScene(SceneBase scene)
+	{
+		scene.OnSceneEnd();
+		return FrameStepper.RunUntil(scene.IsEndSceneOK, 600);
+	}
+
+	[Fact]
+	public void J11_ClubroomCharaAndPartnerAreSet()
+	{
+		_server.SetAnswer("user/set_clubroom_chara_id", "{\"charaId\":18,\"partnerCharaId\":4}");
+		var scene = Scene<ClubMemberScene>();
+		Ui.Set(scene, "_charaId", 18);
+		Ui.Set(scene, "_buttonBushituRectTransform", Ui.Get<GameObject>(scene, "_buttonBushituObj").AddComponent<RectTransform>());
+		var window = FrameStepper.Create<PartnerSelectWindow>();
+		Ui.Set(window, "_layoutViewList", new System.Collections.Generic.List<PartnerSelectItem> { FrameStepper.Create<PartnerSelectItem>() });
+		Ui.Set(scene, "_partnerSelectWindow", window);
+
+		scene.OnClickBushituButton();
+		Assert.True(Ui.Get<GameObject>(scene, "_settingBushituObj").activeSelf);
+		window.Initialize(scene);
+		scene.OnClickPartnerSelectButton();
+		window.OnCharaSelect(4);
+		Assert.False(window.gameObject.activeSelf);
+		Assert.Equal("<color=#37271E>Hina</color>", Ui.Get<Text>(scene, "_partnerCharaNameText").text);
+
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"charaId\":18", _server.Received("user/set_clubroom_chara_id").Single().Json);
+		Assert.Equal(18, GlobalData.Instance.User.ClubroomCharaId);
+		Assert.Equal(4, GlobalData.Instance.User.PartnerCharaId);
+	}
+
+	[Fact]
+	public void J12_CostumeChangeIsSentAndApplied()
+	{
+		_server.SetAnswer("chara/change_costume", "{\"costumeId\":102}");
+		var scene = Scene<CostumeScene>();
+		var chara = GlobalData.Instance.CharaList.GetChara(1);
+		Ui.Set(scene, "_chara", chara);
+		Ui.Set(scene, "_masterData", MasterDataManager.Instance);
+		Ui.Set(scene, "_selectMasterCostume", MasterDataManager.Instance.MasterCostume.Find(101));
+		Ui.Set(scene, "_selectCostumeId", 101);
+		var popup = FrameStepper.Create<CostumePopUpWindowView>();
+		popup.Initialize();
+		popup.GetComponentsInChildren<ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
+		Ui.Set(scene, "_popUpWindow", popup);
+		Ui.Set(scene, "_costumeSelectedView", FrameStepper.Create<ObjectDetail>());
+		var list = FrameStepper.Create<CostumeListView>();
+		Rows<ObjectDetail>(list.CostumeScrollManager);
+		list.InitView(scene);
+		Ui.Set(scene, "_costumeListView", list);
+
+		scene.ShowConfirmWindow(MasterDataManager.Instance.MasterCostume.Find(102));
+		Assert.Equal("[Uniform2]に変更します", Ui.Get<Text>(popup, "_windowText").text);
+		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
+
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"costumeId\":102", _server.Received("chara/change_costume").Single().Json);
+		Assert.Equal(102, chara.CostumeId);
+	}
+
+	[Fact]
+	public void J13_LeaderSkillAnswerSplitsFieldAndBenchSkills()
+	{
+		_server.SetAnswer("chara/change_leader_skill", "{\"charaId\":1,\"skillIds\":[12,11,13]}");
+		var scene = Scene<SkillScene>();
+		var chara = GlobalData.Instance.CharaList.GetChara(1);
+		Ui.Set(scene, "_chara", chara);
+		Ui.Set(scene, "_masterData", MasterDataManager.Instance);
+		Ui.Set(scene, "_skillIds", new[] { 11, 0, 13 });
+		Ui.Set(scene, "_skillIndex", 1);
+		Ui.Set(scene, "_fieldSkillNum", 2);
+		typeof(SkillScene).GetProperty("SkillType").SetValue(scene, SkillScene.SkillTypeField);
+		var equips = Enumerable.Range(0, 3).Select(i => { var e = FrameStepper.Create<SkillEquipView>(); e.gameObject.AddComponent<Button>(); return e; }).ToArray();
+		Ui.Set(scene, "_equipSkill", equips);
+		foreach (var list in new[] { "_fieldSkillListView", "_benchSkillListView" })
+		{
+			Rows<ObjectDetail>(Ui.Get<SkillListView>(scene, list).ContentsScrollManager);
+			Ui.Get<SkillListView>(scene, list).InitView(scene);
+		}
+		var popup = FrameStepper.Create<SkillPopUpWindowView>();
+		popup.Initialize();
+		popup.GetComponentsInChildren<ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
+		Ui.Set(scene, "_popUpWindow", popup);
+
+		// 空いている2枠目に装着: 確認は1つだけの表示
+		scene.ShowConfirmWindow(MasterDataManager.Instance.MasterSkill.Find(12));
+		Assert.True(Ui.Get<ObjectDetail>(popup, "_skillOneView").gameObject.activeSelf);
+		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
+		Assert.Equal("Focus", Ui.Get<Text>(equips[1], "_nameText").text);
+		equips[2].GetComponent<Button>().onClick.Invoke();
+		Assert.True(Ui.Get<GameObject>(equips[2], "_selectedObject").activeSelf);
+
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"skillIds\":\"11,12,13\"", _server.Received("chara/change_leader_skill").Single().Json);
+		Assert.Equal(new[] { 12, 11, 13 }, new[] { chara.FieldSkill_1.SkillId, chara.FieldSkill_2.SkillId, chara.BenchSkill.SkillId });
+	}
+
+	[Fact]
+	public void J14_AutoEditIsSentWithAllTeamsAndSetsTheTotalStatus()
+	{
+		var scene = Scene<TeamEditScene>();
+		LocalTeamEdit.CreateInstance();
+		var team = GlobalData.Instance.TeamList.GetTeamByTeamId(1);
+		scene.SetNowTeam(team.Response);
+		var autoEdit = new AutoEdit(team.Response);
+		autoEdit.SetAutoTeam(EditType.Shoot);
+		scene.SetNowTeam(autoEdit.GetEditTeam());
+		Assert.True(LocalTeamEdit.Instance.ChangeFlag);
+
+		var edited = GlobalData.Instance.TeamList.GetTeamByTeamId(1);
+		Assert.Equal(new[] { 1, 4, 18 }, edited.MemberCharaIdList.Where(id => id < Define.MOB_CHARACTER_START_ID).OrderBy(id => id));
+		Assert.Equal(8, edited.MemberCharaIdList.Count(id => id == 10001));
+		_server.SetAnswer("team/team_edit", "{\"teamResponses\":[" + JsonUtility.ToJson(edited.Response) + "]}");
+		scene.EndTeamEdit();
+		Assert.True(FrameStepper.RunUntil(() => LocalTeamEdit.IsInstanceNull(), 600));
+		Assert.StartsWith("[{\"teamId\":1,", JsonUtility.FromJson<TeamEditAPIRequest>(_server.Received("team/team_edit").Single().Json).teams);
+
+		// 自分に効くシュート+5のスキル持ちはスキル枠に入る
+		var total = GlobalData.Instance.TeamList.GetTeamByTeamId(1).GetTeamTotalStatusData();
+		Assert.Equal(5, total.TotalShoot - total.TotalDribble);
+		Assert.Equal(total.TotalShoot + total.TotalDribble + total.TotalPass + total.TotalDefense, total.TotalStatus);
+	}
+
+	[Fact]
+	public void J15_StrategyPointsUpToTheSlidersMaximumAreSent()
+	{
+		GlobalData.Instance.UpdateStrategy(new StrategyResponse { strategyPoint = 3, strategyShoot = 5, strategyDribble = 2, strategyPass = 1, strategyDefense = 1 });
+		var popup = FrameStepper.Create<StrategyParamPopUpView>();
+		var views = new[] { "_strategyParamShoot", "_strategyParamDribble", "_strategyParamPass", "_strategyParamDefense" }.Select(f => Ui.Get<StrategyParamView>(popup, f)).ToArray();
+		foreach (var view in views)
+		{
+			var area = new GameObject("AreaNumSelect");
+			area.transform.SetParent(view.transform, false);
+			new GameObject("ButtonValueDown", typeof(Button)).transform.SetParent(area.transform, false);
+			new GameObject("ButtonValueUp", typeof(Button)).transform.SetParent(area.transform, false);
+		}
+		popup.Init();
+		popup.Open(false);
+
+		// スライダーの最大は現在の最大値 + 未使用ポイント、上げられるのは未使用ポイントまで
+		var shoot = Ui.Get<Slider>(views[0], "_valueSlider");
+		Assert.Equal(8, shoot.maxValue);
+		Assert.Equal("3", Ui.Get<Text>(popup, "_windowText").text);
+		shoot.value = 8;
+		views[0].OnValueChanged();
+		Assert.Equal("0", Ui.Get<Text>(popup, "_windowText").text);
+		Assert.Equal("+3", Ui.Get<Text>(views[0], "_plusValueText").text);
+		Assert.False(views[0].UpBotton.gameObject.activeSelf);
+
+		_server.SetAnswer("strategy/update", "{\"strategy\":{\"strategyPoint\":0,\"strategyShoot\":8,\"strategyDribble\":2,\"strategyPass\":1,\"strategyDefense\":1,\"strategyShootRate\":1.1}}");
+		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => !popup.gameObject.activeSelf, 600));
+		var request = JsonUtility.FromJson<StrategyUpdateAPIRequest>(_server.Received("strategy/update").Single().Json);
+		Assert.Equal(new[] { 3, 0, 0, 0 }, new[] { request.strategyShoot, request.strategyDribble, request.strategyPass, request.strategyDefense });
+		Assert.Equal(8, GlobalData.Instance.Strategy.StrategyShoot);
+		Assert.Equal(0, GlobalData.Instance.Strategy.StrategyPoint);
+	}
+
+	private static int[] Shown(ItemListView list)
+	{
+		return Ui.Get<System.Collections.Generic.Dictionary<int, RewardObject>>(list, "_objectIndex").OrderBy(p => p.Key).Select(p => p.Value.objectId).Where(id => id != 0).ToArray();
+	}
+
+	[Fact]
+	public void J18_ItemListByCategoryWithCharaHeadersAndFilter()
+	{
+		var list = FrameStepper.Create<ItemListView>();
+		Rows<ItemView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
+		Rows<ItemCharaFilterView>(Ui.Get<ScrollManager>(Ui.Get<ItemCharaFilterListView>(list, "_itemCharaFilterListView"), "_scrollManager"));
+		list.Initialize(3);
+
+		// 衣装はキャラごとに見出し (負のキャラID) を挟む
+		Assert.Equal(new[] { -1, 101, 102, -4, 401, -18, 1801 }, Shown(list));
+		Assert.Contains(list.GetComponentsInChildren<ItemView>(true), v => Ui.Get<Text>(v, "_backText").text == "Hina");
+		list.SetFilter(3, 4);
+		Assert.Equal(new[] { 401 }, Shown(list));
+
+		// スキルはキャラ、レアリティ、種類、IDの順
+		list.SetCategory(7);
+		Assert.Equal(new[] { -1, 11, 12, 13, -4, 41 }, Shown(list));
+		list.SetCategory(4);
+		Assert.Equal(new[] { 2 }, Shown(list));
+		Assert.False(Ui.Get<GameObject>(list, "_noneObject").activeSelf);
+		list.SetCategory(9);
+		Assert.Empty(Shown(list));
+		Assert.True(Ui.Get<GameObject>(list, "_noneObject").activeSelf);
+	}
+
+	[Fact]
+	public void J19_BookListsOwnedAndUnownedEntries()
+	{
+		var list = FrameStepper.Create<BookListView>();
+		Rows<BookView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
+		Rows<BookCharaFilterView>(Ui.Get<ScrollManager>(Ui.Get<BookCharaFilterListView>(list, "_itemCharaFilterListView"), "_scrollManager"));
+		list.Initialize(3);
+
+		// 衣装: 持っている4着と持っていない夏服
+		Assert.Equal("4", Ui.Get<Text>(list, "_nowNumText").text);
+		Assert.Equal("/5", Ui.Get<Text>(list, "_maxNumText").text);
+		Func<int, BookView> entry = id => list.GetComponentsInChildren<BookView>(true).Single(v => v.gameObject.activeSelf && Ui.Get<int>(v, "_objectId") == id);
+		Assert.True(Ui.Get<GameObject>(entry(401), "_onObject").activeSelf);
+		Assert.True(Ui.Get<GameObject>(entry(402), "_hatenaObject").activeSelf);
+		Assert.Equal("Hina", Ui.Get<Text>(entry(-4), "_backText").text);
+
+		list.SetCategory(4);
+		Assert.Equal("1", Ui.Get<Text>(list, "_nowNumText").text);
+		Assert.Equal("/2", Ui.Get<Text>(list, "_maxNumText").text);
+		Assert.True(Ui.Get<GameObject>(entry(1), "_hatenaObject").activeSelf);
+		Assert.False(Ui.Get<GameObject>(entry(2), "_hatenaObject").activeSelf);
+	}
+
+	private static object Call(object target, string method)
+	{
+		return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+	}
+
+	[Fact]
+	public void J20_AlbumLoadEventUnlocksReadEventsForTheirCharas()
+	{
+		// イベント12はAoiの話、イベント13はHinaの話 (イベント自体のシナリオ、既読)
+		GlobalData.Instance.ScenarioList.UpdateScenarios(new[] { "400120101,1", "400130401,1" });
+		Master("m_scenario", "400120101\t1\tCup day\t", "400130401\t4\tCamp night\t");
+		Master("m_scenario_cg", "400130401\t1301,1302");
+		_server.SetAnswer("album/load_event", "{\"events\":[{\"eventId\":12,\"eventName\":\"Spring Cup\"},{\"eventId\":13,\"eventName\":\"Summer Camp\",\"scenarioId\":400130401}],"
+			+ "\"eventMapInfos\":[{\"eventId\":12,\"charaId1\":1,\"charaId2\":4},{\"eventId\":13,\"charaId1\":1,\"charaId2\":18}]}");
+		var scene = Scene<AlbumScene>();
+		Assert.True(Ui.Run((System.Collections.IEnumerator)Call(scene, "LoadEvent")));
+		Assert.Contains("\"eventIds\":\"12,13\"", _server.Received("album/load_event").Single().Json);
+		Call(scene, "SetChara");
+
+		// 参加していない部員にも、既読のイベントシナリオならそのイベントが開く
+		var contents = Ui.Get<System.Collections.Generic.Dictionary<int, AlbumContent>>(scene, "_contentDictionary");
+		Func<int, string[]> events = charaId => contents[charaId].Children.Single(c => c.Name == "イベント").Children.Select(c => c.Name).ToArray();
+		Assert.Equal(new[] { "Spring Cup", "Summer Camp" }, events(1));
+		Assert.Equal(new[] { "Summer Camp" }, events(4));
+		Assert.Equal(new[] { "Summer Camp" }, events(18));
+		var camp = contents[18].Children[0].Children[0];
+		Assert.Equal(400130401, camp.ScenarioList.Single().ScenarioId);
+		Assert.Equal(new[] { 1301, 1302 }, camp.CGList);
+	}
+
+	[Fact]
+	public void J21_EmblemIsSetForTheUserAndNewFlagsAreClearedOnLeaving()
+	{
+		Master("m_emblem", "1\tRookie\tFirst match\t1\t1\t1\t\t", "2\tCaptain\tTen wins\t2\t1\t10\t\t");
+		GlobalData.Instance.EmblemList.UpdateEmblems(new[] { new EmblemResponse { emblemId = 1 }, new EmblemResponse { emblemId = 2, newFlag = 1 } });
+		GlobalData.Instance.UpdateUserEmblem(new UserEmblemResponse { emblemId = 1 });
+		var detail = FrameStepper.Create<EmblemDetailView>();
+		var sprites = new EmblemSpriteStorage();
+		sprites.LoadSprites();
+		detail.Init(sprites);
+
+		_server.SetAnswer("emblem/set_user", "{\"userEmblem\":{\"emblemId\":2}}");
+		detail.SetEmblem(2, GlobalData.Instance.EmblemList.GetEmblem(2));
+		detail.UpdatePopUp(true);
+		Assert.Equal("Ten wins", Ui.Get<Text>(detail, "_windowText").text);
+		Assert.Equal("変更", Ui.Get<Text>(detail, "_trueText").text);
+		Ui.Get<Button>(detail, "_trueButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => GlobalData.Instance.UserEmblem.EmblemId == 2, 600));
+		Assert.Contains("\"setEmblemId\":2", _server.Received("emblem/set_user").Single().Json);
+		Assert.True(Ui.Get<PopUpWindow>(detail, "_confirmWindow").gameObject.activeSelf);
+		detail.SetEmblem(2, GlobalData.Instance.EmblemList.GetEmblem(2));
+		Assert.Equal("設定中", Ui.Get<Text>(detail, "_trueText").text);
+		Assert.False(Ui.Get<Button>(detail, "_trueButton").interactable);
+
+		// 画面を出る時に見た印を付ける
+		_server.SetAnswer("emblem/new_look", "{\"emblems\":[{\"emblemId\":1},{\"emblemId\":2}]}");
+		Scene<EmblemScene>().OnSceneEnd();
+		Assert.True(FrameStepper.RunUntil(() => GlobalData.Instance.EmblemList.GetEmblem(2).NewFlag == 0, 600));
+		Assert.Single(_server.Received("emblem/new_look"));
+	}
+
+	private static void Download(string path)
+	{
+		path = Path.Combine(Application.persistentDataPath, ApplicationConfig.DownloadFilePath + path);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, "");
+	}
+
+	[Fact]
+	public void J10_MembersAreListedByYearAndOpenTheirPage()
+	{
+		AllavoSceneManager.Instance.SetActiveScene(Scene<ClubMemberListScene>());
+		foreach (var id in new[] { 1, 4, 18 }) Download("assetbundle/chara_bustup_" + id.ToString("D5") + ".unity3d");
+		var template = FrameStepper.Create<ClubMemberListPage>();
+		template.gameObject.AddComponent<ScrollRect>();
+		Ui.Set(template, "_charaCellObject", Tappable(Ui.Prefab<ClubMemberListItemChara>()));
+
+		// 学年ごとのページに所持順で並ぶ (一年生: Aoi, Rin / 二年生: Hina)
+		var profile = MasterDataManager.Instance.MasterCharaProfile;
+		var pages = new System.Collections.Generic.SortedDictionary<int, ClubMemberListPage>();
+		foreach (var chara in GlobalData.Instance.CharaList.GetCharas())
+		{
+			int year = profile.GetCharaYear(chara.CharaId);
+			if (!pages.ContainsKey(year)) pages[year] = UnityEngine.Object.Instantiate(template);
+			pages[year].CreateCharaCell(chara.CharaId);
+		}
+		FrameStepper.Step();
+		Func<ClubMemberListPage, string[]> names = p => p.GetComponentsInChildren<ClubMemberListItemChara>().Select(c => Ui.Get<Text>(c, "_charaNameText").text).ToArray();
+		Assert.Equal(new[] { 1, 2 }, pages.Keys);
+		Assert.Equal(new[] { "Aoi", "Rin" }, names(pages[1]));
+		Assert.Equal(new[] { "Hina" }, names(pages[2]));
+
+		// タブの切り替え
+		string footer = null;
+		pages[2].SetOnValueChangeCallback(() => footer = "2");
+		pages[2].gameObject.SetActive(false);
+		pages[1].OnValueChange(false);
+		pages[2].OnValueChange(true);
+		Assert.True(pages[2].gameObject.activeSelf && !pages[1].gameObject.activeSelf);
+		Assert.Equal("2", footer);
+
+		var hina = pages[2].GetComponentInChildren<ClubMemberListItemChara>();
+		Assert.True(FrameStepper.RunUntil(() => Ui.Get<bool>(hina, "_loadedCharaImage"), 600));
+		hina.GetComponent<Button>().onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Clubmember", 600));
+		Assert.Equal(4, AllavoSceneManager.Instance.GetSceneArg(SceneArg.ClubMember_CharaId, 0));
+	}
+}
