@@ -134,11 +134,13 @@ namespace UnityEngine
 			Collect(this, includeInactive, list);
 			return list.ToArray();
 		}
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+		// Below the object asked, a child counts when it and its parents up to that object are active themselves
+		// (the game reads a label this way from a tab it has just copied from an inactive template).
+		static void Collect<T>(GameObject go, bool includeInactive, List<T> list, bool asked = true)
 		{
-			if (!includeInactive && !go.activeInHierarchy) return;
-			list.AddRange(go.GetComponents<T>());
-			foreach (var child in go.transform._children.ToArray()) Collect(child.gameObject, includeInactive, list);
+			if (includeInactive || (asked ? go.activeInHierarchy : go._active)) list.AddRange(go.GetComponents<T>());
+			else if (!asked) return;
+			foreach (var child in go.transform._children.ToArray()) Collect(child.gameObject, includeInactive, list, false);
 		}
 		public T GetComponentInParent<T>()
 		{

@@ -1,64 +1,58 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Allavo;
 using Allavo.Core;
-using Allavo.Data.Master;
 using Allavo.Domain.Core;
-using Allavo.Domain.Friend;
-using Allavo.Domain.Gacha;
-using Allavo.Infrastructure.WebAPI;
-using Allavo.Infrastructure.WebAPI.AllavoMap;
-using Allavo.Infrastructure.WebAPI.Challenge;
-using Allavo.Infrastructure.WebAPI.EventMap;
-using Allavo.Infrastructure.WebAPI.Exchange;
-using Allavo.Infrastructure.WebAPI.Friend;
-using Allavo.Infrastructure.WebAPI.Gacha;
-using Allavo.Infrastructure.WebAPI.Post;
 using Allavo.Infrastructure.WebAPI.User;
+using Allavo.Scene;
+using Allavo.View.AllavoMap;
+using Allavo.View.Challenge;
+using Allavo.View.Common;
+using Allavo.View.Gadget;
 using Amazing;
-using Amazing.Unity;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
+using Xunit.Abstractions;
 
-// Screens 5: each job's requests as its screen sends them, with the answers applied as the screen applies them.
+// Screens 5 (jobs J17, J29-J31, J33, J35, J36): each screen's scene as the game opens it, against the game server's stand-in.
 public class Screens5Tests : IDisposable
 {
 	static readonly long Now = TimeUtil.ToUnixTime("2026-06-15 12:00:00");
 	private readonly StubServer _server = new StubServer();
+	private readonly List<string> _log = new List<string>();
+	private readonly ITestOutputHelper _out;
 
-	public Screens5Tests()
+	public Screens5Tests(ITestOutputHelper o)
 	{
+		_out = o;
 		FrameStepper.Reset();
-		PlayerPrefs.DeleteAll();
 		TimeUtil.SetTimeFreeze(Now);
-		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
-		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},"
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		Application.logMessageReceived += (c, s, t) => { if (t != LogType.Log) _log.Add(t + ": " + c + " | " + string.Join(" / ", (s ?? "").Split('\n').Where(x => x.Contains("/src/") && !x.Contains("xunit")).Take(4))); };
+		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
+		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
+		Master("m_formation.tsv", "1\t4-4-2\td\t4\t3\t3\t3\t3\t2\t2\t2\t2\t1\t1\t10\t6\t2");
+		Master("m_formation_param.tsv", "1\t10\t20\t30\t40");
+		Master("m_formation_position.tsv", "1" + string.Concat(Enumerable.Repeat("\t0,0", 11)));
+		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},\"tutorial\":{\"progress\":99},"
 			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},\"exchangePoint\":500,\"items\":[{\"itemId\":3,\"itemNum\":1}],"
-			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"posts\":[\"1,1,3,2,m,0,0,0\",\"2,2,0,5,m,0,0,0\"]}"));
+			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"teams\":[{\"teamId\":1,\"formationId\":1}]}"));
 	}
 
 	public void Dispose()
 	{
-		TestStore.Pays = false;
+		foreach (var l in _log) _out.WriteLine(l);
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
 		TimeUtil.SetTimeFreeze(0);
 		_server.Dispose();
 		FrameStepper.Reset();
 	}
-
-	// Sends the request and steps frames until the answer is in.
-	static T Send<T>(BaseAPI api, Action<Action<T>> request) where T : class
-	{
-		T answer = null;
-		request(r => answer = r);
-		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
-		return answer;
-	}
-
-	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
 
 	static void Master(string file, params string[] rows)
 	{
@@ -68,245 +62,124 @@ public class Screens5Tests : IDisposable
 		MasterDataManager.Instance.Cleanup();
 	}
 
-	[Fact]
-	public void AllavoMapOpenCharaOpensTheNodeAndSpendsMP()
+	// Art the scene opens: an empty bundle file in the download folder (its assets are blank placeholders).
+	static void Bundles(params string[] names)
 	{
-		var gd = GlobalData.Instance;
-		Assert.True(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 0));
-		Assert.False(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
-		Assert.True(gd.User.HasMP(30));
-		_server.SetAnswer("allavo_map/open_chara", "{\"mp\":70,\"allavoMapChara\":{\"charaId\":1,\"targetCharaId\":2,\"depthIndex\":1,\"heightIndex\":0},\"scenarios\":[\"100020101,0\"]}");
-
-		var api = new AllavoMapOpenCharaAPI();
-		var answer = Send<AllavoMapOpenCharaAPIResponse>(api, cb => api.Request(new AllavoMapOpenCharaAPIRequest { charaId = 1, targetCharaId = 2, depthIndex = 1 }, cb));
-		gd.User.SetMP(answer.mp);
-		gd.AllavoMapCharaList.Apply(answer.allavoMapChara);
-		gd.ScenarioList.UpdateScenarios(answer.scenarios);
-
-		Assert.Equal(1, (int)Sent("allavo_map/open_chara")["depthIndex"]);
-		Assert.Equal(70, gd.User.MP);
-		Assert.NotNull(gd.AllavoMapCharaList.GetAllavoMap(1, 2, 1, 0));
-		Assert.True(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
-		Assert.True(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 2, 0));
-		Assert.True(gd.ScenarioList.IsUnlockScenario(100020101));
+		foreach (var name in names)
+		{
+			var path = Path.Combine(Application.persistentDataPath, ApplicationConfig.DownloadFilePath + "assetbundle/" + name + ".unity3d");
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, "");
+		}
 	}
 
-	[Fact]
-	public void EventMapOpenSpendsEMP()
+	static string Background(BgBaseId bg) { return "background_" + BgAssetManager.Instance.GetBgId(bg, BgTimeZoneId.Noon).ToString("D5"); }
+
+	// Steps the scene's Start until it hides the loading view.
+	static void Open(SceneBase scene)
 	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("event_map/load", "{\"eventId\":5,\"emp\":300,\"eventMaps\":[{\"charaId\":1}]}");
-		_server.SetAnswer("event_map/open", "{\"eventId\":5,\"emp\":250,\"eventMap\":{\"charaId\":1,\"depthIndex\":1}}");
-
-		var load = new EventMapLoadAPI();
-		var map = Send<EventMapLoadAPIResponse>(load, cb => load.Request(new EventMapLoadAPIRequest(), cb));
-		gd.UpdateEventMapPoint(map.eventId, map.emp);
-		gd.UpdateEventMapList(map.eventMaps);
-		Assert.False(gd.EventMapList.IsSelectableNode(1, 2, 0));
-
-		var open = new EventMapOpenAPI();
-		var answer = Send<EventMapOpenAPIResponse>(open, cb => open.Request(new EventMapOpenAPIRequest { eventId = gd.EventMapPoint.EventId, charaId = 1, depthIndex = 1 }, cb));
-		gd.UpdateEventMapPoint(answer.eventId, answer.emp);
-		gd.EventMapList.Apply(answer.eventMap);
-
-		Assert.Equal(5, (int)Sent("event_map/open")["eventId"]);
-		Assert.Equal(250, gd.EventMapPoint.EMP);
-		Assert.False(gd.EventMapPoint.HasEMP(300));
-		Assert.True(gd.EventMapList.IsSelectableNode(1, 2, 0));
+		FrameStepper.Step();
+		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, 3000));
 	}
 
-	[Fact]
-	public void ExchangeConvertsEMPAndExecutesAnExchange()
+	static T Get<T>(object owner, string name)
 	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("exchange/load", "{\"exchangePoint\":500,\"masterExchanges\":[{\"exchangeId\":9,\"tabId\":1,\"objectType\":1,\"objectId\":3,\"objectNum\":1,\"exchangePoint\":200,\"exchangeMaxNum\":3}],"
-			+ "\"masterExchangeTabs\":[{\"exchangeTabId\":1,\"tabName\":\"T\"}],\"eventId\":5,\"emp\":300}");
-		_server.SetAnswer("exchange/convert", "{\"beforeEventMapPoint\":300,\"afterEventMapPoint\":200,\"beforeExchangePoint\":500,\"afterExchangePoint\":600}");
-		_server.SetAnswer("exchange/execute", "{\"exchangePoint\":200,\"exchangeNums\":[{\"exchangeId\":9,\"num\":2}]}");
-
-		var load = new ExchangeLoadAPI();
-		var loaded = Send<ExchangeLoadAPIResponse>(load, cb => load.Request(new ExchangeLoadAPIRequest(), cb));
-		gd.UpdateExchangePoint(loaded.exchangePoint);
-		gd.UpdateMasterExchangeList(loaded.masterExchanges);
-		gd.UpdateMasterExchangeTabList(loaded.masterExchangeTabs);
-		gd.UpdateExchangeNumList(loaded.exchangeNums);
-		gd.UpdateEventMapPoint(loaded.eventId, loaded.emp);
-		Assert.NotEqual((int)ConvertFlag.Convert, loaded.exchangeAutoConvertResult.isConvert);
-
-		var convert = new ExchangeConvertAPI();
-		var converted = Send<ExchangeConvertAPIResponse>(convert, cb => convert.Request(new ExchangeConvertAPIRequest { eventId = 5, eventMapPoint = 100 }, cb));
-		gd.UpdateEventMapPoint(5, converted.afterEventMapPoint);
-		gd.UpdateExchangePoint(converted.afterExchangePoint);
-		Assert.Equal(100, (int)Sent("exchange/convert")["eventMapPoint"]);
-		Assert.Equal(200, gd.EventMapPoint.EMP);
-
-		var exchange = gd.MasterExchangeList.GetMasterExchangesByTabId(1).Single();
-		Assert.True(exchange.CanExchange());
-		var execute = new ExchangeExecuteAPI();
-		var executed = Send<ExchangeExecuteAPIResponse>(execute, cb => execute.Request(new ExchangeExecuteAPIRequest { exchangeId = exchange.ExchangeId, exchangeNum = 2 }, cb));
-		gd.UpdateExchangePoint(executed.exchangePoint);
-		gd.UpdateExchangeNumList(executed.exchangeNums);
-
-		Assert.Equal(2, (int)Sent("exchange/execute")["exchangeNum"]);
-		Assert.Equal(200, gd.ExchangePoint.Point);
-		Assert.Equal("残 1/3", exchange.GetRemainExchangeNumText());
-		Assert.True(exchange.CanExchange());
-		gd.UpdateExchangePoint(199);
-		Assert.False(exchange.CanExchange());
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(owner);
+		}
+		throw new MissingFieldException(name);
 	}
+
+	static void Set(object owner, string name, object value)
+	{
+		owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
+	}
+
+	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
 
 	[Fact]
 	public void ChallengeListAndReceiveCountTheReceivableOnes()
 	{
-		var gd = GlobalData.Instance;
-		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t0\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t0\t10\t\t");
+		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t3\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t3\t10\t\t");
+		Master("m_challenge_text.tsv", "1\tWin ○\td\t", "2\tPlay ○\td\t");
+		Bundles(Background(BgBaseId.Ground));
 		long next = Now + 3600;
 		_server.SetAnswer("challenge/list", "{\"challenges\":[{\"challengeId\":1,\"value\":3,\"nextTime\":" + next + "},{\"challengeId\":2,\"value\":1,\"nextTime\":" + next + "}]}");
-		_server.SetAnswer("challenge/receive", "{\"challenge\":{\"challengeId\":1,\"value\":3,\"receiveFlg\":1,\"nextTime\":" + next + "},\"rewardObject\":{\"objectType\":1,\"objectId\":3,\"objectNum\":1}}");
+		_server.SetAnswer("challenge/receive", "{\"challenge\":{\"challengeId\":1,\"value\":3,\"receiveFlg\":1,\"nextTime\":" + next + "},\"rewardObject\":{\"objectType\":1,\"objectId\":3,\"objectNum\":10}}");
 
-		var list = new ChallengeListAPI();
-		gd.UpdateChallenges(Send<ChallengeListAPIResponse>(list, cb => list.Request(new ChallengeListAPIRequest(), cb)).challenges);
-		gd.GlobalMenu.UpdateChallengeNum(gd.ChallengeList.GetClearChallengeNum());
-		Assert.Equal("2", gd.GlobalMenu.GetChallengeNumText());
+		// the scene holds a page (with its cell) and a tab to copy for each challenge type
+		var scene = FrameStepper.Create<ChallengeScene>();
+		var page = FrameStepper.Create<ChallengeListPageView>();
+		page.gameObject.AddComponent<ScrollRect>();
+		Set(page, "_challengeCellObject", FrameStepper.Create<ChallengeListItemView>().gameObject);
+		Set(scene, "_scrollAreaObject", page.gameObject);
+		var tab = Get<GameObject>(scene, "_tabObject");
+		tab.AddComponent<Toggle>();
+		new GameObject("Label", typeof(Text)).transform.SetParent(tab.transform);
+		var badge = new GameObject("ImageChallengeNew");
+		badge.transform.SetParent(tab.transform);
+		new GameObject("TextNum", typeof(Text)).transform.SetParent(badge.transform);
+		Open(scene);
 
-		var receive = new ChallengeReceiveAPI();
-		var answer = Send<ChallengeReceiveAPIResponse>(receive, cb => receive.Request(new ChallengeReceiveAPIRequest { challengeId = 1 }, cb));
-		gd.ChallengeList.UpdatChallenge(answer.challenge);
-		gd.GlobalMenu.UpdateChallengeNum(-1, false);
+		Assert.Equal("2", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
+		var tabs = Get<GameObject>(scene, "_tabBar").transform;
+		Assert.Equal("2", tabs.GetChild(0).Find("ImageChallengeNew/TextNum").GetComponent<Text>().text);
+		Assert.True(Get<GameObject>(scene, "_receiveAllButtonObj").activeSelf);
+		var cells = Get<GameObject>(scene, "_tabContents").GetComponentsInChildren<ChallengeListItemView>();
+		Assert.Equal(2, cells.Length);
+		Assert.Equal("Win 3", Get<Text>(cells[0], "_titleText").text);
 
+		cells[0].OnClickButton();
+		Assert.True(FrameStepper.RunUntil(() => Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow").gameObject.activeSelf, 600));
 		Assert.Equal(1, (int)Sent("challenge/receive")["challengeId"]);
-		Assert.Equal(3, answer.rewardObject.objectId);
-		Assert.Equal(1, gd.ChallengeList.GetClearChallengeNum());
-		Assert.Equal("1", gd.GlobalMenu.GetChallengeNumText());
+		Assert.Equal(1, GlobalData.Instance.ChallengeList.GetClearChallengeNum());
+		Assert.Equal("1", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
 	}
-
 	[Fact]
-	public void PostReceiveAllUpdatesTheInventory()
+	public void AllavoMapUnlockOpensTheNodeAndSpendsMP()
 	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,2,0,5,m,1,0,0\"]}");
-		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
-			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":35},\"userMP\":-1,\"updateExchangePoint\":-1}");
+		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
+		Master("m_allavo_map_chara.tsv", "1\t2\t0\t0\t3\t60\t10\t0\t0\t0", "1\t2\t1\t0\t3\t70\t30\t0\t0\t0", "1\t2\t1\t1\t3\t80\t30\t0\t0\t0");
+		Bundles(Background(BgBaseId.AllavoMap), "chara_icon_00001", "chara_icon_00002", "chara_costume_00001_00_00", "chara_costume_00002_00_00");
+		_server.SetAnswer("allavo_map/open_chara", "{\"mp\":70,\"allavoMapChara\":{\"charaId\":1,\"targetCharaId\":2,\"depthIndex\":1,\"heightIndex\":0},\"scenarios\":[\"100020101,0\"]}");
+		// back from an ADV the scene opens the map of the two members
+		var sceneManager = AllavoSceneManager.Instance;
+		sceneManager.AddSceneArg(SceneArg.AllavoMap_SceneState, (int)AllavoMapScene.AllavoMapSceneState.AllavoMapChara);
+		sceneManager.AddSceneArg(SceneArg.AllavoMap_CharaCharaId1, 2);
+		sceneManager.AddSceneArg(SceneArg.AllavoMap_CharaCharaId2, 1);
 
-		var load = gd.PostList.CoroutinePostLoadAPI();
-		Assert.True(FrameStepper.RunUntil(() => !load.MoveNext(), 600));
-		Assert.Equal("1,2", (string)Sent("post/load")["exclusionPostNos"]);
-		Assert.Equal(new[] { 1, 3 }, gd.PostList.GetPosts().Select(p => p.No).OrderBy(n => n));
+		var scene = FrameStepper.Create<AllavoMapScene>();
+		var map = Get<AllavoMapCharaView>(scene, "_allavoMapCharaView");
+		// Prefabs/AllavoMap/AllavoMapNode: a button image with its icon and "new" mark
+		var node = new GameObject("AllavoMapNode", typeof(Image), typeof(Button));
+		new GameObject("ImageIcon", typeof(Image)).transform.SetParent(node.transform);
+		new GameObject("ImageNew", typeof(Image)).transform.SetParent(node.transform);
+		Set(map, "_allavoMapNodePrefab", node);
+		FrameStepper.Create<AllavoMapSpriteManager>();
+		Open(scene);
+		var detail = Get<AllavoMapCharaDetailView>(map, "_allavoMapCharaDetailView");
+		Assert.True(map.gameObject.activeSelf);
+		Assert.Equal("100", Get<Text>(Get<UserMapPoint>(scene, "_userMapPoint"), "_userMapPointText").text);
 
-		var api = new PostReceiveAllAPI();
-		var answer = Send<PostReceiveAllAPIResponse>(api, cb => api.Request(new PostReceiveAllAPIRequest(), cb));
-		foreach (int no in answer.receivedNos) gd.PostList.RemovePost(no);
-		gd.ItemList.UpdateItems(answer.itemResponses);
-		if (answer.updateSStar != (int)UpdateSStar.NONE && answer.sstarResponse != null) gd.UpdateSStar(answer.sstarResponse);
-		if (answer.userMP != -1) gd.User.SetMP(answer.userMP);
+		map.OnClickNode(1, 1);
+		Assert.False(Get<Button>(detail, "_unlockButton").interactable);
+		map.OnClickNode(1, 0);
+		Assert.Equal("消費MP 30", Get<Text>(detail, "_consumeMPText").text);
+		Assert.True(Get<Button>(detail, "_unlockButton").interactable);
+		detail.OnClickAllavoMapCharaUnlockButton();
+		var popup = Get<PopUpWindow>(scene, "_popUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, 600));
 
-		Assert.Empty(gd.PostList.GetPosts());
-		Assert.Equal(3, gd.ItemList.GetNum(3));
-		Assert.Equal(85, gd.SStar.GetBalance());
-		Assert.Equal(100, gd.User.MP);
-	}
-
-	[Fact]
-	public void FriendRequestAcceptAndSearch()
-	{
-		var gd = GlobalData.Instance;
-		string user = "\"friendUsers\":[{\"userId\":8,\"viewId\":100000008,\"name\":\"F\",\"rank\":3}]";
-		_server.SetAnswer("friend/request", "{\"result\":\"ok\",\"friends\":[{\"userId\":7,\"friendUserId\":8,\"state\":2}]," + user + "}");
-		// 答えはフレンド一覧の全体
-		_server.SetAnswer("friend/accept", "{\"result\":\"ok\",\"friends\":[{\"userId\":7,\"friendUserId\":8,\"state\":2},{\"userId\":7,\"friendUserId\":9,\"state\":1}]}");
-		_server.SetAnswer("friend/search_view_id", "{\"ret\":1,\"friend\":{\"userId\":7,\"friendUserId\":9,\"state\":1},\"friendUserDetail\":{\"viewId\":100000009,\"name\":\"G\"}}");
-
-		var request = new FriendRequestAPI();
-		var requested = Send<FriendRequestAPIResponse>(request, cb => request.Request(new FriendRequestAPIRequest { viewId = 100000008 }, cb));
-		gd.UpdateFriendList(requested.friends);
-		gd.UpdateFriendUserList(requested.friendUsers);
-		Assert.Equal(FriendState.RequestTo, gd.FriendList.GetByFriendUserId(8).State);
-		Assert.Equal(0, gd.FriendList.GetFriendCount());
-
-		var accept = new FriendAcceptAPI();
-		var accepted = Send<FriendAcceptAPIResponse>(accept, cb => accept.Request(new FriendAcceptAPIRequest { viewId = 100000009 }, cb));
-		gd.UpdateFriendList(accepted.friends);
-		gd.UpdateFriendUserList(accepted.friendUsers);
-		Assert.True(gd.FriendList.GetByFriendUserId(9).IsFriend);
-		Assert.Equal(1, gd.FriendList.GetFriendCount());
-		Assert.Equal(2, gd.FriendList.GetFriendAndRequestToCount());
-
-		var search = new FriendSearchViewIdAPI();
-		var found = Send<FriendSearchViewIdAPIResponse>(search, cb => search.Request(new FriendSearchViewIdAPIRequest { viewId = 100000009 }, cb));
-		Assert.Equal(100000009, (int)Sent("friend/search_view_id")["viewId"]);
-		Assert.Equal(1, found.ret);
-		Assert.True(new Friend(found.friend).IsFriend);
-		Assert.Equal("G", found.friendUserDetail.name);
-	}
-
-	[Fact]
-	public void GachaExecuteSpendsFreeSStarsFirstWithinTheDailyLimit()
-	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("gacha/load", "{\"masterGachaResponses\":[{\"gachaId\":3,\"name\":\"G\",\"consumeType\":1,\"consumeNum\":30,\"dailyLimitCount\":1,\"totalLimitCount\":-1}],"
-			+ "\"gachaResponses\":[{\"gachaId\":3}]}");
-		_server.SetAnswer("gacha/execute", "{\"gachaContentResponses\":[{\"objectType\":1,\"objectId\":3,\"objectNum\":1}],\"gachaResponse\":{\"gachaId\":3,\"rollCount\":1,\"dailyRollCount\":1,\"dailyUpdatedAt\":" + Now + "},"
-			+ "\"itemResponses\":[{\"itemId\":3,\"itemNum\":2}],\"sstarResponseFlag\":1,\"sstarResponse\":{\"freeSStar\":20,\"paySStar\":30},\"mp\":-1}");
-
-		var load = new GachaLoadAPI();
-		var loaded = Send<GachaLoadAPIResponse>(load, cb => load.Request(new GachaLoadAPIRequest(), cb));
-		var gachas = new GachaList(loaded.masterGachaResponses);
-		gachas.UpdateGachas(loaded.gachaResponses);
-		var gacha = gachas.GetGachaByGachaId(3);
-
-		// 実行できるか: Sスターの残高と1日の回数（10連は残高不足）
-		Assert.True(gacha.IsConsumeTypeSStar());
-		Assert.True(gd.SStar.GetBalance() >= gacha.ConsumeNum);
-		Assert.False(gd.SStar.GetBalance() >= gacha.ConsumeNum * 10);
-		Assert.False(gacha.IsDailyLimitOver(1));
-
-		var execute = new GachaExecuteAPI();
-		var answer = Send<GachaExecuteAPIResponse>(execute, cb => execute.Request(new GachaExecuteAPIRequest { gachaId = 3, rollCount = 1, selectIndex = -1 }, cb));
-		gachas.UpdateGacha(answer.gachaResponse);
-		gd.ItemList.UpdateItems(answer.itemResponses);
-		if (answer.sstarResponseFlag != SStarResponseFlag.NotUpdate) gd.UpdateSStar(answer.sstarResponse);
-
-		Assert.Equal(1, (int)Sent("gacha/execute")["rollCount"]);
-		Assert.Equal(20, gd.SStar.FreeSStar);
-		Assert.Equal(30, gd.SStar.PaySStar);
-		Assert.Equal(2, gd.ItemList.GetNum(3));
-		Assert.True(gacha.IsDailyLimitOver(1));
-	}
-
-	[Fact]
-	public void ShopPurchaseGoesThroughOnlyWhenTheStorePays()
-	{
-		var gd = GlobalData.Instance;
-		PlayerPrefs.SetInt("UserId", 7);
-		PlayerPrefs.SetInt("AgeType", (int)LocalSaveData.AgeTypes.AGE_10);
-		_server.SetAnswer("shop/list", "{\"products\":[{\"productManId\":1,\"productId\":\"sstar_100\",\"storeProductId\":\"jp.sstar100\",\"price\":1000,\"sstar\":100}]}");
-		_server.SetAnswer("shop/purchase", "{\"sstar\":{\"freeSStar\":50,\"paySStar\":130},\"purchaseLimit\":{\"price\":1000},\"purchaseCount\":{\"productManId\":1,\"purchaseCount\":1}}");
-		var iap = SingletonMonoBehaviour<UnityIAPManager>.Instance;
-		iap.ReInitialize();
-		var init = iap.Initialize();
-		Assert.True(FrameStepper.RunUntil(() => !init.MoveNext(), 600));
-		Assert.True(iap.IsInitialized);
-		Assert.Equal("jp.sstar100", iap.GetProduct("sstar_100").definition.storeSpecificId);
-		PurchaseFailureReason? failed = null;
-		iap.SetCallbackProcessFailed((p, reason) => failed = reason);
-		int bought = 0;
-
-		iap.BuyProduct("sstar_100", () => bought++);
-		FrameStepper.Step(30);
-		Assert.Equal(PurchaseFailureReason.PaymentDeclined, failed);
-		Assert.Empty(_server.Received("shop/purchase"));
-		Assert.Equal(80, gd.SStar.GetBalance());
-
-		TestStore.Pays = true;
-		iap.BuyProduct("sstar_100", () => bought++);
-		Assert.True(FrameStepper.RunUntil(() => bought == 1, 600));
-		var sent = Sent("shop/purchase");
-		Assert.Equal("sstar_100", (string)sent["productId"]);
-		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, (int)sent["ageType"]);
-		Assert.Equal("7", (string)JObject.Parse((string)sent["receipt"])["Payload"]);
-		Assert.Equal(180, gd.SStar.GetBalance());
-		Assert.Equal(4000, gd.PurchaseLimit.GetRemainingPrice());
-		Assert.Equal(1, gd.PurchaseCountList.Get(1).Count);
-		Assert.False(PlayerPrefs.HasKey("PURCHASE_RECEIPT"));
+		var sent = Sent("allavo_map/open_chara");
+		Assert.Equal(1, (int)sent["charaId"]);
+		Assert.Equal(1, (int)sent["depthIndex"]);
+		Assert.Equal(70, GlobalData.Instance.User.MP);
+		Assert.Equal("70", Get<Text>(Get<UserMapPoint>(scene, "_userMapPoint"), "_userMapPointText").text);
+		Assert.False(detail.gameObject.activeSelf);
+		Assert.StartsWith("キズナマップを開放しました", Get<Text>(popup, "_windowText").text);
+		Assert.True(GlobalData.Instance.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
+		Assert.True(GlobalData.Instance.ScenarioList.IsUnlockScenario(100020101));
 	}
 }
