@@ -11,6 +11,7 @@ using Allavo.Scene;
 using Allavo.View.AllavoMap;
 using Allavo.View.Challenge;
 using Allavo.View.Common;
+using Allavo.View.EventMap;
 using Allavo.View.Gadget;
 using Amazing;
 using GameServer;
@@ -35,6 +36,7 @@ public class Screens5Tests : IDisposable
 		TimeUtil.SetTimeFreeze(Now);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
 		Application.logMessageReceived += (c, s, t) => { if (t != LogType.Log) _log.Add(t + ": " + c + " | " + string.Join(" / ", (s ?? "").Split('\n').Where(x => x.Contains("/src/") && !x.Contains("xunit")).Take(4))); };
+		Master("m_cuedata_bgm.tsv", "1\tBGM_Title\t2017-04-01", "2\tBGM_Clubroom\t2017-04-01", "3\tBGM_Map\t2017-04-01");
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
 		Master("m_formation.tsv", "1\t4-4-2\td\t4\t3\t3\t3\t3\t2\t2\t2\t2\t1\t1\t10\t6\t2");
@@ -42,7 +44,8 @@ public class Screens5Tests : IDisposable
 		Master("m_formation_position.tsv", "1" + string.Concat(Enumerable.Repeat("\t0,0", 11)));
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},\"tutorial\":{\"progress\":99},"
 			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},\"exchangePoint\":500,\"items\":[{\"itemId\":3,\"itemNum\":1}],"
-			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"teams\":[{\"teamId\":1,\"formationId\":1}]}"));
+			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"teams\":[{\"teamId\":1,\"formationId\":1}],"
+			+ "\"masterEvents\":[{\"eventId\":5,\"eventType\":1,\"eventName\":\"Ev\",\"startTime\":" + (Now - 86400) + ",\"endTime\":" + (Now + 86400) + ",\"resultEndTime\":" + (Now + 172800) + "}]}"));
 	}
 
 	public void Dispose()
@@ -95,6 +98,15 @@ public class Screens5Tests : IDisposable
 	static void Set(object owner, string name, object value)
 	{
 		owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
+	}
+
+	// Prefabs/AllavoMap/AllavoMapNode: a button image with its icon and "new" mark (children by name, which a .prefab file can't give)
+	static GameObject Node()
+	{
+		var node = new GameObject("AllavoMapNode", typeof(Image), typeof(Button));
+		new GameObject("ImageIcon", typeof(Image)).transform.SetParent(node.transform);
+		new GameObject("ImageNew", typeof(Image)).transform.SetParent(node.transform);
+		return node;
 	}
 
 	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
@@ -152,11 +164,7 @@ public class Screens5Tests : IDisposable
 
 		var scene = FrameStepper.Create<AllavoMapScene>();
 		var map = Get<AllavoMapCharaView>(scene, "_allavoMapCharaView");
-		// Prefabs/AllavoMap/AllavoMapNode: a button image with its icon and "new" mark
-		var node = new GameObject("AllavoMapNode", typeof(Image), typeof(Button));
-		new GameObject("ImageIcon", typeof(Image)).transform.SetParent(node.transform);
-		new GameObject("ImageNew", typeof(Image)).transform.SetParent(node.transform);
-		Set(map, "_allavoMapNodePrefab", node);
+		Set(map, "_allavoMapNodePrefab", Node());
 		FrameStepper.Create<AllavoMapSpriteManager>();
 		Open(scene);
 		var detail = Get<AllavoMapCharaDetailView>(map, "_allavoMapCharaDetailView");
@@ -181,5 +189,46 @@ public class Screens5Tests : IDisposable
 		Assert.StartsWith("キズナマップを開放しました", Get<Text>(popup, "_windowText").text);
 		Assert.True(GlobalData.Instance.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
 		Assert.True(GlobalData.Instance.ScenarioList.IsUnlockScenario(100020101));
+	}
+	[Fact]
+	public void EventMapUnlockSpendsEMP()
+	{
+		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
+		Master("m_ev005_map.tsv", "1\t0\t0\t3\t60\t0\t0", "1\t1\t0\t3\t70\t50\t0", "1\t2\t0\t3\t80\t500\t0");
+		Bundles("ev005_event_bg_01", "ev005_event_logo_01", "ev005_event_button_01", "ev005_event_button_02", "chara_costume_00001_00_00");
+		_server.SetAnswer("event_map/load", "{\"eventId\":5,\"emp\":300,\"eventMapInfo\":{\"charaId1\":1,\"charaId2\":2},\"eventMaps\":[{\"charaId\":1}],\"userMP\":-1}");
+		_server.SetAnswer("event_map/open", "{\"eventId\":5,\"emp\":250,\"eventMap\":{\"charaId\":1,\"depthIndex\":1}}");
+		AllavoSceneManager.Instance.AddSceneArg(SceneArg.EventMap_EventId, 5);
+		AllavoSceneManager.Instance.AddSceneArg(SceneArg.EventMap_CharaId, 1);
+
+		var scene = FrameStepper.Create<EventMapScene>();
+		var map = Get<EventMapView>(scene, "_eventMapView");
+		Set(map, "_allavoMapNodePrefab", Node());
+		FrameStepper.Create<AllavoMapSpriteManager>();
+		Open(scene);
+		var points = Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText");
+		Assert.Equal("300", points.text);
+		Assert.True(map.gameObject.activeSelf);
+
+		var detail = Get<EventMapDetailView>(map, "_eventMapDetailView");
+		map.OnClickNode(1, 0);
+		detail.OnClickUnlockButton();
+		var popup = Get<PopUpWindow>(scene, "_popUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, 600));
+
+		var sent = Sent("event_map/open");
+		Assert.Equal(5, (int)sent["eventId"]);
+		Assert.Equal(1, (int)sent["depthIndex"]);
+		Assert.Equal("250", points.text);
+		Assert.Equal("イベントを開放しました", Get<Text>(popup, "_windowText").text);
+		Assert.True(GlobalData.Instance.EventMapList.IsSelectableNode(1, 2, 0));
+
+		// 300 EMP more than there is: the scene offers the event match instead
+		popup.UpdatePopUp(false);
+		FrameStepper.Step(10);
+		map.OnClickNode(2, 0);
+		detail.OnClickUnlockButton();
+		Assert.StartsWith("<color=#FF7559FF>EMPが不足しています。", Get<Text>(popup, "_windowText").text);
+		Assert.Single(_server.Received("event_map/open"));
 	}
 }
