@@ -6,12 +6,14 @@ using System.Reflection;
 using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
+using Allavo.Domain.Gadget;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.AllavoMap;
 using Allavo.View.Challenge;
 using Allavo.View.Common;
 using Allavo.View.EventMap;
+using Allavo.View.Exchange;
 using Allavo.View.Gadget;
 using Amazing;
 using GameServer;
@@ -230,5 +232,52 @@ public class Screens5Tests : IDisposable
 		detail.OnClickUnlockButton();
 		Assert.StartsWith("<color=#FF7559FF>EMPが不足しています。", Get<Text>(popup, "_windowText").text);
 		Assert.Single(_server.Received("event_map/open"));
+	}
+	[Fact]
+	public void ExchangeConvertsEMPAndExecutesAnExchange()
+	{
+		Bundles(Background(BgBaseId.Classroom));
+		_server.SetAnswer("exchange/load", "{\"exchangePoint\":500,\"masterExchanges\":[{\"exchangeId\":9,\"tabId\":1,\"objectType\":1,\"objectId\":3,\"objectNum\":1,\"exchangePoint\":200,\"exchangeMaxNum\":3}],"
+			+ "\"masterExchangeTabs\":[{\"exchangeTabId\":1,\"tabName\":\"T\"}],\"eventId\":5,\"emp\":300}");
+		_server.SetAnswer("exchange/convert", "{\"beforeEventMapPoint\":300,\"afterEventMapPoint\":298,\"beforeExchangePoint\":500,\"afterExchangePoint\":520}");
+		_server.SetAnswer("exchange/execute", "{\"exchangePoint\":120,\"exchangeNums\":[{\"exchangeId\":9,\"num\":2}]}");
+
+		var scene = FrameStepper.Create<ExchangeScene>();
+		var tab = FrameStepper.Create<ExchangeTabButton>();
+		var onOff = tab.gameObject.AddComponent<SwitchButton>();
+		Set(onOff, "_onObject", new GameObject("On"));
+		Set(onOff, "_offObject", new GameObject("Off"));
+		Set(scene, "_exchangeTabButtonPrefab", tab.gameObject);
+		// the list scrolls copies of one item view
+		var list = Get<ScrollManager>(Get<ExchangeItemListView>(scene, "_itemListView"), "_scrollManager");
+		Set(list, "_baseObject", FrameStepper.Create<ExchangeItemView>().transform);
+		Set(list, "_scrollRect", new GameObject("ScrollView", typeof(ScrollRect)).transform);
+		Open(scene);
+		Assert.Equal("300", Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText").text);
+
+		// two EMP into exchange points
+		scene.OnClickManualConvertButton();
+		var convert = Get<ExchangeManualConvertWindow>(scene, "_exchangeManualConvertWindow");
+		convert.OnClickIncrementButton();
+		convert.OnClickIncrementButton();
+		convert.OnClickConvertButton();
+		Assert.True(FrameStepper.RunUntil(() => !convert.gameObject.activeSelf, 600));
+		Assert.Equal(2, (int)Sent("exchange/convert")["eventMapPoint"]);
+		Assert.Equal(298, GlobalData.Instance.EventMapPoint.EMP);
+		Assert.Equal("2", Get<Text>(Get<ExchangeManualConvertResultWindow>(scene, "_exchangeManualConvertResultWindow"), "_convertEMPText").text);
+
+		// two S-star packs for 400 points
+		var exchange = GlobalData.Instance.MasterExchangeList.GetMasterExchangesByTabId(1).Single();
+		var detail = Get<ExchangeItemDetailView>(scene, "_exchangeItemDetailView");
+		detail.Open(exchange);
+		detail.OnClickIncrementButton();
+		detail.OnClickIncrementButton();
+		detail.OnClickButtonExchange();
+		Assert.True(FrameStepper.RunUntil(() => !detail.gameObject.activeSelf, 600));
+		Assert.Equal(2, (int)Sent("exchange/execute")["exchangeNum"]);
+		Assert.Equal(120, GlobalData.Instance.ExchangePoint.Point);
+		Assert.Equal("残 1/3", exchange.GetRemainExchangeNumText());
+		Assert.False(exchange.CanExchange());
+		Assert.Equal("Sスター×2を交換しました", Get<Text>(Get<ExchangeExecuteResultWindow>(scene, "_exchangeExecuteResultWindow"), "_messageText").text);
 	}
 }
