@@ -14,6 +14,7 @@ using Allavo.View.Challenge;
 using Allavo.View.Common;
 using Allavo.View.EventMap;
 using Allavo.View.Exchange;
+using Allavo.View.Friend;
 using Allavo.View.Gadget;
 using Amazing;
 using GameServer;
@@ -109,6 +110,13 @@ public class Screens5Tests : IDisposable
 		new GameObject("ImageIcon", typeof(Image)).transform.SetParent(node.transform);
 		new GameObject("ImageNew", typeof(Image)).transform.SetParent(node.transform);
 		return node;
+	}
+
+	// A list that scrolls copies of one cell, as the scene holds it
+	static void Scroll(ScrollManager list, Component cell)
+	{
+		Set(list, "_baseObject", cell.transform);
+		Set(list, "_scrollRect", new GameObject("ScrollView", typeof(ScrollRect)).transform);
 	}
 
 	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
@@ -248,10 +256,7 @@ public class Screens5Tests : IDisposable
 		Set(onOff, "_onObject", new GameObject("On"));
 		Set(onOff, "_offObject", new GameObject("Off"));
 		Set(scene, "_exchangeTabButtonPrefab", tab.gameObject);
-		// the list scrolls copies of one item view
-		var list = Get<ScrollManager>(Get<ExchangeItemListView>(scene, "_itemListView"), "_scrollManager");
-		Set(list, "_baseObject", FrameStepper.Create<ExchangeItemView>().transform);
-		Set(list, "_scrollRect", new GameObject("ScrollView", typeof(ScrollRect)).transform);
+		Scroll(Get<ScrollManager>(Get<ExchangeItemListView>(scene, "_itemListView"), "_scrollManager"), FrameStepper.Create<ExchangeItemView>());
 		Open(scene);
 		Assert.Equal("300", Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText").text);
 
@@ -279,5 +284,52 @@ public class Screens5Tests : IDisposable
 		Assert.Equal("残 1/3", exchange.GetRemainExchangeNumText());
 		Assert.False(exchange.CanExchange());
 		Assert.Equal("Sスター×2を交換しました", Get<Text>(Get<ExchangeExecuteResultWindow>(scene, "_exchangeExecuteResultWindow"), "_messageText").text);
+	}
+	[Fact]
+	public void FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
+	{
+		Master("m_user_rank.tsv", "1\t0\t10\t2");
+		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0\t#ff0000");
+		Master("m_costume.tsv", "10101\t1\t1\t1\t1\tU1\td\t0\t0\t0\t0\t0\t0\t1\t0\t0\t0\t0");
+		Master("m_emblem.tsv", "1\tRookie\td\t1\t0\t0\t\t");
+		Bundles(Background(BgBaseId.Corridor), "chara_costume_00001_01_01");
+		string g = "{\"userId\":9,\"viewId\":100000009,\"name\":\"G\",\"costumeId\":10101,\"emblemId\":1}", f = g.Replace("9", "8").Replace("\"G\"", "\"F\"");
+		_server.SetAnswer("friend/load", "{\"friends\":[{\"userId\":7,\"friendUserId\":9,\"state\":3}],\"friendUsers\":[" + g + "]}");
+		_server.SetAnswer("friend/search_view_id", "{\"ret\":1,\"friend\":{\"userId\":7,\"friendUserId\":8},\"friendUserDetail\":" + f + "}");
+		_server.SetAnswer("friend/request", "{\"result\":\"申請しました\",\"friends\":[{\"userId\":7,\"friendUserId\":9,\"state\":3},{\"userId\":7,\"friendUserId\":8,\"state\":2}],\"friendUsers\":[" + g + "," + f + "]}");
+		_server.SetAnswer("friend/load_detail", "{\"friend\":{\"userId\":7,\"friendUserId\":9,\"state\":3},\"friendUserDetail\":" + g + "}");
+		_server.SetAnswer("friend/accept", "{\"result\":\"承認しました\",\"friends\":[{\"userId\":7,\"friendUserId\":9,\"state\":1},{\"userId\":7,\"friendUserId\":8,\"state\":2}],\"friendUsers\":[" + g + "," + f + "]}");
+
+		var scene = FrameStepper.Create<FriendScene>();
+		Scroll(Get<ScrollManager>(Get<FriendContentsListView>(scene, "_contentsListView"), "_contentsScrollManager"), FrameStepper.Create<FriendContentsView>());
+		Open(scene);
+		Func<string, string> tab = name => Get<Text>(Get<SwitchButton>(scene, name), "_onText").text;
+		Assert.Equal("フレンド\n0/2", tab("_friendButton"));
+		Assert.Equal("申請された\n1/2", tab("_requestFromButton"));
+
+		// search by id, then ask
+		Get<SwitchButton>(scene, "_searchButton").Button.onClick.Invoke();
+		var search = Get<FriendSearchWindow>(scene, "_friendSearchWindow");
+		Get<InputField>(search, "_viewIdInputField").text = "100000008";
+		search.OnClickButtonSearchViewId();
+		var detail = Get<FriendDetailWindow>(scene, "_friendDetailWindow");
+		Assert.True(FrameStepper.RunUntil(() => detail.gameObject.activeSelf, 600));
+		Assert.Equal(100000008, (int)Sent("friend/search_view_id")["viewId"]);
+		Assert.Equal("申請", Get<Text>(detail, "_trueButtonText").text);
+		detail.OnClickButtonTrue();
+		var result = Get<FriendResultWindow>(scene, "_friendResultWindow");
+		Assert.True(FrameStepper.RunUntil(() => !detail.gameObject.activeSelf, 600));
+		Assert.Equal("申請しました", Get<Text>(result, "_resultText").text);
+		Assert.Equal("申請した\n1/2", tab("_requestToButton"));
+
+		// accept the one who asked: friends and requests reach the rank's limit
+		scene.ShowFriendDetailWindow(100000009);
+		Assert.True(FrameStepper.RunUntil(() => detail.gameObject.activeSelf, 600));
+		Assert.Equal("承認", Get<Text>(detail, "_trueButtonText").text);
+		detail.OnClickButtonTrue();
+		Assert.True(FrameStepper.RunUntil(() => !detail.gameObject.activeSelf, 600));
+		Assert.Equal(100000009, (int)Sent("friend/accept")["viewId"]);
+		Assert.Equal("フレンド\n<color=red>1/2</color>", tab("_friendButton"));
+		Assert.True(GlobalData.Instance.FriendList.GetByFriendUserId(9).IsFriend);
 	}
 }
