@@ -7,6 +7,7 @@ using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
+using Allavo.Infrastructure.WebAPI.Shop;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.AllavoMap;
@@ -16,10 +17,12 @@ using Allavo.View.EventMap;
 using Allavo.View.Exchange;
 using Allavo.View.Friend;
 using Allavo.View.Gadget;
+using Allavo.View.Shop;
 using Amazing;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
@@ -53,6 +56,7 @@ public class Screens5Tests : IDisposable
 
 	public void Dispose()
 	{
+		TestStore.Pays = false;
 		foreach (var l in _log) _out.WriteLine(l);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
 		TimeUtil.SetTimeFreeze(0);
@@ -331,5 +335,55 @@ public class Screens5Tests : IDisposable
 		Assert.Equal(100000009, (int)Sent("friend/accept")["viewId"]);
 		Assert.Equal("フレンド\n<color=red>1/2</color>", tab("_friendButton"));
 		Assert.True(GlobalData.Instance.FriendList.GetByFriendUserId(9).IsFriend);
+	}
+	[Fact]
+	public void ShopRegistersTheAgeThenBuysOnlyWhenTheStorePays()
+	{
+		PlayerPrefs.SetInt("UserId", 7);
+		GlobalData.Instance.PurchaseCountList.Update(JsonUtility.FromJson<PurchaseCountResponse>("{\"productManId\":2,\"purchaseCount\":1}"));
+		Bundles(Background(BgBaseId.Shop));
+		_server.SetAnswer("shop/list", "{\"products\":[{\"productManId\":1,\"productId\":\"sstar_100\",\"storeProductId\":\"jp.sstar100\",\"name\":\"100\",\"price\":1000,\"sstar\":100},"
+			+ "{\"productManId\":2,\"productId\":\"sstar_once\",\"storeProductId\":\"jp.once\",\"price\":100,\"limitCount\":1}]}");
+		_server.SetAnswer("shop/register_birthday", "{\"ageType\":1}");
+		_server.SetAnswer("shop/purchase", "{\"sstar\":{\"freeSStar\":50,\"paySStar\":130},\"purchaseLimit\":{\"price\":1000},\"purchaseCount\":{\"productManId\":1,\"purchaseCount\":1}}");
+
+		var scene = FrameStepper.Create<ShopScene>();
+		Set(scene, "_webViewPrefab", FrameStepper.Create<WebView>().gameObject);
+		var buy = Get<BuySStarView>(scene, "_buySStarView");
+		Set(buy, "_productCellObject", FrameStepper.Create<ProductCellView>().gameObject);
+		Open(scene);
+
+		// no age yet: the birthday comes first; born this year is the youngest band
+		var birthday = Get<RegisterBirthdayView>(scene, "_registerBirthdayView");
+		Assert.True(birthday.gameObject.activeSelf);
+		Assert.False(buy.gameObject.activeSelf);
+		birthday.OnClickRegisterButton();
+		Assert.True(FrameStepper.RunUntil(() => buy.gameObject.activeSelf, 600));
+		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, (int)Sent("shop/register_birthday")["ageType"]);
+		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, PlayerPrefs.GetInt("AgeType"));
+		Assert.Equal("今月の残りご利用金額5000円", Get<Text>(buy, "_purchaseLimitText").text);
+		// the product bought up to its limit is not offered
+		var cell = Assert.Single(Get<GameObject>(buy, "_contentObject").GetComponentsInChildren<ProductCellView>());
+		Assert.Equal("¥1000", Get<Text>(cell, "_priceText").text);
+
+		// the store refuses: nothing is sent, the S-stars stay, the button comes back
+		var sstars = Get<Text>(Get<UserSStarView>(scene, "_userSStarView"), "_sstarText");
+		Assert.Equal("80", sstars.text);
+		cell.OnClickBuyButton();
+		FrameStepper.Step(30);
+		Assert.Empty(_server.Received("shop/purchase"));
+		Assert.True(Get<Button>(cell, "_buyButton").interactable);
+		Assert.Equal(80, GlobalData.Instance.SStar.GetBalance());
+
+		// the store pays: the receipt goes to shop/purchase with the age band
+		TestStore.Pays = true;
+		cell.OnClickBuyButton();
+		Assert.True(FrameStepper.RunUntil(() => sstars.text == "180", 600));
+		var sent = Sent("shop/purchase");
+		Assert.Equal("sstar_100", (string)sent["productId"]);
+		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, (int)sent["ageType"]);
+		Assert.Equal("7", (string)JObject.Parse((string)sent["receipt"])["Payload"]);
+		Assert.Equal("今月の残りご利用金額4000円", Get<Text>(buy, "_purchaseLimitText").text);
+		Assert.False(PlayerPrefs.HasKey("PURCHASE_RECEIPT"));
 	}
 }

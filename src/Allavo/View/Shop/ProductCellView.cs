@@ -19,7 +19,6 @@ namespace Allavo.View.Shop
         [SerializeField] private Text _descriptionText;
         [SerializeField] private Text _priceText;
         [SerializeField] private Button _buyButton;
-        [SerializeField] private Text _limitOverText;
 
         private ShopScene _shopScene;
 
@@ -56,7 +55,6 @@ namespace Allavo.View.Shop
                 _nameText.text = "無料でSスターを獲得";
                 _descriptionText.text = "アプリのインストールなどでSスターがもらえます。";
                 _priceText.text = "無料";
-                _limitOverText.gameObject.SetActive(false);
                 return;
             }
 
@@ -64,7 +62,6 @@ namespace Allavo.View.Shop
             _nameText.text = product.Name;
             _descriptionText.text = product.Description;
             _priceText.text = string.Format("¥{0}", product.Price);
-            _limitOverText.gameObject.SetActive(IsOverPurchaseLimit(product));
         }
 
         /// <summary>
@@ -73,13 +70,6 @@ namespace Allavo.View.Shop
         public void SetBuyButtonInteractable(bool v)
         {
             _buyButton.interactable = v;
-        }
-
-        // 今月の残りご利用金額を超える商品か
-        private bool IsOverPurchaseLimit(Product product)
-        {
-            int remaining = GlobalData.Instance.PurchaseLimit.GetRemainingPrice();
-            return remaining != PurchaseLimit.RemainingPriceInfinite && product.Price > remaining;
         }
 
         /// <summary>
@@ -96,20 +86,6 @@ namespace Allavo.View.Shop
                 AdvertiseTapjoy.GetInstance().SetSceneDelegate(shopTapjoyDelegate);
                 _shopScene.ShowTapjoyLoading();
                 AdvertiseTapjoy.GetInstance().CreatePlacement(AdvertiseTapjoy.PLACEMENT_TYPE.Shop);
-                return;
-            }
-
-            // 年齢が未登録なら誕生日登録へ
-            if (PlayerPrefs.HasKey("AgeType") == false)
-            {
-                _shopScene.ChangeShopState(ShopScene.ShopState.RegisterBirthday);
-                return;
-            }
-
-            // 月額の購入上限を超える商品は買えない
-            if (IsOverPurchaseLimit(GlobalData.Instance.ProductList.GetProduct(_productId)))
-            {
-                _limitOverText.gameObject.SetActive(true);
                 return;
             }
 

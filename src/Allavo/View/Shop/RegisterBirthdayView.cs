@@ -16,7 +16,6 @@ namespace Allavo.View.Shop
     {
         [SerializeField] private Dropdown _yearDropdown;
         [SerializeField] private Dropdown _monthDropdown;
-        [SerializeField] private Button _registerButton;
 
         private ShopScene _shopScene;
         private int _firstYear;
@@ -43,7 +42,6 @@ namespace Allavo.View.Shop
             _yearDropdown.value = years.Count - 1;
             _monthDropdown.ClearOptions();
             _monthDropdown.AddOptions(months);
-            _registerButton.interactable = true;
         }
 
         /// <summary>
@@ -66,7 +64,6 @@ namespace Allavo.View.Shop
         public void OnClickRegisterButton()
         {
             Singleton<AudioManager>.Instance.PlaySE(1);
-            _registerButton.interactable = false;
 
             var requestParam = new ShopRegisterBirthdayAPIRequest();
             requestParam.ageType = GetAgeType(_firstYear + _yearDropdown.value, _monthDropdown.value + 1);
