@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -25,31 +24,29 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 // Screens 5 (jobs J17, J29-J31, J33, J35, J36): each screen's scene as the game opens it, against the game server's stand-in.
+// (J32 post box and J34 gacha wait for PostScene and GachaScene to come into the build.)
 public class Screens5Tests : IDisposable
 {
 	static readonly long Now = TimeUtil.ToUnixTime("2026-06-15 12:00:00");
 	private readonly StubServer _server = new StubServer();
-	private readonly List<string> _log = new List<string>();
-	private readonly ITestOutputHelper _out;
 
-	public Screens5Tests(ITestOutputHelper o)
+	public Screens5Tests()
 	{
-		_out = o;
 		FrameStepper.Reset();
 		TimeUtil.SetTimeFreeze(Now);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		Application.logMessageReceived += (c, s, t) => { if (t != LogType.Log) _log.Add(t + ": " + c + " | " + string.Join(" / ", (s ?? "").Split('\n').Where(x => x.Contains("/src/") && !x.Contains("xunit")).Take(4))); };
+		// the event map's BGM (3) beside the title's and the club room's
 		Master("m_cuedata_bgm.tsv", "1\tBGM_Title\t2017-04-01", "2\tBGM_Clubroom\t2017-04-01", "3\tBGM_Map\t2017-04-01");
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
+		// the user's team 1: the maps' standing characters look it up for a keeper
 		Master("m_formation.tsv", "1\t4-4-2\td\t4\t3\t3\t3\t3\t2\t2\t2\t2\t1\t1\t10\t6\t2");
 		Master("m_formation_param.tsv", "1\t10\t20\t30\t40");
 		Master("m_formation_position.tsv", "1" + string.Concat(Enumerable.Repeat("\t0,0", 11)));
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},\"tutorial\":{\"progress\":99},"
-			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},\"exchangePoint\":500,\"items\":[{\"itemId\":3,\"itemNum\":1}],"
+			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},"
 			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"teams\":[{\"teamId\":1,\"formationId\":1}],"
 			+ "\"masterEvents\":[{\"eventId\":5,\"eventType\":1,\"eventName\":\"Ev\",\"startTime\":" + (Now - 86400) + ",\"endTime\":" + (Now + 86400) + ",\"resultEndTime\":" + (Now + 172800) + "}]}"));
 	}
@@ -57,7 +54,6 @@ public class Screens5Tests : IDisposable
 	public void Dispose()
 	{
 		TestStore.Pays = false;
-		foreach (var l in _log) _out.WriteLine(l);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
 		TimeUtil.SetTimeFreeze(0);
 		_server.Dispose();
@@ -86,7 +82,7 @@ public class Screens5Tests : IDisposable
 	static string Background(BgBaseId bg) { return "background_" + BgAssetManager.Instance.GetBgId(bg, BgTimeZoneId.Noon).ToString("D5"); }
 
 	// Steps the scene's Start until it hides the loading view.
-	static void Open(SceneBase scene)
+	static void Open()
 	{
 		FrameStepper.Step();
 		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, 3000));
@@ -126,44 +122,6 @@ public class Screens5Tests : IDisposable
 	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
 
 	[Fact]
-	public void ChallengeListAndReceiveCountTheReceivableOnes()
-	{
-		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t3\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t3\t10\t\t");
-		Master("m_challenge_text.tsv", "1\tWin ○\td\t", "2\tPlay ○\td\t");
-		Bundles(Background(BgBaseId.Ground));
-		long next = Now + 3600;
-		_server.SetAnswer("challenge/list", "{\"challenges\":[{\"challengeId\":1,\"value\":3,\"nextTime\":" + next + "},{\"challengeId\":2,\"value\":1,\"nextTime\":" + next + "}]}");
-		_server.SetAnswer("challenge/receive", "{\"challenge\":{\"challengeId\":1,\"value\":3,\"receiveFlg\":1,\"nextTime\":" + next + "},\"rewardObject\":{\"objectType\":1,\"objectId\":3,\"objectNum\":10}}");
-
-		// the scene holds a page (with its cell) and a tab to copy for each challenge type
-		var scene = FrameStepper.Create<ChallengeScene>();
-		var page = FrameStepper.Create<ChallengeListPageView>();
-		page.gameObject.AddComponent<ScrollRect>();
-		Set(page, "_challengeCellObject", FrameStepper.Create<ChallengeListItemView>().gameObject);
-		Set(scene, "_scrollAreaObject", page.gameObject);
-		var tab = Get<GameObject>(scene, "_tabObject");
-		tab.AddComponent<Toggle>();
-		new GameObject("Label", typeof(Text)).transform.SetParent(tab.transform);
-		var badge = new GameObject("ImageChallengeNew");
-		badge.transform.SetParent(tab.transform);
-		new GameObject("TextNum", typeof(Text)).transform.SetParent(badge.transform);
-		Open(scene);
-
-		Assert.Equal("2", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
-		var tabs = Get<GameObject>(scene, "_tabBar").transform;
-		Assert.Equal("2", tabs.GetChild(0).Find("ImageChallengeNew/TextNum").GetComponent<Text>().text);
-		Assert.True(Get<GameObject>(scene, "_receiveAllButtonObj").activeSelf);
-		var cells = Get<GameObject>(scene, "_tabContents").GetComponentsInChildren<ChallengeListItemView>();
-		Assert.Equal(2, cells.Length);
-		Assert.Equal("Win 3", Get<Text>(cells[0], "_titleText").text);
-
-		cells[0].OnClickButton();
-		Assert.True(FrameStepper.RunUntil(() => Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow").gameObject.activeSelf, 600));
-		Assert.Equal(1, (int)Sent("challenge/receive")["challengeId"]);
-		Assert.Equal(1, GlobalData.Instance.ChallengeList.GetClearChallengeNum());
-		Assert.Equal("1", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
-	}
-	[Fact]
 	public void AllavoMapUnlockOpensTheNodeAndSpendsMP()
 	{
 		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
@@ -180,7 +138,7 @@ public class Screens5Tests : IDisposable
 		var map = Get<AllavoMapCharaView>(scene, "_allavoMapCharaView");
 		Set(map, "_allavoMapNodePrefab", Node());
 		FrameStepper.Create<AllavoMapSpriteManager>();
-		Open(scene);
+		Open();
 		var detail = Get<AllavoMapCharaDetailView>(map, "_allavoMapCharaDetailView");
 		Assert.True(map.gameObject.activeSelf);
 		Assert.Equal("100", Get<Text>(Get<UserMapPoint>(scene, "_userMapPoint"), "_userMapPointText").text);
@@ -204,6 +162,7 @@ public class Screens5Tests : IDisposable
 		Assert.True(GlobalData.Instance.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
 		Assert.True(GlobalData.Instance.ScenarioList.IsUnlockScenario(100020101));
 	}
+
 	[Fact]
 	public void EventMapUnlockSpendsEMP()
 	{
@@ -219,7 +178,7 @@ public class Screens5Tests : IDisposable
 		var map = Get<EventMapView>(scene, "_eventMapView");
 		Set(map, "_allavoMapNodePrefab", Node());
 		FrameStepper.Create<AllavoMapSpriteManager>();
-		Open(scene);
+		Open();
 		var points = Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText");
 		Assert.Equal("300", points.text);
 		Assert.True(map.gameObject.activeSelf);
@@ -245,6 +204,7 @@ public class Screens5Tests : IDisposable
 		Assert.StartsWith("<color=#FF7559FF>EMPが不足しています。", Get<Text>(popup, "_windowText").text);
 		Assert.Single(_server.Received("event_map/open"));
 	}
+
 	[Fact]
 	public void ExchangeConvertsEMPAndExecutesAnExchange()
 	{
@@ -261,7 +221,7 @@ public class Screens5Tests : IDisposable
 		Set(onOff, "_offObject", new GameObject("Off"));
 		Set(scene, "_exchangeTabButtonPrefab", tab.gameObject);
 		Scroll(Get<ScrollManager>(Get<ExchangeItemListView>(scene, "_itemListView"), "_scrollManager"), FrameStepper.Create<ExchangeItemView>());
-		Open(scene);
+		Open();
 		Assert.Equal("300", Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText").text);
 
 		// two EMP into exchange points
@@ -289,6 +249,46 @@ public class Screens5Tests : IDisposable
 		Assert.False(exchange.CanExchange());
 		Assert.Equal("Sスター×2を交換しました", Get<Text>(Get<ExchangeExecuteResultWindow>(scene, "_exchangeExecuteResultWindow"), "_messageText").text);
 	}
+
+	[Fact]
+	public void ChallengeListAndReceiveCountTheReceivableOnes()
+	{
+		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t3\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t3\t10\t\t");
+		Master("m_challenge_text.tsv", "1\tWin ○\td\t", "2\tPlay ○\td\t");
+		Bundles(Background(BgBaseId.Ground));
+		long next = Now + 3600;
+		_server.SetAnswer("challenge/list", "{\"challenges\":[{\"challengeId\":1,\"value\":3,\"nextTime\":" + next + "},{\"challengeId\":2,\"value\":1,\"nextTime\":" + next + "}]}");
+		_server.SetAnswer("challenge/receive", "{\"challenge\":{\"challengeId\":1,\"value\":3,\"receiveFlg\":1,\"nextTime\":" + next + "},\"rewardObject\":{\"objectType\":1,\"objectId\":3,\"objectNum\":10}}");
+
+		// the scene holds a page (with its cell) and a tab to copy for each challenge type
+		var scene = FrameStepper.Create<ChallengeScene>();
+		var page = FrameStepper.Create<ChallengeListPageView>();
+		page.gameObject.AddComponent<ScrollRect>();
+		Set(page, "_challengeCellObject", FrameStepper.Create<ChallengeListItemView>().gameObject);
+		Set(scene, "_scrollAreaObject", page.gameObject);
+		var tab = Get<GameObject>(scene, "_tabObject");
+		tab.AddComponent<Toggle>();
+		new GameObject("Label", typeof(Text)).transform.SetParent(tab.transform);
+		var badge = new GameObject("ImageChallengeNew");
+		badge.transform.SetParent(tab.transform);
+		new GameObject("TextNum", typeof(Text)).transform.SetParent(badge.transform);
+		Open();
+
+		Assert.Equal("2", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
+		var tabs = Get<GameObject>(scene, "_tabBar").transform;
+		Assert.Equal("2", tabs.GetChild(0).Find("ImageChallengeNew/TextNum").GetComponent<Text>().text);
+		Assert.True(Get<GameObject>(scene, "_receiveAllButtonObj").activeSelf);
+		var cells = Get<GameObject>(scene, "_tabContents").GetComponentsInChildren<ChallengeListItemView>();
+		Assert.Equal(2, cells.Length);
+		Assert.Equal("Win 3", Get<Text>(cells[0], "_titleText").text);
+
+		cells[0].OnClickButton();
+		Assert.True(FrameStepper.RunUntil(() => Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow").gameObject.activeSelf, 600));
+		Assert.Equal(1, (int)Sent("challenge/receive")["challengeId"]);
+		Assert.Equal(1, GlobalData.Instance.ChallengeList.GetClearChallengeNum());
+		Assert.Equal("1", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
+	}
+
 	[Fact]
 	public void FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
 	{
@@ -306,7 +306,7 @@ public class Screens5Tests : IDisposable
 
 		var scene = FrameStepper.Create<FriendScene>();
 		Scroll(Get<ScrollManager>(Get<FriendContentsListView>(scene, "_contentsListView"), "_contentsScrollManager"), FrameStepper.Create<FriendContentsView>());
-		Open(scene);
+		Open();
 		Func<string, string> tab = name => Get<Text>(Get<SwitchButton>(scene, name), "_onText").text;
 		Assert.Equal("フレンド\n0/2", tab("_friendButton"));
 		Assert.Equal("申請された\n1/2", tab("_requestFromButton"));
@@ -336,6 +336,7 @@ public class Screens5Tests : IDisposable
 		Assert.Equal("フレンド\n<color=red>1/2</color>", tab("_friendButton"));
 		Assert.True(GlobalData.Instance.FriendList.GetByFriendUserId(9).IsFriend);
 	}
+
 	[Fact]
 	public void ShopRegistersTheAgeThenBuysOnlyWhenTheStorePays()
 	{
@@ -351,7 +352,7 @@ public class Screens5Tests : IDisposable
 		Set(scene, "_webViewPrefab", FrameStepper.Create<WebView>().gameObject);
 		var buy = Get<BuySStarView>(scene, "_buySStarView");
 		Set(buy, "_productCellObject", FrameStepper.Create<ProductCellView>().gameObject);
-		Open(scene);
+		Open();
 
 		// no age yet: the birthday comes first; born this year is the youngest band
 		var birthday = Get<RegisterBirthdayView>(scene, "_registerBirthdayView");
