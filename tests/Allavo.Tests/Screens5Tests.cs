@@ -6,6 +6,7 @@ using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
+using Allavo.Domain.Post;
 using Allavo.Infrastructure.WebAPI.Shop;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
@@ -16,6 +17,7 @@ using Allavo.View.EventMap;
 using Allavo.View.Exchange;
 using Allavo.View.Friend;
 using Allavo.View.Gadget;
+using Allavo.View.Post;
 using Allavo.View.Shop;
 using Amazing;
 using GameServer;
@@ -46,7 +48,7 @@ public class Screens5Tests : IDisposable
 		Master("m_formation_param.tsv", "1\t10\t20\t30\t40");
 		Master("m_formation_position.tsv", "1" + string.Concat(Enumerable.Repeat("\t0,0", 11)));
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},\"tutorial\":{\"progress\":99},"
-			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},"
+			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},\"posts\":[\"1,4,3,2,m,0,0,0\",\"2,1,0,5,m,0,0,0\"],"
 			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"teams\":[{\"teamId\":1,\"formationId\":1}],"
 			+ "\"masterEvents\":[{\"eventId\":5,\"eventType\":1,\"eventName\":\"Ev\",\"startTime\":" + (Now - 86400) + ",\"endTime\":" + (Now + 86400) + ",\"resultEndTime\":" + (Now + 172800) + "}]}"));
 	}
@@ -386,5 +388,39 @@ public class Screens5Tests : IDisposable
 		Assert.Equal("7", (string)JObject.Parse((string)sent["receipt"])["Payload"]);
 		Assert.Equal("今月の残りご利用金額4000円", Get<Text>(buy, "_purchaseLimitText").text);
 		Assert.False(PlayerPrefs.HasKey("PURCHASE_RECEIPT"));
+	}
+
+	[Fact]
+	public void PostReceiveAllUpdatesTheInventory()
+	{
+		Master("m_item.tsv", "3\t1\tBall\td\t0\t0\t0\t0\t0\t0\t0");
+		Bundles(Background(BgBaseId.Classroom), "item_s_0003");
+		// the box held 2 balls (1) and 5 S-stars (2): the server drops 2 and adds 5 bought S-stars (3)
+		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,1,0,5,m,1,0,0\"]}");
+		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
+			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":35},\"userMP\":-1,\"updateExchangePoint\":-1}");
+
+		var scene = FrameStepper.Create<PostScene>();
+		var list = Get<PostListView>(scene, "_postListView");
+		var cell = FrameStepper.Create<PostDetailView>();
+		cell.ObjectDetail.gameObject.AddComponent<Button>();
+		Scroll(list.PostScrollManager, cell);
+		Scroll(Get<PostReceiveLogListView>(scene, "_postReceiveLogListView").PostReceiveScrollManager, FrameStepper.Create<PostReceiveLogView>());
+		Open();
+		Assert.Equal("1,2", (string)Sent("post/load")["exclusionPostNos"]);
+		Assert.Equal(new[] { 1, 3 }, scene.PostDictionary.Keys.OrderBy(n => n));
+		Assert.Equal("2 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
+
+		Get<Button>(scene, "_receiveAllButton").onClick.Invoke();
+		var confirm = Get<PopUpWindow>(scene, "_confirmPopUpWindow");
+		Assert.Equal("まとめて受け取りますか？", Get<Text>(confirm, "_windowText").text);
+		Get<Button>(confirm, "_trueButton").onClick.Invoke();
+		var result = Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => result.gameObject.activeSelf, 600));
+		Assert.Empty(GlobalData.Instance.PostList.GetPosts());
+		Assert.Equal(3, GlobalData.Instance.ItemList.GetNum(3));
+		Assert.Equal(85, GlobalData.Instance.SStar.GetBalance());
+		Assert.Equal(100, GlobalData.Instance.User.MP);
+		Assert.Equal("0 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
 	}
 }
