@@ -16,6 +16,7 @@ using Allavo.View.Common;
 using Allavo.View.EventMap;
 using Allavo.View.Exchange;
 using Allavo.View.Friend;
+using Allavo.View.Gacha;
 using Allavo.View.Gadget;
 using Allavo.View.Post;
 using Allavo.View.Shop;
@@ -27,8 +28,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Screens 5 (jobs J17, J29-J31, J33, J35, J36): each screen's scene as the game opens it, against the game server's stand-in.
-// (J32 post box and J34 gacha wait for PostScene and GachaScene to come into the build.)
+// Screens 5 (jobs J17, J29-J36): each screen's scene as the game opens it, against the game server's stand-in.
 public class Screens5Tests : IDisposable
 {
 	static readonly long Now = TimeUtil.ToUnixTime("2026-06-15 12:00:00");
@@ -39,8 +39,8 @@ public class Screens5Tests : IDisposable
 		FrameStepper.Reset();
 		TimeUtil.SetTimeFreeze(Now);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		// the event map's BGM (3) beside the title's and the club room's
-		Master("m_cuedata_bgm.tsv", "1\tBGM_Title\t2017-04-01", "2\tBGM_Clubroom\t2017-04-01", "3\tBGM_Map\t2017-04-01");
+		// the boot downloads the BGM list: the event map's and the gacha's (3, 4) beside the title's and the club room's
+		_server.SetAnswer("res/master/m_cuedata_bgm.tsv", "number\tcue_sheet_name\tupdate_date\n1\tBGM_Title\t2017-04-01\n2\tBGM_Clubroom\t2017-04-01\n3\tBGM_Map\t2017-04-01\n4\tBGM_Gacha\t2017-04-01");
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
 		// the user's team 1: the maps' standing characters look it up for a keeper
@@ -124,7 +124,7 @@ public class Screens5Tests : IDisposable
 	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
 
 	[Fact]
-	public void AllavoMapUnlockOpensTheNodeAndSpendsMP()
+	public void J17_AllavoMapUnlockOpensTheNodeAndSpendsMP()
 	{
 		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
 		Master("m_allavo_map_chara.tsv", "1\t2\t0\t0\t3\t60\t10\t0\t0\t0", "1\t2\t1\t0\t3\t70\t30\t0\t0\t0", "1\t2\t1\t1\t3\t80\t30\t0\t0\t0");
@@ -166,7 +166,7 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void EventMapUnlockSpendsEMP()
+	public void J29_EventMapUnlockSpendsEMP()
 	{
 		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
 		Master("m_ev005_map.tsv", "1\t0\t0\t3\t60\t0\t0", "1\t1\t0\t3\t70\t50\t0", "1\t2\t0\t3\t80\t500\t0");
@@ -208,7 +208,7 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void ExchangeConvertsEMPAndExecutesAnExchange()
+	public void J30_ExchangeConvertsEMPAndExecutesAnExchange()
 	{
 		Bundles(Background(BgBaseId.Classroom));
 		_server.SetAnswer("exchange/load", "{\"exchangePoint\":500,\"masterExchanges\":[{\"exchangeId\":9,\"tabId\":1,\"objectType\":1,\"objectId\":3,\"objectNum\":1,\"exchangePoint\":200,\"exchangeMaxNum\":3}],"
@@ -253,7 +253,7 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void ChallengeListAndReceiveCountTheReceivableOnes()
+	public void J31_ChallengeListAndReceiveCountTheReceivableOnes()
 	{
 		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t3\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t3\t10\t\t");
 		Master("m_challenge_text.tsv", "1\tWin ○\td\t", "2\tPlay ○\td\t");
@@ -292,7 +292,41 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
+	public void J32_PostReceiveAllUpdatesTheInventory()
+	{
+		Master("m_item.tsv", "3\t1\tBall\td\t0\t0\t0\t0\t0\t0\t0");
+		Bundles(Background(BgBaseId.Classroom), "item_s_0003");
+		// the box held 2 balls (1) and 5 S-stars (2): the server drops 2 and adds 5 bought S-stars (3)
+		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,1,0,5,m,1,0,0\"]}");
+		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
+			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":35},\"userMP\":-1,\"updateExchangePoint\":-1}");
+
+		var scene = FrameStepper.Create<PostScene>();
+		var list = Get<PostListView>(scene, "_postListView");
+		var cell = FrameStepper.Create<PostDetailView>();
+		cell.ObjectDetail.gameObject.AddComponent<Button>();
+		Scroll(list.PostScrollManager, cell);
+		Scroll(Get<PostReceiveLogListView>(scene, "_postReceiveLogListView").PostReceiveScrollManager, FrameStepper.Create<PostReceiveLogView>());
+		Open();
+		Assert.Equal("1,2", (string)Sent("post/load")["exclusionPostNos"]);
+		Assert.Equal(new[] { 1, 3 }, scene.PostDictionary.Keys.OrderBy(n => n));
+		Assert.Equal("2 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
+
+		Get<Button>(scene, "_receiveAllButton").onClick.Invoke();
+		var confirm = Get<PopUpWindow>(scene, "_confirmPopUpWindow");
+		Assert.Equal("まとめて受け取りますか？", Get<Text>(confirm, "_windowText").text);
+		Get<Button>(confirm, "_trueButton").onClick.Invoke();
+		var result = Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => result.gameObject.activeSelf, 600));
+		Assert.Empty(GlobalData.Instance.PostList.GetPosts());
+		Assert.Equal(3, GlobalData.Instance.ItemList.GetNum(3));
+		Assert.Equal(85, GlobalData.Instance.SStar.GetBalance());
+		Assert.Equal(100, GlobalData.Instance.User.MP);
+		Assert.Equal("0 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
+	}
+
+	[Fact]
+	public void J33_FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
 	{
 		Master("m_user_rank.tsv", "1\t0\t10\t2");
 		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0\t#ff0000");
@@ -340,7 +374,62 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void ShopRegistersTheAgeThenBuysOnlyWhenTheStorePays()
+	public void J34_GachaExecuteSpendsFreeSStarsFirstWithinTheDailyLimit()
+	{
+		Master("m_item.tsv", "3\t1\tBall\td\t0\t0\t0\t0\t0\t0\t0");
+		Bundles(Background(BgBaseId.Corridor), "gacha_003", "item_s_0003");
+		_server.SetAnswer("gacha/load", "{\"masterGachaResponses\":[{\"gachaId\":3,\"name\":\"G\",\"tabName\":\"G\",\"description\":\"d\",\"omake\":\"\",\"extraGachaAddText\":\"\",\"extraAddButtonText\":\"\",\"extraAddButtonPath\":\"\","
+			+ "\"consumeType\":1,\"consumeNum\":30,\"dailyLimitCount\":1,\"totalLimitCount\":-1,\"bannerPath\":\"gacha_003\",\"helpPath\":\"gacha/#GACHA_ID#\",\"startTime\":" + (Now - 86400) + ",\"endTime\":" + (Now + 86400) + "}],"
+			+ "\"gachaResponses\":[{\"gachaId\":3}]}");
+		_server.SetAnswer("gacha/execute", "{\"gachaContentResponses\":[{\"objectType\":4,\"objectId\":3,\"objectNum\":1}],\"gachaResponse\":{\"gachaId\":3,\"rollCount\":1,\"dailyRollCount\":1,\"dailyUpdatedAt\":" + Now + "},"
+			+ "\"itemResponses\":[{\"itemId\":3,\"itemNum\":2}],\"sstarResponseFlag\":1,\"sstarResponse\":{\"freeSStar\":20,\"paySStar\":30},\"mp\":-1}");
+
+		// the scene's pages under Canvas (the promotion with its close button), its animators' sound, the gacha cards and the result list
+		var scene = FrameStepper.Create<GachaScene>();
+		var canvas = new GameObject("Canvas").transform;
+		canvas.SetParent(scene.transform);
+		foreach (var part in new[] { "Top", "Contents", "Promote", "Result" }) new GameObject(part).transform.SetParent(canvas);
+		new GameObject("ButtonClose", typeof(Button)).transform.SetParent(canvas.Find("Promote"));
+		foreach (var promote in new[] { "_promoteAnimator", "_promote10Animator" }) Get<Animator>(scene, promote).gameObject.AddComponent<PlayAnimationSound>();
+		var list = Get<GachaListView>(scene, "_gachaListView");
+		Get<GachaScene>(list, "_gachaScene").gameObject.SetActive(false);
+		Set(list, "_gachaScene", scene);
+		var card = FrameStepper.Create<GachaView>();
+		new GameObject("Text", typeof(Text)).transform.SetParent(Get<Button>(card, "_buttonContent").transform);
+		Set(list, "_gachaPrefab", card.gameObject);
+		Set(list, "_gachaShortCutViewPrefab", FrameStepper.Create<GachaShortCutView>());
+		Set(Get<GachaContentsView>(scene, "_gachaContentsView"), "_webViewPrefab", FrameStepper.Create<WebView>().gameObject);
+		var result = Get<GachaResultView>(scene, "_gachaResultView");
+		new GameObject("ParticleSystem-BlinkStar").transform.SetParent(result.transform);
+		var got = FrameStepper.Create<ObjectDetail>();
+		got.gameObject.AddComponent<Button>();
+		Scroll(Get<ScrollManager>(Get<GachaResultListView>(result, "_gachaResultListView"), "_contentScrollManager"), got);
+		Open();
+
+		// 80 S-stars: ten rolls (300) are refused; one roll (30) takes free S-stars first
+		var gacha = scene.GetGacha(3);
+		var popup = Get<GachaPopUpWindowView>(scene, "_popUpWindowGacha");
+		var text = Get<Text>(popup, "_windowText");
+		scene.OnButtonGacha(gacha, 10);
+		Assert.EndsWith("<color=yellow>Sスターが足りません</color>", text.text);
+		scene.OnButtonGacha(gacha, 1);
+		Assert.Equal("G\n\n無償Sスター：50 → <color=#FF7559FF>20</color>", text.text);
+		Get<Button>(popup, "_trueButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => canvas.Find("Result").gameObject.activeSelf, 600));
+		Assert.Equal(1, (int)Sent("gacha/execute")["rollCount"]);
+		Assert.Equal(20, GlobalData.Instance.SStar.FreeSStar);
+		Assert.Equal(30, GlobalData.Instance.SStar.PaySStar);
+		Assert.Equal(2, GlobalData.Instance.ItemList.GetNum(3));
+
+		// once a day: the next roll is refused and nothing is sent
+		scene.OnButtonGacha(gacha, 1);
+		Assert.EndsWith("デイリー回数オーバーのため実行できません</color>", text.text);
+		Assert.False(Get<Button>(popup, "_trueButton").gameObject.activeSelf);
+		Assert.Single(_server.Received("gacha/execute"));
+	}
+
+	[Fact]
+	public void J35_J36_ShopRegistersTheAgeThenBuysOnlyWhenTheStorePays()
 	{
 		PlayerPrefs.SetInt("UserId", 7);
 		GlobalData.Instance.PurchaseCountList.Update(JsonUtility.FromJson<PurchaseCountResponse>("{\"productManId\":2,\"purchaseCount\":1}"));
@@ -388,39 +477,5 @@ public class Screens5Tests : IDisposable
 		Assert.Equal("7", (string)JObject.Parse((string)sent["receipt"])["Payload"]);
 		Assert.Equal("今月の残りご利用金額4000円", Get<Text>(buy, "_purchaseLimitText").text);
 		Assert.False(PlayerPrefs.HasKey("PURCHASE_RECEIPT"));
-	}
-
-	[Fact]
-	public void PostReceiveAllUpdatesTheInventory()
-	{
-		Master("m_item.tsv", "3\t1\tBall\td\t0\t0\t0\t0\t0\t0\t0");
-		Bundles(Background(BgBaseId.Classroom), "item_s_0003");
-		// the box held 2 balls (1) and 5 S-stars (2): the server drops 2 and adds 5 bought S-stars (3)
-		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,1,0,5,m,1,0,0\"]}");
-		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
-			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":35},\"userMP\":-1,\"updateExchangePoint\":-1}");
-
-		var scene = FrameStepper.Create<PostScene>();
-		var list = Get<PostListView>(scene, "_postListView");
-		var cell = FrameStepper.Create<PostDetailView>();
-		cell.ObjectDetail.gameObject.AddComponent<Button>();
-		Scroll(list.PostScrollManager, cell);
-		Scroll(Get<PostReceiveLogListView>(scene, "_postReceiveLogListView").PostReceiveScrollManager, FrameStepper.Create<PostReceiveLogView>());
-		Open();
-		Assert.Equal("1,2", (string)Sent("post/load")["exclusionPostNos"]);
-		Assert.Equal(new[] { 1, 3 }, scene.PostDictionary.Keys.OrderBy(n => n));
-		Assert.Equal("2 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
-
-		Get<Button>(scene, "_receiveAllButton").onClick.Invoke();
-		var confirm = Get<PopUpWindow>(scene, "_confirmPopUpWindow");
-		Assert.Equal("まとめて受け取りますか？", Get<Text>(confirm, "_windowText").text);
-		Get<Button>(confirm, "_trueButton").onClick.Invoke();
-		var result = Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow");
-		Assert.True(FrameStepper.RunUntil(() => result.gameObject.activeSelf, 600));
-		Assert.Empty(GlobalData.Instance.PostList.GetPosts());
-		Assert.Equal(3, GlobalData.Instance.ItemList.GetNum(3));
-		Assert.Equal(85, GlobalData.Instance.SStar.GetBalance());
-		Assert.Equal(100, GlobalData.Instance.User.MP);
-		Assert.Equal("0 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
 	}
 }
