@@ -6,7 +6,6 @@ using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
-using Allavo.Domain.Post;
 using Allavo.Infrastructure.WebAPI.Shop;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
@@ -16,9 +15,7 @@ using Allavo.View.Common;
 using Allavo.View.EventMap;
 using Allavo.View.Exchange;
 using Allavo.View.Friend;
-using Allavo.View.Gacha;
 using Allavo.View.Gadget;
-using Allavo.View.Post;
 using Allavo.View.Shop;
 using Amazing;
 using GameServer;
@@ -28,7 +25,8 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Screens 5 (jobs J17, J29-J36): each screen's scene as the game opens it, against the game server's stand-in.
+// Screens 5 (jobs J17, J29-J31, J33, J35, J36; J32 and J34 are in GachaPostTests): each screen's scene as the game opens it,
+// against the game server's stand-in.
 public class Screens5Tests : IDisposable
 {
 	static readonly long Now = TimeUtil.ToUnixTime("2026-06-15 12:00:00");
@@ -39,8 +37,6 @@ public class Screens5Tests : IDisposable
 		FrameStepper.Reset();
 		TimeUtil.SetTimeFreeze(Now);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		// the boot downloads the BGM list: the event map's and the gacha's (3, 4) beside the title's and the club room's
-		_server.SetAnswer("res/master/m_cuedata_bgm.tsv", "number\tcue_sheet_name\tupdate_date\n1\tBGM_Title\t2017-04-01\n2\tBGM_Clubroom\t2017-04-01\n3\tBGM_Map\t2017-04-01\n4\tBGM_Gacha\t2017-04-01");
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
 		// the user's team 1: the maps' standing characters look it up for a keeper
@@ -48,7 +44,7 @@ public class Screens5Tests : IDisposable
 		Master("m_formation_param.tsv", "1\t10\t20\t30\t40");
 		Master("m_formation_position.tsv", "1" + string.Concat(Enumerable.Repeat("\t0,0", 11)));
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},\"tutorial\":{\"progress\":99},"
-			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},\"posts\":[\"1,4,3,2,m,0,0,0\",\"2,1,0,5,m,0,0,0\"],"
+			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},"
 			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"teams\":[{\"teamId\":1,\"formationId\":1}],"
 			+ "\"masterEvents\":[{\"eventId\":5,\"eventType\":1,\"eventName\":\"Ev\",\"startTime\":" + (Now - 86400) + ",\"endTime\":" + (Now + 86400) + ",\"resultEndTime\":" + (Now + 172800) + "}]}"));
 	}
@@ -292,40 +288,6 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void J32_PostReceiveAllUpdatesTheInventory()
-	{
-		Master("m_item.tsv", "3\t1\tBall\td\t0\t0\t0\t0\t0\t0\t0");
-		Bundles(Background(BgBaseId.Classroom), "item_s_0003");
-		// the box held 2 balls (1) and 5 S-stars (2): the server drops 2 and adds 5 bought S-stars (3)
-		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,1,0,5,m,1,0,0\"]}");
-		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
-			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":35},\"userMP\":-1,\"updateExchangePoint\":-1}");
-
-		var scene = FrameStepper.Create<PostScene>();
-		var list = Get<PostListView>(scene, "_postListView");
-		var cell = FrameStepper.Create<PostDetailView>();
-		cell.ObjectDetail.gameObject.AddComponent<Button>();
-		Scroll(list.PostScrollManager, cell);
-		Scroll(Get<PostReceiveLogListView>(scene, "_postReceiveLogListView").PostReceiveScrollManager, FrameStepper.Create<PostReceiveLogView>());
-		Open();
-		Assert.Equal("1,2", (string)Sent("post/load")["exclusionPostNos"]);
-		Assert.Equal(new[] { 1, 3 }, scene.PostDictionary.Keys.OrderBy(n => n));
-		Assert.Equal("2 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
-
-		Get<Button>(scene, "_receiveAllButton").onClick.Invoke();
-		var confirm = Get<PopUpWindow>(scene, "_confirmPopUpWindow");
-		Assert.Equal("まとめて受け取りますか？", Get<Text>(confirm, "_windowText").text);
-		Get<Button>(confirm, "_trueButton").onClick.Invoke();
-		var result = Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow");
-		Assert.True(FrameStepper.RunUntil(() => result.gameObject.activeSelf, 600));
-		Assert.Empty(GlobalData.Instance.PostList.GetPosts());
-		Assert.Equal(3, GlobalData.Instance.ItemList.GetNum(3));
-		Assert.Equal(85, GlobalData.Instance.SStar.GetBalance());
-		Assert.Equal(100, GlobalData.Instance.User.MP);
-		Assert.Equal("0 / " + Post.POST_MAX, Get<Text>(scene, "_numText").text);
-	}
-
-	[Fact]
 	public void J33_FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
 	{
 		Master("m_user_rank.tsv", "1\t0\t10\t2");
@@ -371,61 +333,6 @@ public class Screens5Tests : IDisposable
 		Assert.Equal(100000009, (int)Sent("friend/accept")["viewId"]);
 		Assert.Equal("フレンド\n<color=red>1/2</color>", tab("_friendButton"));
 		Assert.True(GlobalData.Instance.FriendList.GetByFriendUserId(9).IsFriend);
-	}
-
-	[Fact]
-	public void J34_GachaExecuteSpendsFreeSStarsFirstWithinTheDailyLimit()
-	{
-		Master("m_item.tsv", "3\t1\tBall\td\t0\t0\t0\t0\t0\t0\t0");
-		Bundles(Background(BgBaseId.Corridor), "gacha_003", "item_s_0003");
-		_server.SetAnswer("gacha/load", "{\"masterGachaResponses\":[{\"gachaId\":3,\"name\":\"G\",\"tabName\":\"G\",\"description\":\"d\",\"omake\":\"\",\"extraGachaAddText\":\"\",\"extraAddButtonText\":\"\",\"extraAddButtonPath\":\"\","
-			+ "\"consumeType\":1,\"consumeNum\":30,\"dailyLimitCount\":1,\"totalLimitCount\":-1,\"bannerPath\":\"gacha_003\",\"helpPath\":\"gacha/#GACHA_ID#\",\"startTime\":" + (Now - 86400) + ",\"endTime\":" + (Now + 86400) + "}],"
-			+ "\"gachaResponses\":[{\"gachaId\":3}]}");
-		_server.SetAnswer("gacha/execute", "{\"gachaContentResponses\":[{\"objectType\":4,\"objectId\":3,\"objectNum\":1}],\"gachaResponse\":{\"gachaId\":3,\"rollCount\":1,\"dailyRollCount\":1,\"dailyUpdatedAt\":" + Now + "},"
-			+ "\"itemResponses\":[{\"itemId\":3,\"itemNum\":2}],\"sstarResponseFlag\":1,\"sstarResponse\":{\"freeSStar\":20,\"paySStar\":30},\"mp\":-1}");
-
-		// the scene's pages under Canvas (the promotion with its close button), its animators' sound, the gacha cards and the result list
-		var scene = FrameStepper.Create<GachaScene>();
-		var canvas = new GameObject("Canvas").transform;
-		canvas.SetParent(scene.transform);
-		foreach (var part in new[] { "Top", "Contents", "Promote", "Result" }) new GameObject(part).transform.SetParent(canvas);
-		new GameObject("ButtonClose", typeof(Button)).transform.SetParent(canvas.Find("Promote"));
-		foreach (var promote in new[] { "_promoteAnimator", "_promote10Animator" }) Get<Animator>(scene, promote).gameObject.AddComponent<PlayAnimationSound>();
-		var list = Get<GachaListView>(scene, "_gachaListView");
-		Get<GachaScene>(list, "_gachaScene").gameObject.SetActive(false);
-		Set(list, "_gachaScene", scene);
-		var card = FrameStepper.Create<GachaView>();
-		new GameObject("Text", typeof(Text)).transform.SetParent(Get<Button>(card, "_buttonContent").transform);
-		Set(list, "_gachaPrefab", card.gameObject);
-		Set(list, "_gachaShortCutViewPrefab", FrameStepper.Create<GachaShortCutView>());
-		Set(Get<GachaContentsView>(scene, "_gachaContentsView"), "_webViewPrefab", FrameStepper.Create<WebView>().gameObject);
-		var result = Get<GachaResultView>(scene, "_gachaResultView");
-		new GameObject("ParticleSystem-BlinkStar").transform.SetParent(result.transform);
-		var got = FrameStepper.Create<ObjectDetail>();
-		got.gameObject.AddComponent<Button>();
-		Scroll(Get<ScrollManager>(Get<GachaResultListView>(result, "_gachaResultListView"), "_contentScrollManager"), got);
-		Open();
-
-		// 80 S-stars: ten rolls (300) are refused; one roll (30) takes free S-stars first
-		var gacha = scene.GetGacha(3);
-		var popup = Get<GachaPopUpWindowView>(scene, "_popUpWindowGacha");
-		var text = Get<Text>(popup, "_windowText");
-		scene.OnButtonGacha(gacha, 10);
-		Assert.EndsWith("<color=yellow>Sスターが足りません</color>", text.text);
-		scene.OnButtonGacha(gacha, 1);
-		Assert.Equal("G\n\n無償Sスター：50 → <color=#FF7559FF>20</color>", text.text);
-		Get<Button>(popup, "_trueButton").onClick.Invoke();
-		Assert.True(FrameStepper.RunUntil(() => canvas.Find("Result").gameObject.activeSelf, 600));
-		Assert.Equal(1, (int)Sent("gacha/execute")["rollCount"]);
-		Assert.Equal(20, GlobalData.Instance.SStar.FreeSStar);
-		Assert.Equal(30, GlobalData.Instance.SStar.PaySStar);
-		Assert.Equal(2, GlobalData.Instance.ItemList.GetNum(3));
-
-		// once a day: the next roll is refused and nothing is sent
-		scene.OnButtonGacha(gacha, 1);
-		Assert.EndsWith("デイリー回数オーバーのため実行できません</color>", text.text);
-		Assert.False(Get<Button>(popup, "_trueButton").gameObject.activeSelf);
-		Assert.Single(_server.Received("gacha/execute"));
 	}
 
 	[Fact]
