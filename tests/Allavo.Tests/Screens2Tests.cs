@@ -13,6 +13,7 @@ using Allavo.Infrastructure.WebAPI.TeamEdit;
 using Allavo.Infrastructure.WebAPI.Emblem;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
+using Allavo.View.Album;
 using Allavo.View.Book;
 using Allavo.View.ClubMember;
 using Allavo.View.ClubMemberList;
@@ -36,7 +37,9 @@ public class Screens2Tests : IDisposable
 	public Screens2Tests()
 	{
 		FrameStepper.Reset();
-		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
+		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
 		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0")
 			.Append("402\t2\t4\t7\t1\tSummer\tSummer wear\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
 		Master("m_item", "1\t1\tBall\tA ball\t0\t1\t1\t1\t1\t0\t0", "2\t1\tShoes\tRunning shoes\t0\t1\t1\t1\t1\t0\t0");
@@ -47,8 +50,6 @@ public class Screens2Tests : IDisposable
 		Master("m_skill", "11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0", "12\t1\t1\t1\tFocus\tPass +#VALUE#\t1\t3\t5\t10\t0\t1\t0\t0\t0",
 			"13\t1\t2\t1\tCheer\tAll +#VALUE#\t6\t1\t3\t6\t0\t1\t0\t0\t0", "41\t1\t1\t4\tGuard\tDefense +#VALUE#\t1\t4\t5\t10\t0\t1\t0\t0\t0");
 		Master("m_chara_profile", "1\t1\tAoi\t0\t0\t", "1\t6\t1\t0\t0\t", "4\t1\tHina\t0\t0\t", "4\t6\t2\t0\t0\t", "18\t1\tRin\t0\t0\t", "18\t6\t1\t0\t0\t");
-		Download("audio/allavo_cri.acf");
-		SingletonMonoBehaviour<CriAudioAssetManager>.CreateInstance().CreateAudioManager(Application.persistentDataPath + "/" + ApplicationConfig.DownloadFilePath);
 		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
 			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
@@ -56,7 +57,12 @@ public class Screens2Tests : IDisposable
 			.Replace("\"fieldSkillId1\": 0,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 0\n    },\n    {\n      \"charaId\": 4", "\"fieldSkillId1\": 11,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 13\n    },\n    {\n      \"charaId\": 4")));
 	}
 
-	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+		_server.Dispose();
+		FrameStepper.Reset();
+	}
 
 	private static string[] ServerRows(string file)
 	{
@@ -314,11 +320,6 @@ public class Screens2Tests : IDisposable
 		Assert.False(Ui.Get<GameObject>(entry(2), "_hatenaObject").activeSelf);
 	}
 
-	private static object Call(object target, string method)
-	{
-		return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
-	}
-
 	[Fact]
 	public void J20_AlbumLoadEventUnlocksReadEventsForTheirCharas()
 	{
@@ -328,10 +329,15 @@ public class Screens2Tests : IDisposable
 		Master("m_scenario_cg", "400130401\t1301,1302");
 		_server.SetAnswer("album/load_event", "{\"events\":[{\"eventId\":12,\"eventName\":\"Spring Cup\"},{\"eventId\":13,\"eventName\":\"Summer Camp\",\"scenarioId\":400130401}],"
 			+ "\"eventMapInfos\":[{\"eventId\":12,\"charaId1\":1,\"charaId2\":4},{\"eventId\":13,\"charaId1\":1,\"charaId2\":18}]}");
-		var scene = Scene<AlbumScene>();
-		Assert.True(Ui.Run((System.Collections.IEnumerator)Call(scene, "LoadEvent")));
+		foreach (var file in new[] { "m_story", "m_story_part", "m_story_chapter", "m_story_episode", "m_voice" }) Master(file);
+		Background(BgBaseId.Corridor);
+		var scene = FrameStepper.Create<AlbumScene>();
+		Rows<AlbumCategoryDetailIcon>(Ui.Get<ScrollManager>(Ui.Get<AlbumCategoryListView>(scene, "_categoryListView"), "_scrollManager"));
+		Rows<AlbumContentsView>(Ui.Get<ScrollManager>(Ui.Get<AlbumContentsListView>(scene, "_contentsListView"), "_contentsScrollManager"));
+		Ui.Get<Image>(scene, "_cgImage").gameObject.AddComponent<Button>();
+		FrameStepper.Step();
+		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, 3000));
 		Assert.Contains("\"eventIds\":\"12,13\"", _server.Received("album/load_event").Single().Json);
-		Call(scene, "SetChara");
 
 		// 参加していない部員にも、既読のイベントシナリオならそのイベントが開く
 		var contents = Ui.Get<System.Collections.Generic.Dictionary<int, AlbumContent>>(scene, "_contentDictionary");
@@ -382,38 +388,43 @@ public class Screens2Tests : IDisposable
 		File.WriteAllText(path, "");
 	}
 
+	private static void Background(BgBaseId bg) { Download("assetbundle/background_" + BgAssetManager.Instance.GetBgId(bg).ToString("D5") + ".unity3d"); }
+
 	[Fact]
 	public void J10_MembersAreListedByYearAndOpenTheirPage()
 	{
-		AllavoSceneManager.Instance.SetActiveScene(Scene<ClubMemberListScene>());
 		foreach (var id in new[] { 1, 4, 18 }) Download("assetbundle/chara_bustup_" + id.ToString("D5") + ".unity3d");
+		Background(BgBaseId.Classroom);
+		var scene = FrameStepper.Create<ClubMemberListScene>();
+		AllavoSceneManager.Instance.SetActiveScene(scene);
+		// エディタで置かれたタブ (Background/Checkmark とラベル) とページの元
+		var tab = Ui.Get<GameObject>(scene, "_tabObject");
+		tab.AddComponent<Toggle>().isOn = true;
+		var back = new GameObject("Background", typeof(Image));
+		back.transform.SetParent(tab.transform, false);
+		new GameObject("Checkmark", typeof(Image)).transform.SetParent(back.transform, false);
+		new GameObject("Label", typeof(Text)).transform.SetParent(tab.transform, false);
 		var template = FrameStepper.Create<ClubMemberListPage>();
 		template.gameObject.AddComponent<ScrollRect>();
 		Ui.Set(template, "_charaCellObject", Tappable(Ui.Prefab<ClubMemberListItemChara>()));
-
-		// 学年ごとのページに所持順で並ぶ (一年生: Aoi, Rin / 二年生: Hina)
-		var profile = MasterDataManager.Instance.MasterCharaProfile;
-		var pages = new System.Collections.Generic.SortedDictionary<int, ClubMemberListPage>();
-		foreach (var chara in GlobalData.Instance.CharaList.GetCharas())
-		{
-			int year = profile.GetCharaYear(chara.CharaId);
-			if (!pages.ContainsKey(year)) pages[year] = UnityEngine.Object.Instantiate(template);
-			pages[year].CreateCharaCell(chara.CharaId);
-		}
+		Ui.Set(scene, "_scrollAreaObject", template.gameObject);
 		FrameStepper.Step();
-		Func<ClubMemberListPage, string[]> names = p => p.GetComponentsInChildren<ClubMemberListItemChara>().Select(c => Ui.Get<Text>(c, "_charaNameText").text).ToArray();
-		Assert.Equal(new[] { 1, 2 }, pages.Keys);
-		Assert.Equal(new[] { "Aoi", "Rin" }, names(pages[1]));
-		Assert.Equal(new[] { "Hina" }, names(pages[2]));
+		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, 3000));
 
-		// タブの切り替え
-		string footer = null;
-		pages[2].SetOnValueChangeCallback(() => footer = "2");
-		pages[2].gameObject.SetActive(false);
-		pages[1].OnValueChange(false);
-		pages[2].OnValueChange(true);
+		// 学年ごとのページに所持順で並ぶ (一年生: Aoi, Rin / 二年生: Hina)、初めは一年生のタブ
+		var pages = Ui.Get<System.Collections.Generic.Dictionary<int, ClubMemberListPage>>(scene, "_pages");
+		Func<int, string[]> names = year => pages[year].GetComponentsInChildren<ClubMemberListItemChara>().Select(c => Ui.Get<Text>(c, "_charaNameText").text).ToArray();
+		Assert.Equal(new[] { "Aoi", "Rin" }, names(1));
+		Assert.Equal(new[] { "Hina" }, names(2));
+		var tabs = Ui.Get<GameObject>(scene, "_tabBar").GetComponentsInChildren<Toggle>();
+		Assert.Equal(new[] { "一\n年\n生", "二\n年\n生" }, tabs.Select(t => t.GetComponentInChildren<Text>().text));
+		Assert.True(pages[1].gameObject.activeSelf && !pages[2].gameObject.activeSelf);
+
+		// タブの切り替え (トグルグループが片方を切る)
+		tabs[1].isOn = true;
+		tabs[0].isOn = false;
 		Assert.True(pages[2].gameObject.activeSelf && !pages[1].gameObject.activeSelf);
-		Assert.Equal("2", footer);
+		Assert.Equal("ゲーム内で出会った二年生部員の一覧です。", Ui.Get<Text>(Ui.Get<FooterInfoBar>(scene, "_footerInfoBar"), "_infoText").text);
 
 		var hina = pages[2].GetComponentInChildren<ClubMemberListItemChara>();
 		Assert.True(FrameStepper.RunUntil(() => Ui.Get<bool>(hina, "_loadedCharaImage"), 600));
