@@ -11,6 +11,8 @@ using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Adv;
 using Allavo.View.Common;
+using Allavo.View.Practice;
+using Allavo.View.Soccer;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -168,9 +170,9 @@ public class Screens4Tests : IDisposable
 		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "SoccerConfirm", 600));
 	}
 
-	private const string SoccerEndAnswer = "{\"soccerResultId\":9,\"strategy\":2,\"teamId\":1,\"userScore\":3,\"targetScore\":1,\"isReadScenario\":1,\"getReward\":\"\","
+	private const string SoccerEndAnswer = "{\"soccerResultId\":9,\"strategy\":2,\"shootDiff\":5,\"teamId\":1,\"userScore\":3,\"targetScore\":1,\"isReadScenario\":1,\"updateUser\":{\"userId\":7,\"name\":\"Kei\",\"rank\":5,\"exp\":320},\"getReward\":\"\","
 		+ "\"beforeResultData\":\"|4,120|\",\"beforeTeamData\":{\"teamId\":1,\"formationId\":1},\"updateStories\":[{\"storyId\":1,\"unlockFlag\":1,\"clearFlag\":1}],"
-		+ "\"soccerManga\":{\"mangaType\":2,\"isFailed\":0,\"kind\":1,\"variation\":2,\"wazaId\":5,\"charaDataList\":[{\"affiliation\":1,\"relation\":1,\"charaId\":3}]}}";
+		+ "\"soccerManga\":{\"mangaType\":2,\"isFailed\":0,\"kind\":1,\"variation\":2,\"wazaId\":5,\"charaDataList\":[{\"affiliation\":1,\"relation\":1,\"charaId\":1}]}}";
 
 	[Fact]
 	public void SoccerEndGivesTheMangaScenesAndTheResult()
@@ -194,24 +196,72 @@ public class Screens4Tests : IDisposable
 		Assert.Equal(2, PlayerPrefs.GetInt("GAME_SOCCER_STRATEGY"));
 	}
 
+	// The game server's sample files (stubs/GameServer).
+	private static readonly string Samples = Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer");
+
+	// A view's serialized arrays as its scene holds them: seven objects each, made as the scene holds them.
+	private static void Arrays(Component view)
+	{
+		foreach (var f in view.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+		{
+			var type = f.FieldType.GetElementType();
+			if (type != typeof(GameObject) && (type == null || !typeof(Component).IsAssignableFrom(type))) continue;
+			var items = Array.CreateInstance(type, 7);
+			for (int i = 0; i < items.Length; i++)
+			{
+				var item = (Component)typeof(FrameStepper).GetMethod("Create").MakeGenericMethod(type == typeof(GameObject) ? typeof(Transform) : type).Invoke(null, null);
+				item.transform.SetParent(view.transform, false);
+				items.SetValue(type == typeof(GameObject) ? item.gameObject : (object)item, i);
+			}
+			f.SetValue(view, items);
+		}
+	}
+
 	[Fact]
 	public void AWonStoryMatchReturnsThroughItsEndScenario()
 	{
+		_server.SetAnswer("res/master/m_cuedata_voice.tsv", "number\tcue_sheet_name\tupdate_date\n1040001\tVoice_00001\t2017-04-01");
+		Boot();
+		foreach (var file in Directory.GetFiles(Path.Combine(Samples, "res/master"))) Download("master/" + Path.GetFileName(file), File.ReadAllText(file));
 		Story();
-		_server.SetAnswer("soccer/end", SoccerEndAnswer);
-		var end = Amazing.Singleton<GlobalSoccerEnd>.CreateInstance();
-		end.Reset();
-		end.RequestSoccerEndAPI(1);
-		Assert.True(FrameStepper.RunUntil(() => end.IsEndAPI, 600));
-
-		var storyUser = GlobalData.Instance.StoryUser;
-		storyUser.SetReturnSceneName("EventMap");
-		Assert.True(end.SoccerResultData.IsPlayingEndAdv);
-		Assert.True(storyUser.IsClearStory(1));
-		Assert.Equal(100010102, storyUser.GetNowStoryEndScenarioId());
-		Assert.Equal("EventMap", storyUser.ReturnSceneName);
-		storyUser.ResetReturnSceneName();
-		Assert.Equal("Clubroom", storyUser.ReturnSceneName);
+		Download("master/m_soccer_result_comment.tsv", "header\n1\t1\t0\t1\tNice shots\n2\t1\t0\t1\t-\n3\t1\t0\t1\t-\n4\t1\t0\t1\t-");
+		Download("master/m_adv_face_pos.tsv", "header\n180000\t0\t0");
+		Download("master/m_user_rank.tsv", "header" + string.Concat(new[] { 0, 0, 0, 100, 300, 600 }.Select((exp, i) => "\n" + (i + 1) + "\t" + exp + "\t10\t10")));
+		foreach (var bundle in new[] { "chara/00018/00_00", "chara_costume_00001_04_01" }) Download("assetbundle/" + bundle + ".unity3d", "");
+		MasterDataManager.Instance.Cleanup();
+		Signin(File.ReadAllText(Path.Combine(Samples, "data/user/signin.json")).Replace("\"tutorial\"", "\"storys\":[{\"storyId\":1,\"unlockFlag\":1}],\"tutorial\""));
+		_server.SetAnswer("soccer/end", SoccerEndAnswer.Replace("\"teamId\":1,\"formationId\":1", "\"teamId\":1,\"formationId\":1,\"leaderCharaId\":1"));
+		GlobalData.Instance.StoryUser.SetReturnSceneName("EventMap");
+		var scene = FrameStepper.Create<SoccerResultScene>();
+		var user = Ui.Get<SoccerResultUserView>(scene, "_userResultView");
+		Ui.Get<SoccerResultScene>(user, "_resultScene").gameObject.SetActive(false);
+		Ui.Set(user, "_resultScene", scene);
+		Arrays(user);
+		Arrays(Ui.Get<PracticeStatusAllavoResultView>(Ui.Get<SoccerResultCharacterView>(scene, "_characterResultView"), "_practicesStatusAllavoResultView"));
+		var strategy = FrameStepper.Create<StrategyParamPopUpView>();
+		foreach (var view in strategy.GetComponentsInChildren<StrategyParamView>(true))
+		{
+			var area = new GameObject("AreaNumSelect").transform;
+			area.SetParent(view.transform, false);
+			new GameObject("ButtonValueDown", typeof(Button)).transform.SetParent(area, false);
+			new GameObject("ButtonValueUp", typeof(Button)).transform.SetParent(area, false);
+		}
+		Ui.Set(user, "_strategyParamPopUpView", strategy);
+		Ui.Set(Ui.Get<AdvCharaBustUpController>(Ui.Get<SoccerResultCommentView>(scene, "_commentResultView"), "_commentAdvCharaBustUpController"), "_advCharaView", FrameStepper.Create<AdvCharaView>());
+		var anim = Ui.Get<Animator>(scene, "_soccerResultAnim");
+		Assert.True(FrameStepper.RunUntil(() => anim.GetBool("In_Comment"), 1200));
+		Assert.Equal("Nice shots", Ui.Get<Text>(Ui.Get<SoccerResultCommentView>(scene, "_commentResultView"), "_fkdsText").text);
+		Assert.True(FrameStepper.RunUntil(() => { scene.OnChangeUserResult(); return anim.GetBool("Comment_User"); }, 10));
+		Assert.True(FrameStepper.RunUntil(() => Ui.Get<Text>(user, "_userLvText").text == "監督ランク 5", 1200));
+		Assert.True(FrameStepper.RunUntil(() => { scene.OnChangeCharacterResult(); return anim.GetBool("User_Chara"); }, 1200));
+		var chara = Ui.Get<SoccerResultCharacterView>(scene, "_characterResultView");
+		Assert.True(FrameStepper.RunUntil(() => { Ui.Get<Button>(chara, "_buttonAllavoResultNext").onClick.Invoke(); return Ui.Get<Button>(chara, "_soccerEndButton").interactable; }, 1200));
+		scene.OnNextScene();
+		Ui.Get<Button>(Ui.Get<ResultGetObjectPopUpWindowView>(chara, "_resultGetPopUpView"), "_closeButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Adv", 600));
+		Assert.Equal(100010102, GlobalData.Instance.Adv.AdvId);
+		Assert.Equal("EventMap", GlobalData.Instance.Adv.NextSceneName);
+		Assert.Equal("Clubroom", GlobalData.Instance.StoryUser.ReturnSceneName);
 	}
 
 	[Fact]

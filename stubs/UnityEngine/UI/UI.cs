@@ -13,7 +13,9 @@ namespace UnityEngine.UI
 		[SerializeField] Material m_Material;
 		[SerializeField] bool m_RaycastTarget = true;
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual Material material { get { return m_Material; } set { m_Material = value; } }
+		static Material s_DefaultMaterial;
+		// Without its own material a graphic draws with the default UI material, as in Unity.
+		public virtual Material material { get { return m_Material ?? (s_DefaultMaterial ??= new Material { name = "Default UI Material" }); } set { m_Material = value; } }
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public virtual void SetNativeSize() { }

@@ -29,10 +29,10 @@ namespace Allavo.Domain.SoccerGame {
 				}
 			}
 
-			// 発動スキル（"フィールドスキルID,…|ベンチスキルID,…"）
+			// 発動スキル（"キャラID,スキルID;…|ベンチのキャラID,スキルID;…"、フィールドは位置順）
 			string[] skills = (_soccerGameEnd.invokeSkillListString ?? string.Empty).Split('|');
-			InvokeFieldSkillIdList = ParseIds(skills[0]);
-			InvokeBenchSkillIdList = ParseIds(skills.Length > 1 ? skills[1] : string.Empty);
+			InvokeFieldSkillIdList = ParseSkills(skills[0]);
+			InvokeBenchSkillIdList = ParseSkills(skills.Length > 1 ? skills[1] : string.Empty);
 
 			SoccerPlayingTeam = new Team.Team(_soccerGameEnd.beforeTeamData);
 
@@ -55,8 +55,8 @@ namespace Allavo.Domain.SoccerGame {
 		public int AddOffenseScore { get { return _soccerGameEnd.addOffenseScore; } }	// 加算されたオフェンス得点
 		public int AddDefenseScore { get { return _soccerGameEnd.addDefenseScore; } }	// 加算されたディフェンス得点
 
-		public List<int> InvokeFieldSkillIdList { get; private set; }	// フィールドで発動したスキル
-		public List<int> InvokeBenchSkillIdList { get; private set; }	// ベンチで発動したスキル
+		public List<List<int>> InvokeFieldSkillIdList { get; private set; }	// フィールドで発動したスキル
+		public List<List<int>> InvokeBenchSkillIdList { get; private set; }	// ベンチで発動したスキル
 		public List<int> PlayCharaIdList { get { return _soccerGameEnd.playCharaIdList; } }				// プレイしたキャラ
 		public List<int> ReleaseWazaCharaIdList { get { return _soccerGameEnd.releaseWazaCharaIdList; } }	// 技を解放したキャラ
 		public List<EventMapPointResponse> EMPList { get { return _soccerGameEnd.addEventPoints; } }
@@ -106,6 +106,16 @@ namespace Allavo.Domain.SoccerGame {
 			globalData.VoiceList.UpdateVoiceIds(_soccerGameEnd.voiceIds);
 
 			_isUpdate = true;
+		}
+
+		private static List<List<int>> ParseSkills(string list) {
+			var skills = new List<List<int>>();
+			foreach (string skill in list.Split(';')) {
+				if (!String.IsNullOrEmpty(skill)) {
+					skills.Add(ParseIds(skill));
+				}
+			}
+			return skills;
 		}
 
 		private static List<int> ParseIds(string csv) {

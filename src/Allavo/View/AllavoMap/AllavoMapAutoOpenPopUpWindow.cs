@@ -73,6 +73,12 @@ namespace Allavo.View.AllavoMap
 			_listTexts.Clear();
 		}
 
+		/// <summary>キズナマップへ移るボタンを隠す.</summary>
+		public void DeactiveAllAllavoMapButton()
+		{
+			_allavoMapButton.gameObject.SetActive(false);
+		}
+
 		public void Show()
 		{
 			UpdatePopUp(true);
