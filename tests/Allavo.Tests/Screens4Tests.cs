@@ -10,9 +10,11 @@ using Allavo.Domain.SoccerGame;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Adv;
+using Allavo.View.AllavoMap;
 using Allavo.View.Common;
 using Allavo.View.Practice;
 using Allavo.View.Soccer;
+using Allavo.View.SoccerGame;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -92,13 +94,11 @@ public class Screens4Tests : IDisposable
 			}
 	}
 
-	// Boots against the game server's stand-in; the loading view's prefab (art, not in the build) is built as the editor would.
+	// Boots against the game server's stand-in.
 	private static void Boot()
 	{
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
-		typeof(Loading).GetField("_originalLoadingObject", BindingFlags.Instance | BindingFlags.NonPublic)
-			.SetValue(Loading.Instance, Build<LoadingViewCamera>().gameObject);
 	}
 
 	// A scene as its Start begins it (the common SceneBase initialisation), without its own Start.
@@ -196,10 +196,50 @@ public class Screens4Tests : IDisposable
 		Assert.Equal(2, PlayerPrefs.GetInt("GAME_SOCCER_STRATEGY"));
 	}
 
-	// The game server's sample files (stubs/GameServer).
-	private static readonly string Samples = Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer");
+	// Boots and signs in with the game server's sample user (charas 1, 4 and 18, team 1 led by 1) at story 1, with the masters and art the result screens read.
+	private void ResultBoot()
+	{
+		// The leader's voice: served at boot, or kept from an earlier boot of this process.
+		const string voices = "number\tcue_sheet_name\tupdate_date\n1040001\tVoice_00001\t2017-04-01";
+		_server.SetAnswer("res/master/m_cuedata_voice.tsv", voices);
+		Download("master/m_cuedata_voice.tsv", voices);
+		MasterDataManager.Instance.Cleanup();
+		Boot();
+		var samples = Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer");
+		foreach (var file in Directory.GetFiles(Path.Combine(samples, "res/master"))) Download("master/" + Path.GetFileName(file), File.ReadAllText(file));
+		Story();
+		Download("master/m_soccer_result_comment.tsv", "header\n1\t1\t0\t1\tNice shots\n2\t1\t0\t1\t-\n3\t1\t0\t1\t-\n4\t1\t0\t1\t-");
+		Download("master/m_adv_face_pos.tsv", "header\n180000\t0\t0");
+		Download("master/m_user_rank.tsv", "header" + string.Concat(new[] { 0, 0, 0, 100, 300, 600 }.Select((exp, i) => "\n" + (i + 1) + "\t" + exp + "\t10\t10")));
+		Download("master/m_skill.tsv", "header\n11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0\n13\t1\t2\t1\tCheer\tAll +#VALUE#\t6\t1\t3\t6\t0\t1\t0\t0\t0");
+		foreach (var bundle in new[] { "chara/00018/00_00", "chara_costume_00001_04_01" }) Download("assetbundle/" + bundle + ".unity3d", "");
+		MasterDataManager.Instance.Cleanup();
+		Signin(File.ReadAllText(Path.Combine(samples, "data/user/signin.json")).Replace("\"tutorial\"", "\"storys\":[{\"storyId\":1,\"unlockFlag\":1}],\"skills\":[\"11,0\",\"13,0\"],\"tutorial\""));
+		GlobalData.Instance.StoryUser.SetReturnSceneName("EventMap");
+	}
 
-	// A view's serialized arrays as its scene holds them: seven objects each, made as the scene holds them.
+	// A result scene as its scene holds it; the stand-in fills two levels, so the views below them and the arrays are made here.
+	private static T ResultScene<T>() where T : SceneBase
+	{
+		var scene = FrameStepper.Create<T>();
+		var user = Ui.Get<Component>(scene, "_userResultView");
+		Ui.Get<Component>(user, "_resultScene").gameObject.SetActive(false);
+		Ui.Set(user, "_resultScene", scene);
+		Arrays(user);
+		Arrays(Ui.Get<Component>(Ui.Get<Component>(scene, "_characterResultView"), "_practicesStatusAllavoResultView"));
+		var strategy = FrameStepper.Create<StrategyParamPopUpView>();
+		foreach (var view in strategy.GetComponentsInChildren<StrategyParamView>(true))
+		{
+			var area = new GameObject("AreaNumSelect").transform;
+			area.SetParent(view.transform, false);
+			new GameObject("ButtonValueDown", typeof(Button)).transform.SetParent(area, false);
+			new GameObject("ButtonValueUp", typeof(Button)).transform.SetParent(area, false);
+		}
+		Ui.Set(user, "_strategyParamPopUpView", strategy);
+		return scene;
+	}
+
+	// A view's serialized arrays: seven objects each, made as the scene holds them.
 	private static void Arrays(Component view)
 	{
 		foreach (var f in view.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
@@ -217,47 +257,39 @@ public class Screens4Tests : IDisposable
 		}
 	}
 
+	// The user's taps through a result: to the characters, past the kizuna panel, to the end button and the rewards' close.
+	private static void TapThroughResult(SceneBase scene, Action next, Action nextScene)
+	{
+		Assert.True(FrameStepper.RunUntil(() => { next(); return Ui.Get<Animator>(scene, "_soccerResultAnim").GetBool("User_Chara"); }, 1200));
+		var chara = Ui.Get<Component>(scene, "_characterResultView");
+		Assert.True(FrameStepper.RunUntil(() => { Ui.Get<Button>(chara, "_buttonAllavoResultNext").onClick.Invoke(); return Ui.Get<Button>(chara, "_soccerEndButton").interactable; }, 1200));
+		nextScene();
+		Ui.Get<Button>(Ui.Get<ResultGetObjectPopUpWindowView>(chara, "_resultGetPopUpView"), "_closeButton").onClick.Invoke();
+	}
+
 	[Fact]
 	public void AWonStoryMatchReturnsThroughItsEndScenario()
 	{
-		_server.SetAnswer("res/master/m_cuedata_voice.tsv", "number\tcue_sheet_name\tupdate_date\n1040001\tVoice_00001\t2017-04-01");
-		Boot();
-		foreach (var file in Directory.GetFiles(Path.Combine(Samples, "res/master"))) Download("master/" + Path.GetFileName(file), File.ReadAllText(file));
-		Story();
-		Download("master/m_soccer_result_comment.tsv", "header\n1\t1\t0\t1\tNice shots\n2\t1\t0\t1\t-\n3\t1\t0\t1\t-\n4\t1\t0\t1\t-");
-		Download("master/m_adv_face_pos.tsv", "header\n180000\t0\t0");
-		Download("master/m_user_rank.tsv", "header" + string.Concat(new[] { 0, 0, 0, 100, 300, 600 }.Select((exp, i) => "\n" + (i + 1) + "\t" + exp + "\t10\t10")));
-		foreach (var bundle in new[] { "chara/00018/00_00", "chara_costume_00001_04_01" }) Download("assetbundle/" + bundle + ".unity3d", "");
-		MasterDataManager.Instance.Cleanup();
-		Signin(File.ReadAllText(Path.Combine(Samples, "data/user/signin.json")).Replace("\"tutorial\"", "\"storys\":[{\"storyId\":1,\"unlockFlag\":1}],\"tutorial\""));
-		_server.SetAnswer("soccer/end", SoccerEndAnswer.Replace("\"teamId\":1,\"formationId\":1", "\"teamId\":1,\"formationId\":1,\"leaderCharaId\":1"));
-		GlobalData.Instance.StoryUser.SetReturnSceneName("EventMap");
-		var scene = FrameStepper.Create<SoccerResultScene>();
-		var user = Ui.Get<SoccerResultUserView>(scene, "_userResultView");
-		Ui.Get<SoccerResultScene>(user, "_resultScene").gameObject.SetActive(false);
-		Ui.Set(user, "_resultScene", scene);
-		Arrays(user);
-		Arrays(Ui.Get<PracticeStatusAllavoResultView>(Ui.Get<SoccerResultCharacterView>(scene, "_characterResultView"), "_practicesStatusAllavoResultView"));
-		var strategy = FrameStepper.Create<StrategyParamPopUpView>();
-		foreach (var view in strategy.GetComponentsInChildren<StrategyParamView>(true))
-		{
-			var area = new GameObject("AreaNumSelect").transform;
-			area.SetParent(view.transform, false);
-			new GameObject("ButtonValueDown", typeof(Button)).transform.SetParent(area, false);
-			new GameObject("ButtonValueUp", typeof(Button)).transform.SetParent(area, false);
-		}
-		Ui.Set(user, "_strategyParamPopUpView", strategy);
-		Ui.Set(Ui.Get<AdvCharaBustUpController>(Ui.Get<SoccerResultCommentView>(scene, "_commentResultView"), "_commentAdvCharaBustUpController"), "_advCharaView", FrameStepper.Create<AdvCharaView>());
-		var anim = Ui.Get<Animator>(scene, "_soccerResultAnim");
-		Assert.True(FrameStepper.RunUntil(() => anim.GetBool("In_Comment"), 1200));
-		Assert.Equal("Nice shots", Ui.Get<Text>(Ui.Get<SoccerResultCommentView>(scene, "_commentResultView"), "_fkdsText").text);
-		Assert.True(FrameStepper.RunUntil(() => { scene.OnChangeUserResult(); return anim.GetBool("Comment_User"); }, 10));
-		Assert.True(FrameStepper.RunUntil(() => Ui.Get<Text>(user, "_userLvText").text == "監督ランク 5", 1200));
-		Assert.True(FrameStepper.RunUntil(() => { scene.OnChangeCharacterResult(); return anim.GetBool("User_Chara"); }, 1200));
+		ResultBoot();
+		_server.SetAnswer("soccer/end", SoccerEndAnswer.Replace("\"formationId\":1", "\"formationId\":1,\"leaderCharaId\":1").Replace("\"getReward", "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":4}],\"getReward"));
+		var scene = ResultScene<SoccerResultScene>();
+		var comment = Ui.Get<SoccerResultCommentView>(scene, "_commentResultView");
+		Ui.Set(Ui.Get<AdvCharaBustUpController>(comment, "_commentAdvCharaBustUpController"), "_advCharaView", FrameStepper.Create<AdvCharaView>());
 		var chara = Ui.Get<SoccerResultCharacterView>(scene, "_characterResultView");
-		Assert.True(FrameStepper.RunUntil(() => { Ui.Get<Button>(chara, "_buttonAllavoResultNext").onClick.Invoke(); return Ui.Get<Button>(chara, "_soccerEndButton").interactable; }, 1200));
-		scene.OnNextScene();
-		Ui.Get<Button>(Ui.Get<ResultGetObjectPopUpWindowView>(chara, "_resultGetPopUpView"), "_closeButton").onClick.Invoke();
+		Ui.Set(chara, "_allavoMapAutoOpenPopUpWindowPrefab", Ui.Prefab<AllavoMapAutoOpenPopUpWindow>());
+		var anim = Ui.Get<Animator>(scene, "_soccerResultAnim");
+
+		Assert.True(FrameStepper.RunUntil(() => anim.GetBool("In_Comment"), 1200));
+		Assert.Equal("Nice shots", Ui.Get<Text>(comment, "_fkdsText").text);
+		Assert.True(FrameStepper.RunUntil(() => { scene.OnChangeUserResult(); return anim.GetBool("Comment_User"); }, 10));
+		Assert.True(FrameStepper.RunUntil(() => Ui.Get<Text>(Ui.Get<SoccerResultUserView>(scene, "_userResultView"), "_userLvText").text == "監督ランク 5", 1200));
+		TapThroughResult(scene, scene.OnChangeCharacterResult, scene.OnNextScene);
+
+		// The end scenario plays next, so the kizuna map's button is hidden.
+		var map = scene.GetComponentInChildren<AllavoMapAutoOpenPopUpWindow>(true);
+		Assert.True(map.IsShow);
+		Assert.False(Ui.Get<Button>(map, "_allavoMapButton").gameObject.activeSelf);
+		Ui.Get<Button>(map, "_closeButton").onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Adv", 600));
 		Assert.Equal(100010102, GlobalData.Instance.Adv.AdvId);
 		Assert.Equal("EventMap", GlobalData.Instance.Adv.NextSceneName);
@@ -265,11 +297,11 @@ public class Screens4Tests : IDisposable
 	}
 
 	[Fact]
-	public void MiniGameScoresGoThroughSaveAndEnd()
+	public void MiniGameScoresGoThroughSaveAndEndToTheResult()
 	{
-		Boot();
-		Story();
-		_server.SetAnswer("soccer_game/end", "{\"gameResult\":1,\"beforeTeamData\":{\"teamId\":1,\"formationId\":1}}");
+		ResultBoot();
+		_server.SetAnswer("soccer_game/end", "{\"gameResult\":1,\"beforeUserData\":\"4,120\",\"invokeSkillListString\":\"1,0;4,11|18,13\","
+			+ "\"updateUser\":{\"userId\":7,\"name\":\"Kei\",\"rank\":5,\"exp\":320},\"beforeTeamData\":{\"teamId\":1,\"formationId\":1,\"leaderCharaId\":1}}");
 		var scene = Scene<SoccerGameScene>();
 		var data = new SoccerGameData();
 		data.SetPlayGameType(SoccerGameType.DRIBBLE_PHASE);
@@ -293,5 +325,17 @@ public class Screens4Tests : IDisposable
 		Assert.Contains("\"offenseScore\":30", end);
 		Assert.Contains("\"defenseScore\":20", end);
 		Assert.Equal(1, Amazing.Singleton<GlobalSoccerGameEnd>.Instance.SoccerResultData.GameResult);
+
+		// The result: the skills used (chara 4's on the field, chara 18's on the bench), then back to where the game was started.
+		var result = ResultScene<SoccerGameResultScene>();
+		var anim = Ui.Get<Animator>(result, "_soccerResultAnim");
+		Assert.True(FrameStepper.RunUntil(() => anim.GetBool("Comment_User"), 1200));
+		var user = Ui.Get<SoccerGameResultUserView>(result, "_userResultView");
+		var skills = Ui.Get<Button[]>(user, "_skillButton");
+		Assert.True(skills[1].gameObject.activeSelf && !skills[0].gameObject.activeSelf && Ui.Get<Button>(user, "_benchSkillButton").gameObject.activeSelf);
+		Assert.Equal("Shoot +5", Ui.Get<Text>(user, "_skillDescriptionText").text);
+		Assert.True(FrameStepper.RunUntil(() => Ui.Get<Text>(user, "_userLvText").text == "監督ランク 5", 1200));
+		TapThroughResult(result, result.OnChangeCharacterResult, result.OnNextScene);
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "EventMap", 600));
 	}
 }
