@@ -1,30 +1,32 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Allavo;
 using Allavo.Core;
-using Allavo.Data.Master;
 using Allavo.Domain.Core;
-using Allavo.Domain.Friend;
-using Allavo.Domain.Gacha;
-using Allavo.Infrastructure.WebAPI;
-using Allavo.Infrastructure.WebAPI.AllavoMap;
-using Allavo.Infrastructure.WebAPI.Challenge;
-using Allavo.Infrastructure.WebAPI.EventMap;
-using Allavo.Infrastructure.WebAPI.Exchange;
-using Allavo.Infrastructure.WebAPI.Friend;
-using Allavo.Infrastructure.WebAPI.Gacha;
-using Allavo.Infrastructure.WebAPI.Post;
+using Allavo.Domain.Gadget;
+using Allavo.Infrastructure.WebAPI.Shop;
 using Allavo.Infrastructure.WebAPI.User;
+using Allavo.Scene;
+using Allavo.View.AllavoMap;
+using Allavo.View.Challenge;
+using Allavo.View.Common;
+using Allavo.View.EventMap;
+using Allavo.View.Exchange;
+using Allavo.View.Friend;
+using Allavo.View.Gadget;
+using Allavo.View.Shop;
 using Amazing;
-using Amazing.Unity;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
-// Screens 5: each job's requests as its screen sends them, with the answers applied as the screen applies them.
+// Screens 5 (jobs J17, J29-J31, J33, J35, J36; J32 and J34 are in GachaPostTests): each screen's scene as the game opens it,
+// against the game server's stand-in.
 public class Screens5Tests : IDisposable
 {
 	static readonly long Now = TimeUtil.ToUnixTime("2026-06-15 12:00:00");
@@ -33,32 +35,28 @@ public class Screens5Tests : IDisposable
 	public Screens5Tests()
 	{
 		FrameStepper.Reset();
-		PlayerPrefs.DeleteAll();
 		TimeUtil.SetTimeFreeze(Now);
-		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
-		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},"
-			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},\"exchangePoint\":500,\"items\":[{\"itemId\":3,\"itemNum\":1}],"
-			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"posts\":[\"1,1,3,2,m,0,0,0\",\"2,2,0,5,m,0,0,0\"]}"));
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
+		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
+		// the user's team 1: the maps' standing characters look it up for a keeper
+		Master("m_formation.tsv", "1\t4-4-2\td\t4\t3\t3\t3\t3\t2\t2\t2\t2\t1\t1\t10\t6\t2");
+		Master("m_formation_param.tsv", "1\t10\t20\t30\t40");
+		Master("m_formation_position.tsv", "1" + string.Concat(Enumerable.Repeat("\t0,0", 11)));
+		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"rank\":1,\"mp\":100},\"tutorial\":{\"progress\":99},"
+			+ "\"sstar\":{\"freeSStar\":50,\"paySStar\":30},"
+			+ "\"allavoMapCharas\":[{\"charaId\":1,\"targetCharaId\":2}],\"teams\":[{\"teamId\":1,\"formationId\":1}],"
+			+ "\"masterEvents\":[{\"eventId\":5,\"eventType\":1,\"eventName\":\"Ev\",\"startTime\":" + (Now - 86400) + ",\"endTime\":" + (Now + 86400) + ",\"resultEndTime\":" + (Now + 172800) + "}]}"));
 	}
 
 	public void Dispose()
 	{
 		TestStore.Pays = false;
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
 		TimeUtil.SetTimeFreeze(0);
 		_server.Dispose();
 		FrameStepper.Reset();
 	}
-
-	// Sends the request and steps frames until the answer is in.
-	static T Send<T>(BaseAPI api, Action<Action<T>> request) where T : class
-	{
-		T answer = null;
-		request(r => answer = r);
-		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
-		return answer;
-	}
-
-	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
 
 	static void Master(string file, params string[] rows)
 	{
@@ -68,245 +66,323 @@ public class Screens5Tests : IDisposable
 		MasterDataManager.Instance.Cleanup();
 	}
 
-	[Fact]
-	public void AllavoMapOpenCharaOpensTheNodeAndSpendsMP()
+	// Art the scene opens: an empty bundle file in the download folder (its assets are blank placeholders).
+	static void Bundles(params string[] names)
 	{
-		var gd = GlobalData.Instance;
-		Assert.True(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 0));
-		Assert.False(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
-		Assert.True(gd.User.HasMP(30));
+		foreach (var name in names)
+		{
+			var path = Path.Combine(Application.persistentDataPath, ApplicationConfig.DownloadFilePath + "assetbundle/" + name + ".unity3d");
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, "");
+		}
+	}
+
+	static string Background(BgBaseId bg) { return "background_" + BgAssetManager.Instance.GetBgId(bg, BgTimeZoneId.Noon).ToString("D5"); }
+
+	// Steps the scene's Start until it hides the loading view.
+	static void Open()
+	{
+		FrameStepper.Step();
+		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, 3000));
+	}
+
+	static T Get<T>(object owner, string name)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(owner);
+		}
+		throw new MissingFieldException(name);
+	}
+
+	static void Set(object owner, string name, object value)
+	{
+		owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
+	}
+
+	// Prefabs/AllavoMap/AllavoMapNode: a button image with its icon and "new" mark (children by name, which a .prefab file can't give)
+	static GameObject Node()
+	{
+		var node = new GameObject("AllavoMapNode", typeof(Image), typeof(Button));
+		new GameObject("ImageIcon", typeof(Image)).transform.SetParent(node.transform);
+		new GameObject("ImageNew", typeof(Image)).transform.SetParent(node.transform);
+		return node;
+	}
+
+	// A list that scrolls copies of one cell, as the scene holds it
+	static void Scroll(ScrollManager list, Component cell)
+	{
+		Set(list, "_baseObject", cell.transform);
+		Set(list, "_scrollRect", new GameObject("ScrollView", typeof(ScrollRect)).transform);
+	}
+
+	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
+
+	[Fact]
+	public void J17_AllavoMapUnlockOpensTheNodeAndSpendsMP()
+	{
+		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
+		Master("m_allavo_map_chara.tsv", "1\t2\t0\t0\t3\t60\t10\t0\t0\t0", "1\t2\t1\t0\t3\t70\t30\t0\t0\t0", "1\t2\t1\t1\t3\t80\t30\t0\t0\t0");
+		Bundles(Background(BgBaseId.AllavoMap), "chara_icon_00001", "chara_icon_00002", "chara_costume_00001_00_00", "chara_costume_00002_00_00");
 		_server.SetAnswer("allavo_map/open_chara", "{\"mp\":70,\"allavoMapChara\":{\"charaId\":1,\"targetCharaId\":2,\"depthIndex\":1,\"heightIndex\":0},\"scenarios\":[\"100020101,0\"]}");
+		// back from an ADV the scene opens the map of the two members
+		var sceneManager = AllavoSceneManager.Instance;
+		sceneManager.AddSceneArg(SceneArg.AllavoMap_SceneState, (int)AllavoMapScene.AllavoMapSceneState.AllavoMapChara);
+		sceneManager.AddSceneArg(SceneArg.AllavoMap_CharaCharaId1, 2);
+		sceneManager.AddSceneArg(SceneArg.AllavoMap_CharaCharaId2, 1);
 
-		var api = new AllavoMapOpenCharaAPI();
-		var answer = Send<AllavoMapOpenCharaAPIResponse>(api, cb => api.Request(new AllavoMapOpenCharaAPIRequest { charaId = 1, targetCharaId = 2, depthIndex = 1 }, cb));
-		gd.User.SetMP(answer.mp);
-		gd.AllavoMapCharaList.Apply(answer.allavoMapChara);
-		gd.ScenarioList.UpdateScenarios(answer.scenarios);
+		var scene = FrameStepper.Create<AllavoMapScene>();
+		var map = Get<AllavoMapCharaView>(scene, "_allavoMapCharaView");
+		Set(map, "_allavoMapNodePrefab", Node());
+		FrameStepper.Create<AllavoMapSpriteManager>();
+		Open();
+		var detail = Get<AllavoMapCharaDetailView>(map, "_allavoMapCharaDetailView");
+		Assert.True(map.gameObject.activeSelf);
+		Assert.Equal("100", Get<Text>(Get<UserMapPoint>(scene, "_userMapPoint"), "_userMapPointText").text);
 
-		Assert.Equal(1, (int)Sent("allavo_map/open_chara")["depthIndex"]);
-		Assert.Equal(70, gd.User.MP);
-		Assert.NotNull(gd.AllavoMapCharaList.GetAllavoMap(1, 2, 1, 0));
-		Assert.True(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
-		Assert.True(gd.AllavoMapCharaList.IsSelectableNode(1, 2, 2, 0));
-		Assert.True(gd.ScenarioList.IsUnlockScenario(100020101));
+		map.OnClickNode(1, 1);
+		Assert.False(Get<Button>(detail, "_unlockButton").interactable);
+		map.OnClickNode(1, 0);
+		Assert.Equal("消費MP 30", Get<Text>(detail, "_consumeMPText").text);
+		Assert.True(Get<Button>(detail, "_unlockButton").interactable);
+		detail.OnClickAllavoMapCharaUnlockButton();
+		var popup = Get<PopUpWindow>(scene, "_popUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, 600));
+
+		var sent = Sent("allavo_map/open_chara");
+		Assert.Equal(1, (int)sent["charaId"]);
+		Assert.Equal(1, (int)sent["depthIndex"]);
+		Assert.Equal(70, GlobalData.Instance.User.MP);
+		Assert.Equal("70", Get<Text>(Get<UserMapPoint>(scene, "_userMapPoint"), "_userMapPointText").text);
+		Assert.False(detail.gameObject.activeSelf);
+		Assert.StartsWith("キズナマップを開放しました", Get<Text>(popup, "_windowText").text);
+		Assert.True(GlobalData.Instance.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
+		Assert.True(GlobalData.Instance.ScenarioList.IsUnlockScenario(100020101));
 	}
 
 	[Fact]
-	public void EventMapOpenSpendsEMP()
+	public void J29_EventMapUnlockSpendsEMP()
 	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("event_map/load", "{\"eventId\":5,\"emp\":300,\"eventMaps\":[{\"charaId\":1}]}");
+		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
+		Master("m_ev005_map.tsv", "1\t0\t0\t3\t60\t0\t0", "1\t1\t0\t3\t70\t50\t0", "1\t2\t0\t3\t80\t500\t0");
+		Bundles("ev005_event_bg_01", "ev005_event_logo_01", "ev005_event_button_01", "ev005_event_button_02", "chara_costume_00001_00_00");
+		_server.SetAnswer("event_map/load", "{\"eventId\":5,\"emp\":300,\"eventMapInfo\":{\"charaId1\":1,\"charaId2\":2},\"eventMaps\":[{\"charaId\":1}],\"userMP\":-1}");
 		_server.SetAnswer("event_map/open", "{\"eventId\":5,\"emp\":250,\"eventMap\":{\"charaId\":1,\"depthIndex\":1}}");
+		AllavoSceneManager.Instance.AddSceneArg(SceneArg.EventMap_EventId, 5);
+		AllavoSceneManager.Instance.AddSceneArg(SceneArg.EventMap_CharaId, 1);
 
-		var load = new EventMapLoadAPI();
-		var map = Send<EventMapLoadAPIResponse>(load, cb => load.Request(new EventMapLoadAPIRequest(), cb));
-		gd.UpdateEventMapPoint(map.eventId, map.emp);
-		gd.UpdateEventMapList(map.eventMaps);
-		Assert.False(gd.EventMapList.IsSelectableNode(1, 2, 0));
+		var scene = FrameStepper.Create<EventMapScene>();
+		var map = Get<EventMapView>(scene, "_eventMapView");
+		Set(map, "_allavoMapNodePrefab", Node());
+		FrameStepper.Create<AllavoMapSpriteManager>();
+		Open();
+		var points = Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText");
+		Assert.Equal("300", points.text);
+		Assert.True(map.gameObject.activeSelf);
 
-		var open = new EventMapOpenAPI();
-		var answer = Send<EventMapOpenAPIResponse>(open, cb => open.Request(new EventMapOpenAPIRequest { eventId = gd.EventMapPoint.EventId, charaId = 1, depthIndex = 1 }, cb));
-		gd.UpdateEventMapPoint(answer.eventId, answer.emp);
-		gd.EventMapList.Apply(answer.eventMap);
+		var detail = Get<EventMapDetailView>(map, "_eventMapDetailView");
+		map.OnClickNode(1, 0);
+		detail.OnClickUnlockButton();
+		var popup = Get<PopUpWindow>(scene, "_popUpWindow");
+		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, 600));
 
-		Assert.Equal(5, (int)Sent("event_map/open")["eventId"]);
-		Assert.Equal(250, gd.EventMapPoint.EMP);
-		Assert.False(gd.EventMapPoint.HasEMP(300));
-		Assert.True(gd.EventMapList.IsSelectableNode(1, 2, 0));
+		var sent = Sent("event_map/open");
+		Assert.Equal(5, (int)sent["eventId"]);
+		Assert.Equal(1, (int)sent["depthIndex"]);
+		Assert.Equal("250", points.text);
+		Assert.Equal("イベントを開放しました", Get<Text>(popup, "_windowText").text);
+		Assert.True(GlobalData.Instance.EventMapList.IsSelectableNode(1, 2, 0));
+
+		// 300 EMP more than there is: the scene offers the event match instead
+		popup.UpdatePopUp(false);
+		FrameStepper.Step(10);
+		map.OnClickNode(2, 0);
+		detail.OnClickUnlockButton();
+		Assert.StartsWith("<color=#FF7559FF>EMPが不足しています。", Get<Text>(popup, "_windowText").text);
+		Assert.Single(_server.Received("event_map/open"));
 	}
 
 	[Fact]
-	public void ExchangeConvertsEMPAndExecutesAnExchange()
+	public void J30_ExchangeConvertsEMPAndExecutesAnExchange()
 	{
-		var gd = GlobalData.Instance;
+		Bundles(Background(BgBaseId.Classroom));
 		_server.SetAnswer("exchange/load", "{\"exchangePoint\":500,\"masterExchanges\":[{\"exchangeId\":9,\"tabId\":1,\"objectType\":1,\"objectId\":3,\"objectNum\":1,\"exchangePoint\":200,\"exchangeMaxNum\":3}],"
 			+ "\"masterExchangeTabs\":[{\"exchangeTabId\":1,\"tabName\":\"T\"}],\"eventId\":5,\"emp\":300}");
-		_server.SetAnswer("exchange/convert", "{\"beforeEventMapPoint\":300,\"afterEventMapPoint\":200,\"beforeExchangePoint\":500,\"afterExchangePoint\":600}");
-		_server.SetAnswer("exchange/execute", "{\"exchangePoint\":200,\"exchangeNums\":[{\"exchangeId\":9,\"num\":2}]}");
+		_server.SetAnswer("exchange/convert", "{\"beforeEventMapPoint\":300,\"afterEventMapPoint\":298,\"beforeExchangePoint\":500,\"afterExchangePoint\":520}");
+		_server.SetAnswer("exchange/execute", "{\"exchangePoint\":120,\"exchangeNums\":[{\"exchangeId\":9,\"num\":2}]}");
 
-		var load = new ExchangeLoadAPI();
-		var loaded = Send<ExchangeLoadAPIResponse>(load, cb => load.Request(new ExchangeLoadAPIRequest(), cb));
-		gd.UpdateExchangePoint(loaded.exchangePoint);
-		gd.UpdateMasterExchangeList(loaded.masterExchanges);
-		gd.UpdateMasterExchangeTabList(loaded.masterExchangeTabs);
-		gd.UpdateExchangeNumList(loaded.exchangeNums);
-		gd.UpdateEventMapPoint(loaded.eventId, loaded.emp);
-		Assert.NotEqual((int)ConvertFlag.Convert, loaded.exchangeAutoConvertResult.isConvert);
+		var scene = FrameStepper.Create<ExchangeScene>();
+		var tab = FrameStepper.Create<ExchangeTabButton>();
+		var onOff = tab.gameObject.AddComponent<SwitchButton>();
+		Set(onOff, "_onObject", new GameObject("On"));
+		Set(onOff, "_offObject", new GameObject("Off"));
+		Set(scene, "_exchangeTabButtonPrefab", tab.gameObject);
+		Scroll(Get<ScrollManager>(Get<ExchangeItemListView>(scene, "_itemListView"), "_scrollManager"), FrameStepper.Create<ExchangeItemView>());
+		Open();
+		Assert.Equal("300", Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText").text);
 
-		var convert = new ExchangeConvertAPI();
-		var converted = Send<ExchangeConvertAPIResponse>(convert, cb => convert.Request(new ExchangeConvertAPIRequest { eventId = 5, eventMapPoint = 100 }, cb));
-		gd.UpdateEventMapPoint(5, converted.afterEventMapPoint);
-		gd.UpdateExchangePoint(converted.afterExchangePoint);
-		Assert.Equal(100, (int)Sent("exchange/convert")["eventMapPoint"]);
-		Assert.Equal(200, gd.EventMapPoint.EMP);
+		// two EMP into exchange points
+		scene.OnClickManualConvertButton();
+		var convert = Get<ExchangeManualConvertWindow>(scene, "_exchangeManualConvertWindow");
+		convert.OnClickIncrementButton();
+		convert.OnClickIncrementButton();
+		convert.OnClickConvertButton();
+		Assert.True(FrameStepper.RunUntil(() => !convert.gameObject.activeSelf, 600));
+		Assert.Equal(2, (int)Sent("exchange/convert")["eventMapPoint"]);
+		Assert.Equal(298, GlobalData.Instance.EventMapPoint.EMP);
+		Assert.Equal("2", Get<Text>(Get<ExchangeManualConvertResultWindow>(scene, "_exchangeManualConvertResultWindow"), "_convertEMPText").text);
 
-		var exchange = gd.MasterExchangeList.GetMasterExchangesByTabId(1).Single();
-		Assert.True(exchange.CanExchange());
-		var execute = new ExchangeExecuteAPI();
-		var executed = Send<ExchangeExecuteAPIResponse>(execute, cb => execute.Request(new ExchangeExecuteAPIRequest { exchangeId = exchange.ExchangeId, exchangeNum = 2 }, cb));
-		gd.UpdateExchangePoint(executed.exchangePoint);
-		gd.UpdateExchangeNumList(executed.exchangeNums);
-
+		// two S-star packs for 400 points
+		var exchange = GlobalData.Instance.MasterExchangeList.GetMasterExchangesByTabId(1).Single();
+		var detail = Get<ExchangeItemDetailView>(scene, "_exchangeItemDetailView");
+		detail.Open(exchange);
+		detail.OnClickIncrementButton();
+		detail.OnClickIncrementButton();
+		detail.OnClickButtonExchange();
+		Assert.True(FrameStepper.RunUntil(() => !detail.gameObject.activeSelf, 600));
 		Assert.Equal(2, (int)Sent("exchange/execute")["exchangeNum"]);
-		Assert.Equal(200, gd.ExchangePoint.Point);
+		Assert.Equal(120, GlobalData.Instance.ExchangePoint.Point);
 		Assert.Equal("残 1/3", exchange.GetRemainExchangeNumText());
-		Assert.True(exchange.CanExchange());
-		gd.UpdateExchangePoint(199);
 		Assert.False(exchange.CanExchange());
+		Assert.Equal("Sスター×2を交換しました", Get<Text>(Get<ExchangeExecuteResultWindow>(scene, "_exchangeExecuteResultWindow"), "_messageText").text);
 	}
 
 	[Fact]
-	public void ChallengeListAndReceiveCountTheReceivableOnes()
+	public void J31_ChallengeListAndReceiveCountTheReceivableOnes()
 	{
-		var gd = GlobalData.Instance;
-		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t0\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t0\t10\t\t");
+		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t3\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t3\t10\t\t");
+		Master("m_challenge_text.tsv", "1\tWin ○\td\t", "2\tPlay ○\td\t");
+		Bundles(Background(BgBaseId.Ground));
 		long next = Now + 3600;
 		_server.SetAnswer("challenge/list", "{\"challenges\":[{\"challengeId\":1,\"value\":3,\"nextTime\":" + next + "},{\"challengeId\":2,\"value\":1,\"nextTime\":" + next + "}]}");
-		_server.SetAnswer("challenge/receive", "{\"challenge\":{\"challengeId\":1,\"value\":3,\"receiveFlg\":1,\"nextTime\":" + next + "},\"rewardObject\":{\"objectType\":1,\"objectId\":3,\"objectNum\":1}}");
+		_server.SetAnswer("challenge/receive", "{\"challenge\":{\"challengeId\":1,\"value\":3,\"receiveFlg\":1,\"nextTime\":" + next + "},\"rewardObject\":{\"objectType\":1,\"objectId\":3,\"objectNum\":10}}");
 
-		var list = new ChallengeListAPI();
-		gd.UpdateChallenges(Send<ChallengeListAPIResponse>(list, cb => list.Request(new ChallengeListAPIRequest(), cb)).challenges);
-		gd.GlobalMenu.UpdateChallengeNum(gd.ChallengeList.GetClearChallengeNum());
-		Assert.Equal("2", gd.GlobalMenu.GetChallengeNumText());
+		// the scene holds a page (with its cell) and a tab to copy for each challenge type
+		var scene = FrameStepper.Create<ChallengeScene>();
+		var page = FrameStepper.Create<ChallengeListPageView>();
+		page.gameObject.AddComponent<ScrollRect>();
+		Set(page, "_challengeCellObject", FrameStepper.Create<ChallengeListItemView>().gameObject);
+		Set(scene, "_scrollAreaObject", page.gameObject);
+		var tab = Get<GameObject>(scene, "_tabObject");
+		tab.AddComponent<Toggle>();
+		new GameObject("Label", typeof(Text)).transform.SetParent(tab.transform);
+		var badge = new GameObject("ImageChallengeNew");
+		badge.transform.SetParent(tab.transform);
+		new GameObject("TextNum", typeof(Text)).transform.SetParent(badge.transform);
+		Open();
 
-		var receive = new ChallengeReceiveAPI();
-		var answer = Send<ChallengeReceiveAPIResponse>(receive, cb => receive.Request(new ChallengeReceiveAPIRequest { challengeId = 1 }, cb));
-		gd.ChallengeList.UpdatChallenge(answer.challenge);
-		gd.GlobalMenu.UpdateChallengeNum(-1, false);
+		Assert.Equal("2", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
+		var tabs = Get<GameObject>(scene, "_tabBar").transform;
+		Assert.Equal("2", tabs.GetChild(0).Find("ImageChallengeNew/TextNum").GetComponent<Text>().text);
+		Assert.True(Get<GameObject>(scene, "_receiveAllButtonObj").activeSelf);
+		var cells = Get<GameObject>(scene, "_tabContents").GetComponentsInChildren<ChallengeListItemView>();
+		Assert.Equal(2, cells.Length);
+		Assert.Equal("Win 3", Get<Text>(cells[0], "_titleText").text);
 
+		cells[0].OnClickButton();
+		Assert.True(FrameStepper.RunUntil(() => Get<ResultGetObjectPopUpWindowView>(scene, "_resultGetObjectPopUpWindow").gameObject.activeSelf, 600));
 		Assert.Equal(1, (int)Sent("challenge/receive")["challengeId"]);
-		Assert.Equal(3, answer.rewardObject.objectId);
-		Assert.Equal(1, gd.ChallengeList.GetClearChallengeNum());
-		Assert.Equal("1", gd.GlobalMenu.GetChallengeNumText());
+		Assert.Equal(1, GlobalData.Instance.ChallengeList.GetClearChallengeNum());
+		Assert.Equal("1", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
 	}
 
 	[Fact]
-	public void PostReceiveAllUpdatesTheInventory()
+	public void J33_FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
 	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,2,0,5,m,1,0,0\"]}");
-		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
-			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":35},\"userMP\":-1,\"updateExchangePoint\":-1}");
+		Master("m_user_rank.tsv", "1\t0\t10\t2");
+		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0\t#ff0000");
+		Master("m_costume.tsv", "10101\t1\t1\t1\t1\tU1\td\t0\t0\t0\t0\t0\t0\t1\t0\t0\t0\t0");
+		Master("m_emblem.tsv", "1\tRookie\td\t1\t0\t0\t\t");
+		Bundles(Background(BgBaseId.Corridor), "chara_costume_00001_01_01");
+		string g = "{\"userId\":9,\"viewId\":100000009,\"name\":\"G\",\"costumeId\":10101,\"emblemId\":1}", f = g.Replace("9", "8").Replace("\"G\"", "\"F\"");
+		_server.SetAnswer("friend/load", "{\"friends\":[{\"userId\":7,\"friendUserId\":9,\"state\":3}],\"friendUsers\":[" + g + "]}");
+		_server.SetAnswer("friend/search_view_id", "{\"ret\":1,\"friend\":{\"userId\":7,\"friendUserId\":8},\"friendUserDetail\":" + f + "}");
+		_server.SetAnswer("friend/request", "{\"result\":\"申請しました\",\"friends\":[{\"userId\":7,\"friendUserId\":9,\"state\":3},{\"userId\":7,\"friendUserId\":8,\"state\":2}],\"friendUsers\":[" + g + "," + f + "]}");
+		_server.SetAnswer("friend/load_detail", "{\"friend\":{\"userId\":7,\"friendUserId\":9,\"state\":3},\"friendUserDetail\":" + g + "}");
+		_server.SetAnswer("friend/accept", "{\"result\":\"承認しました\",\"friends\":[{\"userId\":7,\"friendUserId\":9,\"state\":1},{\"userId\":7,\"friendUserId\":8,\"state\":2}],\"friendUsers\":[" + g + "," + f + "]}");
 
-		var load = gd.PostList.CoroutinePostLoadAPI();
-		Assert.True(FrameStepper.RunUntil(() => !load.MoveNext(), 600));
-		Assert.Equal("1,2", (string)Sent("post/load")["exclusionPostNos"]);
-		Assert.Equal(new[] { 1, 3 }, gd.PostList.GetPosts().Select(p => p.No).OrderBy(n => n));
+		var scene = FrameStepper.Create<FriendScene>();
+		Scroll(Get<ScrollManager>(Get<FriendContentsListView>(scene, "_contentsListView"), "_contentsScrollManager"), FrameStepper.Create<FriendContentsView>());
+		Open();
+		Func<string, string> tab = name => Get<Text>(Get<SwitchButton>(scene, name), "_onText").text;
+		Assert.Equal("フレンド\n0/2", tab("_friendButton"));
+		Assert.Equal("申請された\n1/2", tab("_requestFromButton"));
 
-		var api = new PostReceiveAllAPI();
-		var answer = Send<PostReceiveAllAPIResponse>(api, cb => api.Request(new PostReceiveAllAPIRequest(), cb));
-		foreach (int no in answer.receivedNos) gd.PostList.RemovePost(no);
-		gd.ItemList.UpdateItems(answer.itemResponses);
-		if (answer.updateSStar != (int)UpdateSStar.NONE && answer.sstarResponse != null) gd.UpdateSStar(answer.sstarResponse);
-		if (answer.userMP != -1) gd.User.SetMP(answer.userMP);
+		// search by id, then ask
+		Get<SwitchButton>(scene, "_searchButton").Button.onClick.Invoke();
+		var search = Get<FriendSearchWindow>(scene, "_friendSearchWindow");
+		Get<InputField>(search, "_viewIdInputField").text = "100000008";
+		search.OnClickButtonSearchViewId();
+		var detail = Get<FriendDetailWindow>(scene, "_friendDetailWindow");
+		Assert.True(FrameStepper.RunUntil(() => detail.gameObject.activeSelf, 600));
+		Assert.Equal(100000008, (int)Sent("friend/search_view_id")["viewId"]);
+		Assert.Equal("申請", Get<Text>(detail, "_trueButtonText").text);
+		detail.OnClickButtonTrue();
+		var result = Get<FriendResultWindow>(scene, "_friendResultWindow");
+		Assert.True(FrameStepper.RunUntil(() => !detail.gameObject.activeSelf, 600));
+		Assert.Equal("申請しました", Get<Text>(result, "_resultText").text);
+		Assert.Equal("申請した\n1/2", tab("_requestToButton"));
 
-		Assert.Empty(gd.PostList.GetPosts());
-		Assert.Equal(3, gd.ItemList.GetNum(3));
-		Assert.Equal(85, gd.SStar.GetBalance());
-		Assert.Equal(100, gd.User.MP);
+		// accept the one who asked: friends and requests reach the rank's limit
+		scene.ShowFriendDetailWindow(100000009);
+		Assert.True(FrameStepper.RunUntil(() => detail.gameObject.activeSelf, 600));
+		Assert.Equal("承認", Get<Text>(detail, "_trueButtonText").text);
+		detail.OnClickButtonTrue();
+		Assert.True(FrameStepper.RunUntil(() => !detail.gameObject.activeSelf, 600));
+		Assert.Equal(100000009, (int)Sent("friend/accept")["viewId"]);
+		Assert.Equal("フレンド\n<color=red>1/2</color>", tab("_friendButton"));
+		Assert.True(GlobalData.Instance.FriendList.GetByFriendUserId(9).IsFriend);
 	}
 
 	[Fact]
-	public void FriendRequestAcceptAndSearch()
+	public void J35_J36_ShopRegistersTheAgeThenBuysOnlyWhenTheStorePays()
 	{
-		var gd = GlobalData.Instance;
-		string user = "\"friendUsers\":[{\"userId\":8,\"viewId\":100000008,\"name\":\"F\",\"rank\":3}]";
-		_server.SetAnswer("friend/request", "{\"result\":\"ok\",\"friends\":[{\"userId\":7,\"friendUserId\":8,\"state\":2}]," + user + "}");
-		// 答えはフレンド一覧の全体
-		_server.SetAnswer("friend/accept", "{\"result\":\"ok\",\"friends\":[{\"userId\":7,\"friendUserId\":8,\"state\":2},{\"userId\":7,\"friendUserId\":9,\"state\":1}]}");
-		_server.SetAnswer("friend/search_view_id", "{\"ret\":1,\"friend\":{\"userId\":7,\"friendUserId\":9,\"state\":1},\"friendUserDetail\":{\"viewId\":100000009,\"name\":\"G\"}}");
-
-		var request = new FriendRequestAPI();
-		var requested = Send<FriendRequestAPIResponse>(request, cb => request.Request(new FriendRequestAPIRequest { viewId = 100000008 }, cb));
-		gd.UpdateFriendList(requested.friends);
-		gd.UpdateFriendUserList(requested.friendUsers);
-		Assert.Equal(FriendState.RequestTo, gd.FriendList.GetByFriendUserId(8).State);
-		Assert.Equal(0, gd.FriendList.GetFriendCount());
-
-		var accept = new FriendAcceptAPI();
-		var accepted = Send<FriendAcceptAPIResponse>(accept, cb => accept.Request(new FriendAcceptAPIRequest { viewId = 100000009 }, cb));
-		gd.UpdateFriendList(accepted.friends);
-		gd.UpdateFriendUserList(accepted.friendUsers);
-		Assert.True(gd.FriendList.GetByFriendUserId(9).IsFriend);
-		Assert.Equal(1, gd.FriendList.GetFriendCount());
-		Assert.Equal(2, gd.FriendList.GetFriendAndRequestToCount());
-
-		var search = new FriendSearchViewIdAPI();
-		var found = Send<FriendSearchViewIdAPIResponse>(search, cb => search.Request(new FriendSearchViewIdAPIRequest { viewId = 100000009 }, cb));
-		Assert.Equal(100000009, (int)Sent("friend/search_view_id")["viewId"]);
-		Assert.Equal(1, found.ret);
-		Assert.True(new Friend(found.friend).IsFriend);
-		Assert.Equal("G", found.friendUserDetail.name);
-	}
-
-	[Fact]
-	public void GachaExecuteSpendsFreeSStarsFirstWithinTheDailyLimit()
-	{
-		var gd = GlobalData.Instance;
-		_server.SetAnswer("gacha/load", "{\"masterGachaResponses\":[{\"gachaId\":3,\"name\":\"G\",\"consumeType\":1,\"consumeNum\":30,\"dailyLimitCount\":1,\"totalLimitCount\":-1}],"
-			+ "\"gachaResponses\":[{\"gachaId\":3}]}");
-		_server.SetAnswer("gacha/execute", "{\"gachaContentResponses\":[{\"objectType\":1,\"objectId\":3,\"objectNum\":1}],\"gachaResponse\":{\"gachaId\":3,\"rollCount\":1,\"dailyRollCount\":1,\"dailyUpdatedAt\":" + Now + "},"
-			+ "\"itemResponses\":[{\"itemId\":3,\"itemNum\":2}],\"sstarResponseFlag\":1,\"sstarResponse\":{\"freeSStar\":20,\"paySStar\":30},\"mp\":-1}");
-
-		var load = new GachaLoadAPI();
-		var loaded = Send<GachaLoadAPIResponse>(load, cb => load.Request(new GachaLoadAPIRequest(), cb));
-		var gachas = new GachaList(loaded.masterGachaResponses);
-		gachas.UpdateGachas(loaded.gachaResponses);
-		var gacha = gachas.GetGachaByGachaId(3);
-
-		// 実行できるか: Sスターの残高と1日の回数（10連は残高不足）
-		Assert.True(gacha.IsConsumeTypeSStar());
-		Assert.True(gd.SStar.GetBalance() >= gacha.ConsumeNum);
-		Assert.False(gd.SStar.GetBalance() >= gacha.ConsumeNum * 10);
-		Assert.False(gacha.IsDailyLimitOver(1));
-
-		var execute = new GachaExecuteAPI();
-		var answer = Send<GachaExecuteAPIResponse>(execute, cb => execute.Request(new GachaExecuteAPIRequest { gachaId = 3, rollCount = 1, selectIndex = -1 }, cb));
-		gachas.UpdateGacha(answer.gachaResponse);
-		gd.ItemList.UpdateItems(answer.itemResponses);
-		if (answer.sstarResponseFlag != SStarResponseFlag.NotUpdate) gd.UpdateSStar(answer.sstarResponse);
-
-		Assert.Equal(1, (int)Sent("gacha/execute")["rollCount"]);
-		Assert.Equal(20, gd.SStar.FreeSStar);
-		Assert.Equal(30, gd.SStar.PaySStar);
-		Assert.Equal(2, gd.ItemList.GetNum(3));
-		Assert.True(gacha.IsDailyLimitOver(1));
-	}
-
-	[Fact]
-	public void ShopPurchaseGoesThroughOnlyWhenTheStorePays()
-	{
-		var gd = GlobalData.Instance;
 		PlayerPrefs.SetInt("UserId", 7);
-		PlayerPrefs.SetInt("AgeType", (int)LocalSaveData.AgeTypes.AGE_10);
-		_server.SetAnswer("shop/list", "{\"products\":[{\"productManId\":1,\"productId\":\"sstar_100\",\"storeProductId\":\"jp.sstar100\",\"price\":1000,\"sstar\":100}]}");
+		GlobalData.Instance.PurchaseCountList.Update(JsonUtility.FromJson<PurchaseCountResponse>("{\"productManId\":2,\"purchaseCount\":1}"));
+		Bundles(Background(BgBaseId.Shop));
+		_server.SetAnswer("shop/list", "{\"products\":[{\"productManId\":1,\"productId\":\"sstar_100\",\"storeProductId\":\"jp.sstar100\",\"name\":\"100\",\"price\":1000,\"sstar\":100},"
+			+ "{\"productManId\":2,\"productId\":\"sstar_once\",\"storeProductId\":\"jp.once\",\"price\":100,\"limitCount\":1}]}");
+		_server.SetAnswer("shop/register_birthday", "{\"ageType\":1}");
 		_server.SetAnswer("shop/purchase", "{\"sstar\":{\"freeSStar\":50,\"paySStar\":130},\"purchaseLimit\":{\"price\":1000},\"purchaseCount\":{\"productManId\":1,\"purchaseCount\":1}}");
-		var iap = SingletonMonoBehaviour<UnityIAPManager>.Instance;
-		iap.ReInitialize();
-		var init = iap.Initialize();
-		Assert.True(FrameStepper.RunUntil(() => !init.MoveNext(), 600));
-		Assert.True(iap.IsInitialized);
-		Assert.Equal("jp.sstar100", iap.GetProduct("sstar_100").definition.storeSpecificId);
-		PurchaseFailureReason? failed = null;
-		iap.SetCallbackProcessFailed((p, reason) => failed = reason);
-		int bought = 0;
 
-		iap.BuyProduct("sstar_100", () => bought++);
+		var scene = FrameStepper.Create<ShopScene>();
+		Set(scene, "_webViewPrefab", FrameStepper.Create<WebView>().gameObject);
+		var buy = Get<BuySStarView>(scene, "_buySStarView");
+		Set(buy, "_productCellObject", FrameStepper.Create<ProductCellView>().gameObject);
+		Open();
+
+		// no age yet: the birthday comes first; born this year is the youngest band
+		var birthday = Get<RegisterBirthdayView>(scene, "_registerBirthdayView");
+		Assert.True(birthday.gameObject.activeSelf);
+		Assert.False(buy.gameObject.activeSelf);
+		birthday.OnClickRegisterButton();
+		Assert.True(FrameStepper.RunUntil(() => buy.gameObject.activeSelf, 600));
+		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, (int)Sent("shop/register_birthday")["ageType"]);
+		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, PlayerPrefs.GetInt("AgeType"));
+		Assert.Equal("今月の残りご利用金額5000円", Get<Text>(buy, "_purchaseLimitText").text);
+		// the product bought up to its limit is not offered
+		var cell = Assert.Single(Get<GameObject>(buy, "_contentObject").GetComponentsInChildren<ProductCellView>());
+		Assert.Equal("¥1000", Get<Text>(cell, "_priceText").text);
+
+		// the store refuses: nothing is sent, the S-stars stay, the button comes back
+		var sstars = Get<Text>(Get<UserSStarView>(scene, "_userSStarView"), "_sstarText");
+		Assert.Equal("80", sstars.text);
+		cell.OnClickBuyButton();
 		FrameStepper.Step(30);
-		Assert.Equal(PurchaseFailureReason.PaymentDeclined, failed);
 		Assert.Empty(_server.Received("shop/purchase"));
-		Assert.Equal(80, gd.SStar.GetBalance());
+		Assert.True(Get<Button>(cell, "_buyButton").interactable);
+		Assert.Equal(80, GlobalData.Instance.SStar.GetBalance());
 
+		// the store pays: the receipt goes to shop/purchase with the age band
 		TestStore.Pays = true;
-		iap.BuyProduct("sstar_100", () => bought++);
-		Assert.True(FrameStepper.RunUntil(() => bought == 1, 600));
+		cell.OnClickBuyButton();
+		Assert.True(FrameStepper.RunUntil(() => sstars.text == "180", 600));
 		var sent = Sent("shop/purchase");
 		Assert.Equal("sstar_100", (string)sent["productId"]);
 		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, (int)sent["ageType"]);
 		Assert.Equal("7", (string)JObject.Parse((string)sent["receipt"])["Payload"]);
-		Assert.Equal(180, gd.SStar.GetBalance());
-		Assert.Equal(4000, gd.PurchaseLimit.GetRemainingPrice());
-		Assert.Equal(1, gd.PurchaseCountList.Get(1).Count);
+		Assert.Equal("今月の残りご利用金額4000円", Get<Text>(buy, "_purchaseLimitText").text);
 		Assert.False(PlayerPrefs.HasKey("PURCHASE_RECEIPT"));
 	}
 }

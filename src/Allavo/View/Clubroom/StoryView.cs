@@ -42,7 +42,7 @@ namespace Allavo.View.Clubroom
 			StoryUser storyUser = GlobalData.Instance.StoryUser;
 			MasterDataManager master = Singleton<MasterDataManager>.Instance;
 
-			_masterStory = master.MasterStory.Find(storyUser.NowStoryId);
+			_masterStory = master.MasterStory.GetRecordList().Find(r => r.StoryId == storyUser.NowStoryId);
 			_storySelectView.SetActive(_masterStory != null);
 			if (_masterStory != null)
 			{
