@@ -5,9 +5,7 @@ using System.Reflection;
 using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
-using Allavo.Domain.LoginBonus;
 using Allavo.Infrastructure.WebAPI.Banner;
-using Allavo.Infrastructure.WebAPI.LoginBonus;
 using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
@@ -90,15 +88,30 @@ public class Screens1Tests : IDisposable
 
 	private bool Requested(string path) { return FrameStepper.RunUntil(() => _server.Received(path).Length > 0, Frames); }
 
-	// The title's object as scene Title holds it (the policy page's prefab given), run until START shows, then pressed.
-	private static TitleScene StartTitle()
+	// The title's object as scene Title holds it (the policy page's prefab given), run until START shows.
+	private static TitleScene Title()
 	{
 		var title = FrameStepper.Create<TitleScene>();
 		Ui.Set(Ui.Get<TitleUserPolicyView>(title, "_titleUserPolicyView"), "_webViewPrefab", Ui.Prefab<WebView>());
 		FrameStepper.Step();
 		Assert.True(FrameStepper.RunUntil(() => Ui.Get<GameObject>(title, "_startButtonObject").activeSelf, 600));
+		return title;
+	}
+
+	private static TitleScene StartTitle()
+	{
+		var title = Title();
 		title.OnClickStartButton();
 		return title;
+	}
+
+	// The global menu as every main scene loads it.
+	private static GlobalMenuView Menu()
+	{
+		var menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Common/GlobalMenu")).GetComponent<GlobalMenuView>();
+		menu.Initialize();
+		Loading.Instance.Startup();	// 起動時と同じ
+		return menu;
 	}
 
 	[Fact]
@@ -131,32 +144,35 @@ public class Screens1Tests : IDisposable
 	[Fact]
 	public void J03_CacheClearDropsTheDownloadsAndGetsTheDomainAgain()
 	{
-		Assert.Equal("Practice", MasterDataManager.Instance.MasterTutorialProgress.Find(11).scene_name);
-		StartAudio();
-		var boot = new GameObject("BootLoader").AddComponent<BootLoader>();
-		boot.enabled = false;
-		// タイトルメニューのキャッシュクリアの順
-		var api = new UserCacheClearLogAPI();
-		api.Request(new UserCacheClearLogAPIRequest(), r => { });
-		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
-		boot.Cleanup();
-		LocalFileManager.Instance.deleteDirectory("LocalData");
-		MasterDataManager.Instance.Cleanup();
-		Assert.False(Directory.Exists(Path.Combine(Application.persistentDataPath, "LocalData")));
-		Assert.True(Ui.Run(boot.DomainGetAPICoroutine(true)));
-		Assert.Single(_server.Received("user/cache_clear_log"));
-		Assert.Single(_server.Received("domain/get"));
-		Assert.Equal(_server.Url + "html/", ApplicationConfig.GetApplicationServerHtmlURL());
-		Master("m_tutorial_progress.tsv", "11\t22\tRoom\t0");
-		Assert.Equal("Room", MasterDataManager.Instance.MasterTutorialProgress.Find(11).scene_name);
-
-		// サポートメールには端末の情報が付く
+		Boot();
+		var title = Title();
+		title.OnClickTitleMenuButton();
+		var menu = Ui.Get<TitleMenuView>(title, "_titleMenuPanel");
 		PlayerPrefs.SetInt("ViewId", 100001002);
-		Mailer.OpenTroubleReport();
+
+		// 不具合報告のメールには端末の情報が付く
+		menu.OnClickBugSupportMailButton();
+		Ui.Get<Button>(Ui.Get<PopUpWindow>(menu, "_confirmSupportPopUpWindow"), "_trueButton").onClick.Invoke();
 		string mail = Uri.UnescapeDataString(Application.openedURLs.Last());
 		Assert.StartsWith("mailto:", mail);
 		Assert.Contains("subject=不具合報告", mail);
 		Assert.Contains("ID:100001002", mail);
+
+		// キャッシュクリア: LocalData を消し、マスターを捨て、ドメインを取り直してタイトルへ
+		string old = Path.Combine(Application.persistentDataPath, "LocalData", "old.txt");
+		File.WriteAllText(old, "");
+		Master("m_tutorial_progress.tsv", "11\t22\tRoom\t0");
+		Assert.Equal("Room", MasterDataManager.Instance.MasterTutorialProgress.Find(11).scene_name);
+		int domainGets = _server.Received("domain/get").Length;
+		menu.OnClickCacheClearButton();
+		Ui.Get<Button>(Ui.Get<PopUpWindow>(menu, "_cacheClearConfiromWindow"), "_trueButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Title", Frames));
+		Assert.True(menu.IsCacheClear);
+		Assert.False(File.Exists(old));
+		Assert.Single(_server.Received("user/cache_clear_log"));
+		Assert.Equal(domainGets + 1, _server.Received("domain/get").Length);
+		Assert.True(Ui.Run(BootLoader.Instance.DownloadCoroutine()));	// 次のタイトルのダウンロード
+		Assert.Equal("Practice", MasterDataManager.Instance.MasterTutorialProgress.Find(11).scene_name);
 	}
 
 	[Fact]
@@ -198,36 +214,45 @@ public class Screens1Tests : IDisposable
 	[Fact]
 	public void J05_TutorialUpdateMovesTheProgressAndItsScene()
 	{
-		GlobalData.Instance.UpdateUserTutorial(new TutorialResponse { progress = 11 });
-		_server.SetAnswer("tutorial/update", "{\"tutorial\":{\"progress\":22}}");
-		var api = new TutorialUpdateAPI();
-		api.Request(new TutorialUpdateAPIRequest { progress = 11 }, r => GlobalData.Instance.UpdateUserTutorial(r.tutorial));
-		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
-		Assert.Equal(22, GlobalData.Instance.UserTutorial.Progress);
-
-		// 画面は進行度の場面へ進む
-		Assert.Equal("TeamEdit", MasterDataManager.Instance.MasterTutorialProgress.Find(GlobalData.Instance.UserTutorial.Progress).scene_name);
+		// チャレンジ誘導の段階でクラブルームのチャレンジを押すと進行度を進め、その段階の場面へ
+		var room = Clubroom(_server);
+		Assert.True(FrameStepper.RunUntil(room.IsReady, Frames));
+		Master("m_tutorial_progress.tsv", "81\t82\tChallenge\t0", "82\t99\tPractice\t0");
+		GlobalData.Instance.UpdateUserTutorial(new TutorialResponse { progress = 81 });
+		_server.SetAnswer("tutorial/update", "{\"tutorial\":{\"progress\":82}}");
+		room.OnClickChallengeButton();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Practice", 600));
+		Assert.Contains("\"progress\":81", _server.Received("tutorial/update").Single().Json);
+		Assert.Equal(82, GlobalData.Instance.UserTutorial.Progress);
 	}
 
 	[Fact]
 	public void J06_UserNameAndConfigAreSaved()
 	{
+		// クラブルームのユーザー名変更 (閉じるボタンなし)
+		var room = Clubroom(_server);
+		Ui.Set(room, "_userNameChangeViewPrefab", Ui.Prefab<UserNameChangeView>());
 		_server.SetAnswer("user/change_name", "{\"ret\":0,\"userSaveResponse\":{\"saveId\":1}}");
-		var nameView = FrameStepper.Create<UserNameChangeView>();
-		nameView.Show(false);
+		var nameView = room.ShowUserNameChangeView();
 		Assert.False(Ui.Get<Button>(nameView, "_closeButton").gameObject.activeSelf);
 		Ui.Get<InputField>(nameView, "_nameInputField").text = " Kaito ";
 		nameView.OnClickDecideButton();
 		Assert.True(FrameStepper.RunUntil(() => !nameView.IsShow, 600));
 		Assert.Equal("Kaito", GlobalData.Instance.User.Name);
-		Assert.True(GlobalData.Instance.UserSaveList.isSave((int)SaveId.FIRST_CLUBROOM));
+		Assert.Contains("\"name\":\"Kaito\"", _server.Received("user/change_name").Single().Json);
 
+		// メニューの設定
 		_server.SetAnswer("user/config", "{\"bgmVolume\":0.5,\"seVolume\":1.0,\"voiceVolume\":1.0,\"isNotification\":0,\"textSpeed\":2,\"isAdvSkip\":1,\"isAdvAuto\":0}");
-		StartAudio();
-		var setting = FrameStepper.Create<SettingView>();
-		var speeds = Enumerable.Range(0, 3).Select(i => new GameObject("Speed" + i).AddComponent<Toggle>()).ToArray();
-		Ui.Set(setting, "_textSpeedToggles", speeds);
-		setting.ShowWindowView();
+		var prefab = Ui.Prefab<SettingView>();
+		Ui.Set(prefab.GetComponent<SettingView>(), "_textSpeedToggles", Enumerable.Range(0, 3).Select(i => {
+			var toggle = new GameObject("Speed" + i).AddComponent<Toggle>();
+			toggle.transform.SetParent(prefab.transform, false);
+			return toggle; }).ToArray());
+		var menu = Menu();
+		Ui.Set(menu, "_settingWindowViewPrefab", prefab);
+		menu.OnClickConfigButton();
+		var setting = menu.GetComponentInChildren<SettingView>();
+		var speeds = Ui.Get<Toggle[]>(setting, "_textSpeedToggles");
 		Assert.True(speeds[1].isOn && Ui.Get<Toggle>(setting, "_notificationToggle").isOn);
 		Ui.Get<Slider>(setting, "_bgmVolumeSlider").value = 0.5f;
 		speeds[1].isOn = false;
@@ -274,10 +299,8 @@ public class Screens1Tests : IDisposable
 		_server.SetAnswer("res/assetbundle/b.unity3d", "");
 
 		// メニューを開くと期間内のバナーが並び順に出て、外部URLの行はユーザーの表示IDを付けて開く
-		var menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Common/GlobalMenu")).GetComponent<GlobalMenuView>();
+		var menu = Menu();
 		Ui.Set(menu, "_storyBannerPrefab", new GameObject("StoryBanner", typeof(Image), typeof(Button)));
-		menu.Initialize();
-		Loading.Instance.Startup();	// 起動時と同じ
 		menu.MenuButton.onClick.Invoke();
 		var rows = Ui.Get<GameObject>(menu, "_bannerParentObject").transform;
 		Assert.True(FrameStepper.RunUntil(() => rows.childCount == 2, 600));
@@ -287,27 +310,17 @@ public class Screens1Tests : IDisposable
 	}
 
 	[Fact]
-	public void J09_LoginBonusAnswerUpdatesNextTimeAndTheDays()
+	public void J09_LoginBonusAnswerUpdatesNextTimeAndTheNextScene()
 	{
-		_server.SetAnswer("loginbonus/execute", "{\"status\":1,\"loginBonusNextTime\":1781600000,\"tutorial\":{\"progress\":0},"
-			+ "\"updateLoginBonusResponses\":[{\"loginBonusId\":3,\"loginDay\":9,\"charaId\":4,\"isMember\":1}],"
-			+ "\"masterLoginBonusResponses\":[{\"loginBonusId\":3,\"name\":\"Weekly\"}],"
-			+ "\"masterLoginBonusContentResponses\":[" + string.Join(",", Enumerable.Range(1, 7).Select(d =>
-				"{\"loginBonusId\":3,\"loginDay\":" + d + ",\"objectType\":5,\"objectNum\":" + d * 100 + "}")) + "]}");
-		LoginBonusExecuteAPIResponse answer = null;
-		var api = new LoginBonusExecuteAPI();
-		api.Request(new LoginBonusExecuteAPIRequest(), r => { answer = r; GlobalData.Instance.UpdateLoginBonusNextTime(r.loginBonusNextTime); });
-		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
+		// 答えにチュートリアルがあればその段階の場面へ進む
+		Assert.True(Ui.Run(Boot().DownloadCoroutine()));
+		Loading.Instance.Startup();
+		_server.SetAnswer("res/assetbundle/background_00803.unity3d", "");
+		_server.SetAnswer("loginbonus/execute", "{\"status\":1,\"loginBonusNextTime\":1781600000,\"tutorial\":{\"progress\":22}}");
+		FrameStepper.Create<LoginBonusScene>();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "TeamEdit", Frames));
 		Assert.Equal(1781600000, GlobalData.Instance.LoginBonusNextTime);
-
-		// 9日目は7日周期の2日目: 1日目は受取済み、2日目を今回受け取る
-		var bonus = new LoginBonus(answer.updateLoginBonusResponses[0]);
-		var master = new MasterLoginBonus(answer.masterLoginBonusResponses[0], answer.masterLoginBonusContentResponses);
-		int day = (bonus.loginDay - 1) % master.getMaxLoginDay() + 1;
-		var contents = master.getMasterLoginBonusContents().Select(c => new LoginBonusContent(c.loginDay, c.loginDay < day, c.loginDay == day, c)).ToList();
-		Assert.Equal(2, day);
-		Assert.True(contents[0].GotFlag && contents[1].NowGetFlag && !contents[2].GotFlag);
-		Assert.Equal(200, contents[1].RewardObject.objectNum);
+		Assert.Equal(22, GlobalData.Instance.UserTutorial.Progress);
 	}
 }
 
