@@ -40,8 +40,8 @@ namespace CriMana
 		}
 
 		public void Stop() { status = Status.Stop; }
-		// decoding step: the stand-in has nothing to decode
-		public void Update() { }
+		// decoding step: the stand-in has no frames to decode, so a playing movie ends at its first step
+		public void Update() { if (status == Status.Playing) status = Status.PlayEnd; }
 		public void Dispose() { Stop(); DisposeRendererResource(); }
 	}
 }

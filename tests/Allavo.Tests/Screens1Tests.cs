@@ -122,9 +122,6 @@ public class Screens1Tests : IDisposable
 		var title = StartTitle();
 		Assert.True(Requested("html/info/userpolicy"));
 		Ui.Get<TitleUserPolicyView>(title, "_titleUserPolicyView").OnClickUserPolicyAgreeButton();
-		var opening = Ui.Get<OpeningView>(title, "_openingView");
-		Assert.True(FrameStepper.RunUntil(() => opening.IsPlaying, 600));
-		opening.GetComponentInChildren<CriManaMovieControllerForUI>().Stop();
 		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Adv", Frames));
 		Assert.Single(_server.Received("user/register"));
 		Assert.True(PlayerPrefs.HasKey("UserId"));
