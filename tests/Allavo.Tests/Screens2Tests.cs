@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Allavo;
 using Allavo.Core;
+using Allavo.Data.Master;
 using Allavo.Domain.Album;
 using Allavo.Domain.Core;
 using Allavo.Domain.Emblem;
@@ -47,9 +48,11 @@ public class Screens2Tests : IDisposable
 		Master("m_chara", ServerRows("m_chara").Append("10001\tMob\tもぶ\t0\t0\t0\t0\t0\t#999999").ToArray());
 		foreach (var file in new[] { "m_costume_allavo_rate", "m_waza", "m_formation", "m_formation_param", "m_formation_position", "m_user_rank", "m_cuedata_bgm", "m_cuedata_se", "m_cuedata_voice" })
 			Master(file, ServerRows(file));
-		Master("m_skill", "11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0", "12\t1\t1\t1\tFocus\tPass +#VALUE#\t1\t3\t5\t10\t0\t1\t0\t0\t0",
+		Master("m_skill", "0\t0\t0\t0\t未設定\t\t0\t0\t0\t0\t0\t0\t0\t0\t0", "11\t1\t1\t1\tDash\tShoot +#VALUE#\t1\t1\t5\t10\t0\t1\t0\t0\t0", "12\t1\t1\t1\tFocus\tPass +#VALUE#\t1\t3\t5\t10\t0\t1\t0\t0\t0",
 			"13\t1\t2\t1\tCheer\tAll +#VALUE#\t6\t1\t3\t6\t0\t1\t0\t0\t0", "41\t1\t1\t4\tGuard\tDefense +#VALUE#\t1\t4\t5\t10\t0\t1\t0\t0\t0");
-		Master("m_chara_profile", "1\t1\tAoi\t0\t0\t", "1\t6\t1\t0\t0\t", "4\t1\tHina\t0\t0\t", "4\t6\t2\t0\t0\t", "18\t1\tRin\t0\t0\t", "18\t6\t1\t0\t0\t");
+		// Rin has every profile entry (her club member page shows them)
+		Master("m_chara_profile", new[] { "1\t1\tAoi\t0\t0\t", "1\t6\t1\t0\t0\t", "4\t1\tHina\t0\t0\t", "4\t6\t2\t0\t0\t", "18\t1\tRin\t0\t0\t" }
+			.Concat(Enumerable.Range(2, 24).Select(kind => "18\t" + kind + "\t1\t0\t0\t")).ToArray());
 		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
 			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
@@ -115,22 +118,56 @@ public class Screens2Tests : IDisposable
 		return FrameStepper.RunUntil(scene.IsEndSceneOK, 600);
 	}
 
+	// A scene's Start run from its scene argument, until the loading screen goes.
+	private static T Start<T>(string arg, int charaId, Action<T> editor) where T : SceneBase
+	{
+		AllavoSceneManager.Instance.AddSceneArg(arg, charaId);
+		Background(BgBaseId.Classroom);
+		var scene = FrameStepper.Create<T>();
+		AllavoSceneManager.Instance.SetActiveScene(scene);
+		editor(scene);
+		scene.GetComponentsInChildren<ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
+		FrameStepper.Step();
+		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, 3000));
+		return scene;
+	}
+
+	// A view deeper than the scene's object fills: made on its own, as the scene holds it.
+	private static void Held<T>(Component scene, string field) where T : Component
+	{
+		var view = FrameStepper.Create<T>();
+		view.transform.SetParent(scene.transform, false);
+		Ui.Set(scene, field, view);
+	}
+
+	private static void Tap(Component list, Func<ObjectDetail, bool> row)
+	{
+		list.GetComponentsInChildren<ObjectDetail>().Single(row).GetComponent<Button>().onClick.Invoke();
+	}
+
 	[Fact]
 	public void J11_ClubroomCharaAndPartnerAreSet()
 	{
 		_server.SetAnswer("user/set_clubroom_chara_id", "{\"charaId\":18,\"partnerCharaId\":4}");
-		var scene = Scene<ClubMemberScene>();
-		Ui.Set(scene, "_charaId", 18);
-		Ui.Set(scene, "_buttonBushituRectTransform", Ui.Get<GameObject>(scene, "_buttonBushituObj").AddComponent<RectTransform>());
-		var window = FrameStepper.Create<PartnerSelectWindow>();
-		Ui.Set(window, "_layoutViewList", new System.Collections.Generic.List<PartnerSelectItem> { FrameStepper.Create<PartnerSelectItem>() });
-		Ui.Set(scene, "_partnerSelectWindow", window);
+		GlobalData.Instance.CharaAllavoList.UpdateCharaAllavo(new Allavo.Infrastructure.WebAPI.Chara.CharaAllavoResponse { charaId = 4, targetCharaId = 18, allavo = 10 });
+		Background(BgAssetManager.Instance.GetBgId(BgBaseId.AllavoMap, BgTimeZoneId.Noon));
+		Download("assetbundle/chara_album_00018_04_01.unity3d");
+		PartnerSelectWindow window = null;
+		var scene = Start<ClubMemberScene>(SceneArg.ClubMember_CharaId, 18, s =>
+		{
+			// エディタで置かれたお相手の行の元
+			window = Ui.Get<PartnerSelectWindow>(s, "_partnerSelectWindow");
+			var item = FrameStepper.Create<PartnerSelectItem>();
+			item.transform.SetParent(window.transform, false);
+			Ui.Set(item, "_charaListView", window);
+			Ui.Set(window, "_layoutViewList", new System.Collections.Generic.List<PartnerSelectItem> { item });
+		});
+		Assert.False(Ui.Get<GameObject>(scene, "_settingBushituObj").activeSelf);
 
 		scene.OnClickBushituButton();
 		Assert.True(Ui.Get<GameObject>(scene, "_settingBushituObj").activeSelf);
-		window.Initialize(scene);
 		scene.OnClickPartnerSelectButton();
-		window.OnCharaSelect(4);
+		window.GetComponentsInChildren<PartnerSelectItem>().Single(i => i.CharaId == 4).OnCharaSelect();
 		Assert.False(window.gameObject.activeSelf);
 		Assert.Equal("<color=#37271E>Hina</color>", Ui.Get<Text>(scene, "_partnerCharaNameText").text);
 
@@ -144,57 +181,42 @@ public class Screens2Tests : IDisposable
 	public void J12_CostumeChangeIsSentAndApplied()
 	{
 		_server.SetAnswer("chara/change_costume", "{\"costumeId\":102}");
-		var scene = Scene<CostumeScene>();
-		var chara = GlobalData.Instance.CharaList.GetChara(1);
-		Ui.Set(scene, "_chara", chara);
-		Ui.Set(scene, "_masterData", MasterDataManager.Instance);
-		Ui.Set(scene, "_selectMasterCostume", MasterDataManager.Instance.MasterCostume.Find(101));
-		Ui.Set(scene, "_selectCostumeId", 101);
-		var popup = FrameStepper.Create<CostumePopUpWindowView>();
-		popup.Initialize();
-		popup.GetComponentsInChildren<ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
-		Ui.Set(scene, "_popUpWindow", popup);
-		Ui.Set(scene, "_costumeSelectedView", FrameStepper.Create<ObjectDetail>());
-		var list = FrameStepper.Create<CostumeListView>();
-		Rows<ObjectDetail>(list.CostumeScrollManager);
-		list.InitView(scene);
-		Ui.Set(scene, "_costumeListView", list);
+		var scene = Start<CostumeScene>(SceneArg.Costume_CharaId, 1, s =>
+		{
+			Held<CostumePopUpWindowView>(s, "_popUpWindow");
+			Rows<ObjectDetail>(Ui.Get<CostumeListView>(s, "_costumeListView").CostumeScrollManager);
+		});
+		var popup = Ui.Get<CostumePopUpWindowView>(scene, "_popUpWindow");
 
-		scene.ShowConfirmWindow(MasterDataManager.Instance.MasterCostume.Find(102));
+		Tap(Ui.Get<CostumeListView>(scene, "_costumeListView"), d => d.GetParamObject<MasterCostumeRecord>()?.costumeId == 102);
 		Assert.Equal("[Uniform2]に変更します", Ui.Get<Text>(popup, "_windowText").text);
 		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
 
 		Assert.True(EndScene(scene));
 		Assert.Contains("\"costumeId\":102", _server.Received("chara/change_costume").Single().Json);
-		Assert.Equal(102, chara.CostumeId);
+		Assert.Equal(102, GlobalData.Instance.CharaList.GetChara(1).CostumeId);
 	}
 
 	[Fact]
 	public void J13_LeaderSkillAnswerSplitsFieldAndBenchSkills()
 	{
 		_server.SetAnswer("chara/change_leader_skill", "{\"charaId\":1,\"skillIds\":[12,11,13]}");
-		var scene = Scene<SkillScene>();
-		var chara = GlobalData.Instance.CharaList.GetChara(1);
-		Ui.Set(scene, "_chara", chara);
-		Ui.Set(scene, "_masterData", MasterDataManager.Instance);
-		Ui.Set(scene, "_skillIds", new[] { 11, 0, 13 });
-		Ui.Set(scene, "_skillIndex", 1);
-		Ui.Set(scene, "_fieldSkillNum", 2);
-		typeof(SkillScene).GetProperty("SkillType").SetValue(scene, SkillScene.SkillTypeField);
-		var equips = Enumerable.Range(0, 3).Select(i => { var e = FrameStepper.Create<SkillEquipView>(); e.gameObject.AddComponent<Button>(); return e; }).ToArray();
-		Ui.Set(scene, "_equipSkill", equips);
-		foreach (var list in new[] { "_fieldSkillListView", "_benchSkillListView" })
+		AllavoSceneManager.Instance.AddSceneArg(SceneArg.Skill_FieldSkillNum, 2);
+		SkillEquipView[] equips = null;
+		var scene = Start<SkillScene>(SceneArg.Skill_CharaId, 1, s =>
 		{
-			Rows<ObjectDetail>(Ui.Get<SkillListView>(scene, list).ContentsScrollManager);
-			Ui.Get<SkillListView>(scene, list).InitView(scene);
-		}
-		var popup = FrameStepper.Create<SkillPopUpWindowView>();
-		popup.Initialize();
-		popup.GetComponentsInChildren<ObjectDetail>(true).ToList().ForEach(d => Tappable(d.gameObject));
-		Ui.Set(scene, "_popUpWindow", popup);
+			// エディタで置かれた装着枠3つ
+			equips = Enumerable.Range(0, 3).Select(i => { var e = FrameStepper.Create<SkillEquipView>(); e.gameObject.AddComponent<Button>(); return e; }).ToArray();
+			Ui.Set(s, "_equipSkill", equips);
+			Held<SkillPopUpWindowView>(s, "_popUpWindow");
+			foreach (var list in new[] { "_fieldSkillListView", "_benchSkillListView" })
+				Rows<ObjectDetail>(Ui.Get<SkillListView>(s, list).ContentsScrollManager);
+		});
+		var popup = Ui.Get<SkillPopUpWindowView>(scene, "_popUpWindow");
+		Assert.True(Ui.Get<GameObject>(equips[1], "_selectedObject").activeSelf);
 
 		// 空いている2枠目に装着: 確認は1つだけの表示
-		scene.ShowConfirmWindow(MasterDataManager.Instance.MasterSkill.Find(12));
+		Tap(Ui.Get<SkillListView>(scene, "_fieldSkillListView"), d => d.GetParamObject<MasterSkillRecord>()?.SkillId == 12);
 		Assert.True(Ui.Get<ObjectDetail>(popup, "_skillOneView").gameObject.activeSelf);
 		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
 		Assert.Equal("Focus", Ui.Get<Text>(equips[1], "_nameText").text);
@@ -203,6 +225,7 @@ public class Screens2Tests : IDisposable
 
 		Assert.True(EndScene(scene));
 		Assert.Contains("\"skillIds\":\"11,12,13\"", _server.Received("chara/change_leader_skill").Single().Json);
+		var chara = GlobalData.Instance.CharaList.GetChara(1);
 		Assert.Equal(new[] { 12, 11, 13 }, new[] { chara.FieldSkill_1.SkillId, chara.FieldSkill_2.SkillId, chara.BenchSkill.SkillId });
 	}
 
@@ -388,7 +411,9 @@ public class Screens2Tests : IDisposable
 		File.WriteAllText(path, "");
 	}
 
-	private static void Background(BgBaseId bg) { Download("assetbundle/background_" + BgAssetManager.Instance.GetBgId(bg).ToString("D5") + ".unity3d"); }
+	private static void Background(BgBaseId bg) { Background(BgAssetManager.Instance.GetBgId(bg)); }
+
+	private static void Background(int bgId) { Download("assetbundle/background_" + bgId.ToString("D5") + ".unity3d"); }
 
 	[Fact]
 	public void J10_MembersAreListedByYearAndOpenTheirPage()

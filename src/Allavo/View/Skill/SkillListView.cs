@@ -78,7 +78,7 @@ namespace Allavo.View.Skill
             if (selectSkillId != masterSkill.SkillId)
             {
                 this._skillList.Add(masterSkill.SkillId);
-                this._contentsScrollManager.AddObject(masterSkill.SkillId, update);
+                this._contentsScrollManager.AddObject(masterSkill.SkillId, true);
             }
         }
 
