@@ -171,8 +171,7 @@ namespace UnityEngine
 					Doomed.Remove(d);
 					if (!d.obj._destroyed) DestroyNow(d.obj);
 				}
-			// A frame takes real time on a device: let pending HTTP calls progress.
-			if (WWW.InFlight) System.Threading.Thread.Sleep(1);
+			WWW.WaitFrame();
 		}
 
 		static List<MonoBehaviour> Behaviours()

@@ -22,7 +22,9 @@ namespace UnityEngine
 	{
 		static readonly HttpClient Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 		static int _inFlight;
-		internal static bool InFlight { get { return Volatile.Read(ref _inFlight) > 0; } }
+		static readonly AutoResetEvent Finished = new AutoResetEvent(false);
+		// A frame takes real time on a device (1/30 s): while a call is pending, wait for one to end, at most that long.
+		internal static void WaitFrame() { if (Volatile.Read(ref _inFlight) > 0) Finished.WaitOne(33); }
 		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
 		volatile bool _done;
 		byte[] _bytes = new byte[0];
@@ -71,6 +73,7 @@ namespace UnityEngine
 			}
 			_done = true;
 			Interlocked.Decrement(ref _inFlight);
+			Finished.Set();
 		}
 
 		public bool isDone { get { return _done; } }
