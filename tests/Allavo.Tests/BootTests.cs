@@ -76,6 +76,7 @@ public class BootTests : IDisposable
 		Assert.Equal(_server.Url + "app/", ApplicationConfig.GetApplicationServerURL());
 		Assert.Equal(_server.Url + "res/", ApplicationConfig.GetResourceServerURL());
 		Assert.Contains(AndroidJavaObject.calls, c => c.method == "SetTapjoyNotificationEnable");
+		Assert.Contains("SetAppDataVersion " + ApplicationConfig.GetApplicationVersion(), TapjoyUnity.Tapjoy.Calls);
 
 		_server.SetAnswer("res/a", "A");
 		_server.SetAnswer("res/b", "B");

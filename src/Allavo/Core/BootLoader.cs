@@ -40,6 +40,8 @@ namespace Allavo.Core {
 			// 通知設定は端末に保存したユーザー設定(未設定ならオン)
 			Singleton<PushNotificationManager>.Instance.UserNotificationSetting = PlayerPrefs.GetInt(PlayerPrefsKey.IS_NOTIFICATION, 1) == 1;
 			Singleton<PushNotificationManager>.Instance.StartPushNotification();
+			AdvertiseTapjoy.GetInstance().Initialize();
+			AdvertiseTapjoy.GetInstance().SetAPPDataVersion();
 
 			SingletonMonoBehaviour<Loading>.Instance.Startup();
 			SingletonMonoBehaviour<GameAssetManager>.Instance.Startup();
@@ -136,6 +138,7 @@ namespace Allavo.Core {
 			PlayerPrefs.SetString(PlayerPrefsKey.CryptIV, userAuth.iv);
 			PlayerPrefs.SetInt(PlayerPrefsKey.IS_NOTIFICATION, userConfig.isNotification);
 			PlayerPrefs.Save();
+			AdvertiseTapjoy.GetInstance().SetUserID(user.userId.ToString());
 			Debug.Log("BootLoader: user " + user.userId);
 		}
 
