@@ -13,6 +13,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Ui;
 
 public class DebugMenuTests : IDisposable
 {
@@ -111,11 +112,4 @@ public class DebugMenuTests : IDisposable
 		Assert.Equal("キャラクタを追加しました(C)", Field<Text>(_menu, "_debugInfoText").text);
 	}
 
-	private static void Master(string file, params string[] rows)
-	{
-		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file);
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
-		MasterDataManager.Instance.Cleanup();
-	}
 }

@@ -23,6 +23,7 @@ using Allavo.Infrastructure.WebAPI.Team;
 using Allavo.Infrastructure.WebAPI.User;
 using UnityEngine;
 using Xunit;
+using static Ui;
 
 public class DomainTests : IDisposable
 {
@@ -62,13 +63,6 @@ public class DomainTests : IDisposable
 		return "{\"charaId\":" + id + ",\"costumeId\":" + costumeId + ",\"shoot\":" + shoot + ",\"dribble\":" + dribble + ",\"pass\":" + pass + ",\"defense\":" + defense + "}";
 	}
 
-	static void Master(string file, params string[] rows)
-	{
-		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file);
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
-		MasterDataManager.Instance.Cleanup();
-	}
 
 	static void Signin(string json)
 	{

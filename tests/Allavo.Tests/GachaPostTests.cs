@@ -17,6 +17,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Ui;
 
 // The present box (J32) and gacha (J34) through their scenes and views, as the program joins them after the boot.
 public class GachaPostTests : IDisposable
@@ -51,13 +52,6 @@ public class GachaPostTests : IDisposable
 		FrameStepper.Reset();
 	}
 
-	static void Master(string file, params string[] rows)
-	{
-		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file + ".tsv");
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
-		MasterDataManager.Instance.Cleanup();
-	}
 
 	// The art the screen loads from the resource server: blank files.
 	void Art(params string[] files) { foreach (var file in files) _server.SetAnswer("res/" + file, ""); }

@@ -19,6 +19,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Ui;
 
 // Screens 1 (title, title menu, tutorial, profile and settings, club room, global menu, login bonus): each job through the classes its screen calls.
 public class Screens1Tests : IDisposable
@@ -44,13 +45,6 @@ public class Screens1Tests : IDisposable
 		FrameStepper.Reset();
 	}
 
-	private static void Master(string file, params string[] rows)
-	{
-		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file);
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
-		MasterDataManager.Instance.Cleanup();
-	}
 
 	// 起動時と同じくサウンドを用意する (キューの表はサーバーの見本)
 	private static void StartAudio()
@@ -343,6 +337,15 @@ static class Ui
 		for (var t = view.GetType(); t != null; t = t.BaseType)
 			if (t.GetField(name, Fields) is FieldInfo f) return f;
 		throw new ArgumentException(name);
+	}
+
+	// A master table as downloaded: a header line, then the rows.
+	public static void Master(string file, params string[] rows)
+	{
+		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + (file.EndsWith(".tsv") ? file : file + ".tsv"));
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
+		MasterDataManager.Instance.Cleanup();
 	}
 
 	public static void Set(object view, string field, object value) { Field(view, field).SetValue(view, value); }

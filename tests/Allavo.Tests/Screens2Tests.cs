@@ -29,6 +29,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Ui;
 
 // Screens 2 (club members, costume, skill, item list, book, album, emblems, team edit and strategy): each job through the classes its screen calls.
 public class Screens2Tests : IDisposable
@@ -79,13 +80,6 @@ public class Screens2Tests : IDisposable
 		Ui.Get<RectTransform>(list, "_scrollRect").gameObject.AddComponent<ScrollRect>();
 	}
 
-	private static void Master(string file, params string[] rows)
-	{
-		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file + ".tsv");
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
-		MasterDataManager.Instance.Cleanup();
-	}
 
 	// A scene's object as its scene holds it; its Start (the whole screen's start-up) is not run.
 	private static T Scene<T>() where T : SceneBase

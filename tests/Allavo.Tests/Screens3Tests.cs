@@ -16,6 +16,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Ui;
 
 // J16 practice (execute, little present, encounter) and J22 room, through the classes their screens call.
 public class Screens3Tests : IDisposable
@@ -45,13 +46,6 @@ public class Screens3Tests : IDisposable
 		return "{\"charaId\":" + id + ",\"costumeId\":" + costumeId + ",\"lv\":" + lv + ",\"shoot\":" + shoot + "}";
 	}
 
-	static void Master(string file, params string[] rows)
-	{
-		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file);
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
-		MasterDataManager.Instance.Cleanup();
-	}
 
 	static T Field<T>(object owner, string name) where T : Component
 	{

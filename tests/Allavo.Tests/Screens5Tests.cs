@@ -24,6 +24,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static Ui;
 
 // Screens 5 (jobs J17, J29-J31, J33, J35, J36; J32 and J34 are in GachaPostTests): each screen's scene as the game opens it,
 // against the game server's stand-in.
@@ -58,13 +59,6 @@ public class Screens5Tests : IDisposable
 		FrameStepper.Reset();
 	}
 
-	static void Master(string file, params string[] rows)
-	{
-		var path = Path.Combine(Application.persistentDataPath, MasterDataManager.MasterDataPath + file);
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, "header\n" + string.Join("\n", rows));
-		MasterDataManager.Instance.Cleanup();
-	}
 
 	// Art the scene opens: an empty bundle file in the download folder (its assets are blank placeholders).
 	static void Bundles(params string[] names)
