@@ -31,33 +31,8 @@ public class AlertViewController : ViewController
 		}
 		GameObject obj = GameObject.Instantiate(_prefab);
 		AlertViewController con = obj.GetComponent<AlertViewController>();
-		if (con == null) {
-			// プレハブに絵が無い(空の)時はビューを付ける
-			con = obj.AddComponent<AlertViewController>();
-		}
 		con.UpdateContent(title, message, options);
 		return con;
-	}
-
-	private void Awake()
-	{
-		// プレハブに無い部品は作る
-		_titleText = Part(_titleText, "Title");
-		_messageText = Part(_messageText, "Message");
-		_okButton = Part(_okButton, "OkButton");
-		_okButtonText = Part(_okButtonText, "OkButtonText");
-		_cancelButton = Part(_cancelButton, "CancelButton");
-		_cancelButtonText = Part(_cancelButtonText, "CancelButtonText");
-	}
-
-	private T Part<T>(T part, string name) where T : Component
-	{
-		if (part != null) {
-			return part;
-		}
-		GameObject obj = new GameObject(name);
-		obj.transform.SetParent(transform, false);
-		return obj.AddComponent<T>();
 	}
 
 	/// <summary>
