@@ -156,16 +156,51 @@ namespace UnityEngine
 			return op;
 		}
 
-		// A prefab is the text file Resources/<path>.prefab beside the game's assembly, one component type a line;
-		// without one it is a blank placeholder (missing art).
+		// A prefab is the text file Resources/<path>.prefab beside the game's assembly; without one it is a blank
+		// placeholder (missing art).
 		static GameObject Prefab(string path, string name)
 		{
-			var go = GameObject.Asset(name);
 			var file = Path.Combine(AppContext.BaseDirectory, "Resources", (path ?? "") + ".prefab");
-			if (File.Exists(file))
-				foreach (var line in File.ReadAllLines(file))
-					if (line.Trim().Length > 0) Fill(go.AddComponent(FindType(line.Trim())), 0, true);
+			return Prefab(name, File.Exists(file) ? File.ReadAllLines(file) : new string[0]);
+		}
+
+		// The prefab's lines, one thing a line:
+		//   Type.Name                      a component of the prefab's object
+		//   Child: Type.Name Type.Name     a child of that name with these components ("A/Child": under child A)
+		//   _field = Prefabs/Path          the serialized field of that name holds the prefab at this Resources path
+		internal static GameObject Prefab(string name, string[] lines)
+		{
+			var go = GameObject.Asset(name);
+			var added = new List<Component>();
+			var fields = new List<string[]>();
+			foreach (var line in lines)
+			{
+				var parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+				if (parts.Length == 0) continue;
+				if (parts.Length == 3 && parts[1] == "=") { fields.Add(parts); continue; }
+				var holder = go;
+				int first = parts[0].EndsWith(":") ? 1 : 0;
+				if (first == 1)
+				{
+					var at = parts[0].TrimEnd(':');
+					int slash = at.LastIndexOf('/');
+					holder = GameObject.Asset(at.Substring(slash + 1));
+					holder.transform.SetParent(slash > 0 ? go.transform.Find(at.Substring(0, slash)) : go.transform, false);
+				}
+				for (int i = first; i < parts.Length; i++) added.Add(holder.AddComponent(FindType(parts[i])));
+			}
+			foreach (var f in fields)
+				foreach (var c in go.GetComponents<Component>())
+					if (SerializedField(c.GetType(), f[0]) is FieldInfo field) field.SetValue(c, Placeholder(f[2], field.FieldType));
+			foreach (var c in added) Fill(c, 0, true);
 			return go;
+		}
+
+		static FieldInfo SerializedField(Type t, string name)
+		{
+			for (; t != null; t = t.BaseType)
+				if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f;
+			return null;
 		}
 
 		internal static Type FindType(string name)
@@ -183,12 +218,22 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
-					var ft = f.FieldType;
+					var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
 					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
-					var child = asset ? GameObject.Asset(f.Name) : new GameObject(f.Name);
-					child.transform.SetParent(c.transform, false);
+					// The prefab's children named after the field are what it holds (one each, for an array).
+					var named = c.transform._children.FindAll(x => x.name == f.Name);
+					if (f.FieldType.IsArray)
+					{
+						if (named.Count == 0) continue;
+						var items = Array.CreateInstance(ft, named.Count);
+						for (int i = 0; i < named.Count; i++) items.SetValue(ft == typeof(GameObject) ? named[i].gameObject : named[i].GetComponent(ft), i);
+						f.SetValue(c, items);
+						continue;
+					}
+					var child = named.Count > 0 ? named[0].gameObject : asset ? GameObject.Asset(f.Name) : new GameObject(f.Name);
+					if (named.Count == 0) child.transform.SetParent(c.transform, false);
 					if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
-					var added = child.AddComponent(ft);
+					var added = child.GetComponent(ft) ?? child.AddComponent(ft);
 					f.SetValue(c, added);
 					if (depth < 2 && added is MonoBehaviour) Fill(added, depth + 1, asset);
 				}

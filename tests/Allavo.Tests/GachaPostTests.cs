@@ -108,6 +108,15 @@ public class GachaPostTests : IDisposable
 		Assert.Equal(3, gd.ItemList.GetNum(3));
 		Assert.Equal(155, gd.SStar.GetBalance());
 		Assert.Equal(100, gd.User.MP);
+
+		// the global menu's history log asks the server for the whole history once
+		_server.SetAnswer("post/history", "{\"postHistoryResponses\":[{\"historyId\":1,\"objectType\":1,\"objectNum\":5,\"message\":\"Gift\",\"receiveTime\":" + Now + "}]}");
+		var menu = Ui.Get<GlobalMenuView>(scene, "_globalMenuView");
+		menu.OnClickPostHistorytButton();
+		var log = menu.GetComponentInChildren<PostReceiveLogListView>();
+		Assert.True(FrameStepper.RunUntil(() => log.GetComponentInChildren<PostReceiveLogView>() != null, 600));
+		Assert.Equal("Gift", Ui.Get<Text>(log.GetComponentInChildren<PostReceiveLogView>(), "_messageText").text);
+		Assert.Single(_server.Received("post/history"));
 		Assert.Empty(_exceptions);
 	}
 

@@ -10,6 +10,7 @@ using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Common;
+using Allavo.View.EventMap;
 using Allavo.View.Gadget;
 using Allavo.View.Title;
 using Amazing;
@@ -35,7 +36,8 @@ public class Screens1Tests : IDisposable
 		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
 		Master("m_tutorial_progress.tsv", "0\t11\tAdv\t100000100", "11\t22\tPractice\t0", "22\t24\tTeamEdit\t0", "99\t99\tClubroom\t0");
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"viewId\":100001007,\"name\":\"Aoi\",\"rank\":3,\"cp\":10,\"maxCP\":10},"
-			+ "\"userConfig\":{\"bgmVolume\":1.0,\"seVolume\":1.0,\"voiceVolume\":1.0,\"isNotification\":1,\"textSpeed\":1},\"tutorial\":{\"progress\":99},\"sstar\":{\"freeSStar\":120}}"));
+			+ "\"userConfig\":{\"bgmVolume\":1.0,\"seVolume\":1.0,\"voiceVolume\":1.0,\"isNotification\":1,\"textSpeed\":1},\"tutorial\":{\"progress\":99},\"sstar\":{\"freeSStar\":120},"
+			+ "\"masterEvents\":[{\"eventId\":5,\"unlockConditionStoryId\":10203}]}"));
 	}
 
 	public void Dispose()
@@ -170,8 +172,9 @@ public class Screens1Tests : IDisposable
 	public void J04_MigrationCreateShowsTheCodeAndExecuteReplacesTheSavedIds()
 	{
 		_server.SetAnswer("migration/create", "{\"migration\":{\"code\":\"AB12CD34\",\"pass\":\"0612\",\"validTime\":" + (TimeUtil.GetNowUnixTime() + 86400) + "}}");
-		var view = FrameStepper.Create<MigrationCreateView>();
-		view.Show();
+		var menu = Menu();
+		menu.OnClickMigrationButton();
+		var view = menu.GetComponentInChildren<MigrationCreateView>();
 		Assert.False(Ui.Get<GameObject>(view, "_codeArea").activeSelf);
 
 		Ui.Get<InputField>(view, "_passInputField").text = "0612";
@@ -234,13 +237,7 @@ public class Screens1Tests : IDisposable
 
 		// メニューの設定
 		_server.SetAnswer("user/config", "{\"bgmVolume\":0.5,\"seVolume\":1.0,\"voiceVolume\":1.0,\"isNotification\":0,\"textSpeed\":2,\"isAdvSkip\":1,\"isAdvAuto\":0}");
-		var prefab = Ui.Prefab<SettingView>();
-		Ui.Set(prefab.GetComponent<SettingView>(), "_textSpeedToggles", Enumerable.Range(0, 3).Select(i => {
-			var toggle = new GameObject("Speed" + i).AddComponent<Toggle>();
-			toggle.transform.SetParent(prefab.transform, false);
-			return toggle; }).ToArray());
 		var menu = Menu();
-		Ui.Set(menu, "_settingWindowViewPrefab", prefab);
 		menu.OnClickConfigButton();
 		var setting = menu.GetComponentInChildren<SettingView>();
 		var speeds = Ui.Get<Toggle[]>(setting, "_textSpeedToggles");
@@ -286,18 +283,26 @@ public class Screens1Tests : IDisposable
 		GlobalData.Instance.MasterBannerList.UpdateResponses(new[] {
 			new MasterBannerResponse { bannerId = 1, imagePath = "b", bannerType = 1, param = "Gacha,7", sort = 2, startTime = now - 60, endTime = now + 60 },
 			new MasterBannerResponse { bannerId = 2, imagePath = "b", bannerType = 2, param = "https://example.com/ev?x=1", sort = 1, startTime = now - 60, endTime = now + 60 },
-			new MasterBannerResponse { bannerId = 3, imagePath = "b", bannerType = 4, param = "event/top", sort = 3, startTime = now - 120, endTime = now - 60 } });
+			new MasterBannerResponse { bannerId = 3, imagePath = "b", bannerType = 4, param = "event/top", sort = 3, startTime = now - 120, endTime = now - 60 },
+			new MasterBannerResponse { bannerId = 4, imagePath = "b", bannerType = 1, param = "EventMap,5", sort = 4, startTime = now - 60, endTime = now + 60 } });
 		_server.SetAnswer("res/assetbundle/b.unity3d", "");
 
 		// メニューを開くと期間内のバナーが並び順に出て、外部URLの行はユーザーの表示IDを付けて開く
 		var menu = Menu();
-		Ui.Set(menu, "_storyBannerPrefab", new GameObject("StoryBanner", typeof(Image), typeof(Button)));
 		menu.MenuButton.onClick.Invoke();
 		var rows = Ui.Get<GameObject>(menu, "_bannerParentObject").transform;
-		Assert.True(FrameStepper.RunUntil(() => rows.childCount == 2, 600));
+		Assert.True(FrameStepper.RunUntil(() => rows.childCount == 3, 600));
 		Assert.True(menu.IsOpenGlobalMenu());
 		rows.GetChild(0).GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("https://example.com/ev?x=1&vid=100001007", Application.openedURLs.Last());
+
+		// まだ参加できないイベントのバナーはタップを送ってから解放条件を出す
+		rows.GetChild(2).GetComponent<Button>().onClick.Invoke();
+		EventUnlockConditionPopUpWindowView popup = null;
+		Assert.True(FrameStepper.RunUntil(() => (popup = menu.GetComponentInChildren<EventUnlockConditionPopUpWindowView>()) != null, 600));
+		Assert.Single(_server.Received("event_banner/tap"));
+		Assert.Contains("『メインストーリー第1部第2章第3話』", Ui.Get<Text>(popup, "_windowText").text);
+		Assert.NotEqual("EventMap", SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]

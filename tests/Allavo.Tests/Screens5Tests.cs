@@ -26,7 +26,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Ui;
 
-// Screens 5 (jobs J17, J29-J31, J33, J35, J36; J32 and J34 are in GachaPostTests): each screen's scene as the game opens it,
+// Screens 5 (jobs J17, J29-J31, J33, J35-J37; J32 and J34 are in GachaPostTests): each screen's scene as the game opens it,
 // against the game server's stand-in.
 public class Screens5Tests : IDisposable
 {
@@ -95,15 +95,6 @@ public class Screens5Tests : IDisposable
 		owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
 	}
 
-	// Prefabs/AllavoMap/AllavoMapNode: a button image with its icon and "new" mark (children by name, which a .prefab file can't give)
-	static GameObject Node()
-	{
-		var node = new GameObject("AllavoMapNode", typeof(Image), typeof(Button));
-		new GameObject("ImageIcon", typeof(Image)).transform.SetParent(node.transform);
-		new GameObject("ImageNew", typeof(Image)).transform.SetParent(node.transform);
-		return node;
-	}
-
 	// A list that scrolls copies of one cell, as the scene holds it
 	static void Scroll(ScrollManager list, Component cell)
 	{
@@ -128,7 +119,6 @@ public class Screens5Tests : IDisposable
 
 		var scene = FrameStepper.Create<AllavoMapScene>();
 		var map = Get<AllavoMapCharaView>(scene, "_allavoMapCharaView");
-		Set(map, "_allavoMapNodePrefab", Node());
 		FrameStepper.Create<AllavoMapSpriteManager>();
 		Open();
 		var detail = Get<AllavoMapCharaDetailView>(map, "_allavoMapCharaDetailView");
@@ -168,7 +158,6 @@ public class Screens5Tests : IDisposable
 
 		var scene = FrameStepper.Create<EventMapScene>();
 		var map = Get<EventMapView>(scene, "_eventMapView");
-		Set(map, "_allavoMapNodePrefab", Node());
 		FrameStepper.Create<AllavoMapSpriteManager>();
 		Open();
 		var points = Get<Text>(Get<EventMapPointView>(scene, "_eventMapPointView"), "_eventMapPointText");
@@ -330,13 +319,13 @@ public class Screens5Tests : IDisposable
 	}
 
 	[Fact]
-	public void J35_J36_ShopRegistersTheAgeThenBuysOnlyWhenTheStorePays()
+	public void J35_J36_J37_ShopRegistersTheAgeOffersTheOfferwallThenBuysOnlyWhenTheStorePays()
 	{
 		PlayerPrefs.SetInt("UserId", 7);
 		GlobalData.Instance.PurchaseCountList.Update(JsonUtility.FromJson<PurchaseCountResponse>("{\"productManId\":2,\"purchaseCount\":1}"));
 		Bundles(Background(BgBaseId.Shop));
 		_server.SetAnswer("shop/list", "{\"products\":[{\"productManId\":1,\"productId\":\"sstar_100\",\"storeProductId\":\"jp.sstar100\",\"name\":\"100\",\"price\":1000,\"sstar\":100},"
-			+ "{\"productManId\":2,\"productId\":\"sstar_once\",\"storeProductId\":\"jp.once\",\"price\":100,\"limitCount\":1}]}");
+			+ "{\"productManId\":2,\"productId\":\"sstar_once\",\"storeProductId\":\"jp.once\",\"price\":100,\"limitCount\":1}],\"isDisplayTapjoy\":1}");
 		_server.SetAnswer("shop/register_birthday", "{\"ageType\":1}");
 		_server.SetAnswer("shop/purchase", "{\"sstar\":{\"freeSStar\":50,\"paySStar\":130},\"purchaseLimit\":{\"price\":1000},\"purchaseCount\":{\"productManId\":1,\"purchaseCount\":1}}");
 
@@ -355,9 +344,17 @@ public class Screens5Tests : IDisposable
 		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, (int)Sent("shop/register_birthday")["ageType"]);
 		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, PlayerPrefs.GetInt("AgeType"));
 		Assert.Equal("今月の残りご利用金額5000円", Get<Text>(buy, "_purchaseLimitText").text);
-		// the product bought up to its limit is not offered
-		var cell = Assert.Single(Get<GameObject>(buy, "_contentObject").GetComponentsInChildren<ProductCellView>());
-		Assert.Equal("¥1000", Get<Text>(cell, "_priceText").text);
+		// the offerwall's cell first; the product bought up to its limit is not offered
+		var cells = Get<GameObject>(buy, "_contentObject").GetComponentsInChildren<ProductCellView>();
+		Assert.Equal(new[] { "無料", "¥1000" }, cells.Select(c => Get<Text>(c, "_priceText").text));
+		var cell = cells[1];
+
+		// the offerwall shows the Tapjoy loading until the placement answers; with no content it goes again
+		cells[0].OnClickBuyButton();
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<TapjoyLoadingViewController>());
+		FrameStepper.Step();
+		Assert.Null(UnityEngine.Object.FindObjectOfType<TapjoyLoadingViewController>());
+		Assert.Contains("RequestContent Shop", TapjoyUnity.Tapjoy.Calls);
 
 		// the store refuses: nothing is sent, the S-stars stay, the button comes back
 		var sstars = Get<Text>(Get<UserSStarView>(scene, "_userSStarView"), "_sstarText");
