@@ -336,7 +336,8 @@ public class Screens5Tests : IDisposable
 		GlobalData.Instance.PurchaseCountList.Update(JsonUtility.FromJson<PurchaseCountResponse>("{\"productManId\":2,\"purchaseCount\":1}"));
 		Bundles(Background(BgBaseId.Shop));
 		_server.SetAnswer("shop/list", "{\"products\":[{\"productManId\":1,\"productId\":\"sstar_100\",\"storeProductId\":\"jp.sstar100\",\"name\":\"100\",\"price\":1000,\"sstar\":100},"
-			+ "{\"productManId\":2,\"productId\":\"sstar_once\",\"storeProductId\":\"jp.once\",\"price\":100,\"limitCount\":1}]}");
+			+ "{\"productManId\":2,\"productId\":\"sstar_once\",\"storeProductId\":\"jp.once\",\"price\":100,\"limitCount\":1},"
+			+ "{\"productManId\":3,\"productId\":\"sstar_500\",\"storeProductId\":\"jp.sstar500\",\"price\":4500,\"sort\":1}]}");
 		_server.SetAnswer("shop/register_birthday", "{\"ageType\":1}");
 		_server.SetAnswer("shop/purchase", "{\"sstar\":{\"freeSStar\":50,\"paySStar\":130},\"purchaseLimit\":{\"price\":1000},\"purchaseCount\":{\"productManId\":1,\"purchaseCount\":1}}");
 
@@ -355,9 +356,11 @@ public class Screens5Tests : IDisposable
 		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, (int)Sent("shop/register_birthday")["ageType"]);
 		Assert.Equal((int)LocalSaveData.AgeTypes.AGE_10, PlayerPrefs.GetInt("AgeType"));
 		Assert.Equal("今月の残りご利用金額5000円", Get<Text>(buy, "_purchaseLimitText").text);
-		// the product bought up to its limit is not offered
-		var cell = Assert.Single(Get<GameObject>(buy, "_contentObject").GetComponentsInChildren<ProductCellView>());
-		Assert.Equal("¥1000", Get<Text>(cell, "_priceText").text);
+		// the product bought up to its limit is not offered; the others are within the 5000 yen left
+		Func<ProductCellView[]> cells = () => Get<GameObject>(buy, "_contentObject").GetComponentsInChildren<ProductCellView>();
+		Assert.Equal(new[] { "¥1000", "¥4500" }, cells().Select(c => Get<Text>(c, "_priceText").text));
+		Assert.All(cells(), c => Assert.True(Get<Button>(c, "_buyButton").interactable));
+		var cell = cells()[0];
 
 		// the store refuses: nothing is sent, the S-stars stay, the button comes back
 		var sstars = Get<Text>(Get<UserSStarView>(scene, "_userSStarView"), "_sstarText");
@@ -378,5 +381,44 @@ public class Screens5Tests : IDisposable
 		Assert.Equal("7", (string)JObject.Parse((string)sent["receipt"])["Payload"]);
 		Assert.Equal("今月の残りご利用金額4000円", Get<Text>(buy, "_purchaseLimitText").text);
 		Assert.False(PlayerPrefs.HasKey("PURCHASE_RECEIPT"));
+		// 4000 yen left: the 4500 yen product can't be bought, the 1000 yen one still can
+		Assert.Equal(new[] { true, false }, cells().Select(c => Get<Button>(c, "_buyButton").interactable));
+	}
+
+	[Fact]
+	public void J35_CPRecoveryOffersTheDailyFreeOnceThenSpendsTheChosenItem()
+	{
+		// a half-recovery drink held twice; today's free recovery not used yet
+		Master("m_recovery_item", "3\tDrink\t\t-2\t0");
+		GlobalData.Instance.RecoveryItemList.UpdateItem(new Allavo.Infrastructure.WebAPI.Item.RecoveryItemResponse { itemId = 3, itemNum = 2 });
+		Bundles(Background(BgBaseId.Shop));
+		var scene = FrameStepper.Create<ShopScene>();
+		Set(scene, "_webViewPrefab", FrameStepper.Create<WebView>().gameObject);
+		Open();
+		var cp = Get<UserCPView>(scene, "_userCPView");
+		Func<PopUpWindow> popup = () => Get<PopUpWindow>(Get<CPRecoveryPopupWindowView>(cp, "_cpRecoveryPopupWindowView"), "_popUpWindow");
+		Func<Button> free = () => Get<Button>(popup(), "_trueButton");
+
+		// S-stars (id 0) and the held drink are offered beside the free recovery
+		cp.OnClickButtonCPRecovery();
+		var rows = popup().GetComponentsInChildren<CPRecoverySelectView>();
+		Assert.Equal(new[] { "Sスター", "Drink" }, rows.Select(r => Get<Text>(r, "_titleText").text));
+		Assert.Equal("2 個", Get<Text>(rows[1], "_numText").text);
+		Assert.True(free().gameObject.activeSelf);
+		_server.SetAnswer("user/recovery_cp", "{\"user\":{\"userId\":7,\"cp\":10,\"maxCP\":10},\"updateRecoveryCPDaily\":1,\"recoveryCPDaily\":{\"daily\":\"" + TimeUtil.GetDaily(TimeUtil.GetNowDateTime()) + "\"}}");
+		free().onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => _server.Received("user/recovery_cp").Length == 1, 600));
+		Assert.Equal(1, (int)Sent("user/recovery_cp")["isFree"]);
+
+		// the free one is used for today: next time only the S-stars and the drink, which is spent one at a time
+		FrameStepper.Step(30);
+		cp.OnClickButtonCPRecovery();
+		FrameStepper.Step();
+		Assert.False(free().gameObject.activeSelf);
+		_server.SetAnswer("user/recovery_cp", "{\"user\":{\"userId\":7,\"cp\":5,\"maxCP\":10},\"recoveryItems\":[{\"itemId\":3,\"itemNum\":1}]}");
+		popup().GetComponentsInChildren<CPRecoverySelectView>()[1].Button.onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => GlobalData.Instance.RecoveryItemList.GetNum(3) == 1, 600));
+		var sent = Sent("user/recovery_cp");
+		Assert.Equal(new[] { 3, 1, 0 }, new[] { (int)sent["id"], (int)sent["num"], (int)sent["isFree"] });
 	}
 }

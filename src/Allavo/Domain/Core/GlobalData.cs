@@ -236,6 +236,10 @@ namespace Allavo.Domain.Core
 			ProductList = new ProductList(responses);
 		}
 
+		public void UpdateRecoveryCPDaily(WebAPI.Core.RecoveryCPDailyResponse response) {
+			RecoveryCPDaily = new RecoveryCPDaily(response.daily);
+		}
+
 		public void UpdatePurchaseLimit(WebAPI.Shop.PurchaseLimitResponse response) {
 			PurchaseLimit = new PurchaseLimit(response);
 		}

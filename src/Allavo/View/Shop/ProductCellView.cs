@@ -62,14 +62,16 @@ namespace Allavo.View.Shop
             _nameText.text = product.Name;
             _descriptionText.text = product.Description;
             _priceText.text = string.Format("¥{0}", product.Price);
+            SetBuyButtonInteractable(true);
         }
 
         /// <summary>
-        /// 購入ボタンのインタラクティブな状態を設定する
+        /// 購入ボタンのインタラクティブな状態を設定する (今月の残りご利用金額を超える商品は買えない)
         /// </summary>
         public void SetBuyButtonInteractable(bool v)
         {
-            _buyButton.interactable = v;
+            int remaining = GlobalData.Instance.PurchaseLimit.GetRemainingPrice();
+            _buyButton.interactable = v && (_productId == null || remaining == PurchaseLimit.RemainingPriceInfinite || GlobalData.Instance.ProductList.GetProduct(_productId).Price <= remaining);
         }
 
         /// <summary>
