@@ -7,10 +7,14 @@ using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Soccer;
 using Allavo.Domain.SoccerGame;
+using Allavo.Infrastructure.WebAPI.Banner;
+using Allavo.Infrastructure.WebAPI.Event;
+using Allavo.Infrastructure.WebAPI.Story;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Adv;
 using Allavo.View.AllavoMap;
+using Allavo.View.Clubroom;
 using Allavo.View.Common;
 using Allavo.View.Practice;
 using Allavo.View.Soccer;
@@ -168,6 +172,62 @@ public class Screens4Tests : IDisposable
 		_server.SetAnswer("soccer/start", "{\"status\":1,\"story\":{\"storyId\":1,\"unlockFlag\":1},\"scenarios\":[\"100010101,1\"]}");
 		new SoccerStart().RequestSoccerStartAPI();
 		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "SoccerConfirm", 600));
+	}
+
+	[Fact]
+	public void J24_StoryPanelOpensAChapterWithItsKeyReadsAStoryWithoutAMatchAndShowsABannersStory()
+	{
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		var room = Screens1Tests.Clubroom(_server);
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+		// story 1 (chapter 2, no opponent) behind the chapter's key; event 5's first story against team 20
+		Ui.Master("m_story", "1\t1\t2\t1\t5\t3\t10\t10\t0\t0\t0\t100020101\t0\t\t\t\t\t");
+		Ui.Master("m_story_episode", "1\t2\t1\tKickoff\t0");
+		Ui.Master("m_event_story", "1050101\t5\t1\t1\t5\t5\t10\t10\t10\t20\t1\t1\t105010101\t0\t\t\t\t\t");
+		Ui.Master("m_event_story_episode", "5\t1\t1\tBeach Cup\t0");
+		GlobalData.Instance.UpdateUserTutorial(new Allavo.Infrastructure.WebAPI.Tutorial.TutorialResponse { progress = 99 });
+		GlobalData.Instance.UpdateLoginBonusNextTime(Amazing.TimeUtil.GetNowUnixTime() + 3600);
+		GlobalData.Instance.StoryUser.UpdateNowStoryId(1);
+		GlobalData.Instance.StoryChapterKey.UpdateStoryChapterKey(new StoryChapterKeyResponse { partId = 1, chapterId = 2, unlockFlag = 1 });
+		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+		Func<StorySelectView> panel = () => Ui.Get<StorySelectView>(Ui.Get<StoryView>(room, "_storyView"), "_storySelectView");
+		var key = Ui.Get<Button>(panel(), "_keyButton");
+		Assert.Equal("Kickoff", Ui.Get<Text>(panel(), "_thisTitleText").text);
+		Assert.True(key.gameObject.activeSelf);
+
+		// the key opens the chapter; a story with no opponent reads its scenario
+		_server.SetAnswer("story/story_chapter_open", "{\"status\":1,\"storyChapterKeyResponse\":{\"partId\":1,\"chapterId\":2,\"unlockFlag\":0}}");
+		key.onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => !key.gameObject.activeSelf, 600));
+		Assert.False(Ui.Get<GameObject>(panel(), "_comingSoon").activeSelf);
+		Assert.Contains("\"part_id\":1,\"chapter_id\":2", _server.Received("story/story_chapter_open").Single().Json);
+		_server.SetAnswer("story/story_scenario", "{\"status\":1,\"getReward\":\"\"}");
+		Ui.Get<Button>(panel(), "_thisButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Adv", 600));
+		Assert.Contains("\"story_id\":1", _server.Received("story/story_scenario").Single().Json);
+		Assert.Equal(100020101, GlobalData.Instance.Adv.AdvId);
+
+		// back in the club room, the global menu's event banner opens it on the event's story: a match, read from its scenario on
+		long now = Amazing.TimeUtil.GetNowUnixTime();
+		GlobalData.Instance.MasterEventList.UpdateEvent(new MasterEventResponse { eventId = 5, startTime = now - 60, endTime = now + 60 });
+		GlobalData.Instance.MasterBannerList.UpdateResponses(new[] { new MasterBannerResponse { bannerId = 1, imagePath = "b", bannerType = 3, param = "1,5,1", startTime = now - 60, endTime = now + 60 } });
+		_server.SetAnswer("res/assetbundle/b.unity3d", "");
+		var menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Common/GlobalMenu")).GetComponent<GlobalMenuView>();
+		menu.Initialize();
+		Ui.Set(menu, "_storyBannerPrefab", new GameObject("StoryBanner", typeof(Image), typeof(Button)));
+		menu.MenuButton.onClick.Invoke();
+		var rows = Ui.Get<GameObject>(menu, "_bannerParentObject").transform;
+		Assert.True(FrameStepper.RunUntil(() => rows.childCount == 1, 600));
+		rows.GetChild(0).GetComponent<Button>().onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Clubroom", 600));
+		room = FrameStepper.Create<ClubroomScene>();
+		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+		Assert.Equal("Beach Cup", Ui.Get<Text>(panel(), "_thisTitleText").text);
+		_server.SetAnswer("event_soccer/start", "{\"status\":1,\"story\":{\"storyId\":1050101}}");
+		Ui.Get<Button>(panel(), "_thisButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => GlobalData.Instance.Adv.AdvId == 105010101, 600));
+		Assert.Contains("\"story_id\":1050101", _server.Received("event_soccer/start").Single().Json);
+		Assert.Equal(1, PlayerPrefs.GetInt("MAIN_STORY_SCENARIO_READ"));
 	}
 
 	private const string SoccerEndAnswer = "{\"soccerResultId\":9,\"strategy\":2,\"shootDiff\":5,\"teamId\":1,\"userScore\":3,\"targetScore\":1,\"isReadScenario\":1,\"updateUser\":{\"userId\":7,\"name\":\"Kei\",\"rank\":5,\"exp\":320},\"getReward\":\"\","

@@ -4,6 +4,7 @@ using Amazing.Audio;
 using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
+using Allavo.Domain.Event;
 using Allavo.Domain.Soccer;
 using Allavo.Domain.Story;
 using Allavo.Scene;
@@ -13,7 +14,7 @@ using UnityEngine;
 namespace Allavo.View.Clubroom
 {
 	/// <summary>
-	/// クラブルーム上左端・ストーリーのView (次に進むメインストーリーと、報酬獲得の情報バー)
+	/// クラブルーム上左端・ストーリーのView (表示するストーリーと、報酬獲得の情報バー)
 	/// </summary>
 	public class StoryView : MonoBehaviour
 	{
@@ -28,9 +29,18 @@ namespace Allavo.View.Clubroom
 
 		private ClubroomScene _scene;
 
-		private MasterStoryRecord _masterStory;
+		// 表示しているストーリー (イベントストーリーにパートはない)
+		private int _storyId;
 
-		private MasterStoryEpisodeRecord _masterEpisode;
+		private int _partId;
+
+		private int _chapterId;
+
+		private int _targetTeamId;
+
+		private int _startScenarioId;
+
+		private int _symbolCharacterId;
 
 		public Transform GlobalMenuParent { get { return _globalMenuParent; } }
 
@@ -42,19 +52,58 @@ namespace Allavo.View.Clubroom
 			StoryUser storyUser = GlobalData.Instance.StoryUser;
 			MasterDataManager master = Singleton<MasterDataManager>.Instance;
 
-			_masterStory = master.MasterStory.GetRecordList().Find(r => r.StoryId == storyUser.NowStoryId);
-			_storySelectView.SetActive(_masterStory != null);
-			if (_masterStory != null)
+			// バナーや試合の結果で表示するストーリーが決まっていればそれを、なければ進行中のストーリーを表示する
+			_storyId = storyUser.DisplayStoryId > 0 ? storyUser.DisplayStoryId : storyUser.NowStoryId;
+			string title = null, startTime = null, endTime = null;
+			int episodeId = 0, consumeCp = 0;
+			if (_storyId < Define.EVENT_STORY_ID)
 			{
-				_masterEpisode = master.MasterStoryEpisode.Find(_masterStory.PartId, _masterStory.ChapterId, _masterStory.EpisodeId);
-				_storySelectView.SetText(
-					string.Format("第{0}章 第{1}話", _masterStory.ChapterId, _masterStory.EpisodeId),
-					_masterEpisode == null ? string.Empty : _masterEpisode.Title,
-					_masterStory.ConsumeCp.ToString());
+				MasterStoryRecord story = master.MasterStory.GetRecordList().Find(r => r.StoryId == _storyId);
+				if (story != null)
+				{
+					MasterStoryEpisodeRecord episode = master.MasterStoryEpisode.Find(story.PartId, story.ChapterId, story.EpisodeId);
+					_partId = story.PartId;
+					_chapterId = story.ChapterId;
+					episodeId = story.EpisodeId;
+					title = episode.Title;
+					consumeCp = storyUser.IsClearStory(_storyId) ? story.AfterConsumeCp : story.ConsumeCp;
+					_targetTeamId = story.TargetTeamId;
+					_startScenarioId = story.StartScenarioId;
+					_symbolCharacterId = episode.SymbolCharacterId;
+					startTime = story.StartTime;
+					endTime = story.EndTime;
+				}
+			}
+			else
+			{
+				MasterEventStoryRecord story = master.MasterEventStory.GetRecordList().Find(r => r.EventStoryId == _storyId);
+				if (story != null)
+				{
+					MasterEventStoryEpisodeRecord episode = master.MasterEventStoryEpisode.Find(story.EventId, story.ChapterId, story.EpisodeId);
+					_chapterId = story.ChapterId;
+					episodeId = story.EpisodeId;
+					title = episode.Title;
+					consumeCp = storyUser.IsClearStory(_storyId) ? story.AfterConsumeCp : story.ConsumeCp;
+					_targetTeamId = story.TargetTeamId;
+					_startScenarioId = story.StartScenarioId;
+					_symbolCharacterId = episode.SymbolCharacterId;
+					startTime = story.StartTime;
+					endTime = story.EndTime;
+				}
+			}
+			_storySelectView.SetActive(title != null);
+			if (title != null)
+			{
+				_storySelectView.SetText(string.Format("第{0}章 第{1}話", _chapterId, episodeId), title, consumeCp.ToString());
 				_storySelectView.SetActiveNew(storyUser.NewStoryFlag);
-				_storySelectView.SetSoccerIconActive(_masterStory.TargetTeamId > 0);
-				_storySelectView.SetSymbolCharaActive(_masterEpisode != null && _masterEpisode.SymbolCharacterId > 0);
+				_storySelectView.SetSoccerIconActive(_targetTeamId > 0);
+				_storySelectView.SetSymbolCharaActive(_symbolCharacterId > 0);
 				_storySelectView.SetButtonCallBack(OnClickStoryButton);
+				// 章キーで開けていない章は鍵ボタンで開けるまで、公開期間外のストーリーは公開まで始められない
+				bool isLock = _partId > 0 && GlobalData.Instance.StoryChapterKey.IsLockStory(_partId, _chapterId);
+				_storySelectView.SetKeyButtonCallBack(OnClickKeyButton);
+				_storySelectView.SetKeyActive(isLock);
+				_storySelectView.SetComingSoonActive(isLock || !TimeUtil.IsTimeOfBetween(startTime, endTime, null));
 				storyUser.SetNewStoryFlag(false);
 			}
 
@@ -73,12 +122,12 @@ namespace Allavo.View.Clubroom
 		/// </summary>
 		public IEnumerator LoadAsset()
 		{
-			if (_masterEpisode == null || _masterEpisode.SymbolCharacterId <= 0)
+			if (_symbolCharacterId <= 0)
 			{
 				yield break;
 			}
 			Sprite sprite = null;
-			GameAssetManager.Instance.LoadCharaIconImage(_masterEpisode.SymbolCharacterId, asset => sprite = asset);
+			GameAssetManager.Instance.LoadCharaIconImage(_symbolCharacterId, asset => sprite = asset);
 			while (sprite == null)
 			{
 				yield return null;
@@ -90,14 +139,55 @@ namespace Allavo.View.Clubroom
 		{
 			AudioManager.Instance.PlaySE(1);
 			Loading.Instance.Show(0.0f);
-			SoccerStart soccerStart = new SoccerStart();
-			soccerStart.SetCPRecoveryCallback(() =>
+			GlobalData.Instance.StoryUser.UpdateNowStoryId(_storyId);
+
+			// 対戦相手のいないストーリーはシナリオだけを読む
+			if (_targetTeamId <= 0)
 			{
-				var cpRecovery = new CPRecoveryPopupWindowView(_scene);
-				cpRecovery.SetParent(_scene.Canvas.transform);
-				cpRecovery.Show(true);
-			});
+				StoryScenario storyScenario = new StoryScenario();
+				storyScenario.SetCPRecoveryCallback(ShowCPRecovery);
+				storyScenario.RequestStoryScenarioAPI();
+				return;
+			}
+
+			// 始めのシナリオを読むなら、勝った後のストーリー終了シナリオも読む
+			bool isReadScenario = !GlobalData.Instance.ScenarioList.IsRead(_startScenarioId);
+			if (_storyId >= Define.EVENT_STORY_ID)
+			{
+				EventSoccerStart eventSoccerStart = new EventSoccerStart();
+				eventSoccerStart.SetCPRecoveryCallback(ShowCPRecovery);
+				if (isReadScenario)
+				{
+					eventSoccerStart.ReadScenario();
+				}
+				eventSoccerStart.RequestSoccerStartAPI();
+				return;
+			}
+			SoccerStart soccerStart = new SoccerStart();
+			soccerStart.SetCPRecoveryCallback(ShowCPRecovery);
+			if (isReadScenario)
+			{
+				soccerStart.ReadScenario();
+			}
 			soccerStart.RequestSoccerStartAPI();
+		}
+
+		/// <summary>
+		/// 章キーで章を開ける
+		/// </summary>
+		private void OnClickKeyButton()
+		{
+			AudioManager.Instance.PlaySE(1);
+			StoryChapterKeyOpen storyChapterKeyOpen = new StoryChapterKeyOpen();
+			storyChapterKeyOpen.SetCallback(() => Initialize(_scene));
+			storyChapterKeyOpen.RequestStoryChapterKeyOpenAPI(_partId, _chapterId);
+		}
+
+		private void ShowCPRecovery()
+		{
+			var cpRecovery = new CPRecoveryPopupWindowView(_scene);
+			cpRecovery.SetParent(_scene.Canvas.transform);
+			cpRecovery.Show(true);
 		}
 	}
 }
