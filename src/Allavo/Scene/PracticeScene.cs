@@ -679,7 +679,7 @@ namespace Allavo.Scene
 			// 表示
 			_emblemNotice.SetNoticeEmblem(EmblemConditionId.CHARA_ALLAVO_NUM);
 			_emblemNotice.SetNoticeEmblem(EmblemConditionId.COSTUME_ALLAVO_NUM);
-			_emblemNotice.Prep(_generalComentRewardBandInfoBarParent);
+			_emblemNotice.Prep();
 
 			yield return null;
 

@@ -40,6 +40,7 @@ namespace Allavo.View.TeamEdit
 			_passText.text = chara.Pass.ToString();
 			_defenseText.text = chara.Defense.ToString();
 			_iconImage.sprite = positionEditView.GetCharaIconSprite(charaId);
+			SetCharaDragActive(true);
 		}
 
 		public int GetCharaId()

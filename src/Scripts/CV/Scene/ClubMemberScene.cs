@@ -167,6 +167,7 @@ namespace Allavo.Scene
                 _settingBushituObj.SetActive(true);
                 UpdateButtonBushituPosition(true);
                 _partnerCharaSelectButton.gameObject.SetActive(true);
+                _partnerCharaId = user.PartnerCharaId;
                 UpdatePartnerCharaNameText();
             }
             else

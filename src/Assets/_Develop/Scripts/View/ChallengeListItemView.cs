@@ -10,6 +10,7 @@ using Allavo.Infrastructure.WebAPI.Core;
 using Allavo.Infrastructure.WebAPI.Challenge;
 using Allavo.Domain.Core;
 using Allavo.Domain.Challenge;
+using Allavo.Domain.Master;
 using Allavo.Data.Master;
 using System.Text.RegularExpressions;
 

@@ -17,7 +17,7 @@ namespace Allavo.Domain.Core
 		public const int OBJECT_TYPE_COSTUME = RewardObjectResponse.OBJECT_TYPE_COSTUME;
 		public const int OBJECT_TYPE_SKILL = RewardObjectResponse.OBJECT_TYPE_SKILL;
 		public const int OBJECT_TYPE_ROOMITEM = RewardObjectResponse.OBJECT_TYPE_ROOM_ITEM;
-		public const int OBJECT_TYPE_RENSAI_LETTER = 12;	// 連載レター（図鑑のカテゴリ）
+		public const int OBJECT_TYPE_RENSAI_LETTER = RewardObjectResponse.OBJECT_TYPE_KEY_ITEM;	// 連載レター（図鑑のカテゴリ）
 
 		// 表示しない報酬の種別
 		public enum RewardObjectType

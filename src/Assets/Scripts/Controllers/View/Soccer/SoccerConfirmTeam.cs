@@ -1,6 +1,7 @@
 using Amazing;
 using Allavo.Core;
 using Allavo.Domain.Chara;
+using Allavo.Domain.Master;
 using Allavo.Domain.Team;
 using Allavo.View.Chara;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using Allavo.Domain.Core;
 using Allavo.Data.Master;
+using Allavo.Infrastructure.WebAPI.CG;
 
 namespace Allavo.Domain.Album
 {
