@@ -24,6 +24,7 @@ using Allavo.View.Emblem;
 using Allavo.View.Gadget;
 using Allavo.View.Item;
 using Allavo.View.Skill;
+using Allavo.View.TeamEdit;
 using Amazing.Unity;
 using GameServer;
 using UnityEngine;
@@ -147,7 +148,7 @@ public class Screens2Tests : IDisposable
 		Background(BgAssetManager.Instance.GetBgId(BgBaseId.AllavoMap, BgTimeZoneId.Noon));
 		Download("assetbundle/chara_album_00018_04_01.unity3d");
 		PartnerSelectWindow window = null;
-		var scene = Start<ClubMemberScene>(SceneArg.ClubMember_CharaId, 18, s =>
+		Action<ClubMemberScene> editor = s =>
 		{
 			// エディタで置かれたお相手の行の元
 			window = Ui.Get<PartnerSelectWindow>(s, "_partnerSelectWindow");
@@ -155,7 +156,8 @@ public class Screens2Tests : IDisposable
 			item.transform.SetParent(window.transform, false);
 			Ui.Set(item, "_charaListView", window);
 			Ui.Set(window, "_layoutViewList", new System.Collections.Generic.List<PartnerSelectItem> { item });
-		});
+		};
+		var scene = Start(SceneArg.ClubMember_CharaId, 18, editor);
 		Assert.False(Ui.Get<GameObject>(scene, "_settingBushituObj").activeSelf);
 
 		scene.OnClickBushituButton();
@@ -169,6 +171,13 @@ public class Screens2Tests : IDisposable
 		Assert.Contains("\"charaId\":18", _server.Received("user/set_clubroom_chara_id").Single().Json);
 		Assert.Equal(18, GlobalData.Instance.User.ClubroomCharaId);
 		Assert.Equal(4, GlobalData.Instance.User.PartnerCharaId);
+
+		// 部室キャラのページはお相手を表示し、部室設定を送り直してもお相手は残る
+		scene = Start(SceneArg.ClubMember_CharaId, 18, editor);
+		Assert.Equal("<color=#37271E>Hina</color>", Ui.Get<Text>(scene, "_partnerCharaNameText").text);
+		scene.OnClickBushituButton();
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"partnerCharaId\":4", _server.Received("user/set_clubroom_chara_id").Last().Json);
 	}
 
 	[Fact]
@@ -247,6 +256,32 @@ public class Screens2Tests : IDisposable
 		var total = GlobalData.Instance.TeamList.GetTeamByTeamId(1).GetTeamTotalStatusData();
 		Assert.Equal(5, total.TotalShoot - total.TotalDribble);
 		Assert.Equal(total.TotalShoot + total.TotalDribble + total.TotalPass + total.TotalDefense, total.TotalStatus);
+	}
+
+	[Fact]
+	public void J14_AfterASortOnlyPlacedMembersAreLocked()
+	{
+		foreach (var id in new[] { 1, 4, 18 }) Download("assetbundle/chara_icon_" + id.ToString("D5") + ".unity3d");
+		var team = GlobalData.Instance.TeamList.GetTeamByTeamId(1).Response;
+		team.memberCharaId3 = 0;
+		var scene = Scene<TeamEditScene>();
+		LocalTeamEdit.CreateInstance();
+		Ui.Get<FooterInfoBar>(scene, "_footerInfoBar").Initialize("TeamEdit");
+		// ポジションページのフィールド11枠とベンチ3枠 (枠が持つページの写しのシーンは動かさない)
+		var view = Ui.Get<PositionEditView>(scene, "_positionEditView");
+		Ui.Set(view, "_dropMainFieldArray", Enumerable.Range(0, 11).Select(i => FrameStepper.Create<DropFieldPosition>()).ToArray());
+		Ui.Set(view, "_dropBenchFieldArray", Enumerable.Range(0, 3).Select(i => FrameStepper.Create<DropFieldPosition>()).ToArray());
+		foreach (var copy in UnityEngine.Object.FindObjectsOfType<TeamEditScene>()) copy.enabled = false;
+		scene.SetNowTeam(team);
+		scene.TransitionTeamEditType(TeamEditStateType.PositionEdit);
+		var rows = Ui.Get<GameObject>(view, "_charaListContents");
+		Assert.True(FrameStepper.RunUntil(() => rows.transform.childCount == 3, 600));
+
+		// 並び替えで行が別のキャラになっても、ロックは配置済みのAoiとHinaだけ
+		Func<int[]> locked = () => rows.GetComponentsInChildren<CharaStatusView>().Where(r => Ui.Get<GameObject>(r, "_lockObject").activeSelf).Select(r => r.GetCharaId()).OrderBy(id => id).ToArray();
+		Assert.Equal(new[] { 1, 4 }, locked());
+		view.OnSortOrder();
+		Assert.Equal(new[] { 1, 4 }, locked());
 	}
 
 	[Fact]
@@ -335,6 +370,10 @@ public class Screens2Tests : IDisposable
 		Assert.Equal("/2", Ui.Get<Text>(list, "_maxNumText").text);
 		Assert.True(Ui.Get<GameObject>(entry(1), "_hatenaObject").activeSelf);
 		Assert.False(Ui.Get<GameObject>(entry(2), "_hatenaObject").activeSelf);
+
+		// 5つ目のタブはキーアイテム (種別10)
+		list.SetCategory(10);
+		Assert.Equal("/0", Ui.Get<Text>(list, "_maxNumText").text);
 	}
 
 	[Fact]
