@@ -17,6 +17,8 @@ static class Program
 			Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", server.DomainUrl);
 			Console.WriteLine("game server stand-in: " + server.Url);
 			Console.WriteLine("data: " + Application.persistentDataPath);
+			// The URL the app was opened with (a serial code link), as the device's URL-scheme plugin holds it.
+			AndroidJavaObject.launchURL = Environment.GetEnvironmentVariable("ALLAVO_URL_SCHEME");
 
 			SceneManager.LoadScene("Title");
 			FrameStepper.Step();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: built-in components (Camera, Canvas, CanvasGroup, Animator, renderers, 2D physics, particles) and layout values.
+// Stand-in for Unity's engine: built-in components (Camera, Canvas, CanvasGroup, Animator, renderers, 2D physics, particles), layout values and the Android Java bridge.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -264,17 +264,23 @@ namespace UnityEngine
 		}
 	}
 
-	// A device without the game's Java plugin: every call is kept in calls (class, method, arguments) and answers the default value.
+	// A device without the game's Java plugins: every call is kept in calls (class, method, arguments) and answers the default value,
+	// but the URL-scheme plugin amz1602Activity answers from launchURL, the URL the app was opened with (the player sets it from ALLAVO_URL_SCHEME).
 	public class AndroidJavaObject : IDisposable
 	{
 		public static readonly List<(string className, string method, object[] args)> calls = new List<(string, string, object[])>();
+		public static string launchURL;
 		readonly string _className;
 		internal AndroidJavaObject(string className, bool record) { _className = className; }
 		public AndroidJavaObject(string className, params object[] args) : this(className, false) { calls.Add((className, "<init>", args)); }
 		protected T Answer<T>(string method, object[] args)
 		{
 			calls.Add((_className, method, args));
-			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(_className + "." + method, false) : default;
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(_className + "." + method, false);
+			if (_className != "jp.co.amazing.amz1602jar.amz1602Activity.GetInstance" || string.IsNullOrEmpty(launchURL)) return default;
+			if (method == "deleteURLSchemeData") launchURL = null;
+			if (method == "getURLSchemeParam") return (T)(object)System.Web.HttpUtility.ParseQueryString(new Uri(launchURL).Query)[(string)args[0]];
+			return method == "existURLSchemeData" ? (T)(object)true : default;
 		}
 		public void Call(string methodName, params object[] args) { Answer<object>(methodName, args); }
 		public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }

@@ -128,6 +128,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.ResetState();
 			Input.ResetState();
 			AndroidJavaObject.calls.Clear();
+			AndroidJavaObject.launchURL = null;
 		}
 
 		internal static void Track(AsyncOperation op) { Operations.Add(op); }

@@ -77,6 +77,34 @@ public class PlatformTests : IDisposable
 	}
 
 	[Fact]
+	public void J39_TheOpeningURLsCodeIsSentWithTheClubroomLoadThenDeletedAndSkippedNextTime()
+	{
+		AndroidJavaObject.launchURL = "allavo://serial?id=3&param=SPRING";
+		_server.SetAnswer("clubroom/load", "{\"codeResult\":1,\"codeMessage\":\"used\\\\n already\"}");
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		var room = Screens1Tests.Clubroom(_server);
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+
+		// 使えないコードはその旨を出し、閉じると準備完了
+		Func<Allavo.View.Gadget.PopUpWindow> popup = () => Ui.Get<Allavo.View.Gadget.PopUpWindow>(room, "_codeResultPopupWindow");
+		Assert.True(FrameStepper.RunUntil(() => popup()?.gameObject.activeSelf == true, Screens1Tests.Frames));
+		Assert.Equal("used already", Ui.Get<UnityEngine.UI.Text>(popup(), "_windowText").text);
+		Ui.Get<UnityEngine.UI.Button>(popup(), "_closeButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(room.IsReady, 600));
+		var sent = JObject.Parse(_server.Received("clubroom/load").Single().Json);
+		Assert.Equal(3, (int)sent["codeId"]);
+		Assert.Equal("SPRING", (string)sent["code"]);
+		Assert.False(URLSchemeReader.ExistURLSchemeData());
+
+		// 同じURLで開き直しても、確かめ済みのIDはクラブルームの読み込みを起こさない
+		AndroidJavaObject.launchURL = "allavo://serial?id=3&param=SPRING";
+		UnityEngine.Object.Destroy(room.gameObject);
+		room = FrameStepper.Create<Allavo.Scene.ClubroomScene>();
+		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+		Assert.Single(_server.Received("clubroom/load"));
+	}
+
+	[Fact]
 	public void PushNotificationFollowsTheUsersSetting()
 	{
 		var push = Singleton<PushNotificationManager>.Instance;
