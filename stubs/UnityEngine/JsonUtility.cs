@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
@@ -17,6 +18,7 @@ namespace UnityEngine
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			MissingMemberHandling = MissingMemberHandling.Ignore,
 			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+			DateParseHandling = DateParseHandling.None,
 		};
 
 		public static string ToJson(object obj) { return ToJson(obj, false); }
@@ -29,14 +31,25 @@ namespace UnityEngine
 		public static object FromJson(string json, Type type)
 		{
 			if (string.IsNullOrEmpty(json)) return null;
-			var obj = JsonConvert.DeserializeObject(json, type, Settings);
+			var token = JsonConvert.DeserializeObject<JToken>(json, Settings);
+			Exact(token, type);
+			var obj = token.ToObject(type, JsonSerializer.Create(Settings));
 			Fill(obj, 0);
 			return obj;
 		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
+
+		// Unity matches keys case-sensitively: a key that names no field exactly fills nothing.
+		static void Exact(JToken json, Type type)
 		{
-			JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
-			Fill(objectToOverwrite, 0);
+			if (json is JArray items && (type.IsArray || type.IsGenericType))
+				foreach (var item in items) Exact(item, type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0]);
+			else if (json is JObject obj)
+				foreach (var key in obj.Properties().ToList())
+				{
+					var f = Fields(type).Find(x => x.Name == key.Name);
+					if (f == null) key.Remove();
+					else Exact(key.Value, f.FieldType);
+				}
 		}
 
 		// Unity serializes public fields and [SerializeField] private ones (not static, const, readonly or [NonSerialized]) of serializable types.
@@ -118,6 +131,22 @@ namespace UnityEngine
 			}
 		}
 
+		// ToJson writes an unset string, array, list or serializable class as Unity does: "", [] or the class with its defaults.
+		sealed class Unset : IValueProvider
+		{
+			readonly IValueProvider _field;
+			readonly Type _type;
+			public Unset(IValueProvider field, Type type) { _field = field; _type = type; }
+			public void SetValue(object target, object value) { _field.SetValue(target, value); }
+			public object GetValue(object target)
+			{
+				var v = _field.GetValue(target);
+				if (v != null || typeof(Object).IsAssignableFrom(_type)) return v;
+				if (_type == typeof(string)) return "";
+				return _type.IsArray ? Array.CreateInstance(_type.GetElementType(), 0) : Activator.CreateInstance(_type, true);
+			}
+		}
+
 		sealed class FieldResolver : DefaultContractResolver
 		{
 			protected override List<MemberInfo> GetSerializableMembers(Type type)
@@ -128,6 +157,7 @@ namespace UnityEngine
 			{
 				var p = base.CreateProperty(member, memberSerialization);
 				p.Readable = p.Writable = true;
+				p.ValueProvider = new Unset(p.ValueProvider, ((FieldInfo)member).FieldType);
 				return p;
 			}
 			protected override JsonObjectContract CreateObjectContract(Type objectType)

@@ -71,7 +71,7 @@ public class PlatformTests : IDisposable
 		Assert.Equal(new[] { "existURLSchemeData" }, AndroidJavaObject.calls.Select(c => c.method).Where(m => m.Contains("URLScheme")));
 		var sent = JObject.Parse(_server.Received("clubroom/load").Single().Json);
 		Assert.Equal(0, (int)sent["codeId"]);
-		Assert.True(string.IsNullOrEmpty((string)sent["code"]));
+		Assert.Equal("", (string)sent["code"]);
 		Assert.Null(GlobalData.Instance.CheckedSchemeId);
 		Assert.False(room.GetComponentInChildren<Allavo.View.Common.ResultGetObjectPopUpWindowView>(true).gameObject.activeSelf);
 	}
