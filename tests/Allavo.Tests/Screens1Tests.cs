@@ -76,7 +76,7 @@ public class Screens1Tests : IDisposable
 		PlayerPrefs.SetInt("UserId", 7);
 		Assert.True(Ui.Run(boot.UserRegister()));
 		GlobalData.Instance.UserSaveList.UpdateUserSave(new UserSaveResponse { saveId = (int)SaveId.FIRST_CLUBROOM });
-		foreach (string bundle in new[] { "background_00403", "chara/00000/01_01" }) server.SetAnswer("res/assetbundle/" + bundle + ".unity3d", "");
+		foreach (string bundle in new[] { "background_00403", "chara/00001/04_01" }) server.SetAnswer("res/assetbundle/" + bundle + ".unity3d", "");
 		return FrameStepper.Create<ClubroomScene>();
 	}
 

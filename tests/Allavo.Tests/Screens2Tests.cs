@@ -43,8 +43,8 @@ public class Screens2Tests : IDisposable
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
-		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0")
-			.Append("402\t2\t4\t7\t1\tSummer\tSummer wear\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
+		Master("m_costume", ServerRows("m_costume").Append("10402\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0")
+			.Append("40701\t2\t4\t7\t1\tSummer\tSummer wear\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
 		Master("m_item", "1\t1\tBall\tA ball\t0\t1\t1\t1\t1\t0\t0", "2\t1\tShoes\tRunning shoes\t0\t1\t1\t1\t1\t0\t0");
 		Master("m_room_item", "1\t1\tDesk\tA desk\t1\t0\t0\t0\t0\t0\t0");
 		Master("m_chara", ServerRows("m_chara").Append("10001\tMob\tもぶ\t0\t0\t0\t0\t0\t#999999").ToArray());
@@ -58,7 +58,7 @@ public class Screens2Tests : IDisposable
 		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
 			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
-			.Replace("\"costumes\": [", "\"items\":[{\"itemId\":2,\"itemNum\":3}],\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"102,1,0,0,12,12,12,12,0,0\",")
+			.Replace("\"costumes\": [", "\"items\":[{\"itemId\":2,\"itemNum\":3}],\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"10402,1,0,0,12,12,12,12,0,0\",")
 			.Replace("\"fieldSkillId1\": 0,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 0\n    },\n    {\n      \"charaId\": 4", "\"fieldSkillId1\": 11,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 13\n    },\n    {\n      \"charaId\": 4")));
 	}
 
@@ -183,7 +183,7 @@ public class Screens2Tests : IDisposable
 	[Fact]
 	public void J12_CostumeChangeIsSentAndApplied()
 	{
-		_server.SetAnswer("chara/change_costume", "{\"costumeId\":102}");
+		_server.SetAnswer("chara/change_costume", "{\"costumeId\":10402}");
 		var scene = Start<CostumeScene>(SceneArg.Costume_CharaId, 1, s =>
 		{
 			Held<CostumePopUpWindowView>(s, "_popUpWindow");
@@ -191,13 +191,13 @@ public class Screens2Tests : IDisposable
 		});
 		var popup = Ui.Get<CostumePopUpWindowView>(scene, "_popUpWindow");
 
-		Tap(Ui.Get<CostumeListView>(scene, "_costumeListView"), d => d.GetParamObject<MasterCostumeRecord>()?.costumeId == 102);
+		Tap(Ui.Get<CostumeListView>(scene, "_costumeListView"), d => d.GetParamObject<MasterCostumeRecord>()?.costumeId == 10402);
 		Assert.Equal("[Uniform2]に変更します", Ui.Get<Text>(popup, "_windowText").text);
 		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
 
 		Assert.True(EndScene(scene));
-		Assert.Contains("\"costumeId\":102", _server.Received("chara/change_costume").Single().Json);
-		Assert.Equal(102, GlobalData.Instance.CharaList.GetChara(1).CostumeId);
+		Assert.Contains("\"costumeId\":10402", _server.Received("chara/change_costume").Single().Json);
+		Assert.Equal(10402, GlobalData.Instance.CharaList.GetChara(1).CostumeId);
 	}
 
 	[Fact]
@@ -333,10 +333,10 @@ public class Screens2Tests : IDisposable
 		list.Initialize(3);
 
 		// 衣装はキャラごとに見出し (負のキャラID) を挟む
-		Assert.Equal(new[] { -1, 101, 102, -4, 401, -18, 1801 }, Shown(list));
+		Assert.Equal(new[] { -1, 10401, 10402, -4, 40401, -18, 180401 }, Shown(list));
 		Assert.Contains(list.GetComponentsInChildren<ItemView>(true), v => Ui.Get<Text>(v, "_backText").text == "Hina");
 		list.SetFilter(3, 4);
-		Assert.Equal(new[] { 401 }, Shown(list));
+		Assert.Equal(new[] { 40401 }, Shown(list));
 
 		// スキルはキャラ、レアリティ、種類、IDの順
 		list.SetCategory(7);
@@ -361,8 +361,8 @@ public class Screens2Tests : IDisposable
 		Assert.Equal("4", Ui.Get<Text>(list, "_nowNumText").text);
 		Assert.Equal("/5", Ui.Get<Text>(list, "_maxNumText").text);
 		Func<int, BookView> entry = id => list.GetComponentsInChildren<BookView>(true).Single(v => v.gameObject.activeSelf && Ui.Get<int>(v, "_objectId") == id);
-		Assert.True(Ui.Get<GameObject>(entry(401), "_onObject").activeSelf);
-		Assert.True(Ui.Get<GameObject>(entry(402), "_hatenaObject").activeSelf);
+		Assert.True(Ui.Get<GameObject>(entry(40401), "_onObject").activeSelf);
+		Assert.True(Ui.Get<GameObject>(entry(40701), "_hatenaObject").activeSelf);
 		Assert.Equal("Hina", Ui.Get<Text>(entry(-4), "_backText").text);
 
 		list.SetCategory(4);
