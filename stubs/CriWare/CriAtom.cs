@@ -54,22 +54,15 @@ public class CriAtomExPlayer : IDisposable
 	public int CueId { get; private set; } = -1;
 	public float Volume { get; private set; } = 1f;
 	public float Pitch { get; private set; }
-	// parameters applied to the current playback (by Start or UpdateAll)
-	public float PlaybackVolume { get; private set; } = 1f;
-	public float PlaybackPitch { get; private set; }
-	public bool HasFader { get; private set; }
-	public int FadeInTime { get; private set; }
-	public int FadeOutTime { get; private set; }
-	public long StartTime { get; private set; }
 
 	public void SetCue(CriAtomExAcb acb, int id) { Acb = acb; CueId = id; }
 	public void SetVolume(float volume) { Volume = volume; }
 	public void SetPitch(float pitch) { Pitch = pitch; }
-	public void SetStartTime(long startTimeMs) { StartTime = startTimeMs; }
-	public void AttachFader() { HasFader = true; }
-	public void SetFadeInTime(int ms) { FadeInTime = ms; }
-	public void SetFadeOutTime(int ms) { FadeOutTime = ms; }
-	public void UpdateAll() { PlaybackVolume = Volume; PlaybackPitch = Pitch; }
+	public void SetStartTime(long startTimeMs) { }
+	public void AttachFader() { }
+	public void SetFadeInTime(int ms) { }
+	public void SetFadeOutTime(int ms) { }
+	public void UpdateAll() { }
 
 	// A cue plays until it is stopped.
 	public CriAtomExPlayback Start()
@@ -83,7 +76,6 @@ public class CriAtomExPlayer : IDisposable
 	public void Stop() { _status = Status.Stop; _paused = false; }
 	public void Pause() { if (_status == Status.Playing) _paused = true; }
 	public void Resume(CriAtomEx.ResumeMode mode) { _paused = false; }
-	public bool IsPaused() { return _paused; }
 	public Status GetStatus() { return _status; }
 	public void Dispose() { Stop(); }
 }

@@ -12,8 +12,6 @@ namespace CriMana
 
 		public Status status { get; private set; }
 		public string moviePath { get; private set; }
-		public bool HasRendererResource { get; private set; }
-		public float BufferingTime { get; private set; }
 
 		public bool SetFile(CriFsBinder binder, string moviePath)
 		{
@@ -21,9 +19,9 @@ namespace CriMana
 			return true;
 		}
 
-		public void CreateRendererResource(int width, int height, bool alpha) { HasRendererResource = true; }
-		public void DisposeRendererResource() { HasRendererResource = false; }
-		public void SetBufferingTime(float sec) { BufferingTime = sec; }
+		public void CreateRendererResource(int width, int height, bool alpha) { }
+		public void DisposeRendererResource() { }
+		public void SetBufferingTime(float sec) { }
 
 		// Ready when the movie file is there, Error otherwise
 		public void Prepare()

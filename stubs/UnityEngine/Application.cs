@@ -30,16 +30,12 @@ namespace UnityEngine
 			}
 		}
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isPlaying { get { return true; } }
 		// A folder without dots, as the editor's Assets/StreamingAssets: the game cuts file names at the first dot.
 		public static string streamingAssetsPath { get { return _streamingPath ?? (_streamingPath = Path.Combine(Path.GetTempPath(), "allavo-" + Guid.NewGuid().ToString("N"), "StreamingAssets")); } }
-		public static string version { get; set; } = "1.0.0";
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isQuitting { get; private set; }
 		// URLs given to OpenURL, oldest first (the device would open them in a browser).
 		public static IReadOnlyList<string> openedURLs { get { return _openedUrls; } }
 		public static void OpenURL(string url) { _openedUrls.Add(url); }
-		public static void Quit() { isQuitting = true; }
 
 		internal static void Log(string condition, string stackTrace, LogType type)
 		{
@@ -52,7 +48,6 @@ namespace UnityEngine
 		{
 			logMessageReceived = null;
 			_openedUrls.Clear();
-			isQuitting = false;
 			targetFrameRate = -1;
 		}
 	}
@@ -68,7 +63,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Application.Log(Text(message), Trace(), LogType.Error); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogException(Exception exception) { LogException(exception, null); }
 		public static void LogException(Exception exception, Object context)
 		{

@@ -29,7 +29,6 @@ namespace UnityEngine
 		volatile bool _done;
 		byte[] _bytes = new byte[0];
 		string _error;
-		Dictionary<string, string> _headers = new Dictionary<string, string>();
 
 		public string url { get; }
 		public WWW(string url) : this(url, null, null) { }
@@ -60,10 +59,7 @@ namespace UnityEngine
 				using (var response = await Client.SendAsync(request, _cancel.Token))
 				{
 					var body = await response.Content.ReadAsByteArrayAsync();
-					var headers = new Dictionary<string, string> { { "STATUS", "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase } };
-					foreach (var h in response.Headers.Concat(response.Content.Headers)) headers[h.Key] = string.Join(", ", h.Value);
 					_bytes = body;
-					_headers = headers;
 					if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
 			}
@@ -82,18 +78,6 @@ namespace UnityEngine
 		public string error { get { return _done ? _error : null; } }
 		public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
 		public string text { get { return _done ? Encoding.UTF8.GetString(_bytes) : ""; } }
-		public Dictionary<string, string> responseHeaders { get { return _done ? _headers : new Dictionary<string, string>(); } }
-		public Texture2D texture
-		{
-			get
-			{
-				var t = new Texture2D(2, 2);
-				t.LoadImage(bytes);
-				return t;
-			}
-		}
-		public AssetBundle assetBundle { get { return _done && _error == null ? AssetBundle.LoadFromMemory(_bytes) : null; } }
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
 		public void Dispose()
 		{

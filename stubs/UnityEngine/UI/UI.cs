@@ -120,7 +120,6 @@ namespace UnityEngine.UI
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 		[SerializeField] bool m_IsOn;
 		public ToggleEvent onValueChanged = new ToggleEvent();
-		public Graphic graphic;
 		public bool isOn
 		{
 			get { return m_IsOn; }
@@ -148,7 +147,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 		public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
 		void Set(float input)
 		{
@@ -219,7 +217,6 @@ namespace UnityEngine.UI
 		[SerializeField] Text m_TextComponent;
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
 		public string text
 		{
 			get { return m_Text; }
