@@ -24,6 +24,7 @@ using Allavo.View.Emblem;
 using Allavo.View.Gadget;
 using Allavo.View.Item;
 using Allavo.View.Skill;
+using Allavo.View.TeamEdit;
 using Amazing.Unity;
 using GameServer;
 using UnityEngine;
@@ -42,8 +43,8 @@ public class Screens2Tests : IDisposable
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
 		var boot = new GameObject("BootLoader", typeof(BootLoader)).GetComponent<BootLoader>();
 		Assert.True(FrameStepper.RunUntil(boot.IsReady, 3000));
-		Master("m_costume", ServerRows("m_costume").Append("102\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0")
-			.Append("402\t2\t4\t7\t1\tSummer\tSummer wear\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
+		Master("m_costume", ServerRows("m_costume").Append("10402\t2\t1\t4\t2\tUniform2\tSecond uniform\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0")
+			.Append("40701\t2\t4\t7\t1\tSummer\tSummer wear\t12\t12\t12\t12\t0\t0\t1\t0\t0\t0\t0").ToArray());
 		Master("m_item", "1\t1\tBall\tA ball\t0\t1\t1\t1\t1\t0\t0", "2\t1\tShoes\tRunning shoes\t0\t1\t1\t1\t1\t0\t0");
 		Master("m_room_item", "1\t1\tDesk\tA desk\t1\t0\t0\t0\t0\t0\t0");
 		Master("m_chara", ServerRows("m_chara").Append("10001\tMob\tもぶ\t0\t0\t0\t0\t0\t#999999").ToArray());
@@ -57,7 +58,7 @@ public class Screens2Tests : IDisposable
 		Ui.Set(Loading.Instance, "_originalLoadingObject", Ui.Prefab<LoadingViewCamera>());
 		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>(File.ReadAllText(
 			Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/user/signin.json"))
-			.Replace("\"costumes\": [", "\"items\":[{\"itemId\":2,\"itemNum\":3}],\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"102,1,0,0,12,12,12,12,0,0\",")
+			.Replace("\"costumes\": [", "\"items\":[{\"itemId\":2,\"itemNum\":3}],\"skills\":[\"11,0\",\"12,0\",\"13,1\",\"41,0\"],\"costumes\": [\"10402,1,0,0,12,12,12,12,0,0\",")
 			.Replace("\"fieldSkillId1\": 0,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 0\n    },\n    {\n      \"charaId\": 4", "\"fieldSkillId1\": 11,\n      \"fieldSkillId2\": 0,\n      \"benchSkillId\": 13\n    },\n    {\n      \"charaId\": 4")));
 	}
 
@@ -147,7 +148,7 @@ public class Screens2Tests : IDisposable
 		Background(BgAssetManager.Instance.GetBgId(BgBaseId.AllavoMap, BgTimeZoneId.Noon));
 		Download("assetbundle/chara_album_00018_04_01.unity3d");
 		PartnerSelectWindow window = null;
-		var scene = Start<ClubMemberScene>(SceneArg.ClubMember_CharaId, 18, s =>
+		Action<ClubMemberScene> editor = s =>
 		{
 			// エディタで置かれたお相手の行の元
 			window = Ui.Get<PartnerSelectWindow>(s, "_partnerSelectWindow");
@@ -155,7 +156,8 @@ public class Screens2Tests : IDisposable
 			item.transform.SetParent(window.transform, false);
 			Ui.Set(item, "_charaListView", window);
 			Ui.Set(window, "_layoutViewList", new System.Collections.Generic.List<PartnerSelectItem> { item });
-		});
+		};
+		var scene = Start(SceneArg.ClubMember_CharaId, 18, editor);
 		Assert.False(Ui.Get<GameObject>(scene, "_settingBushituObj").activeSelf);
 
 		scene.OnClickBushituButton();
@@ -169,12 +171,19 @@ public class Screens2Tests : IDisposable
 		Assert.Contains("\"charaId\":18", _server.Received("user/set_clubroom_chara_id").Single().Json);
 		Assert.Equal(18, GlobalData.Instance.User.ClubroomCharaId);
 		Assert.Equal(4, GlobalData.Instance.User.PartnerCharaId);
+
+		// 部室キャラのページはお相手を表示し、部室設定を送り直してもお相手は残る
+		scene = Start(SceneArg.ClubMember_CharaId, 18, editor);
+		Assert.Equal("<color=#37271E>Hina</color>", Ui.Get<Text>(scene, "_partnerCharaNameText").text);
+		scene.OnClickBushituButton();
+		Assert.True(EndScene(scene));
+		Assert.Contains("\"partnerCharaId\":4", _server.Received("user/set_clubroom_chara_id").Last().Json);
 	}
 
 	[Fact]
 	public void J12_CostumeChangeIsSentAndApplied()
 	{
-		_server.SetAnswer("chara/change_costume", "{\"costumeId\":102}");
+		_server.SetAnswer("chara/change_costume", "{\"costumeId\":10402}");
 		var scene = Start<CostumeScene>(SceneArg.Costume_CharaId, 1, s =>
 		{
 			Held<CostumePopUpWindowView>(s, "_popUpWindow");
@@ -182,13 +191,13 @@ public class Screens2Tests : IDisposable
 		});
 		var popup = Ui.Get<CostumePopUpWindowView>(scene, "_popUpWindow");
 
-		Tap(Ui.Get<CostumeListView>(scene, "_costumeListView"), d => d.GetParamObject<MasterCostumeRecord>()?.costumeId == 102);
+		Tap(Ui.Get<CostumeListView>(scene, "_costumeListView"), d => d.GetParamObject<MasterCostumeRecord>()?.costumeId == 10402);
 		Assert.Equal("[Uniform2]に変更します", Ui.Get<Text>(popup, "_windowText").text);
 		Ui.Get<Button>(popup, "_trueButton").onClick.Invoke();
 
 		Assert.True(EndScene(scene));
-		Assert.Contains("\"costumeId\":102", _server.Received("chara/change_costume").Single().Json);
-		Assert.Equal(102, GlobalData.Instance.CharaList.GetChara(1).CostumeId);
+		Assert.Contains("\"costumeId\":10402", _server.Received("chara/change_costume").Single().Json);
+		Assert.Equal(10402, GlobalData.Instance.CharaList.GetChara(1).CostumeId);
 	}
 
 	[Fact]
@@ -250,6 +259,32 @@ public class Screens2Tests : IDisposable
 	}
 
 	[Fact]
+	public void J14_AfterASortOnlyPlacedMembersAreLocked()
+	{
+		foreach (var id in new[] { 1, 4, 18 }) Download("assetbundle/chara_icon_" + id.ToString("D5") + ".unity3d");
+		var team = GlobalData.Instance.TeamList.GetTeamByTeamId(1).Response;
+		team.memberCharaId3 = 0;
+		var scene = Scene<TeamEditScene>();
+		LocalTeamEdit.CreateInstance();
+		Ui.Get<FooterInfoBar>(scene, "_footerInfoBar").Initialize("TeamEdit");
+		// ポジションページのフィールド11枠とベンチ3枠 (枠が持つページの写しのシーンは動かさない)
+		var view = Ui.Get<PositionEditView>(scene, "_positionEditView");
+		Ui.Set(view, "_dropMainFieldArray", Enumerable.Range(0, 11).Select(i => FrameStepper.Create<DropFieldPosition>()).ToArray());
+		Ui.Set(view, "_dropBenchFieldArray", Enumerable.Range(0, 3).Select(i => FrameStepper.Create<DropFieldPosition>()).ToArray());
+		foreach (var copy in UnityEngine.Object.FindObjectsOfType<TeamEditScene>()) copy.enabled = false;
+		scene.SetNowTeam(team);
+		scene.TransitionTeamEditType(TeamEditStateType.PositionEdit);
+		var rows = Ui.Get<GameObject>(view, "_charaListContents");
+		Assert.True(FrameStepper.RunUntil(() => rows.transform.childCount == 3, 600));
+
+		// 並び替えで行が別のキャラになっても、ロックは配置済みのAoiとHinaだけ
+		Func<int[]> locked = () => rows.GetComponentsInChildren<CharaStatusView>().Where(r => Ui.Get<GameObject>(r, "_lockObject").activeSelf).Select(r => r.GetCharaId()).OrderBy(id => id).ToArray();
+		Assert.Equal(new[] { 1, 4 }, locked());
+		view.OnSortOrder();
+		Assert.Equal(new[] { 1, 4 }, locked());
+	}
+
+	[Fact]
 	public void J15_StrategyPointsUpToTheSlidersMaximumAreSent()
 	{
 		GlobalData.Instance.UpdateStrategy(new StrategyResponse { strategyPoint = 3, strategyShoot = 5, strategyDribble = 2, strategyPass = 1, strategyDefense = 1 });
@@ -298,10 +333,10 @@ public class Screens2Tests : IDisposable
 		list.Initialize(3);
 
 		// 衣装はキャラごとに見出し (負のキャラID) を挟む
-		Assert.Equal(new[] { -1, 101, 102, -4, 401, -18, 1801 }, Shown(list));
+		Assert.Equal(new[] { -1, 10401, 10402, -4, 40401, -18, 180401 }, Shown(list));
 		Assert.Contains(list.GetComponentsInChildren<ItemView>(true), v => Ui.Get<Text>(v, "_backText").text == "Hina");
 		list.SetFilter(3, 4);
-		Assert.Equal(new[] { 401 }, Shown(list));
+		Assert.Equal(new[] { 40401 }, Shown(list));
 
 		// スキルはキャラ、レアリティ、種類、IDの順
 		list.SetCategory(7);
@@ -326,8 +361,8 @@ public class Screens2Tests : IDisposable
 		Assert.Equal("4", Ui.Get<Text>(list, "_nowNumText").text);
 		Assert.Equal("/5", Ui.Get<Text>(list, "_maxNumText").text);
 		Func<int, BookView> entry = id => list.GetComponentsInChildren<BookView>(true).Single(v => v.gameObject.activeSelf && Ui.Get<int>(v, "_objectId") == id);
-		Assert.True(Ui.Get<GameObject>(entry(401), "_onObject").activeSelf);
-		Assert.True(Ui.Get<GameObject>(entry(402), "_hatenaObject").activeSelf);
+		Assert.True(Ui.Get<GameObject>(entry(40401), "_onObject").activeSelf);
+		Assert.True(Ui.Get<GameObject>(entry(40701), "_hatenaObject").activeSelf);
 		Assert.Equal("Hina", Ui.Get<Text>(entry(-4), "_backText").text);
 
 		list.SetCategory(4);
@@ -335,6 +370,10 @@ public class Screens2Tests : IDisposable
 		Assert.Equal("/2", Ui.Get<Text>(list, "_maxNumText").text);
 		Assert.True(Ui.Get<GameObject>(entry(1), "_hatenaObject").activeSelf);
 		Assert.False(Ui.Get<GameObject>(entry(2), "_hatenaObject").activeSelf);
+
+		// 5つ目のタブはキーアイテム (種別10)
+		list.SetCategory(10);
+		Assert.Equal("/0", Ui.Get<Text>(list, "_maxNumText").text);
 	}
 
 	[Fact]
