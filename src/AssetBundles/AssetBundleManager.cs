@@ -9,13 +9,19 @@ using Allavo;
 namespace AssetBundles
 {
 	/// <summary>
+	/// 開いたバンドルはどの種類の管理クラスでもひとつのキャッシュに持つ(どの種類からでも閉じられる)
+	/// </summary>
+	public class AssetBundleManager
+	{
+		protected static Dictionary<string, AssetBundle> _loadedAssetBundles = new Dictionary<string, AssetBundle>();
+	}
+
+	/// <summary>
 	/// 種類ごとのアセットバンドル管理。バンドルはダウンロードフォルダの assetbundle/ から開き、無ければリソースサーバーから取る
 	/// </summary>
-	public class AssetBundleManager<TOperation> where TOperation : AssetBundleLoadAssetOperation, new()
+	public class AssetBundleManager<TOperation> : AssetBundleManager where TOperation : AssetBundleLoadAssetOperation, new()
 	{
 		private const string AssetBundleFolder = "assetbundle/";
-
-		private static Dictionary<string, AssetBundle> _loadedAssetBundles = new Dictionary<string, AssetBundle>();
 
 		// ローディング画面の進捗表示用
 		public static int LoadRequestCount { get; private set; }

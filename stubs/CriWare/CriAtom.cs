@@ -22,16 +22,16 @@ public class CriAtomExAcb : IDisposable
 	public string AcbPath { get; private set; }
 	public string AwbPath { get; private set; }
 	public bool IsDisposed { get; private set; }
+	private HashSet<string> _cueIds;
 
-	// null when the acb (or the given awb) file is not there
+	// null when the acb (or the given awb) file is not there; the placeholder acb lists its cue ids, one a line
 	public static CriAtomExAcb LoadAcbFile(CriFsBinder binder, string acbPath, string awbPath)
 	{
 		if (!File.Exists(acbPath) || (awbPath != null && !File.Exists(awbPath))) return null;
-		return new CriAtomExAcb { AcbPath = acbPath, AwbPath = awbPath };
+		return new CriAtomExAcb { AcbPath = acbPath, AwbPath = awbPath, _cueIds = new HashSet<string>(File.ReadAllLines(acbPath)) };
 	}
 
-	// The stand-in reads no cue table: a loaded sheet answers for any cue id.
-	public bool Exists(int cueId) { return !IsDisposed && cueId >= 0; }
+	public bool Exists(int cueId) { return !IsDisposed && _cueIds.Contains(cueId.ToString()); }
 
 	public void Dispose() { IsDisposed = true; }
 }

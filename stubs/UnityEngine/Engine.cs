@@ -143,8 +143,9 @@ namespace UnityEngine
 			foreach (var op in Operations.ToArray())
 				if (op.Tick()) Operations.Remove(op);
 
+			// An object destroyed before its Start (as a copy that Awake lets go) never starts.
 			foreach (var mb in Behaviours())
-				if (!mb._started && mb.isActiveAndEnabled)
+				if (!mb._started && mb.isActiveAndEnabled && !Doomed.Exists(d => d.at <= Time.time && (d.obj == mb || d.obj == mb.gameObject)))
 				{
 					mb._started = true;
 					var result = Call(mb, "Start");

@@ -80,7 +80,7 @@ public class GachaPostTests : IDisposable
 	public void PostReceiveAllUpdatesTheInventory()
 	{
 		var gd = GlobalData.Instance;
-		Art("assetbundle/background_00101.unity3d", "audio/bgm/BGM_Title.acb", "audio/bgm/BGM_Title.awb");
+		Art("assetbundle/background_00101.unity3d", "audio/bgm/BGM_Title.awb");
 		_server.SetAnswer("post/load", "{\"deletedPostNos\":[2],\"postResponses\":[\"3,1,0,5,Bonus,1,0," + (Now + 3600) + "\"]}");
 		_server.SetAnswer("post/receive_all", "{\"receivedNos\":[1,3],\"itemResponses\":[{\"itemId\":3,\"itemNum\":3}],\"updateSStar\":1,"
 			+ "\"sstarResponse\":{\"freeSStar\":50,\"paySStar\":105},\"userMP\":-1,\"updateExchangePoint\":-1}");

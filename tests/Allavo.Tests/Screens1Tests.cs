@@ -13,6 +13,7 @@ using Allavo.View.Common;
 using Allavo.View.Gadget;
 using Allavo.View.Title;
 using Amazing;
+using Amazing.Audio;
 using Amazing.Unity;
 using GameServer;
 using UnityEngine;
@@ -114,6 +115,10 @@ public class Screens1Tests : IDisposable
 		Boot();
 		// 新規ユーザーは規約に同意し、オープニングムービーを最後まで見てから登録する
 		var title = StartTitle();
+		// タイトルの BGM は awb の無いシートからメモリ再生、START の SE 1 はキューの表の SE_System から鳴る
+		Assert.True(AudioManager.Instance.IsPlayingBGM(1) && AudioManager.Instance.IsPlayingSE(1));
+		CriAudioAssetManager.Instance.DestoryAudio("SE_System");
+		Assert.False(AudioManager.Instance.IsPlayingSE(1));
 		Assert.True(Requested("html/info/userpolicy"));
 		Ui.Get<TitleUserPolicyView>(title, "_titleUserPolicyView").OnClickUserPolicyAgreeButton();
 		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Adv", Frames));
@@ -135,7 +140,8 @@ public class Screens1Tests : IDisposable
 	[Fact]
 	public void J03_CacheClearDropsTheDownloadsAndGetsTheDomainAgain()
 	{
-		Boot();
+		GlobalData.Instance.DestroyInstance();	// サインイン前
+		var boot = Boot();
 		var title = Title();
 		title.OnClickTitleMenuButton();
 		var menu = Ui.Get<TitleMenuView>(title, "_titleMenuPanel");
@@ -162,7 +168,12 @@ public class Screens1Tests : IDisposable
 		Assert.False(File.Exists(old));
 		Assert.Single(_server.Received("user/cache_clear_log"));
 		Assert.Equal(domainGets + 1, _server.Received("domain/get").Length);
-		Assert.True(Ui.Run(BootLoader.Instance.DownloadCoroutine()));	// 次のタイトルのダウンロード
+		// 読み直したタイトルの新しい BootLoader は捨てられ、最初のものが残る
+		new GameObject("BootLoader", typeof(BootLoader), typeof(AllocMem));
+		FrameStepper.Step(2);
+		Assert.Same(boot, UnityEngine.Object.FindObjectsOfType<BootLoader>().Single());
+		Assert.True(boot.IsReady() && BootLoader.Instance == boot);
+		Assert.True(Ui.Run(boot.DownloadCoroutine()));	// 次のタイトルのダウンロード
 		Assert.Equal("Practice", MasterDataManager.Instance.MasterTutorialProgress.Find(11).scene_name);
 	}
 
@@ -248,11 +259,24 @@ public class Screens1Tests : IDisposable
 		Ui.Get<Slider>(setting, "_bgmVolumeSlider").value = 0.5f;
 		speeds[1].isOn = false;
 		speeds[2].isOn = true;
+		AndroidJavaObject.calls.Clear();
 		setting.OnClickSaveButton();
 		Assert.True(FrameStepper.RunUntil(() => !setting.gameObject.activeSelf, 600));
 		Assert.Contains("\"textSpeed\":2", _server.Received("user/config").Single().Json);
 		Assert.Equal(0.5f, GlobalData.Instance.UserConfig.bgmVolume);
 		Assert.Equal(2, GlobalData.Instance.UserConfig.textSpeed);
+		Assert.Contains(AndroidJavaObject.calls, c => c.method == "SetTapjoyNotificationEnable" && (int)c.args[0] == 0);
+
+		// 次の起動 (端末に保存した値だけが残る): 保存した音量と通知設定で始まる
+		float bgm = PlayerPrefs.GetFloat("BGM_VOLUME", -1f);
+		int notification = PlayerPrefs.GetInt("IS_NOTIFICATION", -1);
+		FrameStepper.Reset();
+		CriAtomExCategory.SetVolume("BGM", 1f);	// 新しいプロセスの音量は既定の 1
+		PlayerPrefs.SetFloat("BGM_VOLUME", bgm);
+		PlayerPrefs.SetInt("IS_NOTIFICATION", notification);
+		Boot();
+		Assert.Equal(0.5f, CriAtomExCategory.GetVolume("BGM"));
+		Assert.DoesNotContain(AndroidJavaObject.calls, c => c.method == "SetTapjoyNotificationEnable");
 	}
 
 	[Fact]

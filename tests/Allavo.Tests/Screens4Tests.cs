@@ -123,8 +123,7 @@ public class Screens4Tests : IDisposable
 		GlobalData.Instance.Adv.Reset();
 		GlobalData.Instance.Adv.SetAdvId(advId);
 		GlobalData.Instance.Adv.SetNextSceneName("SoccerConfirm");
-		Download("adv/script/" + advId + ".txt", "1 -1,Mio,Hi$NAME$,1,1,0,1\n30 2,Yes,No\n31 2\n1 -1,Mio,Nothen,1,1,0,1\n32\n2 3\n1 -1,Mio,Bye,1,1,0,1");
-		foreach (var bundle in new[] { "ui", "emotion", "effect" }) Download("assetbundle/" + bundle + ".unity3d", "");
+		Download("adv/script/" + advId + ".txt", "3 7\n1 -1,Mio,Hi$NAME$,1,1,0,1\n30 2,Yes,No\n31 2\n1 -1,Mio,Nothen,1,1,0,1\n32\n2 3\n1 -1,Mio,Bye,1,1,0,1");
 		_server.SetAnswer("scenario/read", "{\"scenarios\":[\"" + advId + ",1\"],\"releaseCGIds\":[]}");
 
 		var scene = Build<AdvScene>();
@@ -134,6 +133,11 @@ public class Screens4Tests : IDisposable
 		var message = Child<Text>(scene.windowGroupController, "_windowMessageText");
 		Func<string, bool> shown = text => message.text == text && !AdvController.AdvScriptState.IsStateFlg(AdvController.AdvScriptState.StateFlg.TextPut);
 
+		// 背景のバンドルが取れなければリトライを尋ね、取れるようになれば進む
+		AlertViewController alert = null;
+		Assert.True(FrameStepper.RunUntil(() => (alert = UnityEngine.Object.FindObjectOfType<AlertViewController>()) != null, 600));
+		_server.SetAnswer("res/assetbundle/bg/bg_00007.unity3d", "");
+		alert.transform.Find("_okButton").GetComponent<Button>().onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(() => shown("HiKei"), 2000));
 		Assert.Equal(advId, PlayerPrefs.GetInt("READING_SCENARIO_ID"));
 		scene.ExeAdvScript();

@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 using Amazing;
+using Amazing.Audio;
 using Amazing.Unity;
 using Allavo.Domain.Core;
 using Allavo.Infrastructure.WebAPI;
@@ -22,7 +23,12 @@ namespace Allavo.Core {
 		private bool _isDomainGet = false;
 		private bool _isReady = false;
 
+		// タイトルを読み直すとシーンの新しい BootLoader が来る: 最初のものを残し、新しいものは捨てる
 		private void Awake() {
+			if (Instance != this) {
+				Destroy(gameObject);
+				return;
+			}
 			DontDestroyOnLoad(gameObject);
 		}
 
@@ -37,8 +43,7 @@ namespace Allavo.Core {
 
 			CrashReport.Init();
 			URLSchemeReader.Init();
-			// 通知設定は端末に保存したユーザー設定(未設定ならオン)
-			Singleton<PushNotificationManager>.Instance.UserNotificationSetting = PlayerPrefs.GetInt(PlayerPrefsKey.IS_NOTIFICATION, 1) == 1;
+			ApplyConfig();
 			Singleton<PushNotificationManager>.Instance.StartPushNotification();
 			AdvertiseTapjoy.GetInstance().Initialize();
 			AdvertiseTapjoy.GetInstance().SetAPPDataVersion();
@@ -136,10 +141,31 @@ namespace Allavo.Core {
 			PlayerPrefs.SetInt(PlayerPrefsKey.ViewId, user.viewId);
 			PlayerPrefs.SetString(PlayerPrefsKey.CryptKey, userAuth.key);
 			PlayerPrefs.SetString(PlayerPrefsKey.CryptIV, userAuth.iv);
-			PlayerPrefs.SetInt(PlayerPrefsKey.IS_NOTIFICATION, userConfig.isNotification);
-			PlayerPrefs.Save();
+			SaveConfig(userConfig);
 			AdvertiseTapjoy.GetInstance().SetUserID(user.userId.ToString());
 			Debug.Log("BootLoader: user " + user.userId);
+		}
+
+		/// <summary>
+		/// ユーザー設定の音量と通知を端末に保存して反映する(サインインと設定画面から)
+		/// </summary>
+		public static void SaveConfig(UserConfigResponse config) {
+			PlayerPrefs.SetFloat(PlayerPrefsKey.BGM_VOLUME, config.bgmVolume);
+			PlayerPrefs.SetFloat(PlayerPrefsKey.SE_VOLUME, config.seVolume);
+			PlayerPrefs.SetFloat(PlayerPrefsKey.VOICE_VOLUME, config.voiceVolume);
+			PlayerPrefs.SetInt(PlayerPrefsKey.IS_NOTIFICATION, config.isNotification);
+			PlayerPrefs.Save();
+			ApplyConfig();
+			AdvertiseTapjoy.GetInstance().SetPushNotificationEnable(config.isNotification);
+		}
+
+		// 端末に保存した音量と通知設定を反映する(未設定なら音量1、通知オン)
+		private static void ApplyConfig() {
+			var audio = AudioManager.Instance;
+			audio.ControlCategoryVolume(AudioTypeEnum.BGM, PlayerPrefs.GetFloat(PlayerPrefsKey.BGM_VOLUME, 1f));
+			audio.ControlCategoryVolume(AudioTypeEnum.SE, PlayerPrefs.GetFloat(PlayerPrefsKey.SE_VOLUME, 1f));
+			audio.ControlCategoryVolume(AudioTypeEnum.VOICE, PlayerPrefs.GetFloat(PlayerPrefsKey.VOICE_VOLUME, 1f));
+			Singleton<PushNotificationManager>.Instance.UserNotificationSetting = PlayerPrefs.GetInt(PlayerPrefsKey.IS_NOTIFICATION, 1) == 1;
 		}
 
 		/// <summary>

@@ -24,12 +24,12 @@ namespace Amazing.Audio
             }
         }
 
-        // キューシートの読み込み。ストリーミング再生用は awb も使う
+        // キューシートの読み込み。ストリーミング再生用は awb があれば使う(無ければメモリ再生)
         public CriAtomExAcb LoadCueSheet(string directoryPath, string cueSheetName, bool isStreaming)
         {
             string acbPath = Path.Combine(directoryPath, cueSheetName + ".acb");
-            string awbPath = isStreaming ? Path.Combine(directoryPath, cueSheetName + ".awb") : null;
-            return CriAtomExAcb.LoadAcbFile(null, acbPath, awbPath);
+            string awbPath = Path.Combine(directoryPath, cueSheetName + ".awb");
+            return CriAtomExAcb.LoadAcbFile(null, acbPath, isStreaming && File.Exists(awbPath) ? awbPath : null);
         }
 
         // フェード可能なプレイヤーの作成

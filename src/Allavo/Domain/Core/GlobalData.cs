@@ -202,6 +202,7 @@ namespace Allavo.Domain.Core
 			FriendList = new FriendList((WebAPI.Friend.FriendResponse[])null);
 			FriendUserList = new FriendUserList((WebAPI.Friend.FriendUserResponse[])null);
 			GreetList = new GreetList(null);
+			GlobalMenu = new GlobalMenu(null);
 			IsDisplayTapjoy = false;
 			CheckedSchemeId = null;
 			ClubroomUpdateFlag = PlayerPrefs.GetInt(CLUBROOM_UPDATE_FLAG_KEY, 1);

@@ -119,14 +119,14 @@ namespace Allavo.View.Adv
 			return Load<Sprite>(assetBundleName, assetName, asset => dic[key] = asset);
 		}
 
-		// 読めない画像は飛ばす (シナリオは画像無しでも進む)
+		// 読めない画像はリトライを尋ねる (他の読み込みと同じ)
 		private IEnumerator Load<T>(string assetBundleName, string assetName, Action<T> callback) where T : UnityEngine.Object
 		{
 			var request = AdvAssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(T));
 			yield return _belong.StartCoroutine(request);
 			if (request.IsError())
 			{
-				Debug.LogWarning("ADV: " + assetName + " is not loaded");
+				yield return _belong.StartCoroutine(request.ShowErrorAlert(Load<T>(assetBundleName, assetName, callback)));
 				yield break;
 			}
 			callback(request.GetAsset<T>());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Amazing.Audio;
+using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Infrastructure.WebAPI.User;
 using UnityEngine;
@@ -81,11 +82,7 @@ namespace Allavo.View.Common
 				config.SetIsAdvSkip(response.isAdvSkip);
 				config.SetIsAdvAuto(response.isAdvAuto);
 				config.SetTextSpeed(response.textSpeed);
-
-				AudioManager audio = AudioManager.Instance;
-				audio.ControlCategoryVolume(AudioTypeEnum.BGM, response.bgmVolume);
-				audio.ControlCategoryVolume(AudioTypeEnum.SE, response.seVolume);
-				audio.ControlCategoryVolume(AudioTypeEnum.VOICE, response.voiceVolume);
+				BootLoader.SaveConfig(response);
 			});
 			while (!api.IsCompleted)
 			{
