@@ -23,6 +23,9 @@ namespace UnityEngine
 			return done();
 		}
 		public static void Reset() { Engine.Reset(); }
+		// Work on other threads that the caller knows of (the game's worker threads): while it is pending, a frame waits for it,
+		// at most a device's frame (1/30 s), as it waits for HTTP.
+		public static Func<bool> Working = () => false;
 		// An object as a scene holds it: the component, its serialized object and component fields filled with children.
 		public static T Create<T>() where T : Component
 		{
@@ -172,6 +175,7 @@ namespace UnityEngine
 					if (!d.obj._destroyed) DestroyNow(d.obj);
 				}
 			WWW.WaitFrame();
+			for (var until = Time.Clock.Elapsed.TotalSeconds + Time.Step; FrameStepper.Working() && Time.Clock.Elapsed.TotalSeconds < until; ) System.Threading.Thread.Sleep(1);
 		}
 
 		static List<MonoBehaviour> Behaviours()

@@ -5,13 +5,13 @@ using UnityEngine;
 
 public static class IntegrationTest
 {
-	// One entry per call, in order; testObject is null when the call names none (the running test).
+	// One entry per call, in order (calls come from worker threads too); testObject is null when the call names none (the running test).
 	public static readonly List<(GameObject testObject, bool passed, string reason)> Results = new List<(GameObject, bool, string)>();
 
 	public static void Pass() { Pass(null); }
-	public static void Pass(GameObject go) { Results.Add((go, true, null)); }
+	public static void Pass(GameObject go) { lock (Results) Results.Add((go, true, null)); }
 	public static void Fail() { Fail(null); }
-	public static void Fail(string reason) { Results.Add((null, false, reason)); }
+	public static void Fail(string reason) { lock (Results) Results.Add((null, false, reason)); }
 	public static void Assert(bool condition) { if (!condition) Fail("Assertion failed"); }
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -22,7 +22,7 @@ public class PlatformTests : IDisposable
 		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
 	}
 
-	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
+	public void Dispose() { TimeUtil.SetTimeFreeze(0); _server.Dispose(); FrameStepper.Reset(); }
 
 	[Fact]
 	public void CrashReportSendsTheFirstLoggedExceptionOnce()

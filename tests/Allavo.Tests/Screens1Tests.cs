@@ -26,6 +26,8 @@ public class Screens1Tests : IDisposable
 {
 	// Frames for a wait that downloads: the files are written by threads, which a busy machine may start late.
 	internal const int Frames = 30000;
+	// 20:00 on the game clock (as the debug menu freezes it): BgAssetManager picks the night backgrounds (xxx03)
+	internal static readonly long Night = TimeUtil.ToUnixTime("2026-06-15 20:00:00");
 	private readonly StubServer _server = new StubServer();
 
 	public Screens1Tests()
@@ -41,6 +43,7 @@ public class Screens1Tests : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+		TimeUtil.SetTimeFreeze(0);
 		_server.Dispose();
 		FrameStepper.Reset();
 	}
@@ -76,6 +79,7 @@ public class Screens1Tests : IDisposable
 		PlayerPrefs.SetInt("UserId", 7);
 		Assert.True(Ui.Run(boot.UserRegister()));
 		GlobalData.Instance.UserSaveList.UpdateUserSave(new UserSaveResponse { saveId = (int)SaveId.FIRST_CLUBROOM });
+		TimeUtil.SetTimeFreeze(Night);
 		foreach (string bundle in new[] { "background_00403", "chara/00000/01_01" }) server.SetAnswer("res/assetbundle/" + bundle + ".unity3d", "");
 		return FrameStepper.Create<ClubroomScene>();
 	}
@@ -306,6 +310,7 @@ public class Screens1Tests : IDisposable
 		// 答えにチュートリアルがあればその段階の場面へ進む
 		Assert.True(Ui.Run(Boot().DownloadCoroutine()));
 		Loading.Instance.Startup();
+		TimeUtil.SetTimeFreeze(Night);
 		_server.SetAnswer("res/assetbundle/background_00803.unity3d", "");
 		_server.SetAnswer("loginbonus/execute", "{\"status\":1,\"loginBonusNextTime\":1781600000,\"tutorial\":{\"progress\":22}}");
 		FrameStepper.Create<LoginBonusScene>();
