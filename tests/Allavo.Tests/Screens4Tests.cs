@@ -19,6 +19,7 @@ using Allavo.View.Common;
 using Allavo.View.Practice;
 using Allavo.View.Soccer;
 using Allavo.View.SoccerGame;
+using Amazing;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -37,7 +38,7 @@ public class Screens4Tests : IDisposable
 		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
 	}
 
-	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
+	public void Dispose() { TimeUtil.SetTimeFreeze(0); _server.Dispose(); FrameStepper.Reset(); }
 
 	private static void Signin(string json)
 	{
