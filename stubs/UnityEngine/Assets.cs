@@ -218,15 +218,24 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
-					var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
-					// The prefab's children named after the field are what it holds (one each, for an array).
+					bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+					var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : list ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+					// The prefab's children named after the field are what it holds (one each, for an array or a list).
 					var named = c.transform._children.FindAll(x => x.name == f.Name);
-					if (f.FieldType.IsArray)
+					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract && named.Count == 0))
 					{
-						if (named.Count == 0) continue;
-						var items = Array.CreateInstance(ft, named.Count);
-						for (int i = 0; i < named.Count; i++) items.SetValue(ft == typeof(GameObject) ? named[i].gameObject : named[i].GetComponent(ft), i);
+						if (list) f.SetValue(c, Activator.CreateInstance(f.FieldType));	// a serialized list is never null
+						continue;
+					}
+					if (f.FieldType.IsArray || list)
+					{
+						if (named.Count == 0 && !list) continue;
+						var items = f.FieldType.IsArray ? Array.CreateInstance(ft, named.Count) : (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+						for (int i = 0; i < named.Count; i++)
+						{
+							var item = ft == typeof(GameObject) ? (object)named[i].gameObject : named[i].GetComponent(ft);
+							if (items.IsFixedSize) items[i] = item; else items.Add(item);
+						}
 						f.SetValue(c, items);
 						continue;
 					}
@@ -259,9 +268,12 @@ namespace UnityEngine
 		}
 	}
 
+	// A bundle file is the text of one prefab (the lines of a Resources prefab): an object asked of it is built from them;
+	// a texture or sprite is a blank placeholder (missing art).
 	public class AssetBundle : Object
 	{
-		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileName(path) }; }
+		string[] _lines = new string[0];
+		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileName(path), _lines = File.ReadAllLines(path) }; }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
@@ -271,7 +283,12 @@ namespace UnityEngine
 		}
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-		public Object LoadAsset(string name, Type type) { return Resources.Placeholder(name, type); }
+		public Object LoadAsset(string name, Type type)
+		{
+			if (type != typeof(Object) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Resources.Placeholder(name, type);
+			var go = Resources.Prefab(name, _lines);
+			return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
+		}
 		public AssetBundleRequest LoadAssetAsync(string name, Type type)
 		{
 			var r = new AssetBundleRequest { asset = LoadAsset(name, type) };

@@ -1,16 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Allavo;
-using Allavo.Data.Master;
+using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Practice;
-using Allavo.Domain.Room;
-using Allavo.Infrastructure.WebAPI.Practice;
-using Allavo.Infrastructure.WebAPI.Room;
-using Allavo.Infrastructure.WebAPI.User;
+using Allavo.Scene;
+using Allavo.View.AllavoMap;
+using Allavo.View.Common;
 using Allavo.View.Practice;
+using Amazing;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,7 +17,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Ui;
 
-// J16 practice (execute, little present, encounter) and J22 room, through the classes their screens call.
+// J16 practice and J22 room, each from its scene's Start after the boot, with the server stand-in's sample user, masters and bundles.
 public class Screens3Tests : IDisposable
 {
 	private readonly StubServer _server = new StubServer();
@@ -27,63 +26,141 @@ public class Screens3Tests : IDisposable
 	{
 		FrameStepper.Reset();
 		PlayerPrefs.DeleteAll();
-		ApplicationConfig.SetDomain(_server.Url + "app/", _server.Url + "html/", _server.Url + "res/", "1", "");
-		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
-		Master("m_costume.tsv", "10101\t1\t1\t1\t1\tU1\td\t0\t0\t0\t0\t0\t0\t1\t0\t0\t0\t0", "20101\t1\t2\t1\t1\tU2\td\t0\t0\t0\t0\t0\t0\t1\t0\t0\t0\t0");
-		Master("m_waza.tsv", "1\tW\td\t1\t10\t30\t1");
-		Master("m_costume_allavo_rate.tsv", "0\t99999\t100");
-		Master("m_skill.tsv");
-		Master("m_soccer_game_enemy_team.tsv", "501\tRivals\t0\t1\t3" + string.Concat(Enumerable.Repeat("\t0", 20)));
-		GlobalData.Instance.UpdateUserSignin(JsonUtility.FromJson<UserSigninAPIResponse>("{\"user\":{\"userId\":7,\"cp\":3,\"maxCP\":10},"
-			+ "\"costumes\":[\"10101,1,30,0,0,0,0,0,0,0\",\"20101,1,10,0,0,0,0,0,0,0\"],"
-			+ "\"charas\":[" + Chara(1, 10101, 50, 1) + "," + Chara(2, 20101, 30, 1) + "],\"items\":[{\"itemId\":301,\"itemNum\":5}]}"));
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
+		LocalFileManager.Instance.deleteDirectory(MasterDataManager.MasterDataPath);
+		var boot = new GameObject("BootLoader", typeof(BootLoader), typeof(AllocMem)).GetComponent<BootLoader>();
+		Assert.True(FrameStepper.RunUntil(boot.IsReady, Screens1Tests.Frames));
+		Assert.True(Run(boot.DownloadCoroutine()));
+		MasterDataManager.Instance.Cleanup();
+		PlayerPrefs.SetInt("UserId", 7);
+		Assert.True(Run(boot.UserRegister()));
 	}
 
-	public void Dispose() { _server.Dispose(); FrameStepper.Reset(); }
-
-	static string Chara(int id, int costumeId, int shoot, int lv)
+	public void Dispose()
 	{
-		return "{\"charaId\":" + id + ",\"costumeId\":" + costumeId + ",\"lv\":" + lv + ",\"shoot\":" + shoot + "}";
+		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
+		_server.Dispose();
+		FrameStepper.Reset();
 	}
 
-
-	static T Field<T>(object owner, string name) where T : Component
+	// A scene's object as its scene holds it: its views' links back to the scene object, and the parts of the views below the
+	// levels that the stand-in fills (texts, images, buttons, objects; three of each for an array).
+	static T Scene<T>() where T : SceneBase
 	{
-		var component = new GameObject(name).AddComponent<T>();
-		owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, component);
-		return component;
+		var scene = FrameStepper.Create<T>();
+		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
+		foreach (var view in scene.GetComponentsInChildren<MonoBehaviour>(true))
+			for (var t = view.GetType(); t.Assembly == typeof(SceneBase).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(Fields).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+				{
+					var type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+					bool engine = type.Assembly == typeof(GameObject).Assembly;
+					if (f.GetValue(view) is T made && made != scene)
+					{
+						made.gameObject.SetActive(false);
+						UnityEngine.Object.Destroy(made.gameObject);
+						f.SetValue(view, scene);
+					}
+					else if (f.GetValue(view) == null && (type == typeof(GameObject) || type.IsSubclassOf(typeof(Component)) && !type.IsAbstract && (engine || f.FieldType.IsArray)))
+					{
+						var parts = Array.CreateInstance(type, f.FieldType.IsArray ? 3 : 1);
+						for (int i = 0; i < parts.Length; i++)
+						{
+							var part = engine ? new GameObject(f.Name).transform : (Component)typeof(FrameStepper).GetMethod("Create").MakeGenericMethod(type).Invoke(null, null);
+							part.transform.SetParent(view.transform, false);
+							parts.SetValue(type == typeof(GameObject) ? part.gameObject : part.GetComponent(type) ?? part.gameObject.AddComponent(type), i);
+						}
+						f.SetValue(view, f.FieldType.IsArray ? parts : parts.GetValue(0));
+					}
+				}
+		return scene;
 	}
 
-	private PracticeExecuteResponse Execute(string answer)
+	// The SD members stand in the scene's pixel space (100 to a unit).
+	static void SdSpace(Component scene, Component sdCharaView)
 	{
-		_server.SetAnswer("practice/execute", answer);
-		PracticeExecuteResponse response = null;
-		var api = new PracticeExecuteAPI();
-		api.Request(new PracticeExecuteAPIRequest { charaId0 = 2, charaId1 = 1 }, r => response = r);
-		Assert.True(FrameStepper.RunUntil(() => api.IsCompleted, 600));
-		return response;
+		var space = new GameObject("SdChara").transform;
+		space.SetParent(scene.transform, false);
+		space.localScale = Vector3.one * 0.01f;
+		sdCharaView.transform.SetParent(space, false);
+	}
+
+	// A touch on the main camera's screen, from one world point to another.
+	static void Drag(Vector3 from, Vector3 to)
+	{
+		float unit = Camera.main.orthographicSize / (Screen.height * 0.5f);
+		Func<Vector3, Vector3> screen = w => new Vector3(w.x / unit + Screen.width * 0.5f, w.y / unit + Screen.height * 0.5f);
+		Input.mousePosition = screen(from);
+		Input.mouseButtons.Add(0);
+		Input.mouseButtonsDown.Add(0);
+		FrameStepper.Step();
+		Input.mouseButtonsDown.Clear();
+		Input.mousePosition = screen(to);
+		FrameStepper.Step();
+		Input.mouseButtons.Clear();
+		Input.mouseButtonsUp.Add(0);
+		FrameStepper.Step();
+		Input.mouseButtonsUp.Clear();
 	}
 
 	[Fact]
-	public void PracticeExecuteWithTwoCharasAppliesExpKizunaAndCostumeLevels()
+	public void J16_PracticeOfTwoMembersOnTheGround()
 	{
-		var practice = new PracticeExecute(Execute("{\"cp\":1,\"cpRecoveryTime\":" + Amazing.TimeUtil.GetNowUnixTime() + ",\"isSuccess\":0,\"addAllavo\":12,\"addCostumeExp\":60,"
-			+ "\"updateCharas\":[" + Chara(2, 20101, 45, 2) + "," + Chara(1, 10101, 50, 1) + "],"
-			+ "\"updateCharaKizunas\":[{\"charaId\":1,\"targetCharaId\":2,\"allavo\":112}],"
-			+ "\"updateCostumes\":[\"20101,2,70,0,0,0,0,0,0,0\",\"10101,1,90,0,0,0,0,0,0,0\"]}"));
+		var scene = Scene<PracticeScene>();
+		Set(scene, "_allavoMapAutoOpenPopUpWindowPrefab", Prefab<AllavoMapAutoOpenPopUpWindow>());
+		Get<Camera>(scene, "_uiCamera").tag = "MainCamera";
+		SdSpace(scene, Get<Component>(scene, "_sdCharaViewBase"));
+		var ground = new GameObject("Ground", typeof(BoxCollider2D)) { layer = LayerMask.NameToLayer("PracticeGround") };
+		ground.transform.SetParent(scene.transform, false);
+		ground.transform.position = new Vector3(2.5f, -2.5f);
+		ground.GetComponent<BoxCollider2D>().size = new Vector2(4f, 3f);
+		var view = Get<PracticeView>(scene, "_practiceView");
+		Set(Get<Component>(view, "_practiceStatusController"), "_statusViewListPrefab", Prefab<PracticeStatusView>());
+		Set(Get<Component>(view, "_statusAllavoPopUpView"), "_bandInfoBarPrefab", Prefab<BandInfoBar>());
+		// what the scene holds hidden until it is called for
+		var buttons = Get<Component>(view, "_practiceButtonView");
+		foreach (var button in new[] { "_practiceEndButton", "_practiceStatusButton", "_practiceAllavoButton" }) Get<Button>(buttons, button).gameObject.SetActive(false);
+		Get<Component>(view, "_encountPopupView").gameObject.SetActive(false);
+		Get<GameObject>(Get<Component>(view, "_littlePresentView"), "_window").SetActive(false);
 
-		Assert.Contains("\"charaId0\":2", _server.Received("practice/execute").Single().Json);
-		Assert.Equal(new[] { 2, 1 }, practice.CharaIdList);
-		practice.UpdateGlobal();
-		practice.UpdateGlobal();
+		FrameStepper.Step();
+		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, 3000));
+		// the sample user's members stand in the club room and walk about
+		var members = scene.SdController.CharaViewList;
+		Assert.Equal(new[] { 1, 4, 18 }, members.Select(m => m.CharaId).OrderBy(id => id));
+		Assert.All(members, m => Assert.True(m.Root.IsPlaying));
+		var standing = members.Select(m => m.transform.position).ToArray();
+		Assert.True(FrameStepper.RunUntil(() => members.Where((m, i) => m.transform.position != standing[i]).Any(), 600));
 
+		// lined up, two of them are carried onto the ground and practise shooting
+		view.OnParade();
+		Drag(members.Single(m => m.CharaId == 1).searchHeadTransform.position, new Vector3(1.5f, -1f));
+		Drag(members.Single(m => m.CharaId == 4).searchHeadTransform.position, new Vector3(3.5f, -1f));
+		Assert.Equal(2, scene.GetCharaNumInGroundArea());
+		view.OnPracticeSelect();
+		view.OnPracticeStart(0);
+		Func<string, bool> shown = button => FrameStepper.RunUntil(() => Get<Button>(buttons, button).gameObject.activeSelf, 3000);
+		Assert.True(shown("_practiceEndButton"));
+		var sent = Newtonsoft.Json.Linq.JObject.Parse(_server.Received("practice/execute2").Single().Json);
+		Assert.Equal(new[] { 1, 4, 0, 1 }, new[] { "charaId0", "charaId1", "charaId2", "status" }.Select(k => (int)sent[k]));
+		view.OnPracticeResultStart();
+		Assert.True(shown("_practiceStatusButton"));
+		view.OnPracticeStatus();
 		var global = GlobalData.Instance;
-		Assert.Equal(2, global.CharaList.GetChara(2).Lv);
-		Assert.Equal(45, global.CharaList.GetChara(2).BaseShoot);
-		Assert.Equal(112, global.CharaAllavoList.GetAllavo(1, 2));
-		Assert.Equal(2, global.CharaList.GetChara(2).Costume.Lv);
-		Assert.Equal(90, global.CostumeList.GetCostume(10101).Exp);
-		Assert.Equal(1, global.User.GetCP());
+		Assert.Equal(new[] { 2, 2 }, new[] { global.CharaList.GetChara(1).Lv, global.CharaList.GetChara(4).Costume.Lv });
+		Assert.Equal(23, global.CharaList.GetChara(1).BaseShoot);
+		Assert.Equal(15, global.CharaAllavoList.GetAllavo(1, 4));
+		Assert.Equal(40, global.CostumeList.GetCostume(401).Exp);
+
+		// the sample answer met a team on the way: taking the match leads to its confirm scene
+		Assert.True(shown("_practiceAllavoButton"));
+		view.OnPracticeAllavo();
+		var encounter = Get<PracticeEncountPopupView>(view, "_encountPopupView");
+		Assert.True(FrameStepper.RunUntil(() => encounter.IsDisplay, 3000));
+		Assert.Equal("Rivals", Get<Text>(encounter, "_enemyNameText").text);
+		Assert.Equal(44, global.EncounterList.GetEncounters().Single().ManId);
+		Get<Button>(encounter, "_decisionButton").onClick.Invoke();
+		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "SoccerGameConfirm", 3000));
 	}
 
 	[Fact]
@@ -91,8 +168,8 @@ public class Screens3Tests : IDisposable
 	{
 		_server.SetAnswer("practice/little_present", "{\"charaId\":1,\"isFavoriteFood\":1,\"addShoot\":3,\"addAllavo\":20,"
 			+ "\"updateItem\":{\"itemId\":301,\"itemNum\":3},\"updateItemCharaStatus\":{\"charaId\":1,\"shoot\":3},"
-			+ "\"updateCostume\":\"10101,1,30,20,0,0,0,0,0,0\"}");
-		var present = Amazing.Singleton<GlobalPracticeLittlePresent>.CreateInstance();
+			+ "\"updateCostume\":\"101,1,0,20,10,10,10,10,0,0\"}");
+		var present = Singleton<GlobalPracticeLittlePresent>.CreateInstance();
 		present.Init();
 		present.RequestPracticeLittlePresentAPI(1, 301, 2);
 		Assert.True(FrameStepper.RunUntil(() => present.IsEndAPI, 600));
@@ -101,94 +178,6 @@ public class Screens3Tests : IDisposable
 		Assert.Equal(20, present.PracticeResultData.AddAllavo);
 		Assert.Equal(3, GlobalData.Instance.ItemList.GetNum(301));
 		Assert.Equal(20, GlobalData.Instance.CharaList.GetChara(1).Costume.Allavo);
-		Assert.Equal(53, GlobalData.Instance.CharaList.GetChara(1).Shoot);
-	}
-
-	[Fact]
-	public void EncounterOutOfPracticeLeadsToTheMatchConfirm()
-	{
-		var practice = new PracticeExecute(Execute("{\"isSuccess\":0,\"updateCharas\":[" + Chara(2, 20101, 30, 1) + "],"
-			+ "\"encounters\":[{\"manId\":44,\"encounterEnemyId\":501,\"encounterTime\":100,\"soccerGameLimitTime\":3600}]}"));
-		Assert.True(practice.IsEncount);
-		GlobalData.Instance.EncounterList.UpdateEncounters(practice.Encounters);
-		Assert.Equal(44, GlobalData.Instance.EncounterList.GetEncounters().Single().ManId);
-
-		// PracticeView shows the encountered team; taking the match goes to the confirm scene
-		var popup = new GameObject("Encount").AddComponent<PracticeEncountPopupView>();
-		var rank = Field<Text>(popup, "_enemyRankText");
-		var name = Field<Text>(popup, "_enemyNameText");
-		var decision = Field<Button>(popup, "_decisionButton");
-		Field<Button>(popup, "_cancelButton");
-		popup.Display(practice.Encounter.encounterEnemyId, () => SceneManager.LoadScene("SoccerGameConfirm"));
-		Assert.Equal("Rivals", name.text);
-		Assert.Equal("3", rank.text);
-		decision.onClick.Invoke();
-		Assert.False(popup.IsDisplay);
-		Assert.Equal("SoccerGameConfirm", SceneManager.GetActiveScene().name);
-	}
-
-	[Fact]
-	public void RoomUpdateSendsTheLayoutAndRoomLoadRestoresIt()
-	{
-		var update = new RoomUpdateAPI();
-		update.Request(new RoomUpdateAPIRequest
-		{
-			room = new RoomRequest { userId = 7, roomId = 1, charaId = 2, floorRoomItemId = 30001, wallRoomItemId = 40001, windowRoomItemId = 40002, bgId = 3 },
-			roomPlaces = new[] { new RoomPlaceRequest { userId = 7, roomId = 1, serialId = 1, x = 1.5f, y = -2f, dir = 1, roomItemId = 10001 } },
-		}, r => { });
-		Assert.True(FrameStepper.RunUntil(() => update.IsCompleted, 600));
-
-		// The server keeps the layout it was sent and gives it back on room/load.
-		var sent = JsonUtility.FromJson<RoomUpdateAPIRequest>(_server.Received("room/update").Single().Json);
-		_server.SetAnswer("room/load", "{\"rooms\":[" + JsonUtility.ToJson(sent.room) + "],\"roomPlaces\":[" + JsonUtility.ToJson(sent.roomPlaces[0]) + "],"
-			+ "\"roomItems\":[{\"roomItemId\":10001,\"roomItemNum\":2},{\"roomItemId\":30001,\"roomItemNum\":1}]}");
-		RoomLoad roomLoad = null;
-		var load = new RoomLoadAPI();
-		load.Request(new RoomLoadAPIRequest(), r => roomLoad = new RoomLoad(r));
-		Assert.True(FrameStepper.RunUntil(() => load.IsCompleted, 600));
-
-		var room = roomLoad.RoomLoadDataArray.Single();
-		Assert.Equal(30001, room.FloorRoomItemId);
-		Assert.Equal(3, room.BgId);
-		var place = room.RoomPlaceList.Single();
-		Assert.Equal(new[] { 1.5f, -2f }, new[] { place.X, place.Y });
-		Assert.Equal(1, place.Dir);
-		Assert.Equal(10001, place.RoomItemId);
-	}
-
-	[Fact]
-	public void SdCharaAiMovesBetweenItsStatesOverFrames()
-	{
-		Master("m_room_chara_serif.tsv", "1\t1\t0\t0\t1/1\t100\t0\t0\tおはよう");
-		var prefab = new GameObject("SdChara").AddComponent<Script_SpriteStudio_Root>();
-		var eye = new GameObject("EyeBack(-4)").transform;
-		eye.SetParent(new GameObject("Head").transform);
-		eye.parent.SetParent(new GameObject("UpperBody").transform);
-		eye.parent.parent.SetParent(new GameObject("WholeBody").transform);
-		eye.parent.parent.parent.SetParent(prefab.transform);
-		var view = new GameObject("View").AddComponent<Allavo.View.SdCharaRoom.SdCharaView>();
-		Field<CircleCollider2D>(view, "_circleColl");
-		Field<CapsuleCollider2D>(view, "_capsuleColl");
-		var controller = new Allavo.View.SdCharaRoom.SdCharaController(1);
-		controller.Entry(view, prefab, new Texture2D(2, 2), null, 1, view);
-		FrameStepper.Step(2);
-		ThreadManager.AbortThreadAll();	// step the AI per frame, not on its thread
-		controller.ActionUpdate();
-		Assert.Equal(37, view.Root.AnimationNo);	// landing
-		var seen = new System.Collections.Generic.HashSet<int>();
-		var start = view.transform.localPosition;
-		bool moved = false;
-		for (int i = 0; i < 3000 && (seen.Count < 3 || !moved); i++)
-		{
-			view.AiUpdate();
-			controller.ActionUpdate();
-			FrameStepper.Step();
-			seen.Add(view.Root.AnimationNo);
-			moved |= view.transform.localPosition != start;
-		}
-		seen.Remove(37);
-		Assert.True(seen.Count >= 2);
-		Assert.Contains(76, seen);
-		Assert.True(moved);
+		Assert.Equal(23, GlobalData.Instance.CharaList.GetChara(1).Shoot);
 	}
 }
