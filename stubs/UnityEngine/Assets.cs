@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine: assets (Texture2D, Sprite, Material, Font, TextAsset, ...), Resources and asset bundles.
-// Assets are blank placeholders (missing art): a new object of the asked type named after the path's last part.
+// Assets are blank placeholders (missing art): a new object of the asked type named after the path's last part; a prefab
+// (Resources/<path>.prefab, or an asset bundle's file) is built from its lines.
 using System;
 using System.Reflection;
 using System.Collections.Generic;
@@ -168,6 +169,7 @@ namespace UnityEngine
 		//   Type.Name                      a component of the prefab's object
 		//   Child: Type.Name Type.Name     a child of that name with these components ("A/Child": under child A)
 		//   _field = Prefabs/Path          the serialized field of that name holds the prefab at this Resources path
+		// A child named after a serialized field is what the field holds (one each, for an array or a list).
 		internal static GameObject Prefab(string name, string[] lines)
 		{
 			var go = GameObject.Asset(name);
@@ -222,7 +224,8 @@ namespace UnityEngine
 					var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : list ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
 					// The prefab's children named after the field are what it holds (one each, for an array or a list).
 					var named = c.transform._children.FindAll(x => x.name == f.Name);
-					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract && named.Count == 0))
+					// A field of the component's own kind is a link to another one, not a part of it (empty until set).
+					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract && named.Count == 0 || ft == c.GetType()))
 					{
 						if (list) f.SetValue(c, Activator.CreateInstance(f.FieldType));	// a serialized list is never null
 						continue;
@@ -230,13 +233,9 @@ namespace UnityEngine
 					if (f.FieldType.IsArray || list)
 					{
 						if (named.Count == 0 && !list) continue;
-						var items = f.FieldType.IsArray ? Array.CreateInstance(ft, named.Count) : (System.Collections.IList)Activator.CreateInstance(f.FieldType);
-						for (int i = 0; i < named.Count; i++)
-						{
-							var item = ft == typeof(GameObject) ? (object)named[i].gameObject : named[i].GetComponent(ft);
-							if (items.IsFixedSize) items[i] = item; else items.Add(item);
-						}
-						f.SetValue(c, items);
+						var items = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(ft));
+						foreach (var n in named) items.Add(ft == typeof(GameObject) ? (object)n.gameObject : n.GetComponent(ft));
+						f.SetValue(c, list ? items : items.GetType().GetMethod("ToArray").Invoke(items, null));
 						continue;
 					}
 					var child = named.Count > 0 ? named[0].gameObject : asset ? GameObject.Asset(f.Name) : new GameObject(f.Name);

@@ -44,7 +44,7 @@ namespace Allavo.View.Room
                 // 表示しない
                 int haveNum = roomItemData.RoomItemHaveNum;
                 MasterRoomItemRecord masterRoomItem = masterCollectionItem.Find(roomItemData.RoomItemId);
-                if (masterRoomItem.InstallType != (int)MasterRoomItem.INSTALL_TYPE.FLOOR && masterRoomItem.InstallType != (int)MasterRoomItem.INSTALL_TYPE.WALL)
+                if (masterRoomItem.InstallType != (int)MasterRoomItem.INSTALL_TYPE.FLOOR_OBJECT && masterRoomItem.InstallType != (int)MasterRoomItem.INSTALL_TYPE.WALL_OBJECT)
                 {
                     continue;
                 }
