@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine: assets (Texture2D, Sprite, Material, Font, TextAsset, ...), Resources and asset bundles.
-// Assets are blank placeholders (missing art): a new object of the asked type named after the path's last part.
+// Assets are blank placeholders (missing art): a new object of the asked type named after the path's last part; a prefab
+// (Resources/<path>.prefab, or an asset bundle's file) is built from its lines.
 using System;
 using System.Reflection;
 using System.Collections.Generic;
@@ -167,6 +168,7 @@ namespace UnityEngine
 		//   Type.Name                      a component of the prefab's object
 		//   Child: Type.Name Type.Name     a child of that name with these components ("A/Child": under child A)
 		//   _field = Prefabs/Path          the serialized field of that name holds the prefab at this Resources path
+		// A child named after a serialized field is what the field holds (one each, for an array or a list).
 		internal static GameObject Prefab(string name, string[] lines)
 		{
 			var go = GameObject.Asset(name);
@@ -217,16 +219,22 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
-					var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
-					// The prefab's children named after the field are what it holds (one each, for an array).
+					bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+					var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : list ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+					// The prefab's children named after the field are what it holds (one each, for an array or a list).
 					var named = c.transform._children.FindAll(x => x.name == f.Name);
-					if (f.FieldType.IsArray)
+					// A field of the component's own kind is a link to another one, not a part of it (empty until set).
+					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract && named.Count == 0 || ft == c.GetType()))
 					{
-						if (named.Count == 0) continue;
-						var items = Array.CreateInstance(ft, named.Count);
-						for (int i = 0; i < named.Count; i++) items.SetValue(ft == typeof(GameObject) ? named[i].gameObject : named[i].GetComponent(ft), i);
-						f.SetValue(c, items);
+						if (list) f.SetValue(c, Activator.CreateInstance(f.FieldType));	// a serialized list is never null
+						continue;
+					}
+					if (f.FieldType.IsArray || list)
+					{
+						if (named.Count == 0 && !list) continue;
+						var items = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(ft));
+						foreach (var n in named) items.Add(ft == typeof(GameObject) ? (object)n.gameObject : n.GetComponent(ft));
+						f.SetValue(c, list ? items : items.GetType().GetMethod("ToArray").Invoke(items, null));
 						continue;
 					}
 					var child = named.Count > 0 ? named[0].gameObject : asset ? GameObject.Asset(f.Name) : new GameObject(f.Name);
@@ -258,9 +266,12 @@ namespace UnityEngine
 		}
 	}
 
+	// A bundle file is the text of one prefab (the lines of a Resources prefab): an object asked of it is built from them;
+	// a texture or sprite is a blank placeholder (missing art).
 	public class AssetBundle : Object
 	{
-		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileName(path) }; }
+		string[] _lines = new string[0];
+		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileName(path), _lines = File.ReadAllLines(path) }; }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
@@ -270,7 +281,12 @@ namespace UnityEngine
 		}
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-		public Object LoadAsset(string name, Type type) { return Resources.Placeholder(name, type); }
+		public Object LoadAsset(string name, Type type)
+		{
+			if (type != typeof(Object) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Resources.Placeholder(name, type);
+			var go = Resources.Prefab(name, _lines);
+			return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
+		}
 		public AssetBundleRequest LoadAssetAsync(string name, Type type)
 		{
 			var r = new AssetBundleRequest { asset = LoadAsset(name, type) };
