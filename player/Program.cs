@@ -19,6 +19,8 @@ static class Program
 			Console.WriteLine("data: " + Application.persistentDataPath);
 			// The URL the app was opened with (a serial code link), as the device's URL-scheme plugin holds it.
 			AndroidJavaObject.launchURL = Environment.GetEnvironmentVariable("ALLAVO_URL_SCHEME");
+			// The game's worker threads run in real time: a frame waits while a ThreadManager task waits to start or runs.
+			FrameStepper.Working = () => ThreadManager.TaskWaitNum > 0 || ThreadManager.TaskNum > 0;
 
 			SceneManager.LoadScene("Title");
 			FrameStepper.Step();

@@ -7,20 +7,14 @@ public static class CriAtomEx
 {
 	public enum ResumeMode { AllPlayback, PausedPlayback, PreparedPlayback }
 
-	public static string RegisteredAcfPath { get; private set; }
-
 	public static bool RegisterAcf(CriFsBinder binder, string acfPath)
 	{
-		if (!File.Exists(acfPath)) return false;
-		RegisteredAcfPath = acfPath;
-		return true;
+		return File.Exists(acfPath);
 	}
 }
 
 public class CriAtomExAcb : IDisposable
 {
-	public string AcbPath { get; private set; }
-	public string AwbPath { get; private set; }
 	public bool IsDisposed { get; private set; }
 	private HashSet<string> _cueIds;
 
@@ -28,7 +22,7 @@ public class CriAtomExAcb : IDisposable
 	public static CriAtomExAcb LoadAcbFile(CriFsBinder binder, string acbPath, string awbPath)
 	{
 		if (!File.Exists(acbPath) || (awbPath != null && !File.Exists(awbPath))) return null;
-		return new CriAtomExAcb { AcbPath = acbPath, AwbPath = awbPath, _cueIds = new HashSet<string>(File.ReadAllLines(acbPath)) };
+		return new CriAtomExAcb { _cueIds = new HashSet<string>(File.ReadAllLines(acbPath)) };
 	}
 
 	public bool Exists(int cueId) { return !IsDisposed && _cueIds.Contains(cueId.ToString()); }
@@ -52,12 +46,10 @@ public class CriAtomExPlayer : IDisposable
 
 	public CriAtomExAcb Acb { get; private set; }
 	public int CueId { get; private set; } = -1;
-	public float Volume { get; private set; } = 1f;
-	public float Pitch { get; private set; }
 
 	public void SetCue(CriAtomExAcb acb, int id) { Acb = acb; CueId = id; }
-	public void SetVolume(float volume) { Volume = volume; }
-	public void SetPitch(float pitch) { Pitch = pitch; }
+	public void SetVolume(float volume) { }
+	public void SetPitch(float pitch) { }
 	public void SetStartTime(long startTimeMs) { }
 	public void AttachFader() { }
 	public void SetFadeInTime(int ms) { }

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		// A folder without dots, as the editor's Assets/StreamingAssets: the game cuts file names at the first dot.
 		public static string streamingAssetsPath { get { return _streamingPath ?? (_streamingPath = Path.Combine(Path.GetTempPath(), "allavo-" + Guid.NewGuid().ToString("N"), "StreamingAssets")); } }
-		public static int targetFrameRate { get; set; } = -1;
 		// URLs given to OpenURL, oldest first (the device would open them in a browser).
 		public static IReadOnlyList<string> openedURLs { get { return _openedUrls; } }
 		public static void OpenURL(string url) { _openedUrls.Add(url); }
@@ -48,7 +47,6 @@ namespace UnityEngine
 		{
 			logMessageReceived = null;
 			_openedUrls.Clear();
-			targetFrameRate = -1;
 		}
 	}
 

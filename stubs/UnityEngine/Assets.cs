@@ -272,7 +272,6 @@ namespace UnityEngine
 	{
 		string[] _lines = new string[0];
 		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileName(path), _lines = File.ReadAllLines(path) }; }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
 			var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };

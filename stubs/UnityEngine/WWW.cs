@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: WWW and WWWForm, real HTTP through HttpClient, polled by coroutines (isDone).
+// Stand-in for Unity's engine: WWW, real HTTP through HttpClient, polled by coroutines (isDone).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,15 +9,6 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWWForm
-	{
-		readonly List<string> _fields = new List<string>();
-		public void AddField(string fieldName, string value) { _fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
-		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", _fields)); } }
-	}
-
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
@@ -32,7 +23,6 @@ namespace UnityEngine
 
 		public string url { get; }
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{

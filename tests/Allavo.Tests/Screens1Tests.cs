@@ -302,6 +302,7 @@ public class Screens1Tests : IDisposable
 		Assert.Equal(2, Ui.Get<GameObject>(popup, "_contents").GetComponentsInChildren<ResultGetObjectView>().Length);
 		Ui.Get<Button>(popup, "_closeButton").onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(room.IsReady, 60));
+		Assert.True(Singleton<AudioManager>.Instance.IsPlayingBGM(2));
 	}
 
 	[Fact]

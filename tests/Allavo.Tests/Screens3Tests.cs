@@ -8,6 +8,7 @@ using Allavo.Domain.Practice;
 using Allavo.Scene;
 using Allavo.View.AllavoMap;
 using Allavo.View.Common;
+using Allavo.View.Gadget;
 using Allavo.View.Practice;
 using Allavo.View.Room;
 using Allavo.View.Room.Object;
@@ -154,6 +155,11 @@ public class Screens3Tests : IDisposable
 		Touch(members.Single(m => m.CharaId == 1).searchHeadTransform.position, new Vector3(1.5f, -1f));
 		Touch(members.Single(m => m.CharaId == 4).searchHeadTransform.position, new Vector3(3.5f, -1f));
 		Assert.Equal(2, scene.GetCharaNumInGroundArea());
+		// short of CP, the recovery popup opens on the shortage
+		GlobalData.Instance.User.SetCP(1, TimeUtil.GetNowUnixTime());
+		view.OnPracticeSelect();
+		Assert.StartsWith("CPが足りません", Get<Text>(Get<PopUpWindow>(Get<CPRecoveryPopupWindowView>(view, "_cpRecoveryPopupWindowView"), "_popUpWindow"), "_windowText").text);
+		GlobalData.Instance.User.SetCP(10, 0);
 		view.OnPracticeSelect();
 		view.OnPracticeStart(0);
 		Func<string, bool> shown = button => FrameStepper.RunUntil(() => Get<Button>(buttons, button).gameObject.activeSelf, Frames);

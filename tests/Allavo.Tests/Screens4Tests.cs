@@ -219,7 +219,6 @@ public class Screens4Tests : IDisposable
 		_server.SetAnswer("res/assetbundle/b.unity3d", "");
 		var menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Common/GlobalMenu")).GetComponent<GlobalMenuView>();
 		menu.Initialize();
-		Ui.Set(menu, "_storyBannerPrefab", new GameObject("StoryBanner", typeof(Image), typeof(Button)));
 		menu.MenuButton.onClick.Invoke();
 		var rows = Ui.Get<GameObject>(menu, "_bannerParentObject").transform;
 		Assert.True(FrameStepper.RunUntil(() => rows.childCount == 1, 600));

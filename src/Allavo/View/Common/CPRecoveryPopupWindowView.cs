@@ -50,7 +50,7 @@ namespace Allavo.View.Common
 		/// <summary>
 		/// 表示 (isShortage: CPが足りなくて開いたとき)
 		/// </summary>
-		public void Show(bool isShortage = false)
+		public void Show(bool isShortage = true)
 		{
 			if (_popUpWindow == null)
 			{

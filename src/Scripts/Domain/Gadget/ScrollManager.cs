@@ -6,7 +6,7 @@ using System;
 using Amazing.Audio;
 namespace Allavo.Domain.Gadget
 {
-	public class ScrollManager:Amazing.ViewMonoBehaviour
+	public class ScrollManager:ViewMonoBehaviour
 	{
 		//========================================
 		//インスペクタ設定

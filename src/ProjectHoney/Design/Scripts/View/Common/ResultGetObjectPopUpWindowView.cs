@@ -25,11 +25,11 @@ namespace Allavo.View.Common
 
 		private SStar _beforeSStar = null;
 		private int _beforeMP = -1;
-		private Dictionary< int, Domain.Item.Item > _beforeItems = new Dictionary< int, Domain.Item.Item >();
+		private Dictionary< int, Item > _beforeItems = new Dictionary< int, Item >();
 		private Dictionary< int, RecoveryItem > _beforeRecoveryItems = new Dictionary< int, RecoveryItem >();
 		private Dictionary< int, KeyItem > _beforeKeyItems = new Dictionary< int, KeyItem >();
-		private Dictionary< int, Domain.Chara.Costume > _beforeCostumes = new Dictionary< int, Domain.Chara.Costume >();
-		private Dictionary< int, Domain.Chara.Skill > _beforeSkills = new Dictionary< int, Domain.Chara.Skill >();
+		private Dictionary< int, Costume > _beforeCostumes = new Dictionary< int, Costume >();
+		private Dictionary< int, Skill > _beforeSkills = new Dictionary< int, Skill >();
 		private int _beforeExchangePoint = -1;
 		private Dictionary< int, RoomItem > _beforeRoomItems = new Dictionary< int, RoomItem >();
 		private Dictionary< int, Dictionary< int, int > > _getNums = new Dictionary< int, Dictionary< int, int > >();
@@ -148,7 +148,7 @@ namespace Allavo.View.Common
 						}
 						else
 						{
-							_beforeCostumes[ objectId ] = new Domain.Chara.Costume(costume);
+							_beforeCostumes[ objectId ] = new Costume(costume);
 						}
 						_getNums[ objectType ].Add ( objectId, 0 );
 					}
@@ -167,7 +167,7 @@ namespace Allavo.View.Common
 						}
 						else
 						{
-							_beforeSkills[ objectId ] = new Domain.Chara.Skill(skill);
+							_beforeSkills[ objectId ] = new Skill(skill);
 						}
 							
 						_getNums[ objectType ].Add ( objectId, 0 );
@@ -187,7 +187,7 @@ namespace Allavo.View.Common
 						}
 						else
 						{
-							_beforeItems[ objectId ] = new Domain.Item.Item ( item );
+							_beforeItems[ objectId ] = new Item ( item );
 						}
 
 						_getNums[ objectType ].Add ( objectId, 0 );
