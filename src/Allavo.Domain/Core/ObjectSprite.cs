@@ -223,6 +223,7 @@ namespace Allavo.Domain.Core
 					});
 					yield break;
 				}
+				this.LoadAssetComplete(loadObjectData, null);
 				yield break;
 			}
 			else if (loadObjectData._objectType == 3)
@@ -389,6 +390,10 @@ namespace Allavo.Domain.Core
 			}
 			if (flag)
 			{
+				foreach (LoadObjectData queued in this._loadTask.FindAll((LoadObjectData temp) => temp.UniqueValue == loadObjectData.UniqueValue))
+				{
+					loadObjectData._callback = queued._callback + loadObjectData._callback;
+				}
 				this._loadTask.RemoveAll((LoadObjectData temp) => temp.UniqueValue == loadObjectData.UniqueValue);
 			}
 			this._loadTask.Insert(0, loadObjectData);
