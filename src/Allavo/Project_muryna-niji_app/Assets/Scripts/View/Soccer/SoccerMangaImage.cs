@@ -190,7 +190,7 @@ namespace Allavo.View.Soccer
                         Team team = GlobalData.Instance.TeamList.GetTeamByTeamId(teamId);
                         if (team.IsGK(_imageId))
                         {
-                            int imageIdDiff = Mathf.RoundToInt(Mathf.Pow(10, getFillZeroDig() - 1) + 1);
+                            int imageIdDiff = Mathf.RoundToInt(Mathf.Pow(10, getFillZeroDig() - 1)) + 1;
                             _imageId = _imageId + imageIdDiff;
                         }
                     }
