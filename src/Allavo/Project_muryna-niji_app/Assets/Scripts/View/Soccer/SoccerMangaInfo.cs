@@ -53,6 +53,7 @@ namespace Allavo.View.Soccer
             {
                 find[i].attachSoccerMangaImageScript();
             }
+            entryCutInfo();
         }
         [ContextMenu("全てのCut内のTextがアタッチされているオブジェクトにSoccerMangaTextをアタッチ(SoccerMangaCutInfo をアタッチしていることが条件)")]
         public void attachSoccerMangaTextScript()
@@ -64,6 +65,7 @@ namespace Allavo.View.Soccer
             {
                 find[i].attachSoccerMangaTextScript();
             }
+            entryCutInfo();
         }
         /// <summary>
         /// 各コマの情報を格納
