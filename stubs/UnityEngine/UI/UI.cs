@@ -177,7 +177,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ScrollRect : UIBehaviour, IDragHandler
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -201,9 +201,12 @@ namespace UnityEngine.UI
 			}
 		}
 		public float verticalNormalizedPosition { get { return m_Normalized.y; } set { normalizedPosition = new Vector2(m_Normalized.x, value); } }
+		bool m_Dragging;
+		public virtual void OnBeginDrag(PointerEventData eventData) { m_Dragging = true; }
+		public virtual void OnEndDrag(PointerEventData eventData) { m_Dragging = false; }
 		public virtual void OnDrag(PointerEventData eventData)
 		{
-			if (!IsActive() || m_Content == null) return;
+			if (!m_Dragging || !IsActive() || m_Content == null) return;
 			var d = eventData.delta;
 			m_Content.anchoredPosition += new Vector2(horizontal ? d.x : 0f, vertical ? d.y : 0f);
 			m_OnValueChanged.Invoke(m_Normalized);

@@ -43,8 +43,9 @@ namespace Allavo.View.Gadget
 			}
 		}
 
-		public void OnBeginDrag(PointerEventData eventData)
+		public override void OnBeginDrag(PointerEventData eventData)
 		{
+			base.OnBeginDrag(eventData);
 			_dragStartX = content.anchoredPosition.x;
 			if (OnDragStart != null)
 			{
@@ -52,8 +53,9 @@ namespace Allavo.View.Gadget
 			}
 		}
 
-		public void OnEndDrag(PointerEventData eventData)
+		public override void OnEndDrag(PointerEventData eventData)
 		{
+			base.OnEndDrag(eventData);
 			float moved = content.anchoredPosition.x - _dragStartX;
 			ChangeHorizontalPositionByIndex(moved < 0f ? _hIndex + 1 : moved > 0f ? _hIndex - 1 : _hIndex);
 		}
