@@ -50,7 +50,7 @@ namespace Allavo.Data.Master
         public const string TYPE_NAME_FIELD = "フィールドスキル";
         public const string TYPE_NAME_BENCH = "ベンチスキル";
 
-        private string _description;
+        private string _description = string.Empty;
 
         public MasterSkillRecord()
         {
