@@ -52,7 +52,17 @@ namespace Allavo.Data.Master
 
                 RecordSkillData record = new RecordSkillData(data);
 
-                this._records.Add(record.event_id, record);
+                if (this._records.ContainsKey(record.event_id))
+                {
+                    foreach (KeyValuePair<int,MasterSkillSpecialRecord> pair in record.records)
+                    {
+                        this._records[record.event_id].records.Add(pair.Key, pair.Value);
+                    }
+                }
+                else
+                {
+                    this._records.Add(record.event_id, record);
+                }
             }
         }
 
