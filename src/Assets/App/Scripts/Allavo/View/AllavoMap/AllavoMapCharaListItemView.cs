@@ -94,7 +94,7 @@ namespace Allavo.View.AllavoMap {
           this._charaIconImage.color = Color.white;
         });
 
-        var charaName = Amazing.Singleton<MasterDataManager>.Instance.MasterCharaProfile.GetCharaName(charaId);
+        var charaName = Amazing.Singleton<MasterDataManager>.Instance.MasterCharaProfile.GetCharaName(targetCharaId);
         this._targetCharaNameText.text = charaName;
 
         var allavo = GlobalData.Instance.CharaAllavoList.GetAllavo(charaId, targetCharaId);
