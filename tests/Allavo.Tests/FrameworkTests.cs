@@ -118,7 +118,7 @@ public class FrameworkTests : IDisposable
 			FrameStepper.Step();
 
 			Assert.Empty(errors);
-			AssertPasses(4);
+			AssertPasses(1);
 			Assert.Equal(1f, CriAtomExCategory.GetVolume("VOICE"));
 		}
 		finally

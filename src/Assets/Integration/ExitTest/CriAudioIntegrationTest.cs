@@ -24,8 +24,6 @@ public class CriAudioIntegrationTest : MonoBehaviour {
 
         string onceAcfPath = TrimDirectory(acfFiles[0]);
         
-        IntegrationTest.Pass();
-
         _audioManager = Singleton<AudioManager>.CreateInstance();
 		_audioManager.SetAudioWrapper(criAudioWrapper,false);
         _audioManager.SetDirectoryPath(_directoryPath);
@@ -47,8 +45,6 @@ public class CriAudioIntegrationTest : MonoBehaviour {
             }
 		}
 
-        IntegrationTest.Pass();
-
 		for(int i = 0; i < awbFiles.Length; i++)
         {
 			string[] splitArray = awbFiles[i].Split(new char[]{'.'});
@@ -56,8 +52,6 @@ public class CriAudioIntegrationTest : MonoBehaviour {
 
 			_destroyName = awbName;
 		}
-
-        IntegrationTest.Pass();
 
         CheckProcess();
 
