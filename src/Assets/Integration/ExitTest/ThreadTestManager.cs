@@ -262,6 +262,10 @@ public class ThreadTestManager : MonoBehaviour {
     private IEnumerator waitThreadEnd(float startTime,int num,Text timeText)
     {
         touchBlock.SetActive(true);
+        for (int i = 0; i < num; i++)
+        {
+            new ThreadTest(this);
+        }
         timeText.text = "計測中";
         while (ThreadManager.TaskNum + ThreadManager.TaskWaitNum > 0)
         {
