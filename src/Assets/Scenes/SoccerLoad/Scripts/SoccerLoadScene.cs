@@ -443,7 +443,10 @@ namespace Allavo.Scene
 				yield return null;
 			}
 
-			StartCoroutine(cutSoccer());
+			if ( _isFkdsCancel == false )
+			{
+				StartCoroutine(cutSoccer());
+			}
 		}
 
 		IEnumerator ShowClock()
