@@ -994,7 +994,7 @@ namespace Allavo.View.Room.Object
 
                 if ( loopView.ObjectInfo.InstallBaseType == ( int )RoomObjectView.InstallBaseType.Carpet ) {
 
-                    return;
+                    continue;
                 }
 
                 if ( loopView.IsUpAreaChaild ) {
@@ -1399,6 +1399,14 @@ namespace Allavo.View.Room.Object
                 place.dir = info.view.IsReverse ? (int)RoomObjectView.ReverseMode.Reverse : (int)RoomObjectView.ReverseMode.Normal;
                 place.roomItemId = info.view.ObjectInfo.ItemId;
                 place.parentSerialId = info.view.ObjectInfo.ParentSerialId;
+                for (int p = 0; p < placeNum; p++)
+                {
+                    if (place.parentSerialId != 0 && _entryObjectInfoList[p].view.ObjectInfo.SerialId == info.view.ObjectInfo.ParentSerialId)
+                    {
+                        place.parentSerialId = p + 1;
+                        break;
+                    }
+                }
 
                 request.roomPlaces[i] = place;
             }
