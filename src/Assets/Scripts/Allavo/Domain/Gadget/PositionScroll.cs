@@ -33,7 +33,7 @@ namespace Allavo.Domain.Gadget
 				while(calcSpeed < spd){
 					_midstreamDistance += (calc * len);
 					calcSpeed += calc;
-                    if (calcSpeed < 0) { break; }
+                    if (calcSpeed <= 0) { break; }
                     len ++;
 				}
             }
