@@ -826,7 +826,7 @@ namespace Allavo.Scene
 
             if (_selectCategory != null)
             {
-                _contentsListView.CreateContents(_selectCategory.CharaId, _voiceContentDirctionary[_selectCategory.CharaId]);
+                _contentsListView.CreateContents(_selectCategory.CharaId, _voiceContentDirctionary.ContainsKey(_selectCategory.CharaId) ? _voiceContentDirctionary[_selectCategory.CharaId] : null);
                 _contentsListView.SetCategoryName(_selectCategory.Name + "のボイス");
             }
 
@@ -974,6 +974,7 @@ namespace Allavo.Scene
 
                 yield return LoadThumbnailAssetAsync<Sprite>(id, (asset) =>
                 {
+                    _thumbnailCache.Add(id);
                     _thumbnailSprite[id] = asset;
                 });
             }
@@ -1018,7 +1019,7 @@ namespace Allavo.Scene
             string assetBundleName = string.Format("{0}.unity3d", cgFileName);
 
             CgAssetBundleManager.UnloadAssetBundle(assetBundleName);
-            _cgSprite.Remove(id);
+            _thumbnailSprite.Remove(id);
         }
         #endregion
 
