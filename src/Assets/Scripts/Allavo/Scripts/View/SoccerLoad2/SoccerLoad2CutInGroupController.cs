@@ -112,7 +112,7 @@ namespace Allavo.View.SoccerLoad2
                 int paramType = gameDataManager.GetParamType( isUser, skillData.paramType );
 
                 int skillUseCharaNum = skillData.charaDataList.Count;
-                for ( int charaIndex = 0; charaIndex < skillUseCharaNum; charaIndex++ )
+                for ( int charaIndex = 0; charaIndex < skillUseCharaNum && viewIndex < viewNum; charaIndex++ )
                 {
                     var charaData = skillData.charaDataList[charaIndex];
                     int charaId = charaData.charaId;
@@ -154,7 +154,7 @@ namespace Allavo.View.SoccerLoad2
                     }
                 }
 
-                if ( viewIndex > viewNum )
+                if ( viewIndex >= viewNum )
                 {
                     break;
                 }
@@ -187,7 +187,7 @@ namespace Allavo.View.SoccerLoad2
                 int paramType = gameDataManager.GetParamType( isUser, wazaData.paramType );
 
                 int wazaUseCharaNum = wazaData.charaDataList.Count;
-                for ( int charaIndex = 0; charaIndex < wazaUseCharaNum; charaIndex++ )
+                for ( int charaIndex = 0; charaIndex < wazaUseCharaNum && viewIndex < viewNum; charaIndex++ )
                 {
                     var charaData = wazaData.charaDataList[charaIndex];
                     int charaId = charaData.charaId;
@@ -236,7 +236,7 @@ namespace Allavo.View.SoccerLoad2
                     }
                 }
 
-                if ( viewIndex > viewNum )
+                if ( viewIndex >= viewNum )
                 {
                     break;
                 }
