@@ -17,6 +17,9 @@ namespace Allavo.View.SoccerLoad2 {
         [SerializeField] private bool _isReserve = false;
         [SerializeField] private bool _isPlayed = false;
         [SerializeField] private bool _isCancel = false;
+        private Vector3 _basePosition;
+        private float _baseAlpha = 1.0f;
+        private bool _isBaseSet = false;
 
         private const int DISPLAY_CUTIN_NUM = 4;
         private const float CUTIN_WINDOW_HEIGHT = 132.0f;
@@ -86,6 +89,14 @@ namespace Allavo.View.SoccerLoad2 {
             if (_isCancel) {
                 return;
             }
+            if (!_isBaseSet) {
+                _basePosition = transform.localPosition;
+                _baseAlpha = _animatiorController == null ? _group.alpha : 1.0f;
+                _isBaseSet = true;
+            }
+            if (_animatiorController == null) {
+                _group.alpha = _baseAlpha;
+            }
             SetPosition(index, skkillNum);
             gameObject.SetActive(true);
             StartCoroutine(FadeOut(skkillNum));
@@ -97,7 +108,7 @@ namespace Allavo.View.SoccerLoad2 {
         }
 
         private void SetPosition(int index, int skkillNum) {
-            Vector3 pos = transform.localPosition;
+            Vector3 pos = _basePosition;
             if (skkillNum <= DISPLAY_CUTIN_NUM) {
                 float addHeight = 0.0f;
                 if (skkillNum > 1 && skkillNum%2 == 0) {
