@@ -90,7 +90,7 @@ namespace Allavo.Core
 					obj = request.GetAsset <Sprite> ();
 					_assetsDictionary.Add (assetName, obj);
 					callback (obj);
-					CharaAssetBundleManager.UnloadAssetBundle (assetBundleName);
+					BgAssetBundleManager.UnloadAssetBundle (assetBundleName);
 				}
 			}
 		}
