@@ -89,7 +89,7 @@ namespace Allavo.Domain.Chara {
 
 			int value = 0;
 			for (int i = 0; i < _charaAllavoList.Count; i++) {
-				if (_charaAllavoList [i].CharaId == charaId) {
+				if (_charaAllavoList [i].CharaId == charaId || _charaAllavoList [i].TargetCharaId == charaId) {
 					value += GetStatusUpValue (_charaAllavoList [i].Allavo);
 				}
 			}
