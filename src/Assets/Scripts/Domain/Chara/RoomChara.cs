@@ -35,6 +35,7 @@ namespace Allavo.Domain.Chara
 		public void UpdateSubCharaId(int charaId, int subCharaId)
 		{
 			SubCharaId = subCharaId;
+			_subCharaSerifRecords.Clear();
 			UpdateSerifList(SubCharaId, ref _subCharaSerifRecords);
 		}
 
@@ -88,7 +89,9 @@ namespace Allavo.Domain.Chara
 			if(serifList != null)
 			{
 				//ランダム取得
-				int random 	 = UnityEngine.Random.Range(0, _rateSum); ;
+				int rateSum = 0;
+				foreach (var record in serifList) { rateSum += record.Rate; }
+				int random 	 = UnityEngine.Random.Range(0, rateSum); ;
 				int nowrate 	 = 0; ;
 				for(int count = 0; count < serifList.Count; count++)
 				{
