@@ -26,6 +26,8 @@ namespace Allavo.Domain.Chara
 			MasterDataManager masterDataManager = Singleton<MasterDataManager>.Instance;
 
 			_masterSkill = masterDataManager.MasterSkill.Find(skillId);
+			_skill = new SkillResponse();
+			_skill.skillId = skillId;
 		}
 
 		// レスポンスからの登録
