@@ -51,6 +51,9 @@ namespace Allavo.Domain.Story
         /// <param name="response">通信結果</param>
         private void CallbackStoryScenarioAPI(StoryScenarioResponse response)
         {
+            // 通信が終了したのでフラグを下ろす
+            IsStoryScenarioAPI = false;
+
             // statusが0なら処理しない
             if (response.status == 0)
             {
