@@ -24,6 +24,7 @@ namespace Allavo.Domain.Event
 			string[] null_csv ={"-1", string.Empty};
 			MasterEventStoryPartRecord nullRecord = new MasterEventStoryPartRecord(null_csv);
 			_part = nullRecord;
+			NowChapter = _nullChapter;
 			_isNowOpen = false;
         }
 

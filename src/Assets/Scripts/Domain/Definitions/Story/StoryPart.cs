@@ -37,6 +37,7 @@ namespace Allavo.Domain.Story
             MasterStoryPartRecord part = new MasterStoryPartRecord(records);
 
             _part = part;
+            NowChapter = _nullChapter;
             _isNowOpen = false;
         }
 
