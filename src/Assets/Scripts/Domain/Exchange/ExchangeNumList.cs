@@ -25,12 +25,18 @@ namespace Allavo.Domain.Exchange
 			for(int i = 0; i < responses.Length; ++i)
 			{
 				ExchangeNumResponse response = responses[i];
+				bool found = false;
 				for(int j = 0; j < _exchangeNums.Count; ++j)
 				{
 					if (_exchangeNums[j].ExchangeId == response.exchangeId)
 					{
 						_exchangeNums[j].UpdateResponse(response);
+						found = true;
 					}
+				}
+				if (!found)
+				{
+					_exchangeNums.Add(new ExchangeNum(response));
 				}
 			}
 		}
