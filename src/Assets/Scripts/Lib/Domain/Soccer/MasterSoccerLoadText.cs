@@ -138,6 +138,9 @@ namespace Allavo.Domain.Soccer
 		List<MasterSoccerLoadTextRecord>_choiceResultArray = new List<MasterSoccerLoadTextRecord>();
 		public MasterSoccerLoadTextRecord[] ChoiceRandom( int charaId , int choiceNum )
 		{
+			if( !_charaRandomMessageData.ContainsKey( charaId ) ){
+				return new MasterSoccerLoadTextRecord[0];
+			}
 			int length = _charaRandomMessageData[charaId].Count;
 
 			for( int i = 0 ; i < length ; i++ )
