@@ -205,6 +205,7 @@ namespace Allavo.Scene
 					{
 						var dist = Vector2.Distance(touch01.position, touch02.position);
 						_zoomDist = _zoomDist + (dist - _backDist) / 1000f;
+						_backDist = dist;
 						if (_zoomDist > ZoomMax)
 						{
 							_zoomDist = ZoomMax;
