@@ -284,6 +284,12 @@ namespace Allavo.Scene
 						UpdatePageList(_selectTabChallengeType);
 						ChangeTabSettings(_selectTabChallengeType);
 					}
+					else
+					{
+						this.SetMaskGuard(false);
+						UpdatePageList(_selectTabChallengeType);
+						ChangeTabSettings(_selectTabChallengeType);
+					}
 
 					var num = globalData.ChallengeList.GetClearChallengeNum();
 					globalData.GlobalMenu.UpdateChallengeNum(num);
