@@ -116,7 +116,7 @@ namespace Allavo.View.Item {
         
         private void ObjectSpriteCallback(int objectType, int objectId, ImageSize.Format format) {
             foreach (var key in this._objectIndex.Keys) {
-                if (this._objectIndex[key].objectType == objectType && this._objectIndex[key].objectId == objectId) {
+                if (objectType == 2 && this._objectIndex[key].objectId == objectId) {
                     var obj = this._scrollManager.GetObjectFromObjectIndex<ItemCharaFilterView>(key);
                     if (obj != null) {
                         obj.UpdateImage(this._objectSprite.GetSprite(objectType, objectId, format));

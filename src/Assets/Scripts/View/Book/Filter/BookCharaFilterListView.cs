@@ -162,7 +162,7 @@ namespace Allavo.View.Book
             foreach (int index in _objectIndex.Keys)
             {
                 RewardObject reward = _objectIndex[index];
-                if(reward.objectType == objectType && reward.objectId == objectId)
+                if(objectType == 2 && reward.objectId == objectId)
                 {
                     BookCharaFilterView script = _scrollManager.GetObjectFromObjectIndex<BookCharaFilterView>(index, null);
                     if(script != null)
