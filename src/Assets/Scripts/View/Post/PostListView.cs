@@ -121,6 +121,11 @@ namespace Allavo.View.Post
 
             var objectIndex = _postScrollManager.GetObjectIndex(post, Check);
             _objectIndex.Remove(objectIndex);
+            for (int i = objectIndex + 1, max = _postScrollManager.ObjectNum; i < max; ++i)
+            {
+                _objectIndex[i - 1] = _objectIndex[i];
+                _objectIndex.Remove(i);
+            }
             _postScrollManager.RemoveObjectAt(objectIndex);
             if (update)
             {
