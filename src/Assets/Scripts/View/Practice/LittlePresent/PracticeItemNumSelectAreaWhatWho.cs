@@ -54,6 +54,7 @@ namespace Allavo.View.Practice.LittlePresent
 			_itemHaveNumText.text = "所持数 : "+itemData.itemNum;
 
 			_onePersonCharaId = itemData.onePersonCharaId;
+			_twoPersonCharaId = -1;
 			_favoriteCharaId = itemData.favoriteCharaId;
 
 			_addShootDefault = itemData.shoot;
