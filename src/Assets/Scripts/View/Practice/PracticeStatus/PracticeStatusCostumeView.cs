@@ -281,6 +281,7 @@ namespace Allavo.View.Practice
 						}
 					} else {
 						nextExp = 0;
+						addExp = 0;
 						this.UpdateExpGauge(10, 1, 10);
 						if (this._nextValue != null) {
 							this._nextValue.text = "0";
