@@ -205,6 +205,7 @@ namespace Allavo.View.SoccerGame
             this._thisTransform.rotation = Quaternion.Euler(0, 0, 0);
             this._thisTransform.localScale = this._resetScale;
             this._isMove = false;
+            this._illusionTransform = this._resetPos;
 
             this._rigitbody.angularVelocity = 0.0f;
 
