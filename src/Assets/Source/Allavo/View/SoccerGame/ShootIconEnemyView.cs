@@ -307,7 +307,7 @@ namespace Allavo.View.SoccerGame
 
             var checkMove = walkVector * speedTime;
 
-            var checkDistance = MathUtility.getDistance2D(this._thisTransform.localPosition, checkMove);
+            var checkDistance = checkMove.magnitude;
 
             var distanceState = MathUtility.isInDistance2D(this._thisTransform.localPosition, this._targetPoint, checkDistance);
 
