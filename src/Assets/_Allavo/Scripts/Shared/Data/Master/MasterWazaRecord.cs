@@ -46,6 +46,6 @@ namespace Allavo.Data.Master
 		// 位置
 		public Int32 Position { get; private set; }
 
-		private String _description;
+		private String _description = String.Empty;
 	}
 }
