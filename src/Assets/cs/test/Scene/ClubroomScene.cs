@@ -362,8 +362,12 @@ namespace Allavo.Scene
 			var requestParam = new ClubroomLoadAPIRequest();
 			if(!string.IsNullOrEmpty(this._serialCodeId) && !string.IsNullOrEmpty(this._serialCodeParam))
 			{
-				requestParam.codeId = int.Parse(this._serialCodeId);
-				requestParam.code = this._serialCodeParam;
+				int codeId;
+				if (int.TryParse(this._serialCodeId, out codeId))
+				{
+					requestParam.codeId = codeId;
+					requestParam.code = this._serialCodeParam;
+				}
 			}
 			var api = new ClubroomLoadAPI();
 			api.Request(requestParam,
