@@ -120,18 +120,19 @@ namespace Allavo.View.Room
                 {
                     int haveNum = _layoutViewList[i].UpdateItemData(addItemNum);
 
-                    if (haveNum == 0)
+                    if (haveNum == 0 && addItemNum < 0)
                     {
                         --_activeViewNum;
+                    }
+                    else if (haveNum > 0 && haveNum == addItemNum)
+                    {
+                        ++_activeViewNum;
                     }
                     break;
                 }
             }
 
-            if (_activeViewNum <= 0)
-            {
-                isCanShowItemList = false;
-            }
+            isCanShowItemList = _activeViewNum > 0;
         }
 
         public RoomItemListLayoutView.ItemData GetItemData(int itemId)
