@@ -234,6 +234,7 @@ namespace Allavo.Scene
 			_assetLoadNum++;
 			var request = MangaAssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(T1));
 			if (request == null) {
+				_assetLoadNum--;
 				var retryCallBack = this.LoadAssetAsync<T1, T2>(assetBundleName, assetName, path, callback);
 				yield return StartCoroutine(ErrorAlertViewController.ShowCoroutine(retryCallBack, 10000016));
 				yield break;
