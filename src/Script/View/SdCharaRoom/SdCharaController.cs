@@ -59,13 +59,16 @@ namespace Allavo.View.SdCharaRoom
 			Script_SpriteStudio_Root script = GameObject.Instantiate(baseScript) as Script_SpriteStudio_Root;
 			belong.StartCoroutine( sdCharaView.Entry(this, script, charaId, sdTexture, (SdCharaView view)=>{
 				
-				this._charaViewList.Add(view);
+				if(!this._charaViewList.Contains(view))
+				{
+					this._charaViewList.Add(view);
+					_charaViewNum++;
+				}
 				
 				if(_displayFillterCharaId != -1 && _displayFillterCharaId != charaId)
 				{
 					view.SetHideForce(true);
 				}
-				_charaViewNum++;
 				if(_charaViewNum >= this._charaMaxNum)
 				{
 					SdCharaAISituationManager.EntryEnd();
@@ -347,15 +350,11 @@ namespace Allavo.View.SdCharaRoom
 		public void ChangeMemberDelete(int index)
 		{
 			this._charaViewList[index].ChangeMemberDelete();
-			
-			this._charaViewNum--;
 		}
 		
 		public void ChangeMemberDelete(SdCharaView view)
 		{
 			view.ChangeMemberDelete();
-			
-			this._charaViewNum--;
 		}
 		#endregion
 
