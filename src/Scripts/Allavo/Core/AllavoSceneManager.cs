@@ -18,6 +18,9 @@ namespace Allavo.Core {
 		/// <summary>シーン切り替え用にクルーチンを保持しておく</summary>
 		private IEnumerator _sceneLoadCoroutine = null;
 
+		/// <summary>読み込み中の非同期シーンロードを保持しておく</summary>
+		private AsyncOperation _sceneLoadAsync = null;
+
 		/// <summary>シーン間でパラメータを受け渡す場合に使用する辞書</summary>
 		private Dictionary<string, System.Object> _sceneArgs = new Dictionary<string, System.Object>();
 
@@ -80,6 +83,10 @@ namespace Allavo.Core {
 			if (_sceneLoadCoroutine != null) {
 				StopCoroutine(_sceneLoadCoroutine);
 				_sceneLoadCoroutine = null;
+				if (_sceneLoadAsync != null) {
+					_sceneLoadAsync.allowSceneActivation = true;
+					_sceneLoadAsync = null;
+				}
 			}
 			_sceneLoadCoroutine = LoadSceneCroutine(sceneName, forceSceneLoad);
 			StartCoroutine(_sceneLoadCoroutine);
@@ -108,6 +115,7 @@ namespace Allavo.Core {
 			// 次のシーンの開始待ち
 			var async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName);
 			async.allowSceneActivation = false;
+			_sceneLoadAsync = async;
 			while (async.progress < 0.9f) {
 				yield return new WaitForEndOfFrame();
 			}
@@ -118,6 +126,7 @@ namespace Allavo.Core {
 			
 			// シーン遷移
 			async.allowSceneActivation = true;
+			_sceneLoadAsync = null;
 			
 			_sceneLoadCoroutine = null;
 		}
