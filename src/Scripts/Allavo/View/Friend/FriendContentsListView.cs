@@ -74,7 +74,6 @@ namespace Allavo.View.Friend
 
         public void CallContentsUpdateCallbackAll()
         {
-            _contentsScrollManager.ClearObject();
             _contentsScrollManager.CallUpdateCallbackAll();
         }
     }
