@@ -617,7 +617,7 @@ namespace Allavo.Domain.Gadget
 				{
 					scrollPos += _objectSizeList[i] + (_spacing_left_top + _spacing_right_bottom);
 				}
-				targetPos.x = scrollPos;
+				targetPos.x = -scrollPos;
 			}
 			else
 			{
