@@ -62,6 +62,11 @@ namespace Allavo.View.Adv
 
             if (frameTime == 0)
             {
+                if (_fadeCoroutine != null)
+                {
+                    StopCoroutine(_fadeCoroutine);
+                    _fadeCoroutine = null;
+                }
                 _canvasGroup.alpha = 1.0f;
             }
             else
@@ -130,6 +135,7 @@ namespace Allavo.View.Adv
                 _canvasGroup.alpha = 0.0f;
                 _isUse = false;
                 ResetCharaInfo();
+                _fadeCoroutine = null;
             }
             else
             {
