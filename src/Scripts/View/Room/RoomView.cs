@@ -172,7 +172,7 @@ namespace Allavo.View.Room
 		{
 			
 			int roomId = roomLoadData.RoomId;
-			int charaId = roomLoadData.RoomId;
+			int charaId = roomLoadData.CharaId;
 			
 			if(_selectRoomId != roomId && _selectCharaId != charaId)
 			{
