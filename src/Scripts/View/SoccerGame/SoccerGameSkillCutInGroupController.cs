@@ -110,7 +110,7 @@ namespace Allavo.View.SoccerGame
             int index = 0;
             float addSeconds = 0.1f;
             float totalSeconds = 0.0f;
-            for (int i = 0; i < this._skillDataNum; i++)
+            for (int i = 0; i < this._skillDataNum && i < this._skillCutInView.Length; i++)
             {
                 float waitSeconds = addSeconds * index;
                 totalSeconds += waitSeconds;
