@@ -75,10 +75,16 @@ namespace Allavo.View.Room
                             _selectItemId = objectId;
                             _parent.SetTexture(objectType, objectId);
 
-                            beforeData.SelectCancel();
+                            if (beforeData != null)
+                            {
+                                beforeData.SelectCancel();
+                            }
                             afterData.Select();
 
-                            _scrollManager.CallUpdateCallback(beforeData);
+                            if (beforeData != null)
+                            {
+                                _scrollManager.CallUpdateCallback(beforeData);
+                            }
                             _scrollManager.CallUpdateCallback(afterData);
                         }
                     });
