@@ -121,7 +121,7 @@ public static class ThreadManager {
 		List<ThreadTask> endTasks;
 		lock (_lock) {
 			endTasks = _activeList.FindAll(t => t.IsThreadEnd());
-			_activeList.RemoveAll(t => t.IsThreadEnd());
+			_activeList.RemoveAll(t => endTasks.Contains(t));
 		}
 		startWaitThread();
 		foreach (ThreadTask task in endTasks) {
