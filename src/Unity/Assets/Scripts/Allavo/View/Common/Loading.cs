@@ -69,6 +69,7 @@ namespace Allavo.View.Common
                 return;
             }
             _isFadeInEnd = false;
+            _fadeOutTime = -1;
             _fadeInTime = fadeInTime;
             _startTime = Time.time;
         }
