@@ -191,6 +191,7 @@ namespace Allavo.View.Soccer {
                                            int beforeMaxExp,
                                            int maxLv) {
             _nowLvList[displayNumber] = beforeLv;
+            _lvTextList[displayNumber].SetText("{0}", _nowLvList[displayNumber]);
             _sliderLevelUpList[displayNumber] = new SliderLevelUp(nowLv,
                                                                   nowExp,
                                                                   afterMaxExp,
@@ -202,6 +203,7 @@ namespace Allavo.View.Soccer {
                                                                   maxLv,
                                                                   () => {
                                                                       _nowLvList[displayNumber]++;
+                                                                      _lvTextList[displayNumber].SetText("{0}", _nowLvList[displayNumber]);
                                                                       _lvUpImage.gameObject.SetActive(false);
                                                                       _lvUpImage.gameObject.SetActive(true);
                                                                   });

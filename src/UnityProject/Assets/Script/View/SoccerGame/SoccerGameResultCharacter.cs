@@ -313,9 +313,11 @@ namespace Allavo.View.SoccerGame
             int maxLv)
         {
             _nowLvList[displayNumber] = beforeLv;
+            _lvTextList[displayNumber].SetText("{0}", _nowLvList[displayNumber]);
             _sliderLevelUpList[displayNumber] = new SliderLevelUp(nowLv, nowExp, afterMaxExp, afterMinExp, beforeLv, beforeExp, beforeMaxExp, beforeMinExp, maxLv, () =>
             {
                 _nowLvList[displayNumber]++;
+                _lvTextList[displayNumber].SetText("{0}", _nowLvList[displayNumber]);
                 _lvUpImage.gameObject.SetActive(false);
                 _lvUpImage.gameObject.SetActive(true);
             });
