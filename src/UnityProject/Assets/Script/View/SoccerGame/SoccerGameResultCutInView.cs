@@ -166,10 +166,8 @@ namespace Allavo.View.SoccerGame
             {
                 Singleton<AudioManager>.Instance.PlaySE(50);
 
-                while (_winDisplayFrame > 0)
+                for (int frame = 0; frame < _winDisplayFrame; frame++)
                 {
-                    _winDisplayFrame--;
-
                     yield return null;
                 }
             }
@@ -177,10 +175,8 @@ namespace Allavo.View.SoccerGame
             {
                 Singleton<AudioManager>.Instance.PlaySE(51);
 
-                while (_loseDisplayFrame > 0)
+                for (int frame = 0; frame < _loseDisplayFrame; frame++)
                 {
-                    _loseDisplayFrame--;
-
                     yield return null;
                 }
             }
