@@ -225,8 +225,13 @@ namespace Allavo.View.Gacha
                 }
                 else
                 {
-                    yield return _rewardObject.LoadAsset((asset) =>
+                    var requestedObject = _rewardObject;
+                    yield return requestedObject.LoadAsset((asset) =>
                     {
+                        if (requestedObject.objectType != _rewardObject.objectType || requestedObject.objectId != _rewardObject.objectId)
+                        {
+                            return;
+                        }
                         _iconImage.sprite = asset;
                         _iconImage.color = Color.white;
                     });
