@@ -252,6 +252,7 @@ namespace Allavo.Scene
 					{
 						float currentDist = Vector2.Distance(touch0.position, touch1.position);
 						_zoomDist += (currentDist - _backDist) / 1000;
+						_backDist = currentDist;
 
 						if (_zoomDist > ZoomMax)
 						{
