@@ -84,6 +84,9 @@ namespace Allavo.Scene
 		// 技ロードカウント
 		int _wazaLoadCount = 0;
 
+		// 技シーン読み込み中
+		bool _isWazaLoading = false;
+
 		// スキルデータ
 		List<SoccerGameSkillCharaDataResponse> _skillDataList = null;
 		
@@ -167,7 +170,7 @@ namespace Allavo.Scene
 
 			while (SingletonMonoBehaviour<CriAudioAssetManager>.Instance.IsLoaded() == false) yield return null;
 			while (isLoadBg == false) yield return null;
-			while (_wazaLoadCount > _soccerWazaDictionary.Count) yield return null;
+			while (_wazaLoadCount > 0) yield return null;
 
 			UpdateGame();
 
@@ -724,6 +727,9 @@ namespace Allavo.Scene
 		{
 			string wazaAssetBundleName = "waza_" + StringUtility.fillZero(wazaId, 8);
 
+			while (_isWazaLoading) yield return null;
+			_isWazaLoading = true;
+
 			yield return LoadAssetLevelAsync("soccer-manga-" + wazaAssetBundleName, wazaAssetBundleName, true);
 
 			//技シーンロード待つ
@@ -741,6 +747,9 @@ namespace Allavo.Scene
 			//管理して出現したら動くように
 			_soccerWazaDictionary[wazaId] = wazaGameObject.GetComponent<SoccerWazaScene>();
 			_soccerWazaDictionary[wazaId].Setup(_mainCamera, costumeId);
+
+			_isWazaLoading = false;
+			_wazaLoadCount--;
 		}
 
 		private IEnumerator LoadAssetLevelAsync(string assetBundleName, string assetName, bool isAdditive)
