@@ -260,6 +260,18 @@ public class Screens4Tests : IDisposable
 		Assert.Equal(2, PlayerPrefs.GetInt("GAME_SOCCER_STRATEGY"));
 	}
 
+	[Fact]
+	public void MoreSkillUsersThanCutInViewsStillEndTheSkillLoad()
+	{
+		ResultBoot();
+		var cutIns = Build<Allavo.View.SoccerLoad2.SoccerLoad2CutInGroupController>();
+		var chara = "{\"charaId\":1,\"skillId\":11}";
+		var game = JsonUtility.FromJson<Allavo.Infrastructure.WebAPI.Soccer.SoccerEndGameDataResponse>("{\"skillDataList\":[{\"paramType\":1,\"charaDataList\":[" + string.Join(",", Enumerable.Repeat(chara, 4)) + "]}]}");
+		cutIns.InitSkill(true, new Allavo.View.SoccerLoad2.SoccerLoad2GameDataManager(game));
+		Assert.True(FrameStepper.RunUntil(() => Ui.Get<bool>(cutIns, "_isLoadEndSkillData"), 600));
+		Assert.All(Ui.Get<Allavo.View.SoccerLoad2.SoccerLoad2CutInView[]>(cutIns, "_skillCutInView"), view => Assert.True(view.IsSetupEnd));
+	}
+
 	// Boots and signs in with the game server's sample user (charas 1, 4 and 18, team 1 led by 1) at story 1, with the masters and art the result screens read.
 	private void ResultBoot()
 	{
