@@ -372,6 +372,18 @@ public class Screens4Tests : IDisposable
 		Assert.Equal("Clubroom", GlobalData.Instance.StoryUser.ReturnSceneName);
 	}
 
+	// More skills than the scene's three cut-ins: the first three play.
+	[Fact]
+	public void MiniGameSkillCutInsPlayWhenMoreSkillsCameThanCutIns()
+	{
+		ResultBoot();
+		var cutIns = Build<SoccerGameSkillCutInGroupController>();
+		var skills = Enumerable.Range(0, 4).Select(i => new Allavo.Infrastructure.WebAPI.SoccerGame.SoccerGameSkillCharaDataResponse { charaId = 1, skillId = 11 }).ToList();
+		Assert.True(Ui.Run(cutIns.LoadSkillData(skills)));
+		Assert.Equal(0.3f, cutIns.StartCutInSkill(), 3);
+		Assert.All(Ui.Get<SoccerGameSkillCutInView[]>(cutIns, "_skillCutInView"), view => Assert.True(FrameStepper.RunUntil(() => Ui.Get<bool>(view, "_isPlayed"), 60)));
+	}
+
 	[Fact]
 	public void MiniGameScoresGoThroughSaveAndEndToTheResult()
 	{
