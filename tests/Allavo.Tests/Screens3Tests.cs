@@ -283,6 +283,18 @@ public class Screens3Tests : IDisposable
 		Assert.Equal(places.Select(p => (p.Item1, Mathf.Round(p.Item2), Mathf.Round(p.Item3))), placed);
 	}
 
+	[Fact]
+	public void J22_TheMemberEntersHerRoomWhoseIdIsNotHerCharaId()
+	{
+		var load = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/room/load.json")));
+		load["rooms"][0]["roomId"] = 2;
+		_server.SetAnswer("room/load", load.ToString());
+		var scene = Room();
+		FrameStepper.Step();
+		Assert.True(FrameStepper.RunUntil(() => !Loading.Instance.IsLoading, Frames));
+		Enter(scene);
+	}
+
 	// The member whose room it is enters (the chara select button): the view returns to its normal mode with the member in it.
 	static RoomView Enter(RoomScene scene)
 	{
