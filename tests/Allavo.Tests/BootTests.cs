@@ -6,6 +6,7 @@ using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Scene;
+using Allavo.View.Common;
 using Amazing;
 using Amazing.Unity;
 using GameServer;
@@ -131,5 +132,16 @@ public class BootTests : IDisposable
 		data.UpdateLoginBonusNextTime(TimeUtil.GetNowUnixTime() - 60);
 		Assert.Equal("LoginBonus", LoadFromTitle("Clubroom"));
 		Assert.Equal("Practice", LoadFromTitle("Practice"));
+	}
+
+	[Fact]
+	public void LoadingHiddenDuringTheSceneChangeFadeOutGoesAway()
+	{
+		Boot();
+		var loading = SingletonMonoBehaviour<Loading>.Instance;
+		loading.Show(0.5f);	// as LoadScene shows it
+		FrameStepper.Step();
+		loading.Hide();
+		Assert.True(FrameStepper.RunUntil(() => !loading.IsLoading, 300));
 	}
 }
