@@ -231,6 +231,22 @@ public class Screens5Tests : IDisposable
 		Assert.Equal("Sスター×2を交換しました", Get<Text>(Get<ExchangeExecuteResultWindow>(scene, "_exchangeExecuteResultWindow"), "_messageText").text);
 	}
 
+	private class Host : MonoBehaviour { }
+
+	[Fact]
+	public void J30_ExchangeDetailImageOfACharaCallsBackAndEndsItsLoad()
+	{
+		Singleton<ObjectSprite>.Instance.DestroyInstance();
+		var objectSprite = Singleton<ObjectSprite>.CreateInstance();
+		objectSprite.Initialize(new GameObject("Host").AddComponent<Host>());
+		bool called = false;
+		// the detail view asks every object in the normal size
+		objectSprite.LoadAsset(2, 1, (type, id, format) => called = true, ImageSize.Format.Normal);
+		Assert.True(FrameStepper.RunUntil(() => called, 60));
+		Assert.False(objectSprite.IsLoading);
+		objectSprite.DestroyInstance();
+	}
+
 	[Fact]
 	public void J31_ChallengeListAndReceiveCountTheReceivableOnes()
 	{
