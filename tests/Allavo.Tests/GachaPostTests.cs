@@ -15,6 +15,7 @@ using Amazing;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Ui;
@@ -121,13 +122,13 @@ public class GachaPostTests : IDisposable
 	}
 
 	// Gacha 3 costs 60 S-stars, once a day; gacha 4 (paid group 4) costs 10 paid S-stars, once a day.
-	GachaScene Gacha()
+	GachaScene Gacha(string banners = "g3")
 	{
 		Art("assetbundle/background_00301.unity3d", "assetbundle/g3.unity3d", "assetbundle/g4.unity3d", "audio/bgm/BGM_Gacha.acb", "audio/bgm/BGM_Gacha.awb");
 		string time = ",\"startTime\":" + (Now - 3600) + ",\"endTime\":" + (Now + 86400);
 		_server.SetAnswer("gacha/load", "{\"masterGachaResponses\":["
 			+ "{\"gachaId\":3,\"gachaType\":2,\"name\":\"G\",\"tabName\":\"G\",\"consumeType\":1,\"consumeNum\":60,\"multiRollCount\":10,\"dailyLimitCount\":1,\"totalLimitCount\":-1,"
-			+ "\"payGroupId\":0,\"paySingleConsumeNum\":-1,\"paySingleDailyLimit\":-1,\"payMultiConsumeNum\":-1,\"payMultiDailyLimit\":-1,\"bannerPath\":\"g3\",\"helpPath\":\"\",\"description\":\"Daily\"" + time + "},"
+			+ "\"payGroupId\":0,\"paySingleConsumeNum\":-1,\"paySingleDailyLimit\":-1,\"payMultiConsumeNum\":-1,\"payMultiDailyLimit\":-1,\"bannerPath\":\"" + banners + "\",\"helpPath\":\"\",\"description\":\"Daily\"" + time + "},"
 			+ "{\"gachaId\":4,\"gachaType\":2,\"name\":\"P\",\"tabName\":\"P\",\"consumeType\":1,\"consumeNum\":20,\"multiRollCount\":10,\"dailyLimitCount\":-1,\"totalLimitCount\":-1,"
 			+ "\"payGroupId\":4,\"paySingleConsumeNum\":10,\"paySingleDailyLimit\":1,\"payMultiConsumeNum\":-1,\"payMultiDailyLimit\":-1,\"bannerPath\":\"g4\",\"helpPath\":\"\",\"description\":\"Paid\"" + time + "}]}");
 		// The scene's objects as the editor joins them
@@ -205,6 +206,25 @@ public class GachaPostTests : IDisposable
 		Assert.EndsWith("デイリー回数オーバーのため実行できません</color>", Ask(scene, view, "_buttonGachaSingle"));
 		Press(Ui.Get<GachaPopUpWindowView>(scene, "_popUpWindowGacha"), "_closeButton");
 		Assert.Single(_server.Received("gacha/execute"));
+		Assert.Empty(_exceptions);
+	}
+
+	[Fact]
+	public void GachaBannerDragTurnsToTheNextBanner()
+	{
+		var view = Shown(Gacha("g3,g3"), 3);
+		Assert.True(FrameStepper.RunUntil(() => view.IsLoadedAssetBundle, 600));
+		var snap = view.ScrollSnap;
+		snap.content = Ui.Get<GameObject>(view, "_bannerContents").GetComponent<RectTransform>();
+		Assert.Equal(0, snap.hIndex);
+
+		// 左へドラッグすると中身が動き、次のバナーへ止まる
+		var drag = new PointerEventData(null) { delta = new Vector2(-40f, 0f) };
+		snap.OnBeginDrag(drag);
+		snap.OnDrag(drag);
+		snap.OnEndDrag(drag);
+		Assert.Equal(1, snap.hIndex);
+		Assert.True(snap.IsScrolling);
 		Assert.Empty(_exceptions);
 	}
 
