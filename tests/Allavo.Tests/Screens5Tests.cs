@@ -284,6 +284,13 @@ public class Screens5Tests : IDisposable
 		Assert.Equal(1, (int)Sent("challenge/receive")["challengeId"]);
 		Assert.Equal(1, GlobalData.Instance.ChallengeList.GetClearChallengeNum());
 		Assert.Equal("1", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
+
+		// receive all with no reward back: the guard mask comes off and the page refreshes
+		_server.SetAnswer("challenge/receive_all", "{\"challenges\":[{\"challengeId\":2,\"value\":1,\"receiveFlg\":1,\"nextTime\":" + next + "}],\"rewardObjects\":[]}");
+		scene.OnClickRecieveAll();
+		Assert.True(FrameStepper.RunUntil(() => !Get<GameObject>(scene, "_maskObj").activeSelf, 600));
+		Assert.Equal("2", (string)Sent("challenge/receive_all")["challengeIds"]);
+		Assert.False(Get<GameObject>(scene, "_receiveAllButtonObj").activeSelf);
 	}
 
 	[Fact]
