@@ -143,6 +143,17 @@ public class Screens5Tests : IDisposable
 		Assert.StartsWith("キズナマップを開放しました", Get<Text>(popup, "_windowText").text);
 		Assert.True(GlobalData.Instance.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
 		Assert.True(GlobalData.Instance.ScenarioList.IsUnlockScenario(100020101));
+
+		// a pinch closing 300 -> 240 over three frames zooms the map out by 60/1000
+		Func<float, TouchPhase, Touch[]> fingers = (dist, phase) => new[] { new Touch { position = Vector2.zero, phase = phase }, new Touch { position = new Vector2(dist, 0), phase = phase } };
+		foreach (var step in new[] { fingers(300, TouchPhase.Began), fingers(280, TouchPhase.Moved), fingers(260, TouchPhase.Moved), fingers(240, TouchPhase.Moved) })
+		{
+			Input.touches.Clear();
+			Input.touches.AddRange(step);
+			FrameStepper.Step();
+		}
+		Input.touches.Clear();
+		Assert.Equal(0.94f, Get<GameObject>(map, "_allavoMapScrollViewContent").transform.localScale.x, 3);
 	}
 
 	[Fact]
