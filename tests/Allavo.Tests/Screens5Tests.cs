@@ -143,6 +143,17 @@ public class Screens5Tests : IDisposable
 		Assert.StartsWith("キズナマップを開放しました", Get<Text>(popup, "_windowText").text);
 		Assert.True(GlobalData.Instance.AllavoMapCharaList.IsSelectableNode(1, 2, 1, 1));
 		Assert.True(GlobalData.Instance.ScenarioList.IsUnlockScenario(100020101));
+
+		// a pinch closing 300 -> 240 over three frames zooms the map out by 60/1000
+		Func<float, TouchPhase, Touch[]> fingers = (dist, phase) => new[] { new Touch { position = Vector2.zero, phase = phase }, new Touch { position = new Vector2(dist, 0), phase = phase } };
+		foreach (var step in new[] { fingers(300, TouchPhase.Began), fingers(280, TouchPhase.Moved), fingers(260, TouchPhase.Moved), fingers(240, TouchPhase.Moved) })
+		{
+			Input.touches.Clear();
+			Input.touches.AddRange(step);
+			FrameStepper.Step();
+		}
+		Input.touches.Clear();
+		Assert.Equal(0.94f, Get<GameObject>(map, "_allavoMapScrollViewContent").transform.localScale.x, 3);
 	}
 
 	[Fact]
@@ -231,6 +242,22 @@ public class Screens5Tests : IDisposable
 		Assert.Equal("Sスター×2を交換しました", Get<Text>(Get<ExchangeExecuteResultWindow>(scene, "_exchangeExecuteResultWindow"), "_messageText").text);
 	}
 
+	private class Host : MonoBehaviour { }
+
+	[Fact]
+	public void J30_ExchangeDetailImageOfACharaCallsBackAndEndsItsLoad()
+	{
+		Singleton<ObjectSprite>.Instance.DestroyInstance();
+		var objectSprite = Singleton<ObjectSprite>.CreateInstance();
+		objectSprite.Initialize(new GameObject("Host").AddComponent<Host>());
+		bool called = false;
+		// the detail view asks every object in the normal size
+		objectSprite.LoadAsset(2, 1, (type, id, format) => called = true, ImageSize.Format.Normal);
+		Assert.True(FrameStepper.RunUntil(() => called, 60));
+		Assert.False(objectSprite.IsLoading);
+		objectSprite.DestroyInstance();
+	}
+
 	[Fact]
 	public void J31_ChallengeListAndReceiveCountTheReceivableOnes()
 	{
@@ -268,6 +295,13 @@ public class Screens5Tests : IDisposable
 		Assert.Equal(1, (int)Sent("challenge/receive")["challengeId"]);
 		Assert.Equal(1, GlobalData.Instance.ChallengeList.GetClearChallengeNum());
 		Assert.Equal("1", GlobalData.Instance.GlobalMenu.GetChallengeNumText());
+
+		// receive all with no reward back: the guard mask comes off and the page refreshes
+		_server.SetAnswer("challenge/receive_all", "{\"challenges\":[{\"challengeId\":2,\"value\":1,\"receiveFlg\":1,\"nextTime\":" + next + "}],\"rewardObjects\":[]}");
+		scene.OnClickRecieveAll();
+		Assert.True(FrameStepper.RunUntil(() => !Get<GameObject>(scene, "_maskObj").activeSelf, 600));
+		Assert.Equal("2", (string)Sent("challenge/receive_all")["challengeIds"]);
+		Assert.False(Get<GameObject>(scene, "_receiveAllButtonObj").activeSelf);
 	}
 
 	[Fact]
