@@ -64,9 +64,9 @@ public class PlatformTests : IDisposable
 	public void ClubroomSkipsTheURLSchemeWithoutSchemeData()
 	{
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		var room = Screens1Tests.Clubroom(_server);
+		var room = TitleAndClubroomTests.Clubroom(_server);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
-		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+		Assert.True(FrameStepper.RunUntil(room.IsReady, TitleAndClubroomTests.Frames));
 
 		Assert.Equal(new[] { "existURLSchemeData" }, AndroidJavaObject.calls.Select(c => c.method).Where(m => m.Contains("URLScheme")));
 		var sent = JObject.Parse(_server.Received("clubroom/load").Single().Json);
@@ -82,12 +82,12 @@ public class PlatformTests : IDisposable
 		AndroidJavaObject.launchURL = "allavo://serial?id=3&param=SPRING";
 		_server.SetAnswer("clubroom/load", "{\"codeResult\":1,\"codeMessage\":\"used\\\\n already\"}");
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		var room = Screens1Tests.Clubroom(_server);
+		var room = TitleAndClubroomTests.Clubroom(_server);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
 
 		// 使えないコードはその旨を出し、閉じると準備完了
 		Func<Allavo.View.Gadget.PopUpWindow> popup = () => Ui.Get<Allavo.View.Gadget.PopUpWindow>(room, "_codeResultPopupWindow");
-		Assert.True(FrameStepper.RunUntil(() => popup()?.gameObject.activeSelf == true, Screens1Tests.Frames));
+		Assert.True(FrameStepper.RunUntil(() => popup()?.gameObject.activeSelf == true, TitleAndClubroomTests.Frames));
 		Assert.Equal("used already", Ui.Get<UnityEngine.UI.Text>(popup(), "_windowText").text);
 		Ui.Get<UnityEngine.UI.Button>(popup(), "_closeButton").onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(room.IsReady, 600));
@@ -100,7 +100,7 @@ public class PlatformTests : IDisposable
 		AndroidJavaObject.launchURL = "allavo://serial?id=3&param=SPRING";
 		UnityEngine.Object.Destroy(room.gameObject);
 		room = FrameStepper.Create<Allavo.Scene.ClubroomScene>();
-		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+		Assert.True(FrameStepper.RunUntil(room.IsReady, TitleAndClubroomTests.Frames));
 		Assert.Single(_server.Received("clubroom/load"));
 	}
 

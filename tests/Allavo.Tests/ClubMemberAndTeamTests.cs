@@ -33,11 +33,11 @@ using Xunit;
 using static Ui;
 
 // Screens 2 (club members, costume, skill, item list, book, album, emblems, team edit and strategy): each job through the classes its screen calls.
-public class Screens2Tests : IDisposable
+public class ClubMemberAndTeamTests : IDisposable
 {
 	private readonly StubServer _server = new StubServer();
 
-	public Screens2Tests()
+	public ClubMemberAndTeamTests()
 	{
 		FrameStepper.Reset();
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);

@@ -27,11 +27,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // Issue 10: ADV scenarios, the story, matches and the mini-game (jobs J23-J28).
-public class Screens4Tests : IDisposable
+public class AdvStoryAndMatchTests : IDisposable
 {
 	private readonly StubServer _server = new StubServer();
 
-	public Screens4Tests()
+	public AdvStoryAndMatchTests()
 	{
 		FrameStepper.Reset();
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
@@ -183,7 +183,7 @@ public class Screens4Tests : IDisposable
 	public void J24_StoryPanelOpensAChapterWithItsKeyReadsAStoryWithoutAMatchAndShowsABannersStory()
 	{
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
-		var room = Screens1Tests.Clubroom(_server);
+		var room = TitleAndClubroomTests.Clubroom(_server);
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", null);
 		// story 1 (chapter 2, no opponent) behind the chapter's key; event 5's first story against team 20
 		Ui.Master("m_story", "1\t1\t2\t1\t5\t3\t10\t10\t0\t0\t0\t100020101\t0\t\t\t\t\t");
@@ -194,7 +194,7 @@ public class Screens4Tests : IDisposable
 		GlobalData.Instance.UpdateLoginBonusNextTime(Amazing.TimeUtil.GetNowUnixTime() + 3600);
 		GlobalData.Instance.StoryUser.UpdateNowStoryId(1);
 		GlobalData.Instance.StoryChapterKey.UpdateStoryChapterKey(new StoryChapterKeyResponse { partId = 1, chapterId = 2, unlockFlag = 1 });
-		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+		Assert.True(FrameStepper.RunUntil(room.IsReady, TitleAndClubroomTests.Frames));
 		Func<StorySelectView> panel = () => Ui.Get<StorySelectView>(Ui.Get<StoryView>(room, "_storyView"), "_storySelectView");
 		var key = Ui.Get<Button>(panel(), "_keyButton");
 		Assert.Equal("Kickoff", Ui.Get<Text>(panel(), "_thisTitleText").text);
@@ -225,7 +225,7 @@ public class Screens4Tests : IDisposable
 		rows.GetChild(0).GetComponent<Button>().onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(() => SceneManager.GetActiveScene().name == "Clubroom", 600));
 		room = FrameStepper.Create<ClubroomScene>();
-		Assert.True(FrameStepper.RunUntil(room.IsReady, Screens1Tests.Frames));
+		Assert.True(FrameStepper.RunUntil(room.IsReady, TitleAndClubroomTests.Frames));
 		Assert.Equal("Beach Cup", Ui.Get<Text>(panel(), "_thisTitleText").text);
 		_server.SetAnswer("event_soccer/start", "{\"status\":1,\"story\":{\"storyId\":1050101}}");
 		Ui.Get<Button>(panel(), "_thisButton").onClick.Invoke();

@@ -24,7 +24,7 @@ using Xunit;
 using static Ui;
 
 // Screens 1 (title, title menu, tutorial, profile and settings, club room, global menu, login bonus): each job through the classes its screen calls.
-public class Screens1Tests : IDisposable
+public class TitleAndClubroomTests : IDisposable
 {
 	// Frames for a wait that downloads: the files are written by threads, which a busy machine may start late.
 	internal const int Frames = 30000;
@@ -32,7 +32,7 @@ public class Screens1Tests : IDisposable
 	internal static readonly long Night = TimeUtil.ToUnixTime("2026-06-15 20:00:00");
 	private readonly StubServer _server = new StubServer();
 
-	public Screens1Tests()
+	public TitleAndClubroomTests()
 	{
 		FrameStepper.Reset();
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
@@ -392,7 +392,7 @@ static class Ui
 	{
 		bool done = false;
 		new GameObject("Host").AddComponent<Host>().StartCoroutine(Then(routine, () => done = true));
-		return FrameStepper.RunUntil(() => done, Screens1Tests.Frames);
+		return FrameStepper.RunUntil(() => done, TitleAndClubroomTests.Frames);
 	}
 
 	static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action end)

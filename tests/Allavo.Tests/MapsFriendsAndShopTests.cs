@@ -28,12 +28,12 @@ using static Ui;
 
 // Screens 5 (jobs J17, J29-J31, J33, J35-J37; J32 and J34 are in GachaPostTests): each screen's scene as the game opens it,
 // against the game server's stand-in.
-public class Screens5Tests : IDisposable
+public class MapsFriendsAndShopTests : IDisposable
 {
 	static readonly long Now = TimeUtil.ToUnixTime("2026-06-15 12:00:00");
 	private readonly StubServer _server = new StubServer();
 
-	public Screens5Tests()
+	public MapsFriendsAndShopTests()
 	{
 		FrameStepper.Reset();
 		TimeUtil.SetTimeFreeze(Now);

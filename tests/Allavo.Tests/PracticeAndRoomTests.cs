@@ -23,12 +23,12 @@ using static Ui;
 
 // J16 practice and J22 room, each from its scene's Start after the boot, with the server stand-in's sample user, masters and bundles;
 // the little present's API and what it updates.
-public class Screens3Tests : IDisposable
+public class PracticeAndRoomTests : IDisposable
 {
-	const int Frames = Screens1Tests.Frames;
+	const int Frames = TitleAndClubroomTests.Frames;
 	private readonly StubServer _server = new StubServer();
 
-	public Screens3Tests()
+	public PracticeAndRoomTests()
 	{
 		FrameStepper.Reset();
 		PlayerPrefs.DeleteAll();
