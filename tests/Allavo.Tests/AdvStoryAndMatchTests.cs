@@ -180,7 +180,7 @@ public class AdvStoryAndMatchTests : IDisposable
 	}
 
 	[Fact]
-	public void J24_StoryPanelOpensAChapterWithItsKeyReadsAStoryWithoutAMatchAndShowsABannersStory()
+	public void StoryPanelOpensAChapterWithItsKeyReadsAStoryWithoutAMatchAndShowsABannersStory()
 	{
 		Environment.SetEnvironmentVariable("ALLAVO_DOMAIN_URL", _server.DomainUrl);
 		var room = TitleAndClubroomTests.Clubroom(_server);

@@ -141,7 +141,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J11_ClubroomCharaAndPartnerAreSet()
+	public void ClubroomCharaAndPartnerAreSet()
 	{
 		_server.SetAnswer("user/set_clubroom_chara_id", "{\"charaId\":18,\"partnerCharaId\":4}");
 		GlobalData.Instance.CharaAllavoList.UpdateCharaAllavo(new Allavo.Infrastructure.WebAPI.Chara.CharaAllavoResponse { charaId = 4, targetCharaId = 18, allavo = 10 });
@@ -181,7 +181,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J12_CostumeChangeIsSentAndApplied()
+	public void CostumeChangeIsSentAndApplied()
 	{
 		_server.SetAnswer("chara/change_costume", "{\"costumeId\":10402}");
 		var scene = Start<CostumeScene>(SceneArg.Costume_CharaId, 1, s =>
@@ -201,7 +201,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J13_LeaderSkillAnswerSplitsFieldAndBenchSkills()
+	public void LeaderSkillAnswerSplitsFieldAndBenchSkills()
 	{
 		_server.SetAnswer("chara/change_leader_skill", "{\"charaId\":1,\"skillIds\":[12,11,13]}");
 		AllavoSceneManager.Instance.AddSceneArg(SceneArg.Skill_FieldSkillNum, 2);
@@ -233,7 +233,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J14_AutoEditIsSentWithAllTeamsAndSetsTheTotalStatus()
+	public void AutoEditIsSentWithAllTeamsAndSetsTheTotalStatus()
 	{
 		var scene = Scene<TeamEditScene>();
 		LocalTeamEdit.CreateInstance();
@@ -259,7 +259,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J14_AfterASortOnlyPlacedMembersAreLocked()
+	public void AfterASortOnlyPlacedMembersAreLocked()
 	{
 		foreach (var id in new[] { 1, 4, 18 }) Download("assetbundle/chara_icon_" + id.ToString("D5") + ".unity3d");
 		var team = GlobalData.Instance.TeamList.GetTeamByTeamId(1).Response;
@@ -285,7 +285,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_StrategyPointsUpToTheSlidersMaximumAreSent()
+	public void StrategyPointsUpToTheSlidersMaximumAreSent()
 	{
 		GlobalData.Instance.UpdateStrategy(new StrategyResponse { strategyPoint = 3, strategyShoot = 5, strategyDribble = 2, strategyPass = 1, strategyDefense = 1 });
 		var popup = FrameStepper.Create<StrategyParamPopUpView>();
@@ -325,7 +325,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J18_ItemListByCategoryWithCharaHeadersAndFilter()
+	public void ItemListByCategoryWithCharaHeadersAndFilter()
 	{
 		var list = FrameStepper.Create<ItemListView>();
 		Rows<ItemView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
@@ -350,7 +350,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J19_BookListsOwnedAndUnownedEntries()
+	public void BookListsOwnedAndUnownedEntries()
 	{
 		var list = FrameStepper.Create<BookListView>();
 		Rows<BookView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
@@ -377,7 +377,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J20_AlbumLoadEventUnlocksReadEventsForTheirCharas()
+	public void AlbumLoadEventUnlocksReadEventsForTheirCharas()
 	{
 		// イベント12はAoiの話、イベント13はHinaの話 (イベント自体のシナリオ、既読)
 		GlobalData.Instance.ScenarioList.UpdateScenarios(new[] { "400120101,1", "400130401,1" });
@@ -407,7 +407,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	}
 
 	[Fact]
-	public void J21_EmblemIsSetForTheUserAndNewFlagsAreClearedOnLeaving()
+	public void EmblemIsSetForTheUserAndNewFlagsAreClearedOnLeaving()
 	{
 		Master("m_emblem", "1\tRookie\tFirst match\t1\t1\t1\t\t", "2\tCaptain\tTen wins\t2\t1\t10\t\t");
 		GlobalData.Instance.EmblemList.UpdateEmblems(new[] { new EmblemResponse { emblemId = 1 }, new EmblemResponse { emblemId = 2, newFlag = 1 } });
@@ -449,7 +449,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	private static void Background(int bgId) { Download("assetbundle/background_" + bgId.ToString("D5") + ".unity3d"); }
 
 	[Fact]
-	public void J10_MembersAreListedByYearAndOpenTheirPage()
+	public void MembersAreListedByYearAndOpenTheirPage()
 	{
 		foreach (var id in new[] { 1, 4, 18 }) Download("assetbundle/chara_bustup_" + id.ToString("D5") + ".unity3d");
 		Background(BgBaseId.Classroom);

@@ -105,7 +105,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	JObject Sent(string path) { return JObject.Parse(_server.Received(path).Last().Json); }
 
 	[Fact]
-	public void J17_AllavoMapUnlockOpensTheNodeAndSpendsMP()
+	public void AllavoMapUnlockOpensTheNodeAndSpendsMP()
 	{
 		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
 		Master("m_allavo_map_chara.tsv", "1\t2\t0\t0\t3\t60\t10\t0\t0\t0", "1\t2\t1\t0\t3\t70\t30\t0\t0\t0", "1\t2\t1\t1\t3\t80\t30\t0\t0\t0");
@@ -157,7 +157,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	}
 
 	[Fact]
-	public void J29_EventMapUnlockSpendsEMP()
+	public void EventMapUnlockSpendsEMP()
 	{
 		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0", "2\tB\tb\t1\t1\t0\t0\t0");
 		Master("m_ev005_map.tsv", "1\t0\t0\t3\t60\t0\t0", "1\t1\t0\t3\t70\t50\t0", "1\t2\t0\t3\t80\t500\t0");
@@ -198,7 +198,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	}
 
 	[Fact]
-	public void J30_ExchangeConvertsEMPAndExecutesAnExchange()
+	public void ExchangeConvertsEMPAndExecutesAnExchange()
 	{
 		Bundles(Background(BgBaseId.Classroom));
 		_server.SetAnswer("exchange/load", "{\"exchangePoint\":500,\"masterExchanges\":[{\"exchangeId\":9,\"tabId\":1,\"objectType\":1,\"objectId\":3,\"objectNum\":1,\"exchangePoint\":200,\"exchangeMaxNum\":3}],"
@@ -245,7 +245,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	private class Host : MonoBehaviour { }
 
 	[Fact]
-	public void J30_ExchangeDetailImageOfACharaCallsBackAndEndsItsLoad()
+	public void ExchangeDetailImageOfACharaCallsBackAndEndsItsLoad()
 	{
 		Singleton<ObjectSprite>.Instance.DestroyInstance();
 		var objectSprite = Singleton<ObjectSprite>.CreateInstance();
@@ -259,7 +259,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	}
 
 	[Fact]
-	public void J31_ChallengeListAndReceiveCountTheReceivableOnes()
+	public void ChallengeListAndReceiveCountTheReceivableOnes()
 	{
 		Master("m_challenge.tsv", "1\t1\t0\tdaily\t1\t3\t1\t3\t10\t\t", "2\t1\t0\tdaily\t2\t1\t1\t3\t10\t\t");
 		Master("m_challenge_text.tsv", "1\tWin ○\td\t", "2\tPlay ○\td\t");
@@ -305,7 +305,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	}
 
 	[Fact]
-	public void J33_FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
+	public void FriendSearchRequestAndAcceptCountAgainstTheRankLimit()
 	{
 		Master("m_user_rank.tsv", "1\t0\t10\t2");
 		Master("m_chara.tsv", "1\tA\ta\t1\t1\t0\t0\t0\t#ff0000");
@@ -353,7 +353,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	}
 
 	[Fact]
-	public void J35_J36_J37_ShopRegistersTheAgeOffersTheOfferwallThenBuysOnlyWhenTheStorePays()
+	public void ShopRegistersTheAgeOffersTheOfferwallThenBuysOnlyWhenTheStorePays()
 	{
 		PlayerPrefs.SetInt("UserId", 7);
 		GlobalData.Instance.PurchaseCountList.Update(JsonUtility.FromJson<PurchaseCountResponse>("{\"productManId\":2,\"purchaseCount\":1}"));
@@ -416,7 +416,7 @@ public class MapsFriendsAndShopTests : IDisposable
 	}
 
 	[Fact]
-	public void J35_CPRecoveryOffersTheDailyFreeOnceThenSpendsTheChosenItem()
+	public void CPRecoveryOffersTheDailyFreeOnceThenSpendsTheChosenItem()
 	{
 		// a half-recovery drink held twice; today's free recovery not used yet
 		Master("m_recovery_item", "3\tDrink\t\t-2\t0");

@@ -77,7 +77,7 @@ public class PlatformTests : IDisposable
 	}
 
 	[Fact]
-	public void J39_TheOpeningURLsCodeIsSentWithTheClubroomLoadThenDeletedAndSkippedNextTime()
+	public void TheOpeningURLsCodeIsSentWithTheClubroomLoadThenDeletedAndSkippedNextTime()
 	{
 		AndroidJavaObject.launchURL = "allavo://serial?id=3&param=SPRING";
 		_server.SetAnswer("clubroom/load", "{\"codeResult\":1,\"codeMessage\":\"used\\\\n already\"}");

@@ -122,7 +122,7 @@ public class PracticeAndRoomTests : IDisposable
 	}
 
 	[Fact]
-	public void J16_PracticeOfTwoMembersOnTheGround()
+	public void PracticeOfTwoMembersOnTheGround()
 	{
 		var scene = Scene<PracticeScene>();
 		Set(scene, "_allavoMapAutoOpenPopUpWindowPrefab", Prefab<AllavoMapAutoOpenPopUpWindow>());
@@ -240,7 +240,7 @@ public class PracticeAndRoomTests : IDisposable
 	}
 
 	[Fact]
-	public void J22_RoomLayoutIsSavedAndRestored()
+	public void RoomLayoutIsSavedAndRestored()
 	{
 		var scene = Room();
 		FrameStepper.Step();
@@ -284,7 +284,7 @@ public class PracticeAndRoomTests : IDisposable
 	}
 
 	[Fact]
-	public void J22_TheMemberEntersHerRoomWhoseIdIsNotHerCharaId()
+	public void TheMemberEntersHerRoomWhoseIdIsNotHerCharaId()
 	{
 		var load = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "GameServer/data/room/load.json")));
 		load["rooms"][0]["roomId"] = 2;

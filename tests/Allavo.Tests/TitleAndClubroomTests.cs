@@ -116,7 +116,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J02_TitleRegistersANewUserOrReturnsToTheSavedMatch()
+	public void TitleRegistersANewUserOrReturnsToTheSavedMatch()
 	{
 		Boot();
 		// 新規ユーザーは規約に同意し、オープニングムービーを最後まで見てから登録する
@@ -144,7 +144,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J03_CacheClearDropsTheDownloadsAndGetsTheDomainAgain()
+	public void CacheClearDropsTheDownloadsAndGetsTheDomainAgain()
 	{
 		GlobalData.Instance.DestroyInstance();	// サインイン前
 		var boot = Boot();
@@ -184,7 +184,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J04_MigrationCreateShowsTheCodeAndExecuteReplacesTheSavedIds()
+	public void MigrationCreateShowsTheCodeAndExecuteReplacesTheSavedIds()
 	{
 		_server.SetAnswer("migration/create", "{\"migration\":{\"code\":\"AB12CD34\",\"pass\":\"0612\",\"validTime\":" + (TimeUtil.GetNowUnixTime() + 86400) + "}}");
 		var menu = Menu();
@@ -221,7 +221,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J05_TutorialUpdateMovesTheProgressAndItsScene()
+	public void TutorialUpdateMovesTheProgressAndItsScene()
 	{
 		// チャレンジ誘導の段階でクラブルームのチャレンジを押すと進行度を進め、その段階の場面へ
 		var room = Clubroom(_server);
@@ -236,7 +236,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J06_UserNameAndConfigAreSaved()
+	public void UserNameAndConfigAreSaved()
 	{
 		// クラブルームのユーザー名変更 (閉じるボタンなし)
 		var room = Clubroom(_server);
@@ -281,7 +281,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J07_ClubroomLoadShowsNewerNewsThenTheSerialCodeRewards()
+	public void ClubroomLoadShowsNewerNewsThenTheSerialCodeRewards()
 	{
 		GlobalData.Instance.UpdateLastNewsID(4);
 		_server.SetAnswer("clubroom/load", "{\"codeResult\":0,\"codeMessage\":\"OK\",\"codeRewardObjects\":[{\"objectType\":1,\"objectNum\":50},{\"objectType\":5,\"objectNum\":300}],"
@@ -306,7 +306,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J08_GlobalMenuBannerRowsAndTheirAction()
+	public void GlobalMenuBannerRowsAndTheirAction()
 	{
 		long now = TimeUtil.GetNowUnixTime();
 		GlobalData.Instance.MasterBannerList.UpdateResponses(new[] {
@@ -335,7 +335,7 @@ public class TitleAndClubroomTests : IDisposable
 	}
 
 	[Fact]
-	public void J09_LoginBonusAnswerUpdatesNextTimeAndTheNextScene()
+	public void LoginBonusAnswerUpdatesNextTimeAndTheNextScene()
 	{
 		// 答えにチュートリアルがあればその段階の場面へ進む
 		Assert.True(Ui.Run(Boot().DownloadCoroutine()));
