@@ -26,7 +26,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 10: ADV scenarios, the story, matches and the mini-game (jobs J23-J28).
+// ADV scenarios, the story, matches and the mini-game.
 public class AdvStoryAndMatchTests : IDisposable
 {
 	private readonly StubServer _server = new StubServer();

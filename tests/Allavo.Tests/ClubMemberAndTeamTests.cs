@@ -32,7 +32,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Ui;
 
-// Screens 2 (club members, costume, skill, item list, book, album, emblems, team edit and strategy): each job through the classes its screen calls.
+// The club members, costume, skill, item list, book, album, emblems, team edit and strategy: each through the classes its screen calls.
 public class ClubMemberAndTeamTests : IDisposable
 {
 	private readonly StubServer _server = new StubServer();

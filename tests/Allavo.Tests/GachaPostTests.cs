@@ -20,7 +20,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Ui;
 
-// The present box (J32) and gacha (J34) through their scenes and views, as the program joins them after the boot.
+// The present box and gacha through their scenes and views, as the program joins them after the boot.
 public class GachaPostTests : IDisposable
 {
 	static readonly long Now = TimeUtil.ToUnixTime("2026-06-15 12:00:00");

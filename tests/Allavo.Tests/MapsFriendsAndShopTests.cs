@@ -26,7 +26,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Ui;
 
-// Screens 5 (jobs J17, J29-J31, J33, J35-J37; J32 and J34 are in GachaPostTests): each screen's scene as the game opens it,
+// The kizuna map, event map, exchange, challenges, friends and shop (the present box and gacha are in GachaPostTests): each screen's scene as the game opens it,
 // against the game server's stand-in.
 public class MapsFriendsAndShopTests : IDisposable
 {

@@ -21,7 +21,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Ui;
 
-// J16 practice and J22 room, each from its scene's Start after the boot, with the server stand-in's sample user, masters and bundles;
+// Practice and the room, each from its scene's Start after the boot, with the server stand-in's sample user, masters and bundles;
 // the little present's API and what it updates.
 public class PracticeAndRoomTests : IDisposable
 {

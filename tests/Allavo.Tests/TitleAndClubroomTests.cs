@@ -23,7 +23,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Ui;
 
-// Screens 1 (title, title menu, tutorial, profile and settings, club room, global menu, login bonus): each job through the classes its screen calls.
+// The title, title menu, tutorial, profile and settings, club room, global menu and login bonus: each through the classes its screen calls.
 public class TitleAndClubroomTests : IDisposable
 {
 	// Frames for a wait that downloads: the files are written by threads, which a busy machine may start late.
