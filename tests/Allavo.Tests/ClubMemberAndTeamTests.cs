@@ -9,6 +9,7 @@ using Allavo.Domain.Core;
 using Allavo.Domain.Emblem;
 using Allavo.Domain.Gadget;
 using Allavo.Domain.TeamEdit;
+using Allavo.Infrastructure.WebAPI.Core;
 using Allavo.Infrastructure.WebAPI.Strategy;
 using Allavo.Infrastructure.WebAPI.TeamEdit;
 using Allavo.Infrastructure.WebAPI.Emblem;
@@ -330,21 +331,21 @@ public class ClubMemberAndTeamTests : IDisposable
 		var list = FrameStepper.Create<ItemListView>();
 		Rows<ItemView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
 		Rows<ItemCharaFilterView>(Ui.Get<ScrollManager>(Ui.Get<ItemCharaFilterListView>(list, "_itemCharaFilterListView"), "_scrollManager"));
-		list.Initialize(3);
+		list.Initialize(RewardObjectResponse.OBJECT_TYPE_COSTUME);
 
 		// 衣装はキャラごとに見出し (負のキャラID) を挟む
 		Assert.Equal(new[] { -1, 10401, 10402, -4, 40401, -18, 180401 }, Shown(list));
 		Assert.Contains(list.GetComponentsInChildren<ItemView>(true), v => Ui.Get<Text>(v, "_backText").text == "Hina");
-		list.SetFilter(3, 4);
+		list.SetFilter(RewardObjectResponse.OBJECT_TYPE_COSTUME, 4);
 		Assert.Equal(new[] { 40401 }, Shown(list));
 
 		// スキルはキャラ、レアリティ、種類、IDの順
-		list.SetCategory(7);
+		list.SetCategory(RewardObjectResponse.OBJECT_TYPE_SKILL);
 		Assert.Equal(new[] { -1, 11, 12, 13, -4, 41 }, Shown(list));
-		list.SetCategory(4);
+		list.SetCategory(RewardObjectResponse.OBJECT_TYPE_ITEM);
 		Assert.Equal(new[] { 2 }, Shown(list));
 		Assert.False(Ui.Get<GameObject>(list, "_noneObject").activeSelf);
-		list.SetCategory(9);
+		list.SetCategory(RewardObjectResponse.OBJECT_TYPE_RECOVERY_ITEM);
 		Assert.Empty(Shown(list));
 		Assert.True(Ui.Get<GameObject>(list, "_noneObject").activeSelf);
 	}
@@ -355,7 +356,7 @@ public class ClubMemberAndTeamTests : IDisposable
 		var list = FrameStepper.Create<BookListView>();
 		Rows<BookView>(Ui.Get<ScrollManager>(list, "_scrollManager"));
 		Rows<BookCharaFilterView>(Ui.Get<ScrollManager>(Ui.Get<BookCharaFilterListView>(list, "_itemCharaFilterListView"), "_scrollManager"));
-		list.Initialize(3);
+		list.Initialize(RewardObjectResponse.OBJECT_TYPE_COSTUME);
 
 		// 衣装: 持っている4着と持っていない夏服
 		Assert.Equal("4", Ui.Get<Text>(list, "_nowNumText").text);
@@ -365,14 +366,14 @@ public class ClubMemberAndTeamTests : IDisposable
 		Assert.True(Ui.Get<GameObject>(entry(40701), "_hatenaObject").activeSelf);
 		Assert.Equal("Hina", Ui.Get<Text>(entry(-4), "_backText").text);
 
-		list.SetCategory(4);
+		list.SetCategory(RewardObjectResponse.OBJECT_TYPE_ITEM);
 		Assert.Equal("1", Ui.Get<Text>(list, "_nowNumText").text);
 		Assert.Equal("/2", Ui.Get<Text>(list, "_maxNumText").text);
 		Assert.True(Ui.Get<GameObject>(entry(1), "_hatenaObject").activeSelf);
 		Assert.False(Ui.Get<GameObject>(entry(2), "_hatenaObject").activeSelf);
 
 		// 5つ目のタブはキーアイテム (種別10)
-		list.SetCategory(10);
+		list.SetCategory(RewardObjectResponse.OBJECT_TYPE_KEY_ITEM);
 		Assert.Equal("/0", Ui.Get<Text>(list, "_maxNumText").text);
 	}
 

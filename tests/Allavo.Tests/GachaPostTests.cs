@@ -5,6 +5,7 @@ using System.Linq;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
+using Allavo.Infrastructure.WebAPI.Core;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
 using Allavo.View.Common;
@@ -101,8 +102,8 @@ public class GachaPostTests : IDisposable
 		Press(result, "_closeButton");
 
 		Assert.Single(_server.Received("post/receive_all"));
-		Assert.Equal(2, result.GetNum(4, 3));
-		Assert.Equal(5, result.GetNum(1));
+		Assert.Equal(2, result.GetNum(RewardObjectResponse.OBJECT_TYPE_ITEM, 3));
+		Assert.Equal(5, result.GetNum(RewardObjectResponse.OBJECT_TYPE_SSTAR));
 		Assert.Empty(gd.PostList.GetPosts());
 		Assert.Equal("0 / 200", Ui.Get<Text>(scene, "_numText").text);
 		Assert.False(receiveAll.gameObject.activeSelf);

@@ -6,6 +6,7 @@ using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
+using Allavo.Infrastructure.WebAPI.Core;
 using Allavo.Infrastructure.WebAPI.Shop;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
@@ -252,7 +253,7 @@ public class MapsFriendsAndShopTests : IDisposable
 		objectSprite.Initialize(new GameObject("Host").AddComponent<Host>());
 		bool called = false;
 		// the detail view asks every object in the normal size
-		objectSprite.LoadAsset(2, 1, (type, id, format) => called = true, ImageSize.Format.Normal);
+		objectSprite.LoadAsset(RewardObjectResponse.OBJECT_TYPE_CHARA, 1, (type, id, format) => called = true, ImageSize.Format.Normal);
 		Assert.True(FrameStepper.RunUntil(() => called, 60));
 		Assert.False(objectSprite.IsLoading);
 		objectSprite.DestroyInstance();

@@ -6,6 +6,7 @@ using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Infrastructure.WebAPI.Banner;
+using Allavo.Infrastructure.WebAPI.Core;
 using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Infrastructure.WebAPI.User;
 using Allavo.Scene;
@@ -297,7 +298,7 @@ public class TitleAndClubroomTests : IDisposable
 		news.GetComponentInChildren<WebView>(true).Close(true);
 		var popup = Ui.Get<ResultGetObjectPopUpWindowView>(room, "_resultGetObjectPopUpWindow");
 		Assert.True(FrameStepper.RunUntil(() => popup.gameObject.activeSelf, 60));
-		Assert.Equal(50, popup.GetNum(1));
+		Assert.Equal(50, popup.GetNum(RewardObjectResponse.OBJECT_TYPE_SSTAR));
 		Assert.Equal("OK", Ui.Get<Text>(popup, "_windowText").text);
 		Assert.Equal(2, Ui.Get<GameObject>(popup, "_contents").GetComponentsInChildren<ResultGetObjectView>().Length);
 		Ui.Get<Button>(popup, "_closeButton").onClick.Invoke();
