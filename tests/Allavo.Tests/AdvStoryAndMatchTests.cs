@@ -190,7 +190,7 @@ public class AdvStoryAndMatchTests : IDisposable
 		Ui.Master("m_story_episode", "1\t2\t1\tKickoff\t0");
 		Ui.Master("m_event_story", "1050101\t5\t1\t1\t5\t5\t10\t10\t10\t20\t1\t1\t105010101\t0\t\t\t\t\t");
 		Ui.Master("m_event_story_episode", "5\t1\t1\tBeach Cup\t0");
-		GlobalData.Instance.UpdateUserTutorial(new Allavo.Infrastructure.WebAPI.Tutorial.TutorialResponse { progress = 99 });
+		GlobalData.Instance.UpdateUserTutorial(new Allavo.Infrastructure.WebAPI.Tutorial.TutorialResponse { progress = Allavo.Domain.Tutorial.Definitions.TUTORIAL_PROGRESS_END });
 		GlobalData.Instance.UpdateLoginBonusNextTime(Amazing.TimeUtil.GetNowUnixTime() + 3600);
 		GlobalData.Instance.StoryUser.UpdateNowStoryId(1);
 		GlobalData.Instance.StoryChapterKey.UpdateStoryChapterKey(new StoryChapterKeyResponse { partId = 1, chapterId = 2, unlockFlag = 1 });

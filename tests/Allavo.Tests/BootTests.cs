@@ -4,6 +4,7 @@ using System.Linq;
 using Allavo;
 using Allavo.Core;
 using Allavo.Domain.Core;
+using Allavo.Domain.Tutorial;
 using Allavo.Infrastructure.WebAPI.Tutorial;
 using Allavo.Scene;
 using Allavo.View.Common;
@@ -126,7 +127,7 @@ public class BootTests : IDisposable
 		data.UpdateUserTutorial(new TutorialResponse { progress = 22 });
 		Assert.Equal("TeamEdit", LoadFromTitle("Clubroom"));
 
-		data.UpdateUserTutorial(new TutorialResponse { progress = 99 });
+		data.UpdateUserTutorial(new TutorialResponse { progress = Definitions.TUTORIAL_PROGRESS_END });
 		data.UpdateLoginBonusNextTime(TimeUtil.GetNowUnixTime() + 3600);
 		Assert.Equal("Clubroom", LoadFromTitle("Clubroom"));
 		data.UpdateLoginBonusNextTime(TimeUtil.GetNowUnixTime() - 60);
