@@ -78,7 +78,7 @@ public class ClubMemberAndTeamTests : IDisposable
 	// A list's scroll manager as the editor sets it: each row a copy of the prefab T, a button.
 	private static void Rows<T>(ScrollManager list) where T : Component
 	{
-		Ui.Set(list, "_baseObject", (RectTransform)Arrays(Tappable(Ui.Prefab<T>())).transform);
+		Ui.Set(list, "_baseObject", Arrays(Tappable(Ui.Prefab<T>())).transform);
 		Ui.Get<RectTransform>(list, "_scrollRect").gameObject.AddComponent<ScrollRect>();
 	}
 

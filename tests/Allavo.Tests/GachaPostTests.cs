@@ -62,7 +62,7 @@ public class GachaPostTests : IDisposable
 	static T Rows<T>(ScrollManager list) where T : Component
 	{
 		var row = Ui.Prefab<T>();
-		Ui.Set(list, "_baseObject", (RectTransform)row.transform);
+		Ui.Set(list, "_baseObject", row.transform);
 		var scroll = new GameObject("_scrollRect", typeof(ScrollRect)).transform;
 		scroll.SetParent(list.transform, false);
 		Ui.Set(list, "_scrollRect", scroll);
