@@ -94,7 +94,7 @@ namespace Allavo.View.AllavoMap
 
 		private void OnClickAllavoMapButton()
 		{
-			AudioManager.Instance.PlaySE(1);
+			AudioManager.Instance.PlaySE(DefineSE.CONFIRM);
 			if (_onClickAllavoMapButtonCallback != null)
 			{
 				_onClickAllavoMapButtonCallback();

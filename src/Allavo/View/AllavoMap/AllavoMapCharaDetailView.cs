@@ -135,7 +135,7 @@ namespace Allavo.View.AllavoMap
 		/// <summary>開放ボタンを押した時の処理</summary>
 		public void OnClickAllavoMapCharaUnlockButton()
 		{
-			Amazing.Singleton<AudioManager>.Instance.PlaySE(1);
+			Amazing.Singleton<AudioManager>.Instance.PlaySE(DefineSE.CONFIRM);
 
 			if (GlobalData.Instance.AllavoMapCharaList.isUnlockNode(_record))
 			{

@@ -137,7 +137,7 @@ namespace Allavo.View.Clubroom
 
 		private void OnClickStoryButton()
 		{
-			AudioManager.Instance.PlaySE(1);
+			AudioManager.Instance.PlaySE(DefineSE.CONFIRM);
 			Loading.Instance.Show(0.0f);
 			GlobalData.Instance.StoryUser.UpdateNowStoryId(_storyId);
 
@@ -177,7 +177,7 @@ namespace Allavo.View.Clubroom
 		/// </summary>
 		private void OnClickKeyButton()
 		{
-			AudioManager.Instance.PlaySE(1);
+			AudioManager.Instance.PlaySE(DefineSE.CONFIRM);
 			StoryChapterKeyOpen storyChapterKeyOpen = new StoryChapterKeyOpen();
 			storyChapterKeyOpen.SetCallback(() => Initialize(_scene));
 			storyChapterKeyOpen.RequestStoryChapterKeyOpenAPI(_partId, _chapterId);

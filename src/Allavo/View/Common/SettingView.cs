@@ -50,13 +50,13 @@ namespace Allavo.View.Common
 
 		public void OnClickSaveButton()
 		{
-			AudioManager.Instance.PlaySE(1);
+			AudioManager.Instance.PlaySE(DefineSE.CONFIRM);
 			StartCoroutine(RequestUserConfigAPI());
 		}
 
 		public void OnClickCloseButton()
 		{
-			AudioManager.Instance.PlaySE(2);
+			AudioManager.Instance.PlaySE(DefineSE.CANCEL);
 			gameObject.SetActive(false);
 		}
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using Amazing.Audio;
+using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Infrastructure.WebAPI.User;
 using UnityEngine;
@@ -36,7 +37,7 @@ namespace Allavo.View.Common
 
 		public void OnClickDecideButton()
 		{
-			AudioManager.Instance.PlaySE(1);
+			AudioManager.Instance.PlaySE(DefineSE.CONFIRM);
 			string name = _nameInputField.text.Trim();
 			if (string.IsNullOrEmpty(name))
 			{
@@ -47,7 +48,7 @@ namespace Allavo.View.Common
 
 		public void OnClickCloseButton()
 		{
-			AudioManager.Instance.PlaySE(2);
+			AudioManager.Instance.PlaySE(DefineSE.CANCEL);
 			gameObject.SetActive(false);
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Amazing;
 using Amazing.Audio;
+using Allavo.Core;
 using Allavo.Domain.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,7 +54,7 @@ namespace Allavo.View.Common
 
 		public void OnClickNameChangeButton()
 		{
-			AudioManager.Instance.PlaySE(1);
+			AudioManager.Instance.PlaySE(DefineSE.CONFIRM);
 			if (_userNameChangeView == null)
 			{
 				_userNameChangeView = UIUtil.Instantiate<UserNameChangeView>(_userNameChangeViewPrefab, transform, false);
@@ -73,7 +74,7 @@ namespace Allavo.View.Common
 
 		public void OnClickCloseButton()
 		{
-			AudioManager.Instance.PlaySE(2);
+			AudioManager.Instance.PlaySE(DefineSE.CANCEL);
 			gameObject.SetActive(false);
 			if (_closeCallback != null)
 			{

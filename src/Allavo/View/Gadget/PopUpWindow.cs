@@ -1,6 +1,7 @@
 using System.Collections;
 using Amazing;
 using Amazing.Audio;
+using Allavo.Core;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -55,7 +56,7 @@ namespace Allavo.View.Gadget
 		{
 			if (isOpen)
 			{
-				AudioManager.Instance.PlaySE(7);
+				AudioManager.Instance.PlaySE(DefineSE.DIALOG);
 				gameObject.SetActive(true);
 			}
 			else if (!gameObject.activeInHierarchy)
@@ -166,12 +167,12 @@ namespace Allavo.View.Gadget
 
 		private void PlayCancelSE()
 		{
-			AudioManager.Instance.PlaySE(2);
+			AudioManager.Instance.PlaySE(DefineSE.CANCEL);
 		}
 
 		private void PlayConfirmSE()
 		{
-			AudioManager.Instance.PlaySE(1);
+			AudioManager.Instance.PlaySE(DefineSE.CONFIRM);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using Amazing;
 using Amazing.Audio;
+using Allavo.Core;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -50,7 +51,7 @@ namespace Allavo.View.Gadget
 			gameObject.SetActive(false);
 			if (isCallback)
 			{
-				AudioManager.Instance.PlaySE(2);
+				AudioManager.Instance.PlaySE(DefineSE.CANCEL);
 				if (_closeCallback != null)
 				{
 					_closeCallback();

@@ -79,7 +79,7 @@ namespace Allavo.View.Shop
         /// </summary>
         public void OnClickBuyButton()
         {
-            Singleton<AudioManager>.Instance.PlaySE(1);
+            Singleton<AudioManager>.Instance.PlaySE(DefineSE.CONFIRM);
 
             if (_productId == null)
             {

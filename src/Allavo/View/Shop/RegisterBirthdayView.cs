@@ -63,7 +63,7 @@ namespace Allavo.View.Shop
         /// </summary>
         public void OnClickRegisterButton()
         {
-            Singleton<AudioManager>.Instance.PlaySE(1);
+            Singleton<AudioManager>.Instance.PlaySE(DefineSE.CONFIRM);
 
             var requestParam = new ShopRegisterBirthdayAPIRequest();
             requestParam.ageType = GetAgeType(_firstYear + _yearDropdown.value, _monthDropdown.value + 1);

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Amazing;
 using Amazing.Audio;
+using Allavo.Core;
 
 namespace Allavo.View.Soccer
 {
@@ -67,7 +68,7 @@ namespace Allavo.View.Soccer
         /// </summary>
         public IEnumerator UpdateDisplay(Action callback)
         {
-            Singleton<AudioManager>.Instance.PlaySE(_isWin ? 50 : 51);
+            Singleton<AudioManager>.Instance.PlaySE(_isWin ? DefineSE.SOCCER_WIN : DefineSE.SOCCER_LOSE);
 
             int displayFrame = _isWin ? _winDisplayFrame : _loseDisplayFrame;
             while (displayFrame > 0)
