@@ -21,7 +21,7 @@ namespace Allavo.View.Exchange
 
 		public void OnClickCloseButton()
 		{
-			AudioManager.Instance.PlaySE( (int)AudioManager.SE.CANCEL );
+			AudioManager.Instance.PlaySE( AudioManager.SE.CANCEL );
 			gameObject.SetActive( false );
 		}
 	}

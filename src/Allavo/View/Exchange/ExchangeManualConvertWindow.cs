@@ -76,7 +76,7 @@ namespace Allavo.View.Exchange
 
 		public void OnClickConvertButton()
 		{
-			AudioManager.Instance.PlaySE( (int)AudioManager.SE.SELECT );
+			AudioManager.Instance.PlaySE( AudioManager.SE.SELECT );
 			if( _convertEMP > 0 )
 			{
 				_exchangeScene.StartCoroutine( _exchangeScene.RequestExchangeConvertAPI( _eventId, _convertEMP ) );
@@ -85,7 +85,7 @@ namespace Allavo.View.Exchange
 
 		public void OnClickCloseButton()
 		{
-			AudioManager.Instance.PlaySE( (int)AudioManager.SE.CANCEL );
+			AudioManager.Instance.PlaySE( AudioManager.SE.CANCEL );
 			Hide();
 		}
 	}

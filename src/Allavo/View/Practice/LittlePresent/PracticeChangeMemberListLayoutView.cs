@@ -47,7 +47,7 @@ namespace Allavo.View.Practice.LittlePresent
 		/// <summary>部室への出し入れ. 一覧が断ったら元のまま.</summary>
 		public void OnCharaSelect()
 		{
-			Singleton<AudioManager>.Instance.PlaySE((int)SeId.KetteiOk);
+			Singleton<AudioManager>.Instance.PlaySE(SeId.KetteiOk);
 			_isActive = _listView.OnCharaSelect(_charaId, !_isActive);
 			_activeMark.SetActive(_isActive);
 		}
