@@ -119,8 +119,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				var ps = ParentSize;
-				var size = sizeDelta + Vector2.Scale(anchorMax - anchorMin, ps);
+				var size = sizeDelta + Vector2.Scale(anchorMax - anchorMin, ParentSize);
 				return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
 			}
 		}

@@ -48,8 +48,7 @@ namespace UnityEngine
 			{
 				using (var response = await Client.SendAsync(request, _cancel.Token))
 				{
-					var body = await response.Content.ReadAsByteArrayAsync();
-					_bytes = body;
+					_bytes = await response.Content.ReadAsByteArrayAsync();
 					if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
 			}
