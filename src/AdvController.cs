@@ -1474,7 +1474,7 @@ namespace Allavo.View.Adv {
 						// 次にスクリプトがあれば実行
 						advScene.ExeAdvScript();
 
-						// タッチ無効解除
+						// 次のタッチ終了を無視する（AdvScene.Update がそのタッチ終了で有効に戻す）
 						advScene.isTouchEnabled = false;
 					})
 				);
