@@ -4,6 +4,7 @@ using Amazing.Audio;
 using Allavo.Core;
 using Allavo.Domain.Core;
 using Allavo.Domain.Gadget;
+using Allavo.Infrastructure.WebAPI.Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -116,7 +117,7 @@ namespace Allavo.View.Item {
         
         private void ObjectSpriteCallback(int objectType, int objectId, ImageSize.Format format) {
             foreach (var key in this._objectIndex.Keys) {
-                if (objectType == 2 && this._objectIndex[key].objectId == objectId) {
+                if (objectType == RewardObjectResponse.OBJECT_TYPE_CHARA && this._objectIndex[key].objectId == objectId) {
                     var obj = this._scrollManager.GetObjectFromObjectIndex<ItemCharaFilterView>(key);
                     if (obj != null) {
                         obj.UpdateImage(this._objectSprite.GetSprite(objectType, objectId, format));

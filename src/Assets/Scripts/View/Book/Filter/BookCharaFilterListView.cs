@@ -4,6 +4,7 @@ using Amazing;
 using Allavo.Core;
 using Allavo.Data.Master;
 using Allavo.Domain.Core;
+using Allavo.Infrastructure.WebAPI.Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -162,7 +163,7 @@ namespace Allavo.View.Book
             foreach (int index in _objectIndex.Keys)
             {
                 RewardObject reward = _objectIndex[index];
-                if(objectType == 2 && reward.objectId == objectId)
+                if(objectType == RewardObjectResponse.OBJECT_TYPE_CHARA && reward.objectId == objectId)
                 {
                     BookCharaFilterView script = _scrollManager.GetObjectFromObjectIndex<BookCharaFilterView>(index, null);
                     if(script != null)
