@@ -243,7 +243,7 @@ namespace Allavo.View.Gadget
         {
             if (_rewardObject.IsCostume()) {
                 _basicTextObj.SetActive(false);
-                _costumeParam.SetCostumeText(true, _isUser, (int)_rewardObject.objectId);
+                _costumeParam.SetCostumeText(true, _isUser, _rewardObject.objectId);
                 return;
             } else if (_rewardObject.IsSkill()) {
                 _basicTextObj.SetActive(true);

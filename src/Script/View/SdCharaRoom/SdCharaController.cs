@@ -11,7 +11,7 @@ namespace Allavo.View.SdCharaRoom
 	public partial class SdCharaController
 	{
 		private const float CORRECTION_TO_FEET_LOCAL_Y = 118;
-		private const float CORRECTION_TO_FEET_Y = (float)CORRECTION_TO_FEET_LOCAL_Y / 100;
+		private const float CORRECTION_TO_FEET_Y = CORRECTION_TO_FEET_LOCAL_Y / 100;
 		
 		private int _charaViewNum;
 		private List<SdCharaView> _charaViewList;

@@ -141,7 +141,7 @@ namespace Allavo.Core {
 					assetSprite = _loadedAssets[imagePath] as Sprite;
 					callback(assetSprite);
 				} else {
-					assetSprite = request.GetAsset<Sprite>() as Sprite;
+					assetSprite = request.GetAsset<Sprite>();
 					_loadedAssets.Add(imagePath, assetSprite);
 					callback(assetSprite);
 					AssetBundles.CharaAssetBundleManager.UnloadAssetBundle(assetBundleName);
@@ -162,7 +162,7 @@ namespace Allavo.Core {
 				IEnumerator retryCallback = LoadBannerCharaAssetBundle(imagePath, callback);
 				yield return StartCoroutine(request.ShowErrorAlert(retryCallback));
 			} else {
-				callback(request.GetAsset<Sprite>() as Sprite);
+				callback(request.GetAsset<Sprite>());
 				AssetBundles.BannerAssetBundleManager.UnloadAssetBundle(assetBundleName);
 			}
 		}

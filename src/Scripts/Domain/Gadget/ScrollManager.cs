@@ -612,7 +612,7 @@ namespace Allavo.Domain.Gadget
 			if(_direction == Direction.Horizontal)
 			{
 				float scrollPos = 0;
-				int length = (int)Mathf.FloorToInt((float)objectIndex / MaxRows);
+				int length = Mathf.FloorToInt((float)objectIndex / MaxRows);
 				for(int i = 0; i < length; i++)
 				{
 					scrollPos += _objectSizeList[i] + (_spacing_left_top + _spacing_right_bottom);
@@ -622,7 +622,7 @@ namespace Allavo.Domain.Gadget
 			else
 			{
 				float scrollPos = 0;
-				int length = (int)Mathf.FloorToInt((float)objectIndex / MaxRows);
+				int length = Mathf.FloorToInt((float)objectIndex / MaxRows);
 				for(int i = 0; i < length; i++)
 				{
 					scrollPos += _objectSizeList[i] + (_spacing_left_top + _spacing_right_bottom);

@@ -228,10 +228,10 @@ namespace Allavo.Domain.Team
 			}
 
 			// 小数点加減算
-			teamTotalData.Correct.TotalShoot = (int)Mathf.CeilToInt(teamTotalData.CorrectShoot);
-			teamTotalData.Correct.TotalDribble = (int)Mathf.CeilToInt(teamTotalData.CorrectDribble);
-			teamTotalData.Correct.TotalPass = (int)Mathf.CeilToInt(teamTotalData.CorrectPass);
-			teamTotalData.Correct.TotalDefense = (int)Mathf.CeilToInt(teamTotalData.CorrectDefense);
+			teamTotalData.Correct.TotalShoot = Mathf.CeilToInt(teamTotalData.CorrectShoot);
+			teamTotalData.Correct.TotalDribble = Mathf.CeilToInt(teamTotalData.CorrectDribble);
+			teamTotalData.Correct.TotalPass = Mathf.CeilToInt(teamTotalData.CorrectPass);
+			teamTotalData.Correct.TotalDefense = Mathf.CeilToInt(teamTotalData.CorrectDefense);
 
 			teamTotalData.TotalShoot += teamTotalData.Correct.TotalShoot;
 			teamTotalData.TotalDribble += teamTotalData.Correct.TotalDribble;

@@ -196,7 +196,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, _objectNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, _objectNum);
 		}
 
 		/// <summary>
@@ -246,7 +246,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, itemNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, itemNum);
 		}
 
 		/// <summary>
@@ -263,7 +263,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, _objectNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, _objectNum);
 		}
 
 		/// <summary>
@@ -280,7 +280,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, _objectNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, _objectNum);
 		}
 
 		/// <summary>
@@ -332,7 +332,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, itemNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, itemNum);
 		}
 
 		/// <summary>
@@ -356,7 +356,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, itemNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, itemNum);
 		}
 
 		/// <summary>
@@ -372,7 +372,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, _objectNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, _objectNum);
 		}
 
 		/// <summary>
@@ -397,7 +397,7 @@ namespace Allavo.View.Common
 			// テキストの色
 			_stateText.color = Color.white;
 			// テキスト
-			_stateText.text = RewardObject.getObjectNum((int)_objectType, _objectId, itemNum);
+			_stateText.text = RewardObject.getObjectNum(_objectType, _objectId, itemNum);
 		}
 
 		/// <summary>
