@@ -59,7 +59,7 @@ namespace Allavo.Domain.Core
 
 		private List<LoadObjectData> _loadingTask;
 
-		private int _loadingMax = 10;
+		private int _loadingMax = DEFAULT_LOADING_MAX;
 
 		private Sprite _sstarSprite;
 
@@ -168,7 +168,7 @@ namespace Allavo.Domain.Core
 			if (this._loadCoroutine == null)
 			{
 				this._monoBehaviour = monoBehavior;
-				this._loadingMax = 10;
+				this._loadingMax = DEFAULT_LOADING_MAX;
 				this._sprite = new Dictionary<int, Dictionary<string, Sprite>>();
 				this._sprite.Add(1, new Dictionary<string, Sprite>());
 				this._sprite.Add(2, new Dictionary<string, Sprite>());

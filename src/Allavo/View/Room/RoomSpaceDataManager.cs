@@ -30,9 +30,9 @@ namespace Allavo.View.Room {
 			_p2 = _t2.position;
 			_p3 = _t3.position;
 			_p4 = _t4.position;
-			_pointNum = 20 * 20;
+			_pointNum = WIDTH_NUM * HEIGHT_NUM;
 
-			_pointDataManager = new PointDataManager(20, 20);
+			_pointDataManager = new PointDataManager(WIDTH_NUM, HEIGHT_NUM);
 
 			Vector2 widthValue = (_p2 - _p1) / (WIDTH_NUM - 1);
 			Vector2 heightValue = (_p4 - _p1) / (HEIGHT_NUM - 1);
@@ -111,9 +111,9 @@ namespace Allavo.View.Room {
 					right = true;
 				}
 
-				if (index < 20) {
+				if (index < WIDTH_NUM) {
 					upper = true;
-				} else if (index < _pointNum && index >= _pointNum - 20) {
+				} else if (index < _pointNum && index >= _pointNum - WIDTH_NUM) {
 					lower = true;
 				}
 
@@ -126,11 +126,11 @@ namespace Allavo.View.Room {
 				}
 
 				if (!upper) {
-					_pointDataManager.SetActive(index - 20, active);
+					_pointDataManager.SetActive(index - WIDTH_NUM, active);
 				}
 
 				if (!lower) {
-					_pointDataManager.SetActive(index + 20, active);
+					_pointDataManager.SetActive(index + WIDTH_NUM, active);
 				}
 			}
 		}

@@ -123,13 +123,13 @@ namespace Allavo.View.DebugChara
             //オブジェクト検索処理
             GameObject areaSelectNumberOnj = ObjectUtility.GetFindGameObjFormPath(base.gameObject, "AreaFaceSelect/AreaSelectNumber");
             string buttonIdStr = string.Empty;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < FaceIdColumnNumMax; i++)
             {
                 //縦のボタン座標計算
                 float yPos = this._buttonFaceIdBaseObj.transform.localPosition.y;
                 yPos += (i * -ButtonIntervalHeight);
 
-                for (int j = 0; j < 6; j++)
+                for (int j = 0; j < FaceIdLineNumMax; j++)
                 {
                     //ボタンのオブジェクト作成
                     GameObject buttonNumObj = (GameObject)Instantiate(this._buttonFaceIdBaseObj, Vector3.zero, Quaternion.identity);
@@ -162,16 +162,16 @@ namespace Allavo.View.DebugChara
             Dictionary<string, int> listDic = new Dictionary<string, int>();
             string mapKey = string.Empty;
             //横ページ表示数
-            int startCnt = this._faceIdPage * 3;
+            int startCnt = this._faceIdPage * FaceIdColumnNumMax;
             int t = 0;
             int u = 0;
             string btnIndex = string.Empty;
             //横ページ数
-            for (int i = startCnt; i < startCnt + 3; i++)
+            for (int i = startCnt; i < startCnt + FaceIdColumnNumMax; i++)
             {
                 int baseFaceId = i * 10;
                 //縦に並ぶ配列数
-                for (int j = 0; j < 6; j++)
+                for (int j = 0; j < FaceIdLineNumMax; j++)
                 {
                     mapKey = i + "_" + j;
                     listDic[mapKey] = baseFaceId + faceIds[j];
