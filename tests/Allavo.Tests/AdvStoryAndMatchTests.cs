@@ -258,6 +258,7 @@ public class AdvStoryAndMatchTests : IDisposable
 		Assert.Equal(4, end.SoccerResultData.BeforeUserLv);
 		Assert.Equal(9, PlayerPrefs.GetInt("GAME_SOCCER_RESULT_ID"));
 		Assert.Equal(2, PlayerPrefs.GetInt("GAME_SOCCER_STRATEGY"));
+		end.Reset();
 	}
 
 	[Fact]
