@@ -68,13 +68,6 @@ namespace Allavo.Domain.Chara
 				if(isTimeZone && isSesion && isBirthday && isUnLock){ selifList.Add(serif); }
 
 			}
-
-			//総レートを作る。
-			_rateSum = 0;
-			for(int count = 0; count < selifList.Count; count++ )
-			{
-				_rateSum += selifList[count].Rate;
-			}
 		}
 
 		//---------------------------------- 取得系 ------------------------------------
@@ -208,7 +201,6 @@ namespace Allavo.Domain.Chara
 
 		private List<MasterRoomCharaSerifRecord> _charaSerifRecords = new List<MasterRoomCharaSerifRecord>();
 		private List<MasterRoomCharaSerifRecord> _subCharaSerifRecords = new List<MasterRoomCharaSerifRecord>();
-		private int _rateSum;
 	}
 
 }
