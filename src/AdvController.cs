@@ -18,6 +18,10 @@ namespace Allavo.View.Adv {
 		// シナリオスクリプト管理クラス
 		private AdvScriptManager _scriptManager = null;
 
+		// 最後に作られたコントローラーの番号 / このコントローラーの番号
+		private static int _lastNo = 0;
+		private int _no = 0;
+
 
 
 		// selectタグにおける分岐選択数を返す
@@ -32,7 +36,7 @@ namespace Allavo.View.Adv {
 		// コンストラクタ
 		public AdvController(Allavo.Scene.AdvScene advScene){
 			_advScene = advScene;
-
+			_no = ++_lastNo;
 
 
 		}
@@ -42,9 +46,11 @@ namespace Allavo.View.Adv {
 		// デストラクタ
 		~AdvController(){
 			//==========
-			// ステート初期化
+			// ステート初期化（後に作られたコントローラーが動いていなければ）
 			//==========
-			AdvScriptState.Init();
+			if(_no == _lastNo){
+				AdvScriptState.Init();
+			}
 
 			_advScene = null;
 		}

@@ -131,6 +131,7 @@ public class AdvStoryAndMatchTests : IDisposable
 		Download("adv/script/" + advId + ".txt", "3 7\n1 -1,Mio,Hi$NAME$,1,1,0,1\n30 2,Yes,No\n31 2\n1 -1,Mio,Nothen,1,1,0,1\n32\n2 3\n1 -1,Mio,Bye,1,1,0,1");
 		_server.SetAnswer("scenario/read", "{\"scenarios\":[\"" + advId + ",1\"],\"releaseCGIds\":[]}");
 
+		new Action(() => new AdvController(null))(); // an earlier scene's controller, dropped
 		var scene = Build<AdvScene>();
 		scene.windowGroupController.charaGroupController = scene.charaGroupController;
 		var charaView = Build<AdvCharaView>(view => Child<Image>(view, "_charaImage").material = Resources.Load<Material>("Materials/Chara"));
@@ -148,6 +149,12 @@ public class AdvStoryAndMatchTests : IDisposable
 		scene.ExeAdvScript();
 		var choices = scene.selectGroupController.GetComponentsInChildren<Button>(true);
 		Assert.True(FrameStepper.RunUntil(() => choices[1].gameObject.activeSelf, 100));
+		// a tap while the choice is shown waits for it, even when the earlier controller is collected meanwhile
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
+		scene.ExeAdvScript();
+		FrameStepper.Step(10);
+		Assert.Equal("HiKei", message.text);
 		Assert.Equal("No", scene.selectGroupController.GetComponentsInChildren<Text>(true)[1].text);
 		choices[1].onClick.Invoke();
 		Assert.True(FrameStepper.RunUntil(() => shown("Nothen"), 2000));
